@@ -1,0 +1,17 @@
+using Avalonia.Controls;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
+using GalveNo.GUI.Components.Search;
+
+namespace GalveNo.GUI.Components
+{
+    public partial class CodeSearch : UserControl
+    {
+        /// <summary>
+        /// Builds the controls declared in the paired XAML; without this call the panel stays
+        /// empty.
+        /// </summary>
+        public CodeSearch() => InitializeComponent();
+    }
+}

@@ -1,0 +1,26 @@
+using System.Net.Http;
+using System.Security.Policy;
+using Avalonia;
+using Avalonia.Collections;
+using Avalonia.Controls.Chrome;
+using Avalonia.Interactivity;
+using Avalonia.Controls;
+using Avalonia.Controls.Presenters;
+using Avalonia.Layout;
+using LoadingIndicators.Avalonia;
+using GalveNo.API.Extensions;
+using XDepend.Control.Common;
+using GalveNo.GUI.Components;
+using GalveNo.GUI.Desktop;
+using static System.Net.Mime.MediaTypeNames;
+using GalveNo.API.Localization;
+using System.Security.Cryptography.X509Certificates;
+using Avalonia.Markup.Xaml;
+using Avalonia.Styling;
+
+
+namespace GalveNo.GUI.Settings;
+
+public partial class RulesForm : UserControl, IXDependForm
+{
+}

@@ -1,0 +1,98 @@
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
+using System.Diagnostics.CodeAnalysis;
+using System.Text.Json.Serialization;
+using System.Text.Encodings.Web;
+
+namespace GalveNo.API
+{
+    // Source-generated metadata context: serializing through AppJsonContext.Default only works for
+    // the types listed here, so any new message, request or result type must get its own
+    // JsonSerializable entry or serialization through this context fails at runtime instead of at
+    // build time.
+    [JsonSerializable(typeof(List<int>))]
+    [JsonSerializable(typeof(HashSet<int>))]
+    [JsonSerializable(typeof(Dashboard.DashboardData))]
+    [JsonSerializable(typeof(MessageRequest))]
+    [JsonSerializable(typeof(RequestNotification))]
+    [JsonSerializable(typeof(Graph.BasicGraphNode))]
+    [JsonSerializable(typeof(InitTreemapRequest))]
+    [JsonSerializable(typeof(ResetMetricViewRequest))]
+    [JsonSerializable(typeof(DoUpdateTreemapLevelRequest))]
+    [JsonSerializable(typeof(ModifyCityRequest))]
+    [JsonSerializable(typeof(Resources.ResourcesData))]
+    [JsonSerializable(typeof(Graph.GraphData))]
+    [JsonSerializable(typeof(Matrix.MatrixWeightMode))]
+    [JsonSerializable(typeof(Matrix.MatrixBindingMode))]
+    [JsonSerializable(typeof(Matrix.MatrixHeaderItem))]
+    [JsonSerializable(typeof(Matrix.MatrixData))]
+    [JsonSerializable(typeof(Matrix.MatrixDataWireDto))]
+    [JsonSerializable(typeof(Matrix.CellData[][]))]
+    [JsonSerializable(typeof(Matrix.CellData[]))]
+    [JsonSerializable(typeof(Matrix.CellData))]
+    [JsonSerializable(typeof(SourceFileInfo))]
+    [JsonSerializable(typeof(SaveProjectParams))]
+    [JsonSerializable(typeof(Matrix.ExtendedCellData[][]))]
+    [JsonSerializable(typeof(Matrix.ExtendedCellData[]))]
+    [JsonSerializable(typeof(Matrix.ExtendedCellData))]
+    [JsonSerializable(typeof(Graph.GraphRequestData))]
+    [JsonSerializable(typeof(Query.CCQueryResult))]
+    [JsonSerializable(typeof(Query.CCQueryRowResult))]
+    [JsonSerializable(typeof(CodeModel.NodeBaseProxy))]
+    [JsonSerializable(typeof(GalveNo.API.Providers.SessionData))]
+    [JsonSerializable(typeof(Query.CCQueryData))]
+    [JsonSerializable(typeof(Query.QueryResultStatus))]
+    [JsonSerializable(typeof(Treemap.CityData))]
+    [JsonSerializable(typeof(Treemap.CityCommandsData))]
+    [JsonSerializable(typeof(Query.CCMetricData))]
+    [JsonSerializable(typeof(CodeModel.NodeDependenciesResult))]
+    [JsonSerializable(typeof(Dashboard.InsightsData))]
+    [JsonSerializable(typeof(CodeModel.CodeTreeData))]
+    [JsonSerializable(typeof(CodeInsight.CodeInsightData))]
+    [JsonSerializable(typeof(CodeModel.SourceFileDTO))]
+    [JsonSerializable(typeof(AnalysisLogDto))]
+    [JsonSerializable(typeof(AnalysisProgressDto))]
+    [JsonSerializable(typeof(AnalysisReadyDto))]
+    [JsonSerializable(typeof(BrinoVel.Model.AIMessage))]
+    [JsonSerializable(typeof(BrinoVel.Model.Responses.AIResponse))]
+    [JsonSerializable(typeof(BrinoVel.Model.BrinoVelChat))]
+    [JsonSerializable(typeof(CodeModel.ExtendedNodeBase))]
+    [JsonSerializable(typeof(CodeModel.SonarQubeConfig))]
+    [JsonSerializable(typeof(ExecuteQueryRequest))]
+    [JsonSerializable(typeof(Analysis.AnalysisData))]
+    [JsonSerializable(typeof(GetPromptMessageRequest))]
+    [JsonSerializable(typeof(AI.Model.AiPromptConfig))]
+    [JsonSerializable(typeof(AI.Model.AITag))]
+    [JsonSerializable(typeof(AI.Model.PromptContextConfig))]
+    [JsonSerializable(typeof(NodeDependenciesWrapper))]
+    [JsonSerializable(typeof(UpdateGraphFromNodesRequest))]
+    [JsonSerializable(typeof(UpdateGraphInsideElementRequest))]
+    [JsonSerializable(typeof(List<GalveNo.CodeModel.TrendMetricsData>), TypeInfoPropertyName = "ListTrendMetricsData")]
+    [JsonSerializable(typeof(GalveNo.CodeModel.TrendMetricsData))]
+    [JsonSerializable(typeof(MetricsDataResult), TypeInfoPropertyName = "MetricsDataResult")]
+    [JsonSerializable(typeof(Dictionary<int, string>), TypeInfoPropertyName = "NodePathsMap")]
+    [JsonSerializable(typeof(List<CodeModel.BaselineInfo>), TypeInfoPropertyName = "ListBaselineInfo")]
+    [JsonSerializable(typeof(List<GalveNo.CodeModel.CCAnalysis>), TypeInfoPropertyName = "ListCCAnalysis")]
+    [JsonSerializable(typeof(List<Analysis.CLogEntry>), TypeInfoPropertyName = "ListCLogEntry")]
+    [JsonSerializable(typeof(Dictionary<string, string>), TypeInfoPropertyName = "QualityGatesDescMap")]
+    [JsonSerializable(typeof(SolutionConfigResult), TypeInfoPropertyName = "SolutionConfigResult")]
+    [JsonSerializable(typeof(AllAnalysisResult), TypeInfoPropertyName = "AllAnalysisResult")]
+    [JsonSerializable(typeof(IssueDataResult), TypeInfoPropertyName = "IssueDataResult")]
+    [JsonSerializable(typeof(List<BrinoVel.Model.BrinoVelChat>), TypeInfoPropertyName = "ListBrinoVelChat")]
+    [JsonSerializable(typeof(Dictionary<string, List<GalveNo.API.CodeModel.NodeBaseProxy>>), TypeInfoPropertyName = "ComponentConnectedMap")]
+    [JsonSerializable(typeof(CodeModel.BaselineInfo[]), TypeInfoPropertyName = "ArrayBaselineInfo")]
+    [JsonSerializable(typeof(AnalyzeProjectRequest))]
+    [JsonSerializable(typeof(AnalyzeConsoleRequest))]
+    [JsonSerializable(typeof(string[]), TypeInfoPropertyName = "StringArray")]
+    [JsonSerializable(typeof(DoUpdateTreemapSizeRequest))]
+    [JsonSerializable(typeof(StopTourRequest))]
+    [JsonSerializable(typeof(GotoStepTourRequest))]
+    [JsonSerializable(typeof(StartTourRequest))]
+    [JsonSerializable(typeof(DoUpdateTreemapColorRequest))]
+    [JsonSourceGenerationOptions(WriteIndented = false)]
+    public partial class AppJsonContext : JsonSerializerContext
+    {
+    }
+}

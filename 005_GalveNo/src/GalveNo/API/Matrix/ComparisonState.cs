@@ -1,0 +1,13 @@
+namespace GalveNo.API.Matrix
+{
+	/// <summary>
+	/// Byte-backed so that per-cell states stay compact in large matrices.
+	/// </summary>
+	public enum ComparisonState : byte
+	{
+		NotChanged = 0,
+		Changed = 1,
+		Added = 2,
+		Deleted = 3
+	}
+}

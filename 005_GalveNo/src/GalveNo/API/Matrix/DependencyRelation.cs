@@ -1,0 +1,21 @@
+namespace GalveNo.API.Matrix
+{
+	/// <summary>
+	/// Relation between row A and column B of a cell; the None_ values explain why no dependency is
+	/// shown.
+	/// </summary>
+	public enum DependencyRelation : byte
+	{
+		None = 0,
+		None_A_IsInvisibleTo_B,
+		None_B_IsInvisibleTo_A,
+		None_BothInvisibleToEachOther,
+		None_BothFields,
+		A_Equals_B,
+		A_IsParentOf_B,
+		B_IsParentOf_A,
+		A_Uses_B,
+		B_Uses_A,
+		Both
+	}
+}

@@ -1,0 +1,17 @@
+namespace GalveNo.API.Matrix
+{
+	public enum MatrixWeightMode
+	{
+		None = 0,
+		DepthOfUse = 1,
+		NbNamespaces = 2,
+		NbTypes = 3,
+		NbMembers = 4,
+		NbMethods = 5,
+		NbFields = 6,
+		/// <summary>
+		/// Alias of NbMembers; it is not a separate mode.
+		/// </summary>
+		Default = NbMembers
+	}
+}

@@ -1,0 +1,3 @@
+namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider {
+	public enum AssemblyKind { IsJar,IsEclipse,IsMaven,IsIntellij,isNetBeans,isDirectory,IsNone}
+}

@@ -1,0 +1,40 @@
+using BrinoVel.Controler;
+using BrinoVel.Settings;
+using NDepend.CodeModel;
+using NDepend.Helpers;
+using NDepend.UI;
+using System;
+using System.Threading.Tasks;
+
+
+
+namespace BrinoVel.Controler
+{
+  /// <summary>
+  /// Sends fix and query requests to the online service and returns its reply text unchanged.
+  /// </summary>
+  class GptManager
+  {
+    AISetting? m_Setttings = null;
+    NDepend.UI.Base.KernelInterface.IKernel? m_Kernel = null;
+
+    public GptManager(NDepend.UI.Base.KernelInterface.IKernel? kernel)
+    {
+      m_Kernel = kernel;
+    }
+
+    public async Task<string> SubmitFixQuery(string context)
+    {
+      string outputResult = await WebHelper.TryDoPostJsonRequestAsync("https://www.analysis-vendor.example/aifix",context);
+      return outputResult;
+    }
+
+    public async Task<string> SubmitQuery(string context)
+    {
+      string outputResult = await WebHelper.TryDoPostJsonRequestAsync("https://www.analysis-vendor.example/aiquery", context);
+      return outputResult;
+    }
+
+
+  }
+}
