@@ -50,16 +50,16 @@ public class JavaParser
         new JavaParser().run(data, output);
     }
 
-    /// Each project folder of the workspace holds a .classpath whose src paths are relative to it.
-    /// A source is named in index.xml by the path the workspace was written with, so that the
-    /// caller's map from copied to original files finds it.
+    // Each project folder of the workspace holds a .classpath whose src paths are relative to it.
+    // A source is named in index.xml by the path the workspace was written with, so that the
+    // caller's map from copied to original files finds it.
     void run(String data, String output) throws Exception
     {
         Map<Path, String> sources = new LinkedHashMap<>();
         List<String> libs = new ArrayList<>();
-        File[] projects = new File(data).listFiles(File::isDirectory);
-        Arrays.sort(projects == null ? new File[0] : projects);
-        for (File project : projects == null ? new File[0] : projects)
+        File[] projects = Optional.ofNullable(new File(data).listFiles(File::isDirectory)).orElse(new File[0]);
+        Arrays.sort(projects);
+        for (File project : projects)
         {
             File classpath = new File(project, ".classpath");
             if (!classpath.isFile())
@@ -126,15 +126,22 @@ public class JavaParser
                     continue;
                 // SourceFileParser reads the first type of a file only, so each top-level type
                 // gets its own file, all of them indexed under the same source.
-                StringBuilder xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n");
-                writeType(xml, new TreePath(new TreePath(u), decl), from, false);
-                String name = rel + (n++ == 0 ? "" : "." + n) + ".xml";
-                File file = new File(out, name);
-                file.getParentFile().mkdirs();
-                Files.writeString(file.toPath(), xml, StandardCharsets.UTF_8);
-                index.append("  <file name=\"").append(esc(name)).append("\" path=\"").append(esc(path)).append("\"/>\n");
+                try
+                {
+                    StringBuilder xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n");
+                    writeType(xml, new TreePath(new TreePath(u), decl), from, false);
+                    String name = rel + (n++ == 0 ? "" : "." + n) + ".xml";
+                    File file = new File(out, name);
+                    file.getParentFile().mkdirs();
+                    Files.writeString(file.toPath(), xml, StandardCharsets.UTF_8);
+                    index.append("  <file name=\"").append(esc(name)).append("\" path=\"").append(esc(path)).append("\"/>\n");
+                    nbTypes++;
+                }
+                catch (RuntimeException e)
+                {
+                    System.err.println("JavaParser: " + path + ": " + e);
+                }
                 from = endLine(decl) + 1;
-                nbTypes++;
             }
         }
         index.append("</index>\n");
@@ -143,7 +150,7 @@ public class JavaParser
         System.out.println("JavaParser: " + sources.size() + " sources, " + nbTypes + " types, " + errors[0] + " compile errors");
     }
 
-    /// from is the first line after the previous declaration, so leading doc comments count.
+    // from is the first line after the previous declaration, so leading doc comments count.
     void writeType(StringBuilder xml, TreePath path, int from, boolean nested)
     {
         ClassTree tree = (ClassTree) path.getLeaf();
@@ -259,7 +266,7 @@ public class JavaParser
         xml.append("</method>\n");
     }
 
-    /// A static initializer is the class's static constructor.
+    // A static initializer is the class's static constructor.
     void writeStaticInit(StringBuilder xml, TreePath path, int from)
     {
         xml.append("<method name=\"&lt;clinit&gt;()\" vis=\"private\" sta=\"true\" cons=\"true\" return=\"void\"");
@@ -270,9 +277,9 @@ public class JavaParser
         xml.append("</method>\n");
     }
 
-    /// Metrics and dependencies of a body: lines of code are the lines statements start on, and
-    /// the Halstead counts go where SourceFileParser.ReadMetrics reads them (N1/N2 unique
-    /// operands/operators, n1/n2 total operands/operators).
+    // Metrics and dependencies of a body: lines of code are the lines statements start on, and
+    // the Halstead counts go where SourceFileParser.ReadMetrics reads them (N1/N2 unique
+    // operands/operators, n1/n2 total operands/operators).
     void writeBody(StringBuilder xml, TreePath body, TypeElement owner, int from, int to, Set<String> used)
     {
         BodyScanner scan = new BodyScanner(owner, used);
@@ -413,8 +420,8 @@ public class JavaParser
             return true;
         }
 
-        /// A field read gives an f, a write an fm, and a compound assignment or ++/-- both; a
-        /// type named in the body gives a dt.
+        // A field read gives an f, a write an fm, and a compound assignment or ++/-- both; a
+        // type named in the body gives a dt.
         void use(Element el)
         {
             if (el == null)
@@ -448,14 +455,14 @@ public class JavaParser
         xml.append("</annotations>\n");
     }
 
-    /// "name(a.B,int)" with erased parameter types; a constructor is named after its class.
+    // "name(a.B,int)" with erased parameter types; a constructor is named after its class.
     String signature(ExecutableElement m)
     {
         String name = m.getKind() == ElementKind.CONSTRUCTOR ? simpleName((TypeElement) m.getEnclosingElement()) : m.getSimpleName().toString();
         return name + m.getParameters().stream().map(p -> typeName(p.asType())).collect(Collectors.joining(",", "(", ")"));
     }
 
-    /// Erased type names as the class files spell them: "a.b.Outer$Inner", "int[]".
+    // Erased type names as the class files spell them: "a.b.Outer$Inner", "int[]".
     String typeName(TypeMirror t)
     {
         try
@@ -519,8 +526,8 @@ public class JavaParser
         return n;
     }
 
-    /// Marks (1-based) the lines that hold a comment, skipping string, character and text-block
-    /// literals.
+    // Marks (1-based) the lines that hold a comment, skipping string, character and text-block
+    // literals.
     static boolean[] commentLines(String s)
     {
         boolean[] marks = new boolean[(int) s.chars().filter(c -> c == '\n').count() + 2];
