@@ -1,8 +1,8 @@
 using System;
-using NDepend.Helpers;
 using NDepend.Path;
 
 namespace NDepend.Analysis {
+using NDepend.Helpers;
 
     /// <summary>
     /// Analysis result references grouped under the single month given by MonthDate.

@@ -1,6 +1,6 @@
-using NDepend.Helpers;
 namespace NDepend.CodeQuery
 {
+using NDepend.Helpers;
 	/// <summary>
 	/// Represents a completion item proposed while editing a code query.
 	/// </summary>

@@ -1,7 +1,7 @@
 using NDepend.CodeModel;
-using NDepend.Helpers;
 namespace NDepend.CodeQuery
 {
+using NDepend.Helpers;
 	/// <summary>
 	/// Represents a compiled code query.
 	/// </summary>

@@ -1,9 +1,9 @@
 using System;
 using NDepend.CodeModel;
-using NDepend.Helpers;
 using NDepend.Issue;
 namespace NDepend.CodeQuery
 {
+using NDepend.Helpers;
 	/// <summary>
 	/// Represents the result of a code query execution.
 	/// </summary>

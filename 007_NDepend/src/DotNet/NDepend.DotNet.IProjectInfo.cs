@@ -1,8 +1,8 @@
 using System;
-using NDepend.Helpers;
 using NDepend.Path;
 namespace NDepend.DotNet
 {
+using NDepend.Helpers;
 	/// <summary>
 	/// Information about a project.
 	/// </summary>

@@ -1464,7 +1464,7 @@ namespace NDepend.Project {
    /// <summary>Encapsulates settings of the project's path variables.</summary>
    public interface IProjectPathVariables {
       /// <summary>Gets a set of path variable defined in the project file.</summary>
-      NDepend.Helpers.IReadOnlyList<PathVariable> PathVariables { get; }
+      NDepend.Helpers.IReadOnlyList<GalveNo.GUI.Settings.PathVariable> PathVariables { get; }
 
       /// <summary>Gets path variable value if it exists, return true if path variable exists.</summary>
       bool TryGetPathVariableValue(string pathVariableName, out string? pathVariableValue);

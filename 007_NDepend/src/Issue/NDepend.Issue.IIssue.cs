@@ -1,9 +1,9 @@
 using System;
 using NDepend.CodeModel;
-using NDepend.Helpers;
 using NDepend.TechnicalDebt;
 namespace NDepend.Issue
 {
+using NDepend.Helpers;
 	/// <summary>
 	/// Represents an issue raised by a rule on a code element.
 	/// </summary>

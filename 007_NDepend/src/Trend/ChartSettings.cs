@@ -1,8 +1,8 @@
 using System;
-using NDepend.Helpers;
 
 namespace NDepend.Trend
 {
+using NDepend.Helpers;
    public sealed class ChartSettings {
       public const int CHART_NAME_MAX_CHAR = 32;
 

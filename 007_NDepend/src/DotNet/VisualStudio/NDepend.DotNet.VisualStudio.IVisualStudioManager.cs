@@ -1,8 +1,8 @@
 using System;
-using NDepend.Helpers;
 using NDepend.Path;
 namespace NDepend.DotNet.VisualStudio
 {
+using NDepend.Helpers;
 	/// <summary>
 	/// Gives access to Visual Studio solutions and projects.
 	/// </summary>

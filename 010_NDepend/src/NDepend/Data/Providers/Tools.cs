@@ -99,15 +99,15 @@ namespace NDepend.Data.Providers
             // The trailing separator makes the prefix check reject sibling folders, for example
             // "out2" when the base is "out". An entry that resolves outside throws, but entries
             // already extracted stay on disk.
-            var baseDirectory = Path.GetFullPath(string.IsNullOrEmpty(outputpath) ? "." : outputpath);
-            if (!baseDirectory.EndsWith(Path.DirectorySeparatorChar))
-                baseDirectory += Path.DirectorySeparatorChar;
+            var baseDirectory = System.IO.Path.GetFullPath(string.IsNullOrEmpty(outputpath) ? "." : outputpath);
+            if (!baseDirectory.EndsWith(System.IO.Path.DirectorySeparatorChar))
+                baseDirectory += System.IO.Path.DirectorySeparatorChar;
 
             using (ZipArchive archive = ZipFile.OpenRead(sources))
             {
                 foreach (var entry in archive.Entries)
                 {
-                    var filePath = Path.GetFullPath(Path.Combine(outputpath, entry.FullName));
+                    var filePath = System.IO.Path.GetFullPath(System.IO.Path.Combine(outputpath, entry.FullName));
                     if (!filePath.StartsWith(baseDirectory, StringComparison.Ordinal))
                         throw new IOException($"Zip entry '{entry.FullName}' resolves outside of the output folder.");
                     try

@@ -1,0 +1,491 @@
+namespace NDepend.CodeQuery {
+	/// <summary>Record of 14 cells, the same shape as the smaller records.</summary>
+	public sealed class Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13> : RecordBase {
+		/// <summary>
+		/// Get element 0 typed as <typeparamref name="T0" />
+		/// </summary>
+		public readonly T0 m_P0;
+		/// <summary>
+		/// Get element 1 typed as <typeparamref name="T1" />
+		/// </summary>
+		public readonly T1 m_P1;
+		/// <summary>
+		/// Get element 2 typed as <typeparamref name="T2" />
+		/// </summary>
+		public readonly T2 m_P2;
+		/// <summary>
+		/// Get element 3 typed as <typeparamref name="T3" />
+		/// </summary>
+		public readonly T3 m_P3;
+		/// <summary>
+		/// Get element 4 typed as <typeparamref name="T4" />
+		/// </summary>
+		public readonly T4 m_P4;
+		/// <summary>
+		/// Get element 5 typed as <typeparamref name="T5" />
+		/// </summary>
+		public readonly T5 m_P5;
+		/// <summary>
+		/// Get element 6 typed as <typeparamref name="T6" />
+		/// </summary>
+		public readonly T6 m_P6;
+		/// <summary>
+		/// Get element 7 typed as <typeparamref name="T7" />
+		/// </summary>
+		public readonly T7 m_P7;
+		/// <summary>
+		/// Get element 8 typed as <typeparamref name="T8" />
+		/// </summary>
+		public readonly T8 m_P8;
+		/// <summary>
+		/// Get element 9 typed as <typeparamref name="T9" />
+		/// </summary>
+		public readonly T9 m_P9;
+		/// <summary>
+		/// Get element 10 typed as <typeparamref name="T10" />
+		/// </summary>
+		public readonly T10 m_P10;
+		/// <summary>
+		/// Get element 11 typed as <typeparamref name="T11" />
+		/// </summary>
+		public readonly T11 m_P11;
+		/// <summary>
+		/// Get element 12 typed as <typeparamref name="T12" />
+		/// </summary>
+		public readonly T12 m_P12;
+		/// <summary>
+		/// Get element 13 typed as <typeparamref name="T13" />
+		/// </summary>
+		public readonly T13 m_P13;
+		private static readonly RecordCellType[] s_RecordCellType;
+
+		public Record() {
+		}
+
+		internal Record(T0 p0, T1 p1, T2 p2, T3 p3, T4 p4, T5 p5, T6 p6, T7 p7, T8 p8, T9 p9, T10 p10, T11 p11, T12 p12, T13 p13) {
+			this.m_P0 = p0;
+			this.m_P1 = p1;
+			this.m_P2 = p2;
+			this.m_P3 = p3;
+			this.m_P4 = p4;
+			this.m_P5 = p5;
+			this.m_P6 = p6;
+			this.m_P7 = p7;
+			this.m_P8 = p8;
+			this.m_P9 = p9;
+			this.m_P10 = p10;
+			this.m_P11 = p11;
+			this.m_P12 = p12;
+			this.m_P13 = p13;
+		}
+
+		/// <summary>Get the arity of the record.</summary>
+		public override int RecordArity => 14;
+
+		/// <summary>Get the recordCell at index.</summary>
+		/// <param name="index">Zero based element's index</param>
+		public override RecordCellValue this[int index] {
+			get {
+				if (index < 0) {
+					throw new System.ArgumentOutOfRangeException("index", "index must be a zero or positive integer.");
+				}
+				if (!(index < 14)) {
+					throw new System.ArgumentOutOfRangeException("index", "For a record with 14 cells, index must be strictly lower than 14.");
+				}
+				switch (index) {
+					default:
+						return new RecordCellValue(this.m_P0, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[0]);
+					case 1:
+						return new RecordCellValue(this.m_P1, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[1]);
+					case 2:
+						return new RecordCellValue(this.m_P2, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[2]);
+					case 3:
+						return new RecordCellValue(this.m_P3, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[3]);
+					case 4:
+						return new RecordCellValue(this.m_P4, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[4]);
+					case 5:
+						return new RecordCellValue(this.m_P5, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[5]);
+					case 6:
+						return new RecordCellValue(this.m_P6, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[6]);
+					case 7:
+						return new RecordCellValue(this.m_P7, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[7]);
+					case 8:
+						return new RecordCellValue(this.m_P8, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[8]);
+					case 9:
+						return new RecordCellValue(this.m_P9, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[9]);
+					case 10:
+						return new RecordCellValue(this.m_P10, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[10]);
+					case 11:
+						return new RecordCellValue(this.m_P11, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[11]);
+					case 12:
+						return new RecordCellValue(this.m_P12, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[12]);
+					case 13:
+						return new RecordCellValue(this.m_P13, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[13]);
+				}
+			}
+		}
+
+		internal override RecordBase CreateBrotherInstance(object[] parameters) {
+			if (parameters == null) {
+				throw new System.ArgumentNullException("parameters");
+			}
+			if (!(parameters.Length == 14)) {
+				throw new System.ArgumentException("parameters.Length must be equals to 14", "parameters");
+			}
+			return new Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>((T0)parameters[0], (T1)parameters[1], (T2)parameters[2], (T3)parameters[3], (T4)parameters[4], (T5)parameters[5], (T6)parameters[6], (T7)parameters[7], (T8)parameters[8], (T9)parameters[9], (T10)parameters[10], (T11)parameters[11], (T12)parameters[12], (T13)parameters[13]);
+		}
+
+		static Record() {
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType = new RecordCellType[14];
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[0] = RecordCellTypeHelper.GetEnumValFromType(typeof(T0));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[1] = RecordCellTypeHelper.GetEnumValFromType(typeof(T1));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[2] = RecordCellTypeHelper.GetEnumValFromType(typeof(T2));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[3] = RecordCellTypeHelper.GetEnumValFromType(typeof(T3));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[4] = RecordCellTypeHelper.GetEnumValFromType(typeof(T4));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[5] = RecordCellTypeHelper.GetEnumValFromType(typeof(T5));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[6] = RecordCellTypeHelper.GetEnumValFromType(typeof(T6));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[7] = RecordCellTypeHelper.GetEnumValFromType(typeof(T7));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[8] = RecordCellTypeHelper.GetEnumValFromType(typeof(T8));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[9] = RecordCellTypeHelper.GetEnumValFromType(typeof(T9));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[10] = RecordCellTypeHelper.GetEnumValFromType(typeof(T10));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[11] = RecordCellTypeHelper.GetEnumValFromType(typeof(T11));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[12] = RecordCellTypeHelper.GetEnumValFromType(typeof(T12));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13>.s_RecordCellType[13] = RecordCellTypeHelper.GetEnumValFromType(typeof(T13));
+		}
+	}
+
+	/// <summary>Record of 15 cells, the same shape as the smaller records.</summary>
+	public sealed class Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14> : RecordBase {
+		/// <summary>
+		/// Get element 0 typed as <typeparamref name="T0" />
+		/// </summary>
+		public readonly T0 m_P0;
+		/// <summary>
+		/// Get element 1 typed as <typeparamref name="T1" />
+		/// </summary>
+		public readonly T1 m_P1;
+		/// <summary>
+		/// Get element 2 typed as <typeparamref name="T2" />
+		/// </summary>
+		public readonly T2 m_P2;
+		/// <summary>
+		/// Get element 3 typed as <typeparamref name="T3" />
+		/// </summary>
+		public readonly T3 m_P3;
+		/// <summary>
+		/// Get element 4 typed as <typeparamref name="T4" />
+		/// </summary>
+		public readonly T4 m_P4;
+		/// <summary>
+		/// Get element 5 typed as <typeparamref name="T5" />
+		/// </summary>
+		public readonly T5 m_P5;
+		/// <summary>
+		/// Get element 6 typed as <typeparamref name="T6" />
+		/// </summary>
+		public readonly T6 m_P6;
+		/// <summary>
+		/// Get element 7 typed as <typeparamref name="T7" />
+		/// </summary>
+		public readonly T7 m_P7;
+		/// <summary>
+		/// Get element 8 typed as <typeparamref name="T8" />
+		/// </summary>
+		public readonly T8 m_P8;
+		/// <summary>
+		/// Get element 9 typed as <typeparamref name="T9" />
+		/// </summary>
+		public readonly T9 m_P9;
+		/// <summary>
+		/// Get element 10 typed as <typeparamref name="T10" />
+		/// </summary>
+		public readonly T10 m_P10;
+		/// <summary>
+		/// Get element 11 typed as <typeparamref name="T11" />
+		/// </summary>
+		public readonly T11 m_P11;
+		/// <summary>
+		/// Get element 12 typed as <typeparamref name="T12" />
+		/// </summary>
+		public readonly T12 m_P12;
+		/// <summary>
+		/// Get element 13 typed as <typeparamref name="T13" />
+		/// </summary>
+		public readonly T13 m_P13;
+		/// <summary>
+		/// Get element 14 typed as <typeparamref name="T14" />
+		/// </summary>
+		public readonly T14 m_P14;
+		private static readonly RecordCellType[] s_RecordCellType;
+
+		public Record() {
+		}
+
+		internal Record(T0 p0, T1 p1, T2 p2, T3 p3, T4 p4, T5 p5, T6 p6, T7 p7, T8 p8, T9 p9, T10 p10, T11 p11, T12 p12, T13 p13, T14 p14) {
+			this.m_P0 = p0;
+			this.m_P1 = p1;
+			this.m_P2 = p2;
+			this.m_P3 = p3;
+			this.m_P4 = p4;
+			this.m_P5 = p5;
+			this.m_P6 = p6;
+			this.m_P7 = p7;
+			this.m_P8 = p8;
+			this.m_P9 = p9;
+			this.m_P10 = p10;
+			this.m_P11 = p11;
+			this.m_P12 = p12;
+			this.m_P13 = p13;
+			this.m_P14 = p14;
+		}
+
+		/// <summary>Get the arity of the record.</summary>
+		public override int RecordArity => 15;
+
+		/// <summary>Get the recordCell at index.</summary>
+		/// <param name="index">Zero based element's index</param>
+		public override RecordCellValue this[int index] {
+			get {
+				if (index < 0) {
+					throw new System.ArgumentOutOfRangeException("index", "index must be a zero or positive integer.");
+				}
+				if (!(index < 15)) {
+					throw new System.ArgumentOutOfRangeException("index", "For a record with 15 cells, index must be strictly lower than 15.");
+				}
+				switch (index) {
+					default:
+						return new RecordCellValue(this.m_P0, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[0]);
+					case 1:
+						return new RecordCellValue(this.m_P1, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[1]);
+					case 2:
+						return new RecordCellValue(this.m_P2, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[2]);
+					case 3:
+						return new RecordCellValue(this.m_P3, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[3]);
+					case 4:
+						return new RecordCellValue(this.m_P4, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[4]);
+					case 5:
+						return new RecordCellValue(this.m_P5, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[5]);
+					case 6:
+						return new RecordCellValue(this.m_P6, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[6]);
+					case 7:
+						return new RecordCellValue(this.m_P7, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[7]);
+					case 8:
+						return new RecordCellValue(this.m_P8, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[8]);
+					case 9:
+						return new RecordCellValue(this.m_P9, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[9]);
+					case 10:
+						return new RecordCellValue(this.m_P10, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[10]);
+					case 11:
+						return new RecordCellValue(this.m_P11, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[11]);
+					case 12:
+						return new RecordCellValue(this.m_P12, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[12]);
+					case 13:
+						return new RecordCellValue(this.m_P13, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[13]);
+					case 14:
+						return new RecordCellValue(this.m_P14, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[14]);
+				}
+			}
+		}
+
+		internal override RecordBase CreateBrotherInstance(object[] parameters) {
+			if (parameters == null) {
+				throw new System.ArgumentNullException("parameters");
+			}
+			if (!(parameters.Length == 15)) {
+				throw new System.ArgumentException("parameters.Length must be equals to 15", "parameters");
+			}
+			return new Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>((T0)parameters[0], (T1)parameters[1], (T2)parameters[2], (T3)parameters[3], (T4)parameters[4], (T5)parameters[5], (T6)parameters[6], (T7)parameters[7], (T8)parameters[8], (T9)parameters[9], (T10)parameters[10], (T11)parameters[11], (T12)parameters[12], (T13)parameters[13], (T14)parameters[14]);
+		}
+
+		static Record() {
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType = new RecordCellType[15];
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[0] = RecordCellTypeHelper.GetEnumValFromType(typeof(T0));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[1] = RecordCellTypeHelper.GetEnumValFromType(typeof(T1));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[2] = RecordCellTypeHelper.GetEnumValFromType(typeof(T2));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[3] = RecordCellTypeHelper.GetEnumValFromType(typeof(T3));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[4] = RecordCellTypeHelper.GetEnumValFromType(typeof(T4));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[5] = RecordCellTypeHelper.GetEnumValFromType(typeof(T5));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[6] = RecordCellTypeHelper.GetEnumValFromType(typeof(T6));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[7] = RecordCellTypeHelper.GetEnumValFromType(typeof(T7));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[8] = RecordCellTypeHelper.GetEnumValFromType(typeof(T8));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[9] = RecordCellTypeHelper.GetEnumValFromType(typeof(T9));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[10] = RecordCellTypeHelper.GetEnumValFromType(typeof(T10));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[11] = RecordCellTypeHelper.GetEnumValFromType(typeof(T11));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[12] = RecordCellTypeHelper.GetEnumValFromType(typeof(T12));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[13] = RecordCellTypeHelper.GetEnumValFromType(typeof(T13));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14>.s_RecordCellType[14] = RecordCellTypeHelper.GetEnumValFromType(typeof(T14));
+		}
+	}
+
+	/// <summary>Record of 16 cells, the same shape as the smaller records.</summary>
+	public sealed class Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15> : RecordBase {
+		/// <summary>
+		/// Get element 0 typed as <typeparamref name="T0" />
+		/// </summary>
+		public readonly T0 m_P0;
+		/// <summary>
+		/// Get element 1 typed as <typeparamref name="T1" />
+		/// </summary>
+		public readonly T1 m_P1;
+		/// <summary>
+		/// Get element 2 typed as <typeparamref name="T2" />
+		/// </summary>
+		public readonly T2 m_P2;
+		/// <summary>
+		/// Get element 3 typed as <typeparamref name="T3" />
+		/// </summary>
+		public readonly T3 m_P3;
+		/// <summary>
+		/// Get element 4 typed as <typeparamref name="T4" />
+		/// </summary>
+		public readonly T4 m_P4;
+		/// <summary>
+		/// Get element 5 typed as <typeparamref name="T5" />
+		/// </summary>
+		public readonly T5 m_P5;
+		/// <summary>
+		/// Get element 6 typed as <typeparamref name="T6" />
+		/// </summary>
+		public readonly T6 m_P6;
+		/// <summary>
+		/// Get element 7 typed as <typeparamref name="T7" />
+		/// </summary>
+		public readonly T7 m_P7;
+		/// <summary>
+		/// Get element 8 typed as <typeparamref name="T8" />
+		/// </summary>
+		public readonly T8 m_P8;
+		/// <summary>
+		/// Get element 9 typed as <typeparamref name="T9" />
+		/// </summary>
+		public readonly T9 m_P9;
+		/// <summary>
+		/// Get element 10 typed as <typeparamref name="T10" />
+		/// </summary>
+		public readonly T10 m_P10;
+		/// <summary>
+		/// Get element 11 typed as <typeparamref name="T11" />
+		/// </summary>
+		public readonly T11 m_P11;
+		/// <summary>
+		/// Get element 12 typed as <typeparamref name="T12" />
+		/// </summary>
+		public readonly T12 m_P12;
+		/// <summary>
+		/// Get element 13 typed as <typeparamref name="T13" />
+		/// </summary>
+		public readonly T13 m_P13;
+		/// <summary>
+		/// Get element 14 typed as <typeparamref name="T14" />
+		/// </summary>
+		public readonly T14 m_P14;
+		/// <summary>
+		/// Get element 15 typed as <typeparamref name="T15" />
+		/// </summary>
+		public readonly T15 m_P15;
+		private static readonly RecordCellType[] s_RecordCellType;
+
+		public Record() {
+		}
+
+		internal Record(T0 p0, T1 p1, T2 p2, T3 p3, T4 p4, T5 p5, T6 p6, T7 p7, T8 p8, T9 p9, T10 p10, T11 p11, T12 p12, T13 p13, T14 p14, T15 p15) {
+			this.m_P0 = p0;
+			this.m_P1 = p1;
+			this.m_P2 = p2;
+			this.m_P3 = p3;
+			this.m_P4 = p4;
+			this.m_P5 = p5;
+			this.m_P6 = p6;
+			this.m_P7 = p7;
+			this.m_P8 = p8;
+			this.m_P9 = p9;
+			this.m_P10 = p10;
+			this.m_P11 = p11;
+			this.m_P12 = p12;
+			this.m_P13 = p13;
+			this.m_P14 = p14;
+			this.m_P15 = p15;
+		}
+
+		/// <summary>Get the arity of the record.</summary>
+		public override int RecordArity => 16;
+
+		/// <summary>Get the recordCell at index.</summary>
+		/// <param name="index">Zero based element's index</param>
+		public override RecordCellValue this[int index] {
+			get {
+				if (index < 0) {
+					throw new System.ArgumentOutOfRangeException("index", "index must be a zero or positive integer.");
+				}
+				if (!(index < 16)) {
+					throw new System.ArgumentOutOfRangeException("index", "For a record with 16 cells, index must be strictly lower than 16.");
+				}
+				switch (index) {
+					default:
+						return new RecordCellValue(this.m_P0, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[0]);
+					case 1:
+						return new RecordCellValue(this.m_P1, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[1]);
+					case 2:
+						return new RecordCellValue(this.m_P2, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[2]);
+					case 3:
+						return new RecordCellValue(this.m_P3, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[3]);
+					case 4:
+						return new RecordCellValue(this.m_P4, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[4]);
+					case 5:
+						return new RecordCellValue(this.m_P5, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[5]);
+					case 6:
+						return new RecordCellValue(this.m_P6, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[6]);
+					case 7:
+						return new RecordCellValue(this.m_P7, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[7]);
+					case 8:
+						return new RecordCellValue(this.m_P8, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[8]);
+					case 9:
+						return new RecordCellValue(this.m_P9, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[9]);
+					case 10:
+						return new RecordCellValue(this.m_P10, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[10]);
+					case 11:
+						return new RecordCellValue(this.m_P11, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[11]);
+					case 12:
+						return new RecordCellValue(this.m_P12, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[12]);
+					case 13:
+						return new RecordCellValue(this.m_P13, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[13]);
+					case 14:
+						return new RecordCellValue(this.m_P14, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[14]);
+					case 15:
+						return new RecordCellValue(this.m_P15, Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[15]);
+				}
+			}
+		}
+
+		internal override RecordBase CreateBrotherInstance(object[] parameters) {
+			if (parameters == null) {
+				throw new System.ArgumentNullException("parameters");
+			}
+			if (!(parameters.Length == 16)) {
+				throw new System.ArgumentException("parameters.Length must be equals to 16", "parameters");
+			}
+			return new Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>((T0)parameters[0], (T1)parameters[1], (T2)parameters[2], (T3)parameters[3], (T4)parameters[4], (T5)parameters[5], (T6)parameters[6], (T7)parameters[7], (T8)parameters[8], (T9)parameters[9], (T10)parameters[10], (T11)parameters[11], (T12)parameters[12], (T13)parameters[13], (T14)parameters[14], (T15)parameters[15]);
+		}
+
+		static Record() {
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType = new RecordCellType[16];
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[0] = RecordCellTypeHelper.GetEnumValFromType(typeof(T0));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[1] = RecordCellTypeHelper.GetEnumValFromType(typeof(T1));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[2] = RecordCellTypeHelper.GetEnumValFromType(typeof(T2));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[3] = RecordCellTypeHelper.GetEnumValFromType(typeof(T3));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[4] = RecordCellTypeHelper.GetEnumValFromType(typeof(T4));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[5] = RecordCellTypeHelper.GetEnumValFromType(typeof(T5));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[6] = RecordCellTypeHelper.GetEnumValFromType(typeof(T6));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[7] = RecordCellTypeHelper.GetEnumValFromType(typeof(T7));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[8] = RecordCellTypeHelper.GetEnumValFromType(typeof(T8));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[9] = RecordCellTypeHelper.GetEnumValFromType(typeof(T9));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[10] = RecordCellTypeHelper.GetEnumValFromType(typeof(T10));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[11] = RecordCellTypeHelper.GetEnumValFromType(typeof(T11));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[12] = RecordCellTypeHelper.GetEnumValFromType(typeof(T12));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[13] = RecordCellTypeHelper.GetEnumValFromType(typeof(T13));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[14] = RecordCellTypeHelper.GetEnumValFromType(typeof(T14));
+			Record<T0, T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>.s_RecordCellType[15] = RecordCellTypeHelper.GetEnumValFromType(typeof(T15));
+		}
+	}
+
+}
