@@ -34,7 +34,6 @@ using AvaloniaGraphControl;
 using AvaloniaEdit.Utils;
 using IxlaVel.Windows;
 using Avalonia.Platform.Storage;
-using AvaloniaEdit.Text;
 using GalveNo.GUI.Layout;
 using GalveNo.CodeModel;
 using GalveNo.Metrics;

@@ -22,7 +22,6 @@ using GalveNo.API.Localization;
 using GalveNo.API.Query;
 using GalveNo.CodeModel;
 using AvaloniaGraphControl;
-using AvaloniaGraphControl.Export;
 using IxlaVel.ErrorHandling;
 using LoadingIndicators.Avalonia;
 using IxlaVel.PopupYesNoAIAgent;

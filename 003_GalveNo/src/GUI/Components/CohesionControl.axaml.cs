@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Avalonia.Controls;
 using Avalonia.Styling;
-using BoldReports.Navigation;
-using BoldReports.Windows.UI.Xaml.Controls;
 using CodeQL.Components;
 using IxlaVel;
 using IxlaVel.Components;

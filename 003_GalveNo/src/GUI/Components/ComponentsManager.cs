@@ -1,9 +1,7 @@
 using DependencyMatrix.DataModel;
-using BoldReports;
 using System.Collections.Generic;
 using System.Reflection.Metadata.Ecma335;
 using Avalonia.Controls;
-using BoldReports.Views;
 using CQLinq.Views;
 using IxlaVel;
 using IxlaVel.Components;

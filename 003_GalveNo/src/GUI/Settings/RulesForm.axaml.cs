@@ -1,13 +1,11 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
-using AvaloniaEdit.TextMate;
 using IxlaVel.Input;
 using GalveNo.API.Query;
 using GalveNo.Helpers;
 using GalveNo.GUI.Components;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using TextMateSharp.Grammars;
 using IxlaVel.DataviewModel;
 using IxlaVel.Windows;
 

@@ -6,9 +6,7 @@ using Avalonia.Interactivity;
 
 
 using AvaloniaEdit;
-using AvaloniaEdit.TextMate;
 using AvaloniaEdit.Highlighting;
-using TextMateSharp.Grammars;
 
 using LiveChartsCore;
 using LiveChartsCore.SkiaSharpView;
@@ -31,7 +29,6 @@ using GalveNo.API.GUI.Helpers;
 using GalveNo.API.GUI.ViewModels;
 using Avalonia.Media;
 using Avalonia.Platform.Storage;
-using Avalonia.Controls.DataGridHierarchical;
 using GalveNo.API.GUI.Queries;
 using Avalonia.Controls.Primitives;
 using System.CodeDom;
