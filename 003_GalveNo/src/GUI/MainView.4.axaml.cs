@@ -382,10 +382,10 @@ namespace GalveNo.GUI
             var isDarkTheme = Avalonia.Application.Current?.RequestedThemeVariant == ThemeVariant.Dark;
 
             var image = iconFilename;
-            if (!iconFilename.Contains("avares://GalveNo.GUI"))
+            if (!iconFilename.Contains("avares://XDepend.GUI"))
             {
                 var path = isDarkTheme ? "Assets/Dark/" : "Assets/";
-                image = "avares://GalveNo.GUI/" + path + iconFilename;
+                image = "avares://XDepend.GUI/" + path + iconFilename;
             }
 
             Avalonia.Media.Imaging.Bitmap iconBitmap;
@@ -399,7 +399,7 @@ namespace GalveNo.GUI
             {
                 // The fallback always uses the light folder and is not guarded, so an icon missing
                 // from Assets/ as well lets the exception escape to the caller.
-                var fallback = "avares://GalveNo.GUI/Assets/" + iconFilename;
+                var fallback = "avares://XDepend.GUI/Assets/" + iconFilename;
                 iconBitmap = new Avalonia.Media.Imaging.Bitmap(AssetLoader.Open(new Uri(fallback)));
             }
 
@@ -442,7 +442,7 @@ namespace GalveNo.GUI
             var image = new TextBlock()
             {
                 Text = iconPath,
-                FontFamily = "avares://GalveNo.GUI/Assets/Fonts/#Material Icons",
+                FontFamily = "avares://XDepend.GUI/Assets/Fonts/#Material Icons",
                 FontSize = 30,
                 Margin = new Thickness(0, 0, 3, 0),
                 Foreground = Brushes.Black

@@ -178,7 +178,7 @@ namespace GalveNo.GUI
 		/// <summary>
 		/// Dynamically adds a new scope button to the city zones panel.
 		/// </summary>
-		public void AddScopeZoneButton(string zoneName, string imagePath = "avares://GalveNo.GUI/Assets/criticalzone.png")
+		public void AddScopeZoneButton(string zoneName, string imagePath = "avares://XDepend.GUI/Assets/criticalzone.png")
 		{
 			Grid innerGrid = new Grid
 			{

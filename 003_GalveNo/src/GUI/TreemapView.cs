@@ -695,7 +695,7 @@ Issues=t.AllIssuesCount()}");
             ClearScopeZones();
             foreach (var scope in m_MainView.ConfigSettings.Scopes)
             {
-                AddScopeZoneButton(scope.Name, "avares://GalveNo.GUI/Assets/criticalzone.png");
+                AddScopeZoneButton(scope.Name, "avares://XDepend.GUI/Assets/criticalzone.png");
             }
             CityZonesPopup.IsOpen = true;
         }

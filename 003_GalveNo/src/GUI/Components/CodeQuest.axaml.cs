@@ -51,10 +51,10 @@ public partial class CodeQuest : UserControl
              IsEnabled = true
         };
         
-        queryTab = CreateExtraTab(QueryType.Query,"avares://GalveNo.GUI/Assets/icons8-query-64.png",Localization.Loc("Load existing query."));
-        ruleTab = CreateExtraTab(QueryType.Rule,"avares://GalveNo.GUI/Assets/rule.png",Localization.Loc("Load existing rule"));
-        gateTab = CreateExtraTab(QueryType.QualityGate,"avares://GalveNo.GUI/Assets/icons8-issue-58.png",Localization.Loc("Load existing quality gate"));
-        metricTab = CreateExtraTab(QueryType.TrendMetric,"avares://GalveNo.GUI/Assets/CustomMetric.png",Localization.Loc("Load existing metric"));
+        queryTab = CreateExtraTab(QueryType.Query,"avares://XDepend.GUI/Assets/icons8-query-64.png",Localization.Loc("Load existing query."));
+        ruleTab = CreateExtraTab(QueryType.Rule,"avares://XDepend.GUI/Assets/rule.png",Localization.Loc("Load existing rule"));
+        gateTab = CreateExtraTab(QueryType.QualityGate,"avares://XDepend.GUI/Assets/icons8-issue-58.png",Localization.Loc("Load existing quality gate"));
+        metricTab = CreateExtraTab(QueryType.TrendMetric,"avares://XDepend.GUI/Assets/CustomMetric.png",Localization.Loc("Load existing metric"));
         
         
         RefreshTabs();
@@ -95,7 +95,7 @@ public partial class CodeQuest : UserControl
         // same file name is loaded from Assets/. If that also fails, the exception reaches the
         // caller.
         var folder = Avalonia.Application.Current?.RequestedThemeVariant == ThemeVariant.Dark ? "Assets/Dark/" : "Assets/";
-        string dynamicUri = $"avares://GalveNo.GUI/{folder}{fileName}";
+        string dynamicUri = $"avares://XDepend.GUI/{folder}{fileName}";
         try
         {
             var bitmap = new Bitmap(AssetLoader.Open(new Uri(dynamicUri)));
@@ -104,7 +104,7 @@ public partial class CodeQuest : UserControl
         catch
         {
             // 回退到原路径
-            string fallbackUri = $"avares://GalveNo.GUI/Assets/{fileName}";
+            string fallbackUri = $"avares://XDepend.GUI/Assets/{fileName}";
             var bitmap = new Bitmap(AssetLoader.Open(new Uri(fallbackUri)));
             return new Image { Source = bitmap, Width = 20, Height = 20 };
         }
@@ -119,7 +119,7 @@ public partial class CodeQuest : UserControl
             // Only the file name of the given URI is reused for the dark folder. The full original
             // URI is kept as the fallback in the catch block.
             var imageName = Path.GetFileName(icon);
-            string dynamicUri = $"avares://GalveNo.GUI/{folder}{imageName}";
+            string dynamicUri = $"avares://XDepend.GUI/{folder}{imageName}";
             addBitmap.Source = new Bitmap(AssetLoader.Open(new Uri(dynamicUri)));
         }
         catch

@@ -91,36 +91,36 @@ namespace GalveNo.GUI.Components
         {
             DashboardData data = m_MainView.DashboardData;
 
-            AvaTreeViewItem codeElementRootItem = CreateTreeViewItem(Localization.Loc("Code Element"), "avares://GalveNo.GUI/Assets/CFile.png");
+            AvaTreeViewItem codeElementRootItem = CreateTreeViewItem(Localization.Loc("Code Element"), "avares://XDepend.GUI/Assets/CFile.png");
 
             AvaTreeViewItem changedTypesItem = CreateTreeViewItem(data.DashboardSummary.ChangedTypes + " " + Localization.Loc("Changed Types"),
-                                                               "avares://GalveNo.GUI/Assets/NodeIcon_ClassPublic2.PNG",
+                                                               "avares://XDepend.GUI/Assets/NodeIcon_ClassPublic2.PNG",
                                                                @"from t in Types where !t.IsGeneratedByCompiler && !t.IsGlobal
                     && t.CodeWasChanged()
                     select new { t,t.NbLinesOfCode}
                     ");
 
             AvaTreeViewItem addedTypesItem = CreateTreeViewItem(data.DashboardSummary.AddedTypes + " " + Localization.Loc("Added Types"),
-                                                                       "avares://GalveNo.GUI/Assets/ClassAdded_16x.png",
+                                                                       "avares://XDepend.GUI/Assets/ClassAdded_16x.png",
                                                                        @"from t in Types where !t.IsGeneratedByCompiler && !t.IsGlobal && t.WasAdded()
 select new { t,t.NbLinesOfCode}
                     ");
 
             AvaTreeViewItem removedTypesItem = CreateTreeViewItem(data.DashboardSummary.RemovedTypes + " " + Localization.Loc("Removed Types"),
-                                                                        "avares://GalveNo.GUI/Assets/ClassDeleted_16x.png",
+                                                                        "avares://XDepend.GUI/Assets/ClassDeleted_16x.png",
                                                                         @"from t in codeBase.OlderVersion().Application.Types 
 where  !t.IsGeneratedByCompiler && !t.IsGlobal && t.WasRemoved() select new { t }
 
                     ");
             AvaTreeViewItem changedMethodsItem = CreateTreeViewItem(data.DashboardSummary.ChangedMethods + " " + Localization.Loc("Changed Methods"),
-                                                                        "avares://GalveNo.GUI/Assets/NodeIcon_MethodPublic.PNG",
+                                                                        "avares://XDepend.GUI/Assets/NodeIcon_MethodPublic.PNG",
                                                                         @"from m in Methods where !m.IsGeneratedByCompiler 
                     && m.CodeWasChanged()
                     select new { m,m.NbLinesOfCode}
                     ");
 
             AvaTreeViewItem addedMethodsItem = CreateTreeViewItem(data.DashboardSummary.AddedMethods + " " + Localization.Loc("Added Methods"),
-                                                                        "avares://GalveNo.GUI/Assets/MethodAdded_16x.png",
+                                                                        "avares://XDepend.GUI/Assets/MethodAdded_16x.png",
                                                                         @"from m in Methods where !m.IsGeneratedByCompiler  && m.WasAdded()
 select new { m,m.NbLinesOfCode}
                     ");
@@ -128,53 +128,53 @@ select new { m,m.NbLinesOfCode}
             // Like removed types, removed methods are queried from the baseline snapshot and
             // selected without a line count.
             AvaTreeViewItem removedMethodsItem = CreateTreeViewItem(data.DashboardSummary.RemovedMethods + " " + Localization.Loc("Removed Methods"),
-                                                                        "avares://GalveNo.GUI/Assets/MethodDeleted_16x.png",
+                                                                        "avares://XDepend.GUI/Assets/MethodDeleted_16x.png",
                                                                         @"from m in codeBase.OlderVersion().Application.Methods 
 where  !m.IsGeneratedByCompiler  && m.WasRemoved() select new { m }
 
                     ");
 
             AvaTreeViewItem newIssuesItem = CreateTreeViewItem(Localization.Loc("New Issues"),
-                                                                      "avares://GalveNo.GUI/Assets/NewIssues.png");
+                                                                      "avares://XDepend.GUI/Assets/NewIssues.png");
             AvaTreeViewItem fixedIssuesItem = CreateTreeViewItem(Localization.Loc("Fixed Issues"),
-                                                                  "avares://GalveNo.GUI/Assets/FixedIssues.png");
+                                                                  "avares://XDepend.GUI/Assets/FixedIssues.png");
 
             // Issue leaves run from Blocker down to Low, and each new/fixed pair shares a severity
             // icon. GroupIssuesBy.CodeElement makes the grid list code elements rather than
             // individual issues.
             AvaTreeViewItem newIssuesBlockerItem = CreateTreeViewItem(data.DashboardIssues.Addedblockingissues + " " + Localization.Loc("New Blocker Issues"),
-                                                                      "avares://GalveNo.GUI/Assets/Severity_Blocker.png",
+                                                                      "avares://XDepend.GUI/Assets/Severity_Blocker.png",
                                                                       DashboardQueryGenerator.GetQueryToMatchIssuesAdded(API.Issue.Severity.Blocker, GroupIssuesBy.CodeElement));
             AvaTreeViewItem fixedIssuesBlockerItem = CreateTreeViewItem(data.DashboardIssues.Fixedblockingissues + " " + Localization.Loc("Fixed Blocker Issues"),
-                                                                        "avares://GalveNo.GUI/Assets/Severity_Blocker.png",
+                                                                        "avares://XDepend.GUI/Assets/Severity_Blocker.png",
                                                                         DashboardQueryGenerator.GetQueryToMatchIssuesFixed(API.Issue.Severity.Blocker, GroupIssuesBy.CodeElement));
 
             AvaTreeViewItem newIssuesCriticalItem = CreateTreeViewItem(data.DashboardIssues.Addedcriticalissues + " " + Localization.Loc("New Critical Issues"),
-                                                                      "avares://GalveNo.GUI/Assets/Severity_Critical.png",
+                                                                      "avares://XDepend.GUI/Assets/Severity_Critical.png",
                                                                       DashboardQueryGenerator.GetQueryToMatchIssuesAdded(API.Issue.Severity.Critical, GroupIssuesBy.CodeElement));
             AvaTreeViewItem fixedIssuesCriticalItem = CreateTreeViewItem(data.DashboardIssues.Fixedcriticalissues + " " + Localization.Loc("Fixed Critical Issues"),
-                                                                        "avares://GalveNo.GUI/Assets/Severity_Critical.png",
+                                                                        "avares://XDepend.GUI/Assets/Severity_Critical.png",
                                                                         DashboardQueryGenerator.GetQueryToMatchIssuesFixed(API.Issue.Severity.Critical, GroupIssuesBy.CodeElement));
 
             AvaTreeViewItem newIssuesHighItem = CreateTreeViewItem(data.DashboardIssues.Addedhighissues + " " + Localization.Loc("New High Issues"),
-                                                                      "avares://GalveNo.GUI/Assets/Severity_High.png",
+                                                                      "avares://XDepend.GUI/Assets/Severity_High.png",
                                                                       DashboardQueryGenerator.GetQueryToMatchIssuesAdded(API.Issue.Severity.High, GroupIssuesBy.CodeElement));
             AvaTreeViewItem fixedIssuesHighItem = CreateTreeViewItem(data.DashboardIssues.Fixedhighissues + " " + Localization.Loc("Fixed High Issues"),
-                                                                        "avares://GalveNo.GUI/Assets/Severity_High.png",
+                                                                        "avares://XDepend.GUI/Assets/Severity_High.png",
                                                                         DashboardQueryGenerator.GetQueryToMatchIssuesFixed(API.Issue.Severity.High, GroupIssuesBy.CodeElement));
 
             AvaTreeViewItem newIssuesMediumItem = CreateTreeViewItem(data.DashboardIssues.Addedmediumissues + " " + Localization.Loc("New Medium Issues"),
-                                                                     "avares://GalveNo.GUI/Assets/Severity_Medium.png",
+                                                                     "avares://XDepend.GUI/Assets/Severity_Medium.png",
                                                                      DashboardQueryGenerator.GetQueryToMatchIssuesAdded(API.Issue.Severity.Medium, GroupIssuesBy.CodeElement));
             AvaTreeViewItem fixedIssuesMediumItem = CreateTreeViewItem(data.DashboardIssues.Fixedmediumissues + " " + Localization.Loc("Fixed Medium Issues"),
-                                                                        "avares://GalveNo.GUI/Assets/Severity_Medium.png",
+                                                                        "avares://XDepend.GUI/Assets/Severity_Medium.png",
                                                                         DashboardQueryGenerator.GetQueryToMatchIssuesFixed(API.Issue.Severity.Medium, GroupIssuesBy.CodeElement));
 
             AvaTreeViewItem newIssuesLowItem = CreateTreeViewItem(data.DashboardIssues.Addedlowissues + " " + Localization.Loc("New Low Issues"),
-                                                                         "avares://GalveNo.GUI/Assets/Severity_Low.png",
+                                                                         "avares://XDepend.GUI/Assets/Severity_Low.png",
                                                                          DashboardQueryGenerator.GetQueryToMatchIssuesAdded(API.Issue.Severity.Low, GroupIssuesBy.CodeElement));
             AvaTreeViewItem fixedIssuesLowItem = CreateTreeViewItem(data.DashboardIssues.Fixedlowissues + " " + Localization.Loc("Fixed Low Issues"),
-                                                                        "avares://GalveNo.GUI/Assets/Severity_Low.png",
+                                                                        "avares://XDepend.GUI/Assets/Severity_Low.png",
                                                                         DashboardQueryGenerator.GetQueryToMatchIssuesFixed(API.Issue.Severity.Low, GroupIssuesBy.CodeElement));
 
             // Children appear in the order they are added here.

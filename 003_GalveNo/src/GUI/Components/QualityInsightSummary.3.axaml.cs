@@ -65,7 +65,7 @@ public partial class QualityInsightSummary : UserControl
 
         if (hasAIPrompt)
         {
-            var iconUri = isDarkTheme ? "avares://GalveNo.GUI/Assets/Dark/Wizard.png" : "avares://GalveNo.GUI/Assets/Wizard.png";
+            var iconUri = isDarkTheme ? "avares://XDepend.GUI/Assets/Dark/Wizard.png" : "avares://XDepend.GUI/Assets/Wizard.png";
             textBlock.Inlines.Add(CreateImage(iconUri));
             textBlock.Inlines.Add(
                 CreateText(
@@ -87,7 +87,7 @@ public partial class QualityInsightSummary : UserControl
 
         if (hasCodeInsight)
         {
-            var iconUri = isDarkTheme ? "avares://GalveNo.GUI/Assets/Dark/insight.png" : "avares://GalveNo.GUI/Assets/insight.png";
+            var iconUri = isDarkTheme ? "avares://XDepend.GUI/Assets/Dark/insight.png" : "avares://XDepend.GUI/Assets/insight.png";
             textBlock.Inlines.Add(CreateImage(iconUri));
             textBlock.Inlines.Add(
                 CreateText(

@@ -115,9 +115,9 @@ namespace GalveNo.GUI.Components
 
         private Bitmap LoadAssetBitmap(string relativePath)
         {
-            // Assets are resolved from the GalveNo.GUI assembly; a missing path makes
+            // Assets are resolved from the XDepend.GUI assembly; a missing path makes
             // AssetLoader.Open throw.
-            var uri = new Uri($"avares://GalveNo.GUI/Assets/{relativePath}");
+            var uri = new Uri($"avares://XDepend.GUI/Assets/{relativePath}");
             using var stream = Avalonia.Platform.AssetLoader.Open(uri);
             return new Bitmap(stream);
         }

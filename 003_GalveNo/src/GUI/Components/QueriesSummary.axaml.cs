@@ -138,22 +138,22 @@ namespace GalveNo.GUI.Components
         private string GetQueryIcon(Query query)
         {
             if(query.Status== QueryStatus.Error)
-                return GetThemeAwareIconPath("avares://GalveNo.GUI/Assets/StatusBigError32x32.png");
+                return GetThemeAwareIconPath("avares://XDepend.GUI/Assets/StatusBigError32x32.png");
 
             if(m_Kind==QueryType.Query)
-                return GetThemeAwareIconPath("avares://GalveNo.GUI/Assets/icons8-query-64.png");       
+                return GetThemeAwareIconPath("avares://XDepend.GUI/Assets/icons8-query-64.png");       
             else
             {
                 if (query.Active == "False")
-                    return GetThemeAwareIconPath("avares://GalveNo.GUI/Assets/StatusBigDisabled32x32.png");
+                    return GetThemeAwareIconPath("avares://XDepend.GUI/Assets/StatusBigDisabled32x32.png");
 
-                var iconPath = "avares://GalveNo.GUI/Assets/StatusBigDisabled32x32.png";
+                var iconPath = "avares://XDepend.GUI/Assets/StatusBigDisabled32x32.png";
                 if (query.Status == QueryStatus.Critical)
-                    iconPath = "avares://GalveNo.GUI/Assets/StatusBigWarningCritical32x32.png";
+                    iconPath = "avares://XDepend.GUI/Assets/StatusBigWarningCritical32x32.png";
                 else if (query.Status == QueryStatus.Warning)
-                    iconPath = "avares://GalveNo.GUI/Assets/StatusBigWarning32x32.png";
+                    iconPath = "avares://XDepend.GUI/Assets/StatusBigWarning32x32.png";
                 else
-                    iconPath = "avares://GalveNo.GUI/Assets/StatusBigOk32x32.png";
+                    iconPath = "avares://XDepend.GUI/Assets/StatusBigOk32x32.png";
 
                 return GetThemeAwareIconPath(iconPath);
             }
@@ -166,19 +166,19 @@ namespace GalveNo.GUI.Components
         private string GetStatusIcon2(QueryStatus status)
         {
             if (status == QueryStatus.Error)
-                return GetThemeAwareIconPath("avares://GalveNo.GUI/Assets/StatusBigError32x32.png");
+                return GetThemeAwareIconPath("avares://XDepend.GUI/Assets/StatusBigError32x32.png");
 
             if (m_Kind == QueryType.Query)
-                return GetThemeAwareIconPath("avares://GalveNo.GUI/Assets/icons8-query-64.png");
+                return GetThemeAwareIconPath("avares://XDepend.GUI/Assets/icons8-query-64.png");
             else
             {
-                var iconPath = "avares://GalveNo.GUI/Assets/StatusBigDisabled32x32.png";
+                var iconPath = "avares://XDepend.GUI/Assets/StatusBigDisabled32x32.png";
                 if (status == QueryStatus.Critical)
-                    iconPath = "avares://GalveNo.GUI/Assets/StatusBigWarningCritical32x32.png";
+                    iconPath = "avares://XDepend.GUI/Assets/StatusBigWarningCritical32x32.png";
                 else if (status == QueryStatus.Warning)
-                    iconPath = "avares://GalveNo.GUI/Assets/StatusBigWarning32x32.png";
+                    iconPath = "avares://XDepend.GUI/Assets/StatusBigWarning32x32.png";
                 else
-                    iconPath = "avares://GalveNo.GUI/Assets/StatusBigOk32x32.png";
+                    iconPath = "avares://XDepend.GUI/Assets/StatusBigOk32x32.png";
 
                 return GetThemeAwareIconPath(iconPath);
             }
@@ -191,23 +191,23 @@ namespace GalveNo.GUI.Components
         private string GetStatusIcon(QueryGroup group)
         {
             if (group.Active == "False")
-                return GetThemeAwareIconPath("avares://GalveNo.GUI/Assets/StatusBigDisabled32x32.png");
+                return GetThemeAwareIconPath("avares://XDepend.GUI/Assets/StatusBigDisabled32x32.png");
 
             var status = group.Status;
             if (status == QueryStatus.Error)
-                return GetThemeAwareIconPath("avares://GalveNo.GUI/Assets/StatusBigError32x32.png");
+                return GetThemeAwareIconPath("avares://XDepend.GUI/Assets/StatusBigError32x32.png");
 
             if (m_Kind == QueryType.Query)
-                return GetThemeAwareIconPath("avares://GalveNo.GUI/Assets/icons8-query-64.png");
+                return GetThemeAwareIconPath("avares://XDepend.GUI/Assets/icons8-query-64.png");
             else
             {
-                var iconPath = "avares://GalveNo.GUI/Assets/StatusBigDisabled32x32.png";
+                var iconPath = "avares://XDepend.GUI/Assets/StatusBigDisabled32x32.png";
                 if (status == QueryStatus.Critical)
-                    iconPath = "avares://GalveNo.GUI/Assets/StatusBigWarningCritical32x32.png";
+                    iconPath = "avares://XDepend.GUI/Assets/StatusBigWarningCritical32x32.png";
                 else if (status == QueryStatus.Warning)
-                    iconPath = "avares://GalveNo.GUI/Assets/StatusBigWarning32x32.png";
+                    iconPath = "avares://XDepend.GUI/Assets/StatusBigWarning32x32.png";
                 else
-                    iconPath = "avares://GalveNo.GUI/Assets/StatusBigOk32x32.png";
+                    iconPath = "avares://XDepend.GUI/Assets/StatusBigOk32x32.png";
 
                 return GetThemeAwareIconPath(iconPath);
             }

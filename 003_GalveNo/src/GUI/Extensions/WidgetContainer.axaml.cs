@@ -44,7 +44,7 @@ public partial class WidgetContainer : UserControl
 
     private TreeViewItem CreateChartsItem()
     {
-        var chartsItem = TreeViewHelper.CreateTreeViewItem(Localization.Loc("Charts"), $"avares://GalveNo.GUI/Assets/charts.png",
+        var chartsItem = TreeViewHelper.CreateTreeViewItem(Localization.Loc("Charts"), $"avares://XDepend.GUI/Assets/charts.png",
         true, false);
         return chartsItem;
     }
@@ -55,7 +55,7 @@ public partial class WidgetContainer : UserControl
 
         foreach (Chart chart in m_MainWindow.ConfigSettings.TrendMetrics.Charts)
         {
-            var chartItem = TreeViewHelper.CreateTreeViewItem(chart.Name, $"avares://GalveNo.GUI/Assets/charts.png", 
+            var chartItem = TreeViewHelper.CreateTreeViewItem(chart.Name, $"avares://XDepend.GUI/Assets/charts.png", 
             true, false);
             chartItem.ContextMenu = new ContextMenu();
             // The tag lets TreeView_PointerPressed recover the Chart from the clicked item.
