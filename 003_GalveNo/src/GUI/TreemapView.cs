@@ -20,7 +20,6 @@ using Avalonia.Styling;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using LiveChartsCore;
-using LiveChartsCore.Data;
 using LiveChartsCore.Kernel;
 using LiveChartsCore.Kernel.Events;
 using LiveChartsCore.Kernel.Sketches;
@@ -696,7 +695,7 @@ Issues=t.AllIssuesCount()}");
             ClearScopeZones();
             foreach (var scope in m_MainView.ConfigSettings.Scopes)
             {
-                AddScopeZoneButton(scope.Name, "avares://GalveNo.GUI/Assets/criticalzone.png");
+                AddScopeZoneButton(scope.Name, "avares://XDepend.GUI/Assets/criticalzone.png");
             }
             CityZonesPopup.IsOpen = true;
         }
