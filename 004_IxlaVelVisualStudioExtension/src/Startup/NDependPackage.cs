@@ -85,7 +85,7 @@ namespace IxlaVel.VisualStudioExtension.Startup
       internal static TService GetService<TService> (Package package)
          where TService : class
       {
-         return (TService) ((IServiceProvider) package).GetService(typeof(TService));
+         return (TService) ((System.IServiceProvider) package).GetService(typeof(TService));
       }
 
       #region IVsPersistSolutionProps

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using NDepend.Product.ErrorHandling;
 using IxlaVel.VisualStudioExtension.Base;
 using IxlaVel.VisualStudioExtension.Windows;
-using NDepend.Helpers.GDIDrawing;
 using NDepend.Product.Activation;
 using System.Runtime.CompilerServices;
 using IxlaVel.VisualStudioExtension.Startup.PackageDisabled;
