@@ -1,4 +1,3 @@
-using BrinoVel.Model.Agent;
 using BrinoVel.Model.Responses;
 using BrinoVel.Model.Tokens.Links;
 using System.Text.Json.Serialization;

@@ -8,6 +8,19 @@ namespace GalveNo.CodeModel
 		None = 0,
 		Neutral = 1,
 		UpIsOk = 2,
-		UpIsKo = 3
+		UpIsKo = 3,
+		// Names the screens use.
+		NoEvolutionEvaluation = None,
+		Normal = Neutral,
+		Increase = 4,
+		Decrease = 5,
+		GoodNegativeChange = 6,
+		BadNegativeChange = 7,
+		DisplayArrowAndCompareValueToPrevSnapshot = 8,
+		OldOrNew = 9,
+		NoDiff = 10,
+		NormalDiff = 11,
+		PassNotBetterDiff = 12,
+		FailWorseDiff = 13
 	}
 }

@@ -7,6 +7,10 @@ namespace GalveNo.CodeModel
 	{
 		Pass = 0,
 		Warn = 1,
-		Fail = 2
+		Fail = 2,
+		// Names the screens use: a synonym takes the value of the name above that means the same.
+		Passed = Pass,
+		Warning = Warn,
+		Failed = Fail
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using KindOfNode = GalveNo.API.CodeModel.KindOfElement;
 
 namespace GalveNo.API.CodeModel
 {

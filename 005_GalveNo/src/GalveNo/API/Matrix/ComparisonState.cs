@@ -8,6 +8,8 @@ namespace GalveNo.API.Matrix
 		NotChanged = 0,
 		Changed = 1,
 		Added = 2,
-		Deleted = 3
+		Deleted = 3,
+		// Names the screens use: a synonym takes the value of the name above that means the same.
+		Unmodified = NotChanged
 	}
 }

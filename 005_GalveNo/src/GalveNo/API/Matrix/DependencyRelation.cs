@@ -16,6 +16,19 @@ namespace GalveNo.API.Matrix
 		B_IsParentOf_A,
 		A_Uses_B,
 		B_Uses_A,
-		Both
+		Both,
+		// Names the screens use: a synonym takes the value of the name above that means the same.
+		AUsesB = A_Uses_B,
+		AUSesB = A_Uses_B,
+		BUsesA = B_Uses_A,
+		AUsesBAndBUsesA = Both,
+		Equal = A_Equals_B,
+		Parent = A_IsParentOf_B,
+		Child = B_IsParentOf_A,
+		InvisibleParent = 11,
+		InvisibleChild = 12,
+		AUrecUseB = 13,
+		BrecUseA = 14,
+		RecursiveUse = 15
 	}
 }

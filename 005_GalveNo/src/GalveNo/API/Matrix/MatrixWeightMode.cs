@@ -12,6 +12,14 @@ namespace GalveNo.API.Matrix
 		/// <summary>
 		/// Alias of NbMembers; it is not a separate mode.
 		/// </summary>
-		Default = NbMembers
+		Default = NbMembers,
+		// Names the screens use: a synonym takes the value of the name above that means the same.
+		Null = None,
+		DirectAndIndirectUsers = DepthOfUse,
+		NamespaceLocUsers = NbNamespaces,
+		TypeUsers = NbTypes,
+		MemberUsers = NbMembers,
+		MethodUsers = NbMethods,
+		FieldUsers = NbFields
 	}
 }

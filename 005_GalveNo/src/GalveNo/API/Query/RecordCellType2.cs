@@ -82,6 +82,7 @@ namespace GalveNo.API.Query
 		ImportedIssue,
 		ImportedIssues,
 		MaintainabilityIndex,
-		NullableMaintainabilityIndex
+		NullableMaintainabilityIndex,
+		ResultMethodCallSequence
 	}
 }

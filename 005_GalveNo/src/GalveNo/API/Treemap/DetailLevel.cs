@@ -11,6 +11,16 @@ namespace GalveNo.API.Treemap
 		Namespace = 3,
 		Assembly = 4,
 		File = 5,
-		Directory = 6
+		Directory = 6,
+		// Names the screens use: a synonym takes the value of the name above that means the same.
+		Methods = Method,
+		Types = Type,
+		Namespaces = Namespace,
+		Project = Assembly,
+		Projects = Assembly,
+		CuboidLevel = Method,
+		BuildingLevel = Type,
+		DistrictLevel = Namespace,
+		CityLevel = Assembly
 	}
 }

@@ -13,6 +13,15 @@ namespace GalveNo.API.Treemap
 		FixedIssues = 5,
 		EfferentCoupling = 6,
 		Comments = 7,
-		CoveragePercent = 8
+		CoveragePercent = 8,
+		// Names the screens use: a synonym takes the value of the name above that means the same.
+		Reset = None,
+		Loc = LOC,
+		DiffMI = Maintainability,
+		DiffCC = CC,
+		DiffIssues = AddedIssues,
+		DiffEC = EfferentCoupling,
+		DiffCommentsPercentage = Comments,
+		DiffCoveragePercentage = CoveragePercent
 	}
 }

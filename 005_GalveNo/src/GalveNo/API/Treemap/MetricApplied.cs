@@ -64,6 +64,23 @@ namespace GalveNo.API.Treemap
 		AnnualInterest = 47,
 		BreakingPoint = 48,
 		AnnualInterestPercent = 49,
-		Maintainability = 50
+		Maintainability = 50,
+		// Names the screens use: a synonym takes the value of the name above that means the same.
+		LOC = NbLinesOfCode,
+		CyclomaticComplexity = CC,
+		Coverage = PercentageCoverage,
+		CoverageAvailable = 51,
+		Built = 52,
+		DiffOverview = 53,
+		PreviousAnalysisResult = 54,
+		NbMethodsCalled = 55,
+		NbMethodsCallingMe = 56,
+		NbMethodsUsingMe = 57,
+		NbNamespacesUsed = 58,
+		NbNamespacesUsingMe = 59,
+		NbTypesUsed = 60,
+		NbTypesUsingMe = 61,
+		NbTypesInScopeIMayImpact = 62,
+		NbTypesInScopeImpactingMe = 63
 	}
 }

@@ -10,6 +10,13 @@ namespace GalveNo.API.Treemap
 		Coupled = 2,
 		Buggy = 3,
 		Modified = 4,
-		Popular = 5
+		Popular = 5,
+		// Names the screens use: a synonym takes the value of the name above that means the same.
+		ZenithMetricCC = Complex,
+		ZenithMetricCyclomaticComplexity = Complex,
+		ZenithMetricBuggyMethods = Buggy,
+		ZenithMetricModifiedMethods = Modified,
+		Sg = 6,
+		Count = 7
 	}
 }

@@ -1,7 +1,7 @@
 namespace NDepend.UI.Panels.BrinoVel.Model.Tokens.Links;
 
 ///Allow GPT to generate a link that runs a IxlaVel Code Query.
-public class GptQueryLink : global::BrinoVel.Model.Tokens.Links.ResponseLink
+public partial class GptQueryLink : global::BrinoVel.Model.Tokens.Links.ResponseLink
 {
     private string m_Query;
     private global::BrinoVel.Model.BrinoVelChat m_Chat;

@@ -1,0 +1,41 @@
+namespace GalveNo.API.CodeModel
+{
+    /// <summary>
+    /// A code element, issue, rule or quality gate as it travels to the screens: its id in the
+    /// data provider, the id of its parent, its name and its kind. The screens ask the data
+    /// provider for anything else by Id.
+    /// </summary>
+    public class NodeBaseProxy
+    {
+        public int Id { get; set; }
+        public int ParentId { get; set; }
+        public string Name { get; set; }
+        public KindOfElement KindOfNode { get; set; }
+        public string FilePath { get; set; }
+
+        /// <summary>
+        /// Set when a baseline is loaded: the element is new, changed or removed since it.
+        /// </summary>
+        public bool IsAdded { get; set; }
+        public bool IsChanged { get; set; }
+        public bool IsRemoved { get; set; }
+
+        /// <summary>
+        /// The word for the element's kind in the screens' sentences ("method", "type" ...).
+        /// </summary>
+        public string GetElementType()
+        {
+            if ((KindOfNode & KindOfElement.Method) != 0)
+                return "method";
+            if ((KindOfNode & KindOfElement.Field) != 0)
+                return "field";
+            if ((KindOfNode & KindOfElement.Type) != 0)
+                return "type";
+            if ((KindOfNode & KindOfElement.Namespace) != 0)
+                return "namespace";
+            if ((KindOfNode & (KindOfElement.Project | KindOfElement.Assembly)) != 0)
+                return "project";
+            return KindOfNode.ToString().ToLower();
+        }
+    }
+}
