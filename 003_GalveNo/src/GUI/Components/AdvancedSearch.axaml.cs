@@ -12,6 +12,7 @@ using Avalonia.Media;
 using Avalonia.Styling;
 using GalveNo.API;
 using GalveNo.GUI.Helpers;
+using Issue = GalveNo.API.Issue;
 
 namespace GalveNo.GUI.Components;
 

@@ -11,7 +11,6 @@ using GalveNo.GUI.Helpers;
 
 namespace GalveNo.GUI.Components;
 
-using XDepend;
 using GalveNo.CodeModel;
 public partial class AnalysisResults : UserControl
 {

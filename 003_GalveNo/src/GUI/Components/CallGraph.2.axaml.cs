@@ -12,15 +12,9 @@ using AvaloniaGraphControl;
 using GalveNo.API.Graph;
 using GalveNo.API.Localization;
 using GalveNo.CodeModel;
-using GalveNo.CodeModel.Details;
 using GalveNo.GUI.Helpers;
-using GalveNo.GUI.Pages;
 using GalveNo.Helpers;
-using GalveNo.Resources;
 using static AvaloniaGraphControl.GraphPanel;
-using static GalveNo.API.Graph.QueriedGraph;
-using static GalveNo.API.Query.DependencyGraph;
-using static GalveNo.GUI.Components.CallGraphConditionalMenu;
 
 namespace GalveNo.GUI.Components
 {
@@ -182,7 +176,7 @@ namespace GalveNo.GUI.Components
             if (currentGraphKind == GraphKind.GraphInsideElement && requestedNodes.Count > 0)
             {
                 CCApplication.GetInstance().PlatformProxy.UpdateGraphInsideElement(m_GraphId,
-                    requestedNodes[0], addedcurrentNodes, IsMetricsVisible, isThirdPartyVisible, removeEmptyContainers: true, 0, maxNodes: m_ParentWindow.GuiSettingsData.NodeLimit, graphData =>
+                    requestedNodes[0], addedcurrentNodes, IsMetricsVisible, isThirdPartyVisible, true, 0, maxNodes: m_ParentWindow.GuiSettingsData.NodeLimit, graphData =>
                 {
                     UpdateGraph(graphData);
                 });
@@ -471,7 +465,7 @@ namespace GalveNo.GUI.Components
             currentAppendedNodes.Clear();
 
             CCApplication.GetInstance().PlatformProxy.UpdateGraphInsideElement(m_GraphId,
-                currentNode, addedcurrentNodes, IsMetricsVisible, isThirdPartyVisible, removeEmptyContainers: true, elementCenter, maxNodes: m_ParentWindow.GuiSettingsData.NodeLimit, graphData =>
+                currentNode, addedcurrentNodes, IsMetricsVisible, isThirdPartyVisible, true, elementCenter, maxNodes: m_ParentWindow.GuiSettingsData.NodeLimit, graphData =>
                 {
                     UpdateGraph(graphData);
                 });
@@ -509,7 +503,7 @@ namespace GalveNo.GUI.Components
 
                 CCApplication.GetInstance().PlatformProxy.UpdateGraphFromNodes(m_GraphId, newRequestedNodes,
                         currentGraphDep, newAddedcurrentNodes, newAppendedNodes, IsMetricsVisible,
-                        isThirdPartyVisible, removeEmptyContainers: true, node, maxNodes: m_ParentWindow.GuiSettingsData.NodeLimit, graphData =>
+                        isThirdPartyVisible, true, node, maxNodes: m_ParentWindow.GuiSettingsData.NodeLimit, graphData =>
                 {
                     UpdateGraph(graphData);
                 });
@@ -538,7 +532,7 @@ namespace GalveNo.GUI.Components
 
             CCApplication.GetInstance().PlatformProxy.UpdateGraphFromNodes(m_GraphId, nodes,
                         graphDep, addedcurrentNodes, currentAppendedNodes, IsMetricsVisible,
-                        isThirdPartyVisible, removeEmptyContainers: true, elementCenter, maxNodes: m_ParentWindow.GuiSettingsData.NodeLimit, graphData =>
+                        isThirdPartyVisible, true, elementCenter, maxNodes: m_ParentWindow.GuiSettingsData.NodeLimit, graphData =>
             {
                 UpdateGraph(graphData);
             });
@@ -563,7 +557,7 @@ namespace GalveNo.GUI.Components
                 currentAppendedNodes.Clear();
 
                 CCApplication.GetInstance().PlatformProxy.UpdateGraphInsideElement(m_GraphId,
-                    requestedNodes[0], addedcurrentNodes, IsMetricsVisible, isThirdPartyVisible, removeEmptyContainers: true, 0, maxNodes: m_ParentWindow.GuiSettingsData.NodeLimit, graphData =>
+                    requestedNodes[0], addedcurrentNodes, IsMetricsVisible, isThirdPartyVisible, true, 0, maxNodes: m_ParentWindow.GuiSettingsData.NodeLimit, graphData =>
                 {
                     UpdateGraph(graphData);
                 });

@@ -7,9 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalveNo.API.CodeModel;
-using GalveNo.API.Extensions;
-using GalveNo.GUI.BusinessLogic;
 using GalveNo.Helpers;
+using Path = Avalonia.Controls.Shapes.Path;
 
 namespace GalveNo.GUI.Components
 {

@@ -27,7 +27,6 @@ using GalveNo.API.CodeModel;
 using GalveNo.API.Graph;
 using GalveNo.API.Localization;
 using GalveNo.API.Query;
-using GalveNo.API.Reporting;
 using GalveNo.CodeModel;
 using GalveNo.GUI.Settings;
 using GalveNo.Helpers;
@@ -532,6 +531,7 @@ public partial class CallGraph : UserControl
         ElementBitmap.Source = BitmapManager.Graph;
         m_CurrentElementInDependenciesGrid = 0;
     }
+#if false
     private void PopulateDependencies(GraphNode codeNode)
     {
         int codenodeid = codeNode.ID;
@@ -574,6 +574,7 @@ public partial class CallGraph : UserControl
 
 
     }
+#endif
 
     private void CallGraph_SizeChanged(object? sender, SizeChangedEventArgs e)
     {

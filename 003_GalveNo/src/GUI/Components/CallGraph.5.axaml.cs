@@ -13,19 +13,10 @@ using Avalonia.Themes.Fluent;
 using LoadingIndicators.Avalonia;
 using GalveNo.GUI;
 using GalveNo.GUI.Components;
-using GalveNo.GUI.Graph;
-using GalveNo.GUI.ViewModel;
 using GalveNo.Helpers;
 using GalveNo.API.CodeModel;
-using GalveNo.API.Control;
 using GalveNo.API.Graph;
-using GalveNo.API.LegacyConfiguration;
-using GalveNo.API.Services;
 using GalveNo.API.Localization;
-using QueryAST;
-using GalveNo.Query.Core;
-using static GalveNo.API.CodeModel.ICodeMember;
-using static GalveNo.Query.Core.EntityGraphHelpers;
 using Avalonia.Controls.Primitives;
 using System.Net.Http.Json;
 using Avalonia.Layout;
@@ -34,10 +25,7 @@ using AvaloniaGraphControl;
 using AvaloniaEdit.Utils;
 using IxlaVel.Windows;
 using Avalonia.Platform.Storage;
-using GalveNo.GUI.Layout;
 using GalveNo.CodeModel;
-using GalveNo.Metrics;
-using GalveNo.Web;
 using Newtonsoft.Json;
 using GraphData = GalveNo.API.Graph.GraphData;
 
@@ -127,7 +115,7 @@ namespace GalveNo.GUI.Components
         private void BackupOriginalGraph()
         { 
             if (_originalEdges == null)
-                _originalEdges = graph.Graph.Edges.Select(e => new AvaloniaGraphControl.Edge(e.Head, e.Tail)).ToList();
+                _originalEdges = graph.Graph.Edges.Select(e => new AvaloniaGraphControl.Edge(e.Tail, e.Head)).ToList();
         }
 
         private void ReloadOriginalGraph()
@@ -251,6 +239,7 @@ namespace GalveNo.GUI.Components
         }
 
 
+#if false
         [System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public void InitializeComponent(bool loadXaml = true)
@@ -315,5 +304,6 @@ namespace GalveNo.GUI.Components
             MethodInfoImage = global___Avalonia_Controls_INameScope?.Find<global::Avalonia.Controls.Image>("MethodInfoImage");
             MethodInfo = global___Avalonia_Controls_INameScope?.Find<global::Avalonia.Controls.TextBlock>("MethodInfo");
         }
+#endif
     }
 }

@@ -14,11 +14,9 @@ using AvaloniaGraphControl;
 using LoadingIndicators.Avalonia;
 using GalveNo.API.CodeModel;
 using GalveNo.API.Graph;
-using GalveNo.API.Graph.Options;
 using GalveNo.API.Localization;
 using GalveNo.API.Query;
 using GalveNo.CodeModel;
-using GalveNo.ExtensionMethods;
 using GalveNo.Helpers;
 
 namespace GalveNo.GUI.Components;
@@ -31,7 +29,7 @@ public partial class CallGraph : UserControl
     public void PopulateDependencies(GraphNode codeNode)
     {
         restoreBordersColor();
-        var codeNodeBorder = GetBorderForNode(codeNode.tcontrol);
+        var codeNodeBorder = SearchCodeEntity(codeNode.ID);
         if (codeNodeBorder != null)
         {
             codeNodeBorder.Background = ColorsManager.SelectedNode;
@@ -43,7 +41,7 @@ public partial class CallGraph : UserControl
         // third-party elements.
         IsMetricsVisible = isThirdPartyVisible = true;
         
-        CCApplication.GetInstance().PlatformProxy.GetNodeDependencies(codeNode.ID, IsMetricsVisible, isThirdPartyVisible,
+        CCApplication.GetInstance().PlatformProxy.GetFullNodeDependencies(codeNode.ID,
             Dependencies =>
             {
                 CCQueryResult queryResultUsed = new CCQueryResult();

@@ -12,7 +12,6 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Metadata;
 using Avalonia.Threading;
-using GalveNo.API.Model;
 
 namespace GalveNo.GUI.Components;
 

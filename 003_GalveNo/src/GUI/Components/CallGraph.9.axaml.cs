@@ -7,7 +7,6 @@ using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using System;
 using GalveNo.API;
-using GalveNo.GUI.Services;
 using Avalonia.Threading;
 
 namespace GalveNo.GUI.Components

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using AvaloniaEdit;
 using IxlaVel;
-using IxlaVel.UIColors;
 using IxlaVel.Windows;
 using Avalonia;
 using Avalonia.Controls;
@@ -22,9 +21,7 @@ using GalveNo.API.Localization;
 using GalveNo.API.Query;
 using GalveNo.CodeModel;
 using AvaloniaGraphControl;
-using IxlaVel.ErrorHandling;
 using LoadingIndicators.Avalonia;
-using IxlaVel.PopupYesNoAIAgent;
 
 namespace GalveNo.GUI.Components
 {
@@ -137,6 +134,7 @@ namespace GalveNo.GUI.Components
         public CallGraph(MainView parent)
         {
             InitializeComponent();
+            DataTemplates.Add(NodeTemplate);
             UsedListdataGrid.HideToolBar();
             UsingMeListdataGrid.HideToolBar();
             InitializeGraph();

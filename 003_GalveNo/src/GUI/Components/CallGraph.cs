@@ -18,7 +18,6 @@ using Avalonia.Controls.Presenters;
 using Avalonia.Themes.Fluent;
 using GalveNo.CodeModel;
 using GalveNo.API.CodeModel;
-using GalveNo.GUI.Components.DataTypes;
 using GalveNo;
 using IxlaVel.Windows;
 using System.Threading;
@@ -213,13 +212,13 @@ public partial class CallGraph : UserControl
         {
             // isCompactGraph is passed as true on both branches whatever the switch value. Only
             // IsCompactMode carries the new state.
-            CCApplication.GetInstance().PlatformProxy.UpdateGraphInsideElement(m_GraphId, requestedNodes[0], addedcurrentNodes, IsMetricsVisible, isThirdPartyVisible, isCompactGraph: true, 0, m_ParentWindow.GuiSettingsData.NodeLimit, (GraphData graphData) => {
+            CCApplication.GetInstance().PlatformProxy.UpdateGraphInsideElement(m_GraphId, requestedNodes[0], addedcurrentNodes, IsMetricsVisible, isThirdPartyVisible, true, 0, m_ParentWindow.GuiSettingsData.NodeLimit, (GraphData graphData) => {
                 UpdateGraph(graphData, null);
             });
         }
         else if (currentGraphKind == GraphKind.FromDependencies && requestedNodes.Count > 0)
         {
-            CCApplication.GetInstance().PlatformProxy.UpdateGraphFromNodes(m_GraphId, requestedNodes, currentGraphDep, addedcurrentNodes, currentAppendedNodes, IsMetricsVisible, isThirdPartyVisible, isCompactGraph: true, 0, m_ParentWindow.GuiSettingsData.NodeLimit,
+            CCApplication.GetInstance().PlatformProxy.UpdateGraphFromNodes(m_GraphId, requestedNodes, currentGraphDep, addedcurrentNodes, currentAppendedNodes, IsMetricsVisible, isThirdPartyVisible, true, 0, m_ParentWindow.GuiSettingsData.NodeLimit,
                 (GraphData graphData) =>
                 {
                     UpdateGraph(graphData, null);
@@ -240,7 +239,7 @@ public partial class CallGraph : UserControl
             if (nodes.Count > 0) {
                 // CleanDependencies runs after the graph update request, so the dependency lists
                 // are cleared for the new node set.
-                UpdateGraphFromNodes(nodes);
+                UpdateGraphFromNodes(nodes, 0);
                 CleanDependencies();
             }
             else {

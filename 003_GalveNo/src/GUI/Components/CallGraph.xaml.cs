@@ -5,19 +5,18 @@ using Avalonia.Data;
 using AvaloniaGraphControl;
 using System.Xml.Serialization;
 
-using GalveNo.API.Xml16;
 using GalveNo.GUI.Extensions;
-using GalveNo.GUI.Services;
-using GalveNo.API.Interface;
 
 namespace GalveNo.GUI.Components
 {
     public partial class CallGraph : UserControl
     {
+#if false
         public CallGraph()
         {
             InitializeComponent();
         }
+#endif
 
         /// <summary>
         /// Builds the item panel as an even grid.

@@ -17,9 +17,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using GalveNo.API.Localization;
 using GalveNo.CodeModel;
-using GalveNo.CodeModel.ExposedObject;
 using GalveNo.GUI.Settings;
-using GalveNo.Util;
+using Chart = GalveNo.GUI.Settings.Chart;
+using CCChart = GalveNo.GUI.Settings.Chart;
 
 namespace GalveNo.GUI.Components
 {

@@ -1,3 +1,4 @@
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Documents;
 using Avalonia.Controls.Primitives;
@@ -14,8 +15,6 @@ using System;
 using System.Threading.Tasks;
 using GalveNo.API.CodeInsight;
 using GalveNo.API.CodeModel;
-using GalveNo.API.CodeModel.Methods;
-using GalveNo.API.CodeModel.Types;
 using GalveNo.CodeModel;
 using GalveNo.GUI.Components;
 using GalveNo.Helpers;

@@ -3,6 +3,7 @@ using Avalonia.Controls;
 using System;
 using System.Threading.Tasks;
 using LiveChartsCore;
+using LiveChartsCore.ConditionalDraw;
 using LiveChartsCore.SkiaSharpView;
 using LiveChartsCore.SkiaSharpView.Painting;
 using SkiaSharp;
@@ -12,8 +13,6 @@ using GalveNo.API;
 using Avalonia.Controls.Primitives;
 using Avalonia.Interactivity;
 using GalveNo.API.CodeInsight;
-using GalveNo.API.CodeRules;
-using GalveNo.API.Metrics;
 
 namespace GalveNo.GUI.Components;
 

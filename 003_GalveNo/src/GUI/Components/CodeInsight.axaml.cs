@@ -21,15 +21,10 @@ using GalveNo.API.CodeModel;
 using GalveNo.API.Graph;
 using GalveNo.API.Localization;
 using GalveNo.CodeModel;
-using GalveNo.Common;
-using GalveNo.CoverageAPI;
 using GalveNo.GUI;
-using GalveNo.GUI.API;
 using GalveNo.Helpers;
-using GalveNo.Properties;
 using Avalonia;
 using Avalonia.Styling;
-using CodeElementBase = GalveNo.CodeModel.CodeElementBase;
 
 namespace GalveNo.GUI.Components;
 

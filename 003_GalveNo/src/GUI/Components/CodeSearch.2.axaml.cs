@@ -139,7 +139,7 @@ namespace GalveNo.GUI.Components
                     {
                         var options = GetSearchOptions();
                         var level = (LevelCombo.SelectedItem as ComboBoxItem)?.Tag?.ToString() ?? string.Empty;
-                        query = GalveNo.GUI.Components.Search.SearchByNameQueryGenerater.Go(
+                        query = GalveNo.GUI.Components.Search.SearchByName.SearchByNameQueryGenerater.Go(
                             TextToSearch.Text, level, options);
                     }
                     break;

@@ -8,10 +8,12 @@ namespace GalveNo.GUI.Components
 {
     public partial class CodeSearch : UserControl
     {
+#if false
         /// <summary>
         /// Builds the controls declared in the paired XAML; without this call the panel stays
         /// empty.
         /// </summary>
         public CodeSearch() => InitializeComponent();
+#endif
     }
 }

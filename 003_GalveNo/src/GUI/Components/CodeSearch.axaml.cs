@@ -13,9 +13,7 @@ using GalveNo.API;
 using GalveNo.API.Analysis;
 using GalveNo.API.CodeModel;
 using GalveNo.API.Localization;
-using GalveNo.API.Scm;
 using GalveNo.CodeModel;
-using GalveNo.GUI.Tools;
 using AvaloniaColor = Avalonia.Media.Color;
 
 namespace GalveNo.GUI.Components

@@ -18,6 +18,13 @@ using Avalonia.Input;
 using Avalonia.Controls.Shapes;
 using Avalonia.Interactivity;
 using Avalonia.Styling;
+using LiveChartsCore;
+using LiveChartsCore.ConditionalDraw;
+using LiveChartsCore.SkiaSharpView;
+using LiveChartsCore.SkiaSharpView.Avalonia;
+using LiveChartsCore.SkiaSharpView.Painting;
+using SkiaSharp;
+using CodeQLNodeKind = GalveNo.API.CodeModel.KindOfElement;
 
 namespace GalveNo.GUI.Components;
 
@@ -1766,5 +1773,43 @@ internal class CodeSummary
     }
 
     return content;
+  }
+  /// <summary>
+  /// This draws the methods of the element in five maintainability bands, lowest first, one
+  /// coloured column per band, as the type chart of the code insight page does.
+  /// </summary>
+  public Task DrawMaintainabilityGraph(int m1, int m2, int m3, int m4, int m5, CartesianChart chart)
+  {
+    var paints = new[]
+    {
+      new SolidColorPaint(SKColor.Parse("#EC5E69")),
+      new SolidColorPaint(SKColor.Parse("#FD832A")),
+      new SolidColorPaint(SKColor.Parse("#ffde1a")),
+      new SolidColorPaint(SKColor.Parse("#01B969")),
+      new SolidColorPaint(SKColor.Parse("#238b45"))
+    };
+    chart.Series = new ISeries[]
+    {
+      new ColumnSeries<double>
+      {
+        Name = "Methods Count",
+        IsVisibleAtLegend = false,
+        Values = new double[] { m1, m2, m3, m4, m5 },
+      }.OnPointMeasured(point =>
+      {
+        if (point.Visual is null) return;
+        point.Visual.Fill = paints[point.Index % paints.Length];
+      })
+    };
+    chart.XAxes = new Axis[]
+    {
+      new Axis
+      {
+        Labels = new[] { "MI<20", "20<=MI<40", "40<=MI<60", "60<MI<=80", "80<MI<=100" },
+        ForceStepToMin = true,
+        MinStep = 1
+      }
+    };
+    return Task.CompletedTask;
   }
 }

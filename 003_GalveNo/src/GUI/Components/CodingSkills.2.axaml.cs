@@ -13,10 +13,7 @@ using Avalonia.Threading;
 using GalveNo.API.Localization;
 using GalveNo.CodeModel;
 using GalveNo.GUI.Settings;
-using GalveNo.GUI.ViewModels;
 using GalveNo.Helpers;
-using XDepend.Services;
-using XDepend.Themes;
 using static Avalonia.Animation.PageSlide;
 using static GalveNo.API.Localization.Localization;
 

@@ -1,11 +1,9 @@
 using Avalonia.Controls;
 using GalveNo.CodeModel;
-using CQL2XDepend;
 using static System.Net.Mime.MediaTypeNames;
 using GalveNo.Helpers;
 using Avalonia.Media;
 using Avalonia;
-using GalveNo.API.Extensions;
 using Avalonia.Controls.Documents;
 using System.Diagnostics;
 using System;

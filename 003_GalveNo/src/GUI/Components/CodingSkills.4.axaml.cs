@@ -11,8 +11,11 @@ namespace GalveNo.GUI.Components
 {
     public partial class CodingSkills : UserControl
     {
+#if false
         MainView m_MainWindow;
+#endif
 
+#if false
         /// <summary>
         /// Builds the tables once, when the control is created. Later changes to CheckCodeQuery
         /// show only in a newly created control.
@@ -158,6 +161,7 @@ namespace GalveNo.GUI.Components
                 TotalNbViolated.Text = nbViolated.ToString();
             }
         }
+#endif
 
         /// <summary>
         /// One row per entry, in the dictionary's enumeration order. A count of zero shows green

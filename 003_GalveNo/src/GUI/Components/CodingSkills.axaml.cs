@@ -5,19 +5,13 @@ using Avalonia.Threading;
 using Avalonia.Layout;
 using Avalonia.Media;
 using GalveNo.API.Analysis;
-using GalveNo.API.Analysis.Analysisresult;
 using GalveNo.CodeModel;
-using GalveNo.API.Widgets;
 using GalveNo.API.Localization;
-using GalveNo.API.Errors;
 using GalveNo.API;
-using GalveNo.GUI.Misc;
 using GalveNo.GUI.Settings;
 using Avalonia.Input;
 using Avalonia.Media.Imaging;
 using System.Text.Json;
-using static GalveNo.API.Utilities;
-using GalveNo.API.Analysis.Codingskills;
 
 namespace GalveNo.GUI.Components
 {

@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using Avalonia.Controls;
 using Avalonia.Styling;
-using CodeQL.Components;
 using IxlaVel;
-using IxlaVel.Components;
-using IxlaVel.DataModel;
-using GalveNo.Analysis.Configurations.Custommatrix;
 using GalveNo.CodeModel;
 using GalveNo.GUI;
-using GalveNo.GUI.Core;
 using GalveNo.GUI.Helpers;
 using GalveNo.GUI.Settings;
 using GalveNo.API.AI;

@@ -11,10 +11,8 @@ using GalveNo.API.CodeModel;
 using GalveNo.API.Matrix;
 using Avalonia.Interactivity;
 using GalveNo.CodeModel;
-using GalveNo.API.UI;
 using System.Xml.Linq;
 using GalveNo.GUI.Settings;
-using XDepend.Localization;
 using GalveNo.Helpers;
 
 namespace GalveNo.GUI.Components;

@@ -1,22 +1,10 @@
-using DependencyMatrix.DataModel;
 using System.Collections.Generic;
 using System.Reflection.Metadata.Ecma335;
 using Avalonia.Controls;
-using CQLinq.Views;
 using IxlaVel;
-using IxlaVel.Components;
-using VersionDifferences;
-using GalveNo.Analysis.Configurations.Metrics;
-using GalveNo.Analysis.Configurations.Severity;
 using GalveNo.CodeModel;
 using GalveNo.GUI.Settings;
-using GalveNo.Platform;
-using GalveNo.UI.DependencyMatrix;
-using GalveNo.UI.Graph;
-using GalveNo.UI.Treemap;
 using GalveNo.GUI.Extensions;
-using ViewsQueriesRules;
-using GalveNo.CQLinq;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
 

@@ -24,6 +24,7 @@ using LiveChartsCore.SkiaSharpView.Avalonia;
 
 using AvaloniaGraphControl;
 using GalveNo.GUI.Model;
+using Issue = GalveNo.API.Issue;
 
 
 namespace GalveNo.GUI.Components

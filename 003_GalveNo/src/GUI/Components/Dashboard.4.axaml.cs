@@ -6,6 +6,7 @@ namespace GalveNo.GUI.Components
     using Avalonia.Markup.Xaml;
     public partial class Dashboard : UserControl
     {
+#if false
         [GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public void InitializeComponent(bool loadXaml = true)
@@ -15,5 +16,6 @@ namespace GalveNo.GUI.Components
                 AvaloniaXamlLoader.Load(this);
             }
         }
+#endif
     }
 }

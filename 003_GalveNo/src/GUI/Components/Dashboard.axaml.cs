@@ -6,7 +6,6 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
-using GalveNo.API.Extensibility;
 using GalveNo.GUI.Model;
 using SkiaSharp;
 using LiveChartsCore;

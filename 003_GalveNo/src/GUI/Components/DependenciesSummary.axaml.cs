@@ -11,9 +11,10 @@ using GalveNo.GUI.Settings;
 
 namespace GalveNo.GUI.Components
 {
-    public class DependenciesSummary : UserControl
+    public partial class DependenciesSummary : UserControl
     {
 
+#if false
         [GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         internal Grid DependenciesContainer;
 
@@ -25,6 +26,7 @@ namespace GalveNo.GUI.Components
 
         [GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         internal QueryDataGrid UsingMeListdataGrid;
+#endif
 
         public DependenciesSummary()
         {
@@ -74,6 +76,7 @@ namespace GalveNo.GUI.Components
                 });
         }
 
+#if false
         [GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public void InitializeComponent(bool loadXaml = true)
@@ -88,5 +91,6 @@ namespace GalveNo.GUI.Components
             this.TreeViewSplitter = nameScope != null ? NameScopeExtensions.Find<GridSplitter>(nameScope, "TreeViewSplitter") : null;
             this.UsingMeListdataGrid = nameScope != null ? NameScopeExtensions.Find<QueryDataGrid>(nameScope, "UsingMeListdataGrid") : null;
         }
+#endif
     }
 }

@@ -14,5 +14,9 @@ public enum DesignIssueType
     DeadCodeCandidate,
     ShotgunRisk,
     CriticalNode,
-    OrphanComponent
+    OrphanComponent,
+    LowCohesion,
+    HighInstabilityHighCoupling,
+    HighLowInstabilityHighCoupling,
+    HighTransitiveInfluence
 }

@@ -74,6 +74,7 @@ namespace GalveNo.API.CodeModel
         GlobalsContainer = 1L << 62,
 
         KSolution = Solution,
+        Application = Solution,
         Jproject = Project,
         ProjectAssembly = Project | Assembly,
         Module_IL = Module,

@@ -37,5 +37,23 @@ namespace GalveNo.API.CodeModel
                 return "project";
             return KindOfNode.ToString().ToLower();
         }
+
+        /// <summary>
+        /// The kinds under the names the code insight page gives them, each the KindOfNode value
+        /// (or flags) it stands for.
+        /// </summary>
+        public static class EKindOfNode
+        {
+            public const KindOfElement KindOfCodeFile = KindOfElement.File;
+            public const KindOfElement KindOfCCPlugin = KindOfElement.Project | KindOfElement.Assembly;
+            public const KindOfElement KindOfCodeContainer_Module_NameSpace_Aggregate_Plugin_Synthesis = KindOfElement.Module | KindOfElement.Namespace | KindOfElement.Package;
+            public const KindOfElement KindOfCodeMember_Class_Module_Namespace_Synthesis = KindOfElement.Class | KindOfElement.Module | KindOfElement.Namespace;
+            public const KindOfElement KindOfContainer_File_Class_Interface = KindOfElement.Type;
+            public const KindOfElement KindOfClass = KindOfElement.AnyClass;
+            public const KindOfElement KindOfStruct = KindOfElement.TypeStructure;
+            public const KindOfElement KindOfMethod_ExtensionMethod = KindOfElement.Method;
+            public const KindOfElement KindOfCodeMember_Method_GenericMethod_ConstructorMethod_ExtensionMethod_PInvokeMethod = KindOfElement.Method;
+            public const KindOfElement KindOfCodeMember_Get_Set_Property_IndexerProperty_AutoProperty = KindOfElement.Property;
+        }
     }
 }

@@ -6,7 +6,7 @@ namespace GalveNo.API.Localization
     /// </summary>
     public static class Localization
     {
-        public static string Loc(string key)
+        public static string Loc(this string key)
         {
             return key;
         }
