@@ -7,6 +7,7 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Interactivity;
 using GalveNo.API.Treemap;
 using GalveNo.GUI.Components.Search;
+using GalveNo.GUI.Components.Search.SearchByChange;
 
 namespace GalveNo.GUI.Components
 {

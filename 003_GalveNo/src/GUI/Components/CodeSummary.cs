@@ -498,7 +498,7 @@ internal class CodeSummary
         content.Add(new Run(" , "));
       }
     }
-    else if (codeContainer.KindOfNode == CodeQLNodeKind.Namespace || (codeContainer.KindOfNode & CQLQueries.CQLTypes) != 0)
+    else if (codeContainer.KindOfNode == CodeQLNodeKind.Namespace || (codeContainer.KindOfNode & STypes) != 0)
     {
       if (!CCApplication.GetInstance().IsCProject)
       {
@@ -567,7 +567,7 @@ internal class CodeSummary
       content.AddRange(GetCallGraphLink());
       content.AddRange(GetLineSeparator());
     }
-    else if (codeContainer.KindOfNode == CodeQLNodeKind.Namespace || (codeContainer.KindOfNode & CQLQueries.CQLTypes) != 0)
+    else if (codeContainer.KindOfNode == CodeQLNodeKind.Namespace || (codeContainer.KindOfNode & STypes) != 0)
     {
       content.AddRange(GetInfoMarker());
       content.Add(new Run(" " + Localization.Loc("EfferentCoupling") + ":"));
