@@ -6,8 +6,8 @@ using NDepend.UI.Panels.BrinoVel.Model.Tokens.Links;
 namespace BrinoVel.Model.Responses
 {
     /// <summary>
-    /// An answer of the AI assistant as the chat draws it: its text cut into tokens, where a
-    /// token whose text is the key of a link or a component is drawn as that link or component.
+    /// An answer of the AI assistant as the chat draws it: its text cut into tokens. A token
+    /// starting with "##" is the key of a link or a component of the answer, drawn in its place.
     /// </summary>
     public class AIResponse
     {
@@ -16,8 +16,7 @@ namespace BrinoVel.Model.Responses
         public Dictionary<string, ComponentToken> Components { get; set; } = new Dictionary<string, ComponentToken>();
 
         /// <summary>
-        /// Cuts the text into tokens at spaces, keeping each line break as a token of its own. A
-        /// word that is the key of a link or component becomes that link or component.
+        /// Cuts the text into tokens at spaces, keeping each line break as a token of its own.
         /// </summary>
         public void SetTokens(string text)
         {
@@ -28,27 +27,20 @@ namespace BrinoVel.Model.Responses
                 if (i > 0)
                     Tokens.Add(new AIToken("\n"));
                 foreach (string word in lines[i].Split(' ', System.StringSplitOptions.RemoveEmptyEntries))
-                {
-                    if (Links.TryGetValue(word, out ResponseLink link))
-                        Tokens.Add(link);
-                    else if (Components.TryGetValue(word, out ComponentToken component))
-                        Tokens.Add(component);
-                    else
-                        Tokens.Add(new AIToken(word));
-                }
+                    Tokens.Add(new AIToken(word));
             }
         }
 
         /// <summary>
-        /// Adds a link to a web page and returns the key to put in the text where it goes.
+        /// Adds a link to a web page and returns its key, to put in the text where it goes.
         /// </summary>
         public string AddURLLink(string text, string url)
         {
-            return AddLink(new ResponseLink(text, LinkKind.URL, url));
+            return AddLink(new ResponseLink(text, LinkKind.None, url));
         }
 
         /// <summary>
-        /// Adds a link that opens a panel and returns the key to put in the text where it goes.
+        /// Adds a link that opens a panel and returns its key, to put in the text where it goes.
         /// </summary>
         public string AddGoToPanelLink(string text, PanelKind panelKind)
         {
@@ -57,7 +49,7 @@ namespace BrinoVel.Model.Responses
 
         string AddLink(ResponseLink link)
         {
-            string key = "#link" + Links.Count + "#";
+            string key = "##link" + Links.Count;
             Links[key] = link;
             return key;
         }

@@ -43,8 +43,8 @@ namespace GalveNo.API.CodeModel
         public Dictionary<NodeBaseProxy, int> UsingMeDistances { get; set; } = new Dictionary<NodeBaseProxy, int>();
         public CCQueryResult TransitiveUsedNodesQueryResult { get; set; }
         public CCQueryResult TransitiveUsersNodesQueryResult { get; set; }
-        public List<NodeBaseProxy>? DirectUsedNodes { get; set; }
-        public List<NodeBaseProxy>? DirectUsersNodes { get; set; }
+        public CCQueryResult DirectUsedNodes { get; set; }
+        public CCQueryResult DirectUsersNodes { get; set; }
     }
 
     /// <summary>

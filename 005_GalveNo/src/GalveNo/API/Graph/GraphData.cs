@@ -67,10 +67,11 @@ namespace GalveNo.API.Graph
     }
 
     /// <summary>
-    /// An ancestor of a graph node, by the id of its name in the graph's ResourcesData.
+    /// An ancestor of a graph node: its id, and the id of its name in the graph's ResourcesData.
     /// </summary>
     public class GraphNodeParent
     {
+        public int NodeId { get; set; }
         public int NameId { get; set; }
     }
 

@@ -105,13 +105,11 @@ namespace GalveNo.API.Matrix
     [Flags]
     public enum MinusPlusLinkLinesToDraw
     {
-        None = 0,
         TopPartOfPlusMinusVerticalLink = 1,
-        BottomPartOfPlusMinusVerticalLink = 2,
+        VerticalDown = 2,
         LeftPartOfPlusMinusHorizontalLink = 4,
         RightPartOfPlusMinusHorizontalLink = 8,
         VerticalUp = TopPartOfPlusMinusVerticalLink,
-        VerticalDown = BottomPartOfPlusMinusVerticalLink,
         Horizontal = LeftPartOfPlusMinusHorizontalLink | RightPartOfPlusMinusHorizontalLink
     }
 }

@@ -23,6 +23,13 @@ namespace GalveNo.API.Query
         public bool IsParent { get; set; }
         public List<CCQueryRowResult> Children { get; set; } = new List<CCQueryRowResult>();
 
+        /// <summary>
+        /// The group the grid shows the row under: the folder its file is in, or its parent.
+        /// </summary>
+        public string CommonPath { get; set; }
+        public NodeBaseProxy ParentNode { get; set; }
+        public int ParentId => NodeProxy != null ? NodeProxy.ParentId : -1;
+
         public NodeBaseProxy GetRootNode()
         {
             return NodeProxy;

@@ -25,8 +25,7 @@ namespace BrinoVel.Model.Tokens.Links
 
     public enum LinkKind
     {
-        None,
-        URL
+        None
     }
 
     /// <summary>
