@@ -1,6 +1,8 @@
-// Stand-in for engine namespaces that 007 files import with `using` but take no type from
+// Stand-in for engine namespaces that the parts import with `using` but take no type from
 // (NDepend.Library, NDepend.CQLinq(.Helpers), NDepend.Windows, NDepend.Util, NDepend.Reflection,
-// NDepend.Context, NDepend.CodeToCQLinq): declared so the imports resolve.
+// NDepend.Context, NDepend.CodeToCQLinq in 007; GalroRix.Core(.RawDataEntity(.Types)),
+// GalroRix.Analysis.Rasterizer, NDepend.Core.CodeElementsImpl, NDepend.Core.CodeModelComparison and
+// NodeLib.NodeLibSupport in 009): declared so the imports resolve.
 namespace NDepend.Library { }
 namespace NDepend.CQLinq.Helpers { }
 namespace NDepend.Windows { }
@@ -8,3 +10,8 @@ namespace NDepend.Util { }
 namespace NDepend.Reflection { }
 namespace NDepend.Context { }
 namespace NDepend.CodeToCQLinq { }
+namespace GalroRix.Core.RawDataEntity.Types { }
+namespace GalroRix.Analysis.Rasterizer { }
+namespace NDepend.Core.CodeElementsImpl { }
+namespace NDepend.Core.CodeModelComparison { }
+namespace NodeLib.NodeLibSupport { }
