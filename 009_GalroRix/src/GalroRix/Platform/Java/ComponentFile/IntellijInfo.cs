@@ -123,7 +123,7 @@ namespace GalroRix.Platform.Java.ComponentFile
                     }
                 }
 
-                if (!Directory.Exists(output)) GalroRix.CodeStructureContainer.JavaProvider.JavaProviderImpl.s_pIn.AnalysisLogger.LogWarning.OutputNotFound(filePath.ToString());
+                if (!Directory.Exists(output)) global::GalroRix.CodeStructureContainer.JavaProvider.JavaProviderImpl.s_pIn.AnalysisLogger.LogWarning.OutputNotFound(filePath.ToString());
                 
                 XmlNodeList nodes = xmlDoc.DocumentElement.SelectNodes("//sourceFolder");
                 // SelectNodes returns an empty list rather than null, so this default-folder

@@ -342,7 +342,7 @@ namespace GalroRix.Platform.Java.ComponentFile
                     stringList1.Add(directoryInfo.FullName);
                 }
                 else
-                  global::GalroRix.CodeStructureContainer.JavaProvider.JavaProviderImpl.s_pIn.AnalysisLogger.LogWarning("The dependency " + path3 + " referenced from the pom file is not found, consider adding the third party folder from settings.");
+                  global::GalroRix.CodeStructureContainer.JavaProvider.JavaProviderImpl.s_pIn.AnalysisLogger.LogWarning.lz("The dependency " + path3 + " referenced from the pom file is not found, consider adding the third party folder from settings.");
               }
               catch (Exception ex)
               {

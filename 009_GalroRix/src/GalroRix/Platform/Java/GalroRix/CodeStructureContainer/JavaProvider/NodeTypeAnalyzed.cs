@@ -8,6 +8,7 @@ using NDepend.Helpers.SourceCode;
 using NDepend.Path;
 using Mono.Cecil.Cil;
 using NDepend.Core.ProjectImpl;
+using GalroRix.CodeStructureContainer.JavaProvider;
 
 
 namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
