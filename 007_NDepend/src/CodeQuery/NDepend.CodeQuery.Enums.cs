@@ -11,7 +11,9 @@ namespace NDepend.CodeQuery
 		Rule = 2,
 		NotMyCode = 3,
 		TrendMetric = 4,
-		QualityGate = 5
+		QualityGate = 5,
+		/// <summary>A trend metric query whose metric is not logged (the data provider spells it so).</summary>
+		RuleWithUpdateTrendDisabled = 6
 	}
 
 	/// <summary>
@@ -49,7 +51,9 @@ namespace NDepend.CodeQuery
 		TypeClass = 14,
 		TypeClassGeneric = 15,
 		TypeDelegate = 16,
-		TypeDelegateGeneric = 17
+		TypeDelegateGeneric = 17,
+		/// <summary>The name the data provider uses for a method item.</summary>
+		Method = MethodWithoutParameter
 	}
 
 	/// <summary>
@@ -63,7 +67,9 @@ namespace NDepend.CodeQuery
 		/// </summary>
 		Success = 0,
 		Exception = 1,
-		TimeOut = 2
+		TimeOut = 2,
+		/// <summary>The name the data provider uses for <see cref="Exception"/>.</summary>
+		Error = Exception
 	}
 
 	/// <summary>
@@ -173,6 +179,33 @@ namespace NDepend.CodeQuery
 		ImportedIssue = 69,
 		ImportedIssues = 70,
 		MaintainabilityIndex = 71,
-		NullableMaintainabilityIndex = 72
+		NullableMaintainabilityIndex = 72,
+		// The names the data provider (010) uses for the kinds above, by what it casts each cell to.
+		GetKindOfMethod = Method,
+		isKindOfField = Field,
+		GetKindOfType = Type,
+		GetKindOfPackage = Package,
+		GetKindOfProject = Project,
+		GetKindOfEnumerableIMethods = Methods,
+		GetKindOfEnumerableIFields = Fields,
+		GetKindOfEnumerableITypes = Types,
+		GetKindOfEnumerableIPackages = Packages,
+		GetKindOfEnumerableIProjects = Projects,
+		GetKindOfICodeElement = CodeElement,
+		GetKindOfICodeElementIParent = CodeElementParent,
+		GetKindOfICodeElementProjectNamespaceType = CodeContainer,
+		GetKindOfSlot = Member,
+		GetKindOfEnumerableISlots = Members,
+		GetKindOfTimeSpan = Debt,
+		GetKindOfNullableTimeSpan = AnnualInterest,
+		GetKindOfIIssue = Issue,
+		GetKindOfEnumerableIIssues = Issues,
+		GetKindOfIRule = Rule,
+		GetKindOfIQualityGate = QualityGate,
+		GetKindOfDateTime = TimeSpan,
+		GetKindOfNullableInt = NullableInt,
+		GetKindOfNullableUInt = NullableUInt,
+		GetKindOfNullableDouble = NullableDouble,
+		GetKind = ImportedIssue
 	}
 }
