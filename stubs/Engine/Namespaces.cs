@@ -2,7 +2,9 @@
 // (NDepend.Library, NDepend.CQLinq(.Helpers), NDepend.Windows, NDepend.Util, NDepend.Reflection,
 // NDepend.Context, NDepend.CodeToCQLinq in 007; GalroRix.Core(.RawDataEntity(.Types)),
 // GalroRix.Analysis.Rasterizer, NDepend.Core.CodeElementsImpl, NDepend.Core.CodeModelComparison and
-// NodeLib.NodeLibSupport in 009): declared so the imports resolve.
+// NodeLib.NodeLibSupport in 009, and GalveNo.CodeQuery(.CQLMetaModel), GalveNo.CodeStructureContainer
+// (.NativeProvider) and GalveNo.UIServices in the empty 009 classes CQLConstraint and
+// CodeStructureFiller): declared so the imports resolve.
 namespace NDepend.Library { }
 namespace NDepend.CQLinq.Helpers { }
 namespace NDepend.Windows { }
@@ -15,3 +17,6 @@ namespace GalroRix.Analysis.Rasterizer { }
 namespace NDepend.Core.CodeElementsImpl { }
 namespace NDepend.Core.CodeModelComparison { }
 namespace NodeLib.NodeLibSupport { }
+namespace GalveNo.CodeQuery.CQLMetaModel { }
+namespace GalveNo.CodeStructureContainer.NativeProvider { }
+namespace GalveNo.UIServices { }

@@ -87,7 +87,6 @@ namespace NDepend.Helpers.ComponentFile
         public abstract bool TryGetComponentFileLightInfo(IAbsoluteFilePath filePath, out ComponentFileLightInfo componentFileLightInfo);
 
         protected abstract IEnumerable<StringFormatted> GetComponentFileNotFoundExtraDescription(string fileNameWithoutExtension);
-
     }
 }
 
