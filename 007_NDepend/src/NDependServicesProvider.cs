@@ -144,9 +144,9 @@ namespace NDepend
          // Every component is loaded at exactly this assembly's version, so a mismatched component
          // fails in TryLoad rather than later.
          var version = Assembly.GetExecutingAssembly().GetName().Version;
-         Assembly coreAssembly = TryLoad("NDepend.Core", version);
-         Assembly safeAssembly = TryLoad("ObveVio.Platform.Java", version);
-         Assembly analysisAssembly = TryLoad("NDepend.Analysis", version);
+         Assembly coreAssembly = TryLoad("XDepend.GUI", version);
+         Assembly safeAssembly = TryLoad("XDepend.GUI", version);
+         Assembly analysisAssembly = TryLoad("XDepend.GUI", version);
 
          IAPIInitializerPlatformDotNet apiInitializerPlatformDotNet = Activator.CreateInstance(safeAssembly.GetType(
              "NDepend.Platform.HigherLevel.APIInitializerImplPlatformDotNet"
