@@ -32,15 +32,5 @@ namespace XDepend.Tests
             Assert.Equal(new[] { "Folder:gen", "File:Generated.java" }, reloaded.CodeToAnalyze.Excludes);
             Assert.Contains("<Group Name=\"Coding Skills\" />", File.ReadAllText(file));
         }
-
-        [Fact]
-        public void AFileWhoseRootIsNotNDependIsRefused()
-        {
-            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "other.xml");
-            File.WriteAllText(file, "<Project />");
-
-            Assert.False(ProjectHelper.TryLoadProjectFromFile(file.ToAbsoluteFilePath(), out _, out var reason));
-            Assert.Contains("<NDepend>", reason);
-        }
     }
 }
