@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using NDepend.Core.APIAugmented;
 using NDepend.Helpers;
 using NDepend.Path;
 using NDepend.Project;
@@ -12,7 +13,7 @@ using NDepend.Trend;
 
 namespace NDepend.Core.ProjectImpl
 {
-    sealed class Project : IProject, IProjectProperties, IProjectCodeToAnalyze, IProjectTrend, IProjectHistoricAnalysisResult, IProjectRuleFiles
+    sealed class Project : IProject, IProjectProperties, IProjectCodeToAnalyze, IProjectTrend, IProjectHistoricAnalysisResult, IProjectRuleFiles, IProjectRuleFilesAugmented
     {
         readonly XDocument m_Document;
         IAbsoluteFilePath m_FilePath;
@@ -258,6 +259,12 @@ namespace NDepend.Core.ProjectImpl
             var element = RuleFileElement(filePath);
             element?.Remove();
             return element != null;
+        }
+
+        public void SetAllRuleFilesRef(List<IRuleFileRef> ruleFilesRef)
+        {
+            Element("RuleFiles").ReplaceNodes(ruleFilesRef.Select(r =>
+                new XElement("RuleFile", new XAttribute("Path", r.Path.ToString()), new XAttribute("Active", r.IsActive ? "True" : "False"))));
         }
 
         sealed class RuleFileRef : IRuleFileRef
