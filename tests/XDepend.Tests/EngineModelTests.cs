@@ -56,6 +56,12 @@ namespace XDepend.Tests
             Assert.Equal(0u, orders.TypeCa);
             Assert.Equal(1u, orders.TypeCe);
             Assert.Contains(orders, ((NodePackage)b.ParentPackage).PackagesUsingMe);
+
+            // A scope (as the settings save it) holds its elements by kind, full name and project.
+            app.Scopes["Orders"] = new List<string> { "Code:N:shop.orders:P:" + project.m_Name };
+            Assert.True(total.IsInScope("Orders"));
+            Assert.False(add.IsInScope("Orders"));
+            Assert.True(add.IsInScope("Solution"));
         }
 
         [Fact]

@@ -76,6 +76,9 @@ namespace NDepend.Core.CodeModelImpl
 
         public override string FullName => m_Name;
 
+        /// <summary>The scopes of the project (name, element ids), as ProjectHelper.GetScopes reads them; NodeBase.IsInScope uses them.</summary>
+        public Dictionary<string, List<string>> Scopes { get; } = new Dictionary<string, List<string>>();
+
         /// <summary>The projects analysed as application code (not the framework / third-party ones).</summary>
         public List<NodeProject> GetListOfApplicationProjects() => Children.OfType<NodeProject>().Where(p => !p.IsFrameworkProject).ToList();
 

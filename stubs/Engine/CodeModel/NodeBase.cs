@@ -122,15 +122,43 @@ namespace NDepend.Core.CodeModelImpl
             }
         }
 
-        /// <summary>A scope is a full name: the node is in scope when it is that element or below it.</summary>
+        /// <summary>
+        /// True when the node is in the scope named <paramref name="scope"/>: one of the scope's
+        /// elements ("Code:P:project", "Code:N:namespace:P:project", "Code:T:", "Code:M:", "Code:FN:"
+        /// followed by a full name and ":P:project") is the node or one of its parents. A name that
+        /// is not a scope of the code base (such as "Solution") means the whole code base.
+        /// </summary>
         public bool IsInScope(string scope)
         {
-            if (string.IsNullOrEmpty(scope)) return true;
-            for (NodeBase p = this; p != null; p = p.m_Parent)
+            if (string.IsNullOrEmpty(scope) || !(ParentCodeBase is NodeApplication codeBase) || !codeBase.Scopes.TryGetValue(scope, out var elements)) return true;
+            return elements.Any(IsInScopeElement);
+        }
+
+        bool IsInScopeElement(string element)
+        {
+            if (!element.StartsWith("Code:")) return false;
+            int kindEnd = element.IndexOf(':', 5);
+            if (kindEnd < 0) return false;
+            string kind = element.Substring(5, kindEnd - 5);
+            string fullName = element.Substring(kindEnd + 1);
+            string projectName = null;
+            int projectStart = fullName.LastIndexOf(":P:");
+            if (kind != "P" && projectStart >= 0)
             {
-                if (p.FullName == scope || p.m_Name == scope) return true;
+                projectName = fullName.Substring(projectStart + 3);
+                fullName = fullName.Substring(0, projectStart);
             }
-            return m_ProjectParent != null && m_ProjectParent.m_Name == scope;
+            for (NodeBase n = this; n != null; n = n.m_Parent)
+            {
+                bool sameProject = projectName == null || (n.m_ProjectParent ?? n as NodeProject)?.m_Name == projectName;
+                if (kind == "P" ? n is NodeProject && n.m_Name == fullName
+                    : kind == "N" ? n is NodePackage && n.FullName == fullName && sameProject
+                    : !(n is NodeProject) && !(n is NodePackage) && n.FullName == fullName && sameProject)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
         #endregion
 

@@ -76,6 +76,13 @@ namespace NDepend.Core.ProjectImpl
             }
         }
 
+        /// <summary>The scopes of the project file (&lt;Scopes&gt;&lt;Scope&gt;&lt;Name/&gt;&lt;Elements&gt;&lt;Element/&gt;...): name, element ids.</summary>
+        public static Dictionary<string, List<string>> GetScopes(IProject project) =>
+            (((Project)project).Root.Element("Scopes")?.Elements("Scope") ?? Enumerable.Empty<XElement>())
+                .Where(s => s.Element("Name") != null)
+                .GroupBy(s => s.Element("Name").Value)
+                .ToDictionary(g => g.Key, g => g.Last().Element("Elements")?.Elements("Element").Select(e => e.Value).ToList() ?? new List<string>());
+
         /// <summary>The output directory, resolved against the project file's directory when relative.</summary>
         internal static IAbsoluteDirectoryPath GetOutputDirectoryAbsolutePath(IProject project)
         {
