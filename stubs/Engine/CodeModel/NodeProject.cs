@@ -68,9 +68,6 @@ namespace NDepend.Core.CodeModelImpl
                 return (relations + 1f) / types.Count;
             }
         }
-
-        /// <summary>The application projects below <paramref name="application"/>: the projects that are not framework projects.</summary>
-        internal static bool IsApplicationProject(NodeProject project) => !project.IsFrameworkProject;
     }
 
     /// <summary>A package (Java package, C++ namespace) of a project; its children are types.</summary>
