@@ -1,6 +1,5 @@
 using System;
 using Avalonia.Media.Imaging;
-using CodeModel;
 using GalveNo.API.Analysis;
 using GalveNo.API.CodeModel;
 using GalveNo.CodeModel;
@@ -354,6 +353,7 @@ public class BitmapManager
         return NodeIcon_FieldPublic;
     }
 
+#if false // the same as GetBitmap(KindOfElement) above: KindOfNode is KindOfElement
     /// <summary>
     /// The typed form of GetBitmapByKind: each KindOfNode value returns the same icon as its
     /// lowercase name there, and unknown values also fall back to the public field icon.
@@ -385,6 +385,7 @@ public class BitmapManager
 
         return NodeIcon_FieldPublic;
     }
+#endif
 
     /// <summary>
     /// Returns a path rather than a loaded Bitmap and matches capitalized kind names, unlike
