@@ -19,7 +19,7 @@ using System.Runtime.CompilerServices;
 
 namespace GalveNo.GUI
 {
-    public class TreemapControl : UserControl
+    public partial class TreemapControl : UserControl
     {
         // ------------------------------------
         // ZOOM / SCROLL
@@ -627,6 +627,7 @@ namespace GalveNo.GUI
         }
         
         
+#if false // generated from TreemapControl.axaml
         [System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         [global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public void InitializeComponent(bool loadXaml = true) {
@@ -634,5 +635,6 @@ namespace GalveNo.GUI
                 global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
             }
         }
+#endif
     }
 }

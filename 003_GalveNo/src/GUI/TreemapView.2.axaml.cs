@@ -7,19 +7,16 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using GalveNo.API;
 using GalveNo.API.CodeModel;
-using GalveNo.API.Core;
 using GalveNo.API.Dashboard;
-using GalveNo.API.GUI;
 using GalveNo.API.Treemap;
 using GalveNo.GUI.Components;
-using GalveNo.GUI.Management;
-using GalveNo.GUI.Views;
 using GalveNo.Helpers;
 
 namespace GalveNo.GUI;
 
 public partial class TreemapView : UserControl
 {
+#if false // declared in TreemapView.axaml.cs
     private bool _isPaused = false;
     private bool _isTourActive = false;
     private int m_TourStep;
@@ -27,6 +24,7 @@ public partial class TreemapView : UserControl
     private List<string> _commandHistory = new();
     private int _historyIndex = -1;
     private bool _isUserDraggingSlider = false;
+#endif
 
     /// <summary>
     /// Builds a view over the whole code base. Is3D selects the shared city settings from the

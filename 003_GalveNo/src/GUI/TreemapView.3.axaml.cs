@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Avalonia.Threading;
-using GalveNo.API.Formatting;
 using GalveNo.Helpers;
 using Avalonia.Markup.Xaml;
 using GalveNo.CodeModel;
@@ -16,10 +15,7 @@ using Avalonia.Platform;
 using Avalonia;
 using Avalonia.Media;
 using Avalonia.Controls.Primitives;
-using GalveNo.GUI.Features.Settings;
-using GalveNo.GUI.Features.Sandbox;
 using Avalonia.Controls.Templates;
-using GalveNo.GUI.Features.Diff.ViewModel;
 using Avalonia.Input;
 
 namespace GalveNo.GUI

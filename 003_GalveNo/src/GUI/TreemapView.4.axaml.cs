@@ -8,6 +8,7 @@ namespace GalveNo.GUI
 {
 	public partial class TreemapView : UserControl
 	{
+#if false // the fields and InitializeComponent are generated from TreemapView.axaml
 		[GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
     	[ExcludeFromCodeCoverage]
     	public void InitializeComponent([global::System.Diagnostics.CodeAnalysis.SuppressMessage("Trimming", "IL2026:RequiresUnreferencedCode", Justification = "AvaloniaXamlLoader.Load is marked as RequiresUnreferencedCode")] bool loadXaml = true)
@@ -187,6 +188,7 @@ namespace GalveNo.GUI
     		TxtSourceProject = nameScope?.Find<TextBlock>("TxtSourceProject");
     		TxtTargetProject = nameScope?.Find<TextBlock>("TxtTargetProject");
     	}
+#endif
 
     	private void AppendRecommendationRun(string text, string color = "#DCDCDC", bool isBold = false)
         {

@@ -36,16 +36,7 @@ using GalveNo.API.Graph;
 using GalveNo.API.Query;
 using GalveNo.API.Treemap;
 using GalveNo.CodeModel;
-using GalveNo.CodeModel.Graph;
-using GalveNo.Connections;
-using GalveNo.Connections.CovData;
-using GalveNo.Connections.Data;
-using GalveNo.Connections.GitHub;
-using GalveNo.Connections.SARIF;
-using GalveNo.GUI.AnimatedDots;
-using GalveNo.GUI.CloudConnection;
 using GalveNo.GUI.Components;
-using GalveNo.GUI.DialogWindows;
 using GalveNo.GUI.Settings;
 using GalveNo.Helpers;
 

@@ -18,8 +18,6 @@ using GalveNo.API.Query;
 using GalveNo.API.Treemap;
 using GalveNo.CodeModel;
 using GalveNo.GUI.Components;
-using GalveNo.GUI.Controls;
-using GalveNo.GUI.MainWindows;
 using GalveNo.Helpers;
 using Border = Avalonia.Controls.Border;
 using Control = Avalonia.Controls.Control;

@@ -2,12 +2,11 @@ using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using System.Collections.Generic;
 using GalveNo.CodeModel;
-using static GalveNo.API.Issue;
+using Issue = GalveNo.API.Issue;
 using Avalonia.Controls.Documents;
 using GalveNo.Helpers;
 using Avalonia.Media;
 using Avalonia.Interactivity;
-using GalveNo.QueryEditor;
 using GalveNo.API;
 
 namespace GalveNo.GUI.Components

@@ -7,8 +7,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using GalveNo.API.Analysis;
 using GalveNo.CodeModel;
-using GalveNo.GUI.Objects;
-using GalveNo.GUI.GUI.Objects;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Controls.Primitives;
@@ -18,12 +16,9 @@ using GalveNo.API;
 using System;
 using System.Collections.Generic;
 using GalveNo.GUI.Settings;
-using XDepend.HelpGUI;
-using GalveNo.GUI.Dialog.Application.PODraw;
 using GalveNo.Helpers;
 using System.Net.Http;
 using Avalonia.Threading;
-using XDepend.Localization;
 
 namespace GalveNo.GUI.Components;
 

@@ -10,7 +10,6 @@ using GalveNo.API.Localization;
 using GalveNo.API.Matrix;
 using GalveNo.CodeModel;
 using GalveNo.Helpers;
-using XDepend.ScreenWrappers;
 
 namespace GalveNo.GUI.Components
 {

@@ -13,7 +13,6 @@ using GalveNo.API;
 using GalveNo.API.Dashboard;
 using GalveNo.API.Issue;
 using GalveNo.Helpers;
-using GalveNo.Utilities;
 using static GalveNo.API.Localization.Localization;
 
 namespace GalveNo.GUI.Components;

@@ -7,11 +7,7 @@ using Newtonsoft.Json;
 using GalveNo.API;
 using GalveNo.API.Dashboard;
 using GalveNo.API.Localization;
-using GalveNo.API.Options;
 using GalveNo.API.Query;
-using GalveNo.GUI.Dialog;
-using GalveNo.GUI.Options;
-using GalveNo.GUI.Views;
 using GalveNo.Helpers;
 
 namespace GalveNo.GUI.Components

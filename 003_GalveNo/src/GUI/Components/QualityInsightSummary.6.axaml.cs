@@ -10,11 +10,6 @@ using Avalonia.Markup.Xaml;
 using System.Collections.Generic;
 using Avalonia.Controls.Documents;
 using Avalonia.Input;
-using GalveNo.Core.DataModel;
-using GalveNo.API.Extensions;
-using GalveNo.Core.Issues;
-using GalveNo.Core.DependencyQuery.RoslynCodeQuery;
-using GalveNo.API.Changes;
 
 namespace GalveNo.GUI.Components;
 

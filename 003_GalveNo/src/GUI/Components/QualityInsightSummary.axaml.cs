@@ -1,6 +1,5 @@
 using System;
 using Avalonia.Controls;
-using GalveNo.GUI.Views;
 using ContextMenu = Avalonia.Controls.ContextMenu;
 
 namespace GalveNo.GUI.Components;

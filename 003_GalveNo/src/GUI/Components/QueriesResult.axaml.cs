@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using GalveNo.API.CodeModel;
-using GalveNo.API.Helpers;
 using GalveNo.API.Issue;
 using GalveNo.API.Localization;
 using GalveNo.API.Query;

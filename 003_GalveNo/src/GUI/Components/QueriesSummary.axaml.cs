@@ -15,15 +15,9 @@ using System;
 using System.Collections.Generic;
 using GalveNo.API;
 using GalveNo.API.Analysis;
-using GalveNo.API.Build;
-using GalveNo.API.Extensions;
-using GalveNo.API.Fx;
 using GalveNo.API.Issue;
 using GalveNo.API.Localization;
 using GalveNo.GUI;
-using GalveNo.GUI.Components.Tooltips;
-using GalveNo.GUI.Extensibility.DifferentialCmd;
-using GalveNo.GUI.Extensibility;
 using GalveNo.GUI.Settings;
 using GalveNo.Helpers;
 

@@ -31,7 +31,6 @@ using Avalonia.Collections;
 using GalveNo.Helpers;
 using System.Reflection;
 using Avalonia.Controls.Documents;
-using Nodes;
 using GalveNo.CodeModel;
 
 #endregion

@@ -35,6 +35,7 @@ namespace GalveNo.GUI.Components
             public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => throw new NotSupportedException();
         }
 
+#if false // built in QueryDataGrid.2.axaml.cs
         private void AttachSortHandler(StackPanel headerPanel, int columnIndex, Func<CCQueryRowResult, CCQueryRowResult, int> compareFunc)
         {
             headerPanel.PointerPressed += (_, __) =>
@@ -104,6 +105,7 @@ namespace GalveNo.GUI.Components
                 this.treeDataGrid.InvalidateVisual();
             };
         }
+#endif
 
         /// <summary>
         /// This rebuilds the grid from a query result: it clears it for an empty result, otherwise

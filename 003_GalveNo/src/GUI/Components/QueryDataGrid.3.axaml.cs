@@ -16,12 +16,8 @@ using Avalonia.Styling;
 using Avalonia.Threading;
 using LiveChartsCore;
 using LoadingIndicators.Avalonia;
-using GalveNo.GUI.Common;
-using GalveNo.GUI.Exploration;
-using GalveNo.GUI.Exploration.Scopes;
+using Path = Avalonia.Controls.Shapes.Path;
 using GalveNo.GUI.Helpers;
-using GalveNo.GUI.IO;
-using GalveNo.GUI.Q;
 
 namespace GalveNo.GUI.Components;
 
@@ -50,6 +46,7 @@ public partial class QueryDataGrid : UserControl
     private Border propertyGridContainer;
     private PropertyGrid propertyGrid;
 
+#if false // the parameterless constructor is the one in QueryDataGrid.axaml.cs
     public QueryDataGrid()
     {
         // Subscribed before the controls exist and never removed here, so TrSet must cope with
@@ -57,6 +54,7 @@ public partial class QueryDataGrid : UserControl
         Loc.LanguageChanged += TrSet;
         InitializeComponent();
     }
+#endif
 
     /// <summary>
     /// Every control is built in code and registered in one name scope, which is attached and

@@ -26,6 +26,10 @@ namespace GalveNo.GUI.Components;
 public partial class QueryDataGrid : UserControl
 {
     private sealed partial class rx {
+        public QueryDataGrid dyi;
+        public bool isDark;
+        public CCQueryResult queryResult;
+
         /// <summary>
         /// UpdateLayout runs a layout pass right away. The invalidations that follow make sure the
         /// next pass measures, arranges and renders again.
@@ -231,6 +235,15 @@ public partial class QueryDataGrid : UserControl
             ((Layoutable) this.outer.dyi.treeDataGrid).LayoutUpdated -= this.handler;
             this.outer.dyi.HideSpinner();
         }
+    }
+
+    /// <summary>
+    /// A column's name and index, as the cell builders of rz read them.
+    /// </summary>
+    private sealed class ab<TName, TIndex>
+    {
+        public TName name;
+        public TIndex index;
     }
 
     private sealed partial class rz

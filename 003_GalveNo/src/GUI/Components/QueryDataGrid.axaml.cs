@@ -3,10 +3,8 @@ using Avalonia.Media;
 using GalveNo.API.CodeModel;
 using GalveNo.API.Query;
 using GalveNo.CodeModel;
-using GalveNo.API.UI;
 using Avalonia.Controls;
 using System.Linq;
-using GalveNo.GUI.Models;
 using Avalonia.Styling;
 using Avalonia.Media.Imaging;
 using System.Collections.Generic;
@@ -25,7 +23,6 @@ using Avalonia.Layout;
 using Avalonia.Input;
 using Avalonia.VisualTree;
 using System.Text.Json;
-using GalveNo.Platform;
 
 namespace GalveNo.GUI.Components;
 

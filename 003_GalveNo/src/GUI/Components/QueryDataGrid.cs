@@ -11,17 +11,10 @@ using Avalonia.Platform;
 using Avalonia.Threading;
 using IxlaVel.Windows;
 using Newtonsoft.Json;
-using static GalveNo.GUI.Utils.Shortcuts;
 using Avalonia.Controls.Models.TreeDataGrid;
 using AvaloniaEdit;
 using GalveNo.API;
-using GalveNo.API.Code;
 using GalveNo.API.Query;
-using GalveNo.GUI.Icons;
-using GalveNo.GUI.Utils;
-using GalveNo.GUI.Utils.TreeDataGridViews;
-using GalveNo.GUI.Windows;
-using static GalveNo.GUI.Code_Files.Utils.GUIHelper;
 
 namespace GalveNo.GUI.Components
 {

@@ -14,7 +14,6 @@ using LiveChartsCore.SkiaSharpView;
 using GalveNo.API;
 using GalveNo.API.CodeModel;
 using GalveNo.API.Issue;
-using GalveNo.API.Source;
 using GalveNo.CodeModel;
 using GalveNo.Helpers;
 

@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using XDepend.Constants;
 using GalveNo.GUI.Helpers;
 using GalveNo.GUI.Settings;
 using GalveNo.Helpers;
@@ -24,7 +23,6 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Input.Platform;
 using System.Xml;
 using Avalonia.Media;
-using GalveNo.API.Helpers;
 
 namespace GalveNo.GUI.Components;
 
@@ -1171,11 +1169,13 @@ public partial class SettingTree : UserControl
     }
 }
 
+#if false // declared in QueryClickedEventArgs.cs
 public class QueryClickedEventArgs
 {
     public QueryClickedEventArgs(Query query) => Query = query;
     public Query Query { get; }
 }
+#endif
 
 public partial class SettingTree : UserControl
 {

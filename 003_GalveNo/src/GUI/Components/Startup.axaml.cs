@@ -14,16 +14,12 @@ using GalveNo.Helpers;
 using Avalonia.Platform.Storage;
 using GalveNo.CodeModel;
 using GalveNo.API.Localization;
-using GalveNo.GUI.Components.Dialogs;
-using GalveNo.GUI.IO;
 using System.IO;
 using Avalonia.VisualTree;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
-using GalveNo.GUI.Status;
 using System.Security.Policy;
 using Avalonia.Media.Imaging;
-using GalveNo.API.Time;
 
 namespace GalveNo.GUI.Components
 {

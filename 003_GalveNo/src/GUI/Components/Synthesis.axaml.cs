@@ -10,7 +10,6 @@ using System.Linq;
 using System.Xml;
 using GalveNo.API.CodeInsight;
 using GalveNo.API.CodeModel;
-using GalveNo.API.Helpers;
 using GalveNo.API.Localization;
 using GalveNo.CodeModel;
 using GalveNo.Helpers;
