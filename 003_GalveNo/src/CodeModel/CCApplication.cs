@@ -19,7 +19,6 @@ using GalveNo.API.Analysis;
 using System.Runtime.CompilerServices;
 using GalveNo.API;
 using GalveNo.API.Licensing;
-using XDepend.Proxy;
 using System.Net.WebSockets;
 using CommandLine;
 using static GalveNo.GUI.Notifications.WebSocketsNotifications;

@@ -10,12 +10,12 @@ using Avalonia.Platform;
 using Avalonia.Styling;
 using System;
 using System.Data.Common;
-using GalveNo.GUI.View;
 
 namespace GalveNo.GUI;
 
 public partial class App : Application
 {
+#if false // one Initialize (App.3) calls AddDarkThemeResources; App.3 opens the main window
     public override void Initialize()
     {
         // Load the XAML first so that any Dark theme dictionary it declares already exists and the
@@ -27,6 +27,7 @@ public partial class App : Application
     public override void OnFrameworkInitializationCompleted()
     {
     }
+#endif
 
     private void AddDarkThemeResources()
     {

@@ -107,6 +107,8 @@ namespace GalveNo.GUI
             // Runs after the XAML load so the images land in the Resources dictionary that the
             // markup has already set up.
             AddDarkImageResources();
+            AddDarkThemeResources();
+            AddIconResources();
         }
 
         /// <summary>

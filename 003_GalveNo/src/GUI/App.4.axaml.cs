@@ -18,10 +18,12 @@ namespace GalveNo.GUI
         /// </summary>
         static private List<Window> _WindowsList;
 
+#if false // App.6's LoadAsset (full avares:// address) is the one built
         private static Bitmap LoadAsset(string fileName)
         {
             return new Bitmap(AssetLoader.Open(new Uri("avares://XDepend.GUI/Assets/" + fileName)));
         }
+#endif
 
         /// <summary>
         /// Light radial wash from white near the upper centre to pale green at the rim, used as the

@@ -12,18 +12,15 @@ namespace GalveNo.GUI;
 public partial class App : Application
 {
 	/// <summary>
-	/// Loads the markup first and then builds the shared dictionary. Every icon is decoded here, at
+	/// Adds the shared icon dictionary beside the resources of App.axaml (Initialize in App.3 calls
+	/// it after loading the markup). Every icon is decoded here, at
 	/// startup, so a missing asset stops the application from starting.
 	/// </summary>
-	public override void Initialize()
+	private void AddIconResources()
 	{
-		// This must run before the assignment below. Assigning Resources afterwards replaces any
-		// dictionary the markup set for Application.Resources, so keys defined in App.axaml are
-		// lost.
-		AvaloniaXamlLoader.Load(this);
 		// Keys are looked up by name from markup. Several keys share one file, but each entry
 		// calls LoadAsset separately and so gets its own decoded Bitmap.
-		Resources = new ResourceDictionary
+		Resources.MergedDictionaries.Add(new ResourceDictionary
 		{
 			{ "IconHome", LoadAsset("avares://XDepend.GUI/Assets/rule.png") },
 			{ "IconHelp", LoadAsset("avares://XDepend.GUI/Assets/icons8-query-64.png") },
@@ -72,7 +69,7 @@ public partial class App : Application
 			{ "FgColorBrush", new ImmutableSolidColorBrush(0x00FFFFFFu) },
 			{ "Muted", new ImmutableSolidColorBrush(0xFFFF0000u) },
 			{ "MaterialIconsFontFamily", new FontFamily(new Uri("avares://XDepend.GUI/App.axaml"), "avares://XDepend.GUI/Assets/Fonts/#Material Icons") }
-		};
+		});
 	}
 
 	/// <summary>

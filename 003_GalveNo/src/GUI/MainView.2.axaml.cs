@@ -13,25 +13,19 @@ using IxlaVel;
 using IxlaVel.Windows;
 using LiveChartsCore.Measure;
 using NDepend.Helpers;
-using NDepend.UI.Shared.XAML;
 using Newtonsoft.Json;
-using XDepend;
 using GalveNo.API;
 using GalveNo.API.Dashboard;
-using GalveNo.API.Dashboard.Layout;
 using GalveNo.API.Licensing;
 using GalveNo.API.Localization;
 using GalveNo.API.Query;
-using GalveNo.API.VSExtension;
 using GalveNo.CodeModel;
-using GalveNo.CodeModel.Git;
-using XDepend.Control;
+using GalveNo.API.CodeModel;
+using Issue = GalveNo.API.Issue;
 using GalveNo.GUI.Components;
 using GalveNo.GUI.Settings;
 using GalveNo.Helpers;
-using XDepend.Platform;
 using MenuItem = Avalonia.Controls.MenuItem;
-using PlatformOption = GalveNo.CodeModel.Abstractions.PlatformOption;
 
 namespace GalveNo.GUI;
 

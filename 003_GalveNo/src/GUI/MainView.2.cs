@@ -8,13 +8,11 @@ using System.Net.NetworkInformation;
 using Avalonia;
 using Avalonia.Markup;
 using Avalonia.Markup.Xaml;
-using GalveNo.GUI.Common;
 using GalveNo.GUI.Helpers;
 using GalveNo.API.Localization;
 using GalveNo.CodeModel;
 using System;
 using Avalonia.Controls.Primitives;
-using GalveNo.GUI.Search;
 using static GalveNo.Helpers.BitmapManager;
 using GalveNo.GUI.Settings;
 using GalveNo.GUI.Extensions;
@@ -22,11 +20,8 @@ using System.IO;
 using System.Xml.Serialization;
 using System.Threading.Tasks;
 using Avalonia.Collections;
-using GalveNo.API.Helpers;
-using GalveNo.GUI.Metrics;
 using GalveNo.GUI.Components;
 using Avalonia.Input;
-using GalveNo.GUI.ProjectWriter;
 
 namespace GalveNo.GUI
 {

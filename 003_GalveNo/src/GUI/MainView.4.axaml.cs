@@ -17,25 +17,11 @@ using SkiaSharp;
 using Avalonia.Styling;
 using Avalonia.Platform;
 using GalveNo.API.Localization;
-using GalveNo.APIProvider;
-using GalveNo.Core;
-using GalveNo.DataManager;
-using GalveNo.GUI.Dialogs;
 using GalveNo.GUI.Components;
-using GalveNo.GUI.Managers;
 using GalveNo.Helpers;
-using GalveNo.Helpers.Analysis;
-using GalveNo.Helpers.CodeCity;
-using GalveNo.Memory;
-using GalveNo.Search;
-using GalveNo.UsingAPI;
-using static DashboardData;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Controls.Primitives;
 using IxlaVel;
-using GalveNo.UpdatesManager;
-using GalveNo.Helpers.Diff;
-using GalveNo.Helpers.Json;
 
 namespace GalveNo.GUI
 {

@@ -10,12 +10,8 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
 using GalveNo.API;
-using GalveNo.API.CQLinq;
-using GalveNo.API.Entities;
-using GalveNo.API.Global;
 using GalveNo.API.Localization;
 using GalveNo.API.Query;
-using GalveNo.GUI.Features;
 using LoadingIndicators.Avalonia;
 
 namespace GalveNo.GUI

@@ -9,10 +9,7 @@ using Avalonia.Styling;
 using Avalonia.Threading;
 using System;
 using GalveNo.API;
-using GalveNo.API.ExternalTools;
 using GalveNo.API.Localization;
-using GalveNo.API.Reporting.Settings;
-using GalveNo.GUI.Utils;
 
 namespace GalveNo.GUI
 {

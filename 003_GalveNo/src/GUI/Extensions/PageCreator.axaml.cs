@@ -10,6 +10,8 @@ using System.Linq;
 using GalveNo.CodeModel;
 using GalveNo.GUI;
 using GalveNo.GUI.Settings;
+using WidgetConfig = GalveNo.GUI.Settings.WidgetConfig;
+using WidgetKind = GalveNo.GUI.Settings.WidgetKind;
 
 namespace GalveNo.GUI.Extensions
 {

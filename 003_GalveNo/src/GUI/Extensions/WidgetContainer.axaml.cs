@@ -16,6 +16,8 @@ using GalveNo.CodeModel;
 using GalveNo.GUI.Components;
 using GalveNo.GUI.Helpers;
 using GalveNo.GUI.Settings;
+using WidgetConfig = GalveNo.GUI.Settings.WidgetConfig;
+using WidgetKind = GalveNo.GUI.Settings.WidgetKind;
 using GalveNo.Helpers;
 using static GalveNo.API.CodeModel.KindOfElement;
 

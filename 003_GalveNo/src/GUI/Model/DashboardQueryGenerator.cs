@@ -2,8 +2,8 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using GalveNo.API;
+using Issue = GalveNo.API.Issue;
 using GalveNo.GUI.Components.Search;
-using GalveNo.GUI.Pages;
 
 namespace GalveNo.GUI.Model
 {

@@ -22,14 +22,8 @@ using Avalonia.Collections;
 using LiveChartsCore.Measure;
 
 using GalveNo.API;
-using GalveNo.API.GUI;
-using GalveNo.API.Helpers;
-using GalveNo.API.GUI.Views;
-using GalveNo.API.GUI.Helpers;
-using GalveNo.API.GUI.ViewModels;
 using Avalonia.Media;
 using Avalonia.Platform.Storage;
-using GalveNo.API.GUI.Queries;
 using Avalonia.Controls.Primitives;
 using System.CodeDom;
 
