@@ -24,6 +24,7 @@ using CommandLine;
 using static GalveNo.GUI.Notifications.WebSocketsNotifications;
 using GalveNo.API.Issue;
 using GalveNo.GUI.Notifications;
+using XDepend.Proxy;
 using Avalonia.Controls.Shapes;
 using LoadingIndicators.Avalonia;
 
