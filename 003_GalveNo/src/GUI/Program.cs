@@ -1,0 +1,17 @@
+using System;
+using Avalonia;
+
+namespace GalveNo.GUI
+{
+    /// <summary>
+    /// The desktop start: App (App.3) opens MainWindow, which hosts MainView.
+    /// </summary>
+    internal static class Program
+    {
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            AppBuilder.Configure<App>().UsePlatformDetect().WithInterFont().StartWithClassicDesktopLifetime(args);
+        }
+    }
+}
