@@ -19,12 +19,12 @@ using GalveNo.API.Analysis;
 using System.Runtime.CompilerServices;
 using GalveNo.API;
 using GalveNo.API.Licensing;
-using XDepend.Proxy;
 using System.Net.WebSockets;
 using CommandLine;
 using static GalveNo.GUI.Notifications.WebSocketsNotifications;
 using GalveNo.API.Issue;
 using GalveNo.GUI.Notifications;
+using XDepend.Proxy;
 using Avalonia.Controls.Shapes;
 using LoadingIndicators.Avalonia;
 
