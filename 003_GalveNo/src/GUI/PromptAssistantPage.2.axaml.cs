@@ -15,14 +15,9 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using GalveNo.API;
-using XDepend.CPD.AI;
-using XDepend.CPD.Dashboard;
 using GalveNo.GUI.Components;
-using GalveNo.GUI.CompositeQueryBuilder;
 using GalveNo.GUI.Helpers;
-using GalveNo.GUI.Services;
-using GalveNo.GUI.Tools.TracedBy;
-using XDependAI;
+using Path = Avalonia.Controls.Shapes.Path;
 
 
 namespace GalveNo.GUI
@@ -718,6 +713,7 @@ namespace GalveNo.GUI
             return frame;
         }
 
+#if false // SelectNoContext, SelectLightContext and SelectRichContext are built from PromptAssistantPage.axaml.cs.
         /// <summary>
         /// Preset with no code context. Reset runs before the options are set again, so the prompt
         /// is rebuilt only from the values assigned here.
@@ -794,5 +790,6 @@ namespace GalveNo.GUI
             });
         }
 
+#endif
     }
 }

@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 using GalveNo.API.CodeModel;
 using GalveNo.API.Query;
 using GalveNo.Helpers;
-using GalveNo.API.AI.Framework.Data;
 using GalveNo.CodeModel;
 using GalveNo.API.AI.Model;
 

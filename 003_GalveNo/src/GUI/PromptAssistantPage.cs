@@ -15,7 +15,6 @@ using Newtonsoft.Json;
 using System.Xml;
 using GalveNo.API.AI;
 using GalveNo.API.AI.Model;
-using GalveNo.API.AI.Providers;
 using GalveNo.API.CodeModel;
 using GalveNo.API.Query;
 using GalveNo.GUI.Components;

@@ -6,6 +6,7 @@ using System;
 using GalveNo.API.CodeModel;
 using GalveNo.API.Query;
 using GalveNo.CodeModel;
+using KindOfNode = GalveNo.API.CodeModel.KindOfElement;
 
 namespace GalveNo.GUI;
 

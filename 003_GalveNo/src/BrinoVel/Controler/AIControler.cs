@@ -36,7 +36,7 @@ internal class AIControler
         m_View.OnlineDocumentationEvent += aiView_OnlineDocumentationEvent;
     }
 
-    private async void aiView_QueryAskedEvent(object? sender, QueryAskedEventArgs e)
+    private async void aiView_QueryAskedEvent(object? sender, AIView.QueryAskedEventArgs e)
     {          
         string gptquery = e.QueryAsked;
         var chat = e.AiChat;
@@ -251,7 +251,7 @@ internal class AIControler
         {
             // A query link is replayed through the same path as a typed question, with a null
             // sender.
-            aiView_QueryAskedEvent(null, new QueryAskedEventArgs(queryLink.Query, queryLink.Chat));
+            aiView_QueryAskedEvent(null, new AIView.QueryAskedEventArgs(queryLink.Query, queryLink.Chat));
         }
         if (e.Link is BrinoVel.Model.Tokens.Links.FixLink)
         {

@@ -13,6 +13,7 @@ using Avalonia.Threading;
 using Avalonia.Layout;
 using System.Reflection;
 using Avalonia.Media;
+using CodeElementKind = GalveNo.API.CodeModel.KindOfElement;
 
 namespace GalveNo.GUI.Components
 {

@@ -6,21 +6,17 @@ using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
 using AvaloniaEdit.Indentation.CSharp;
-using BrinoVel.Drawing.Drawing;
 using BrinoVel.Drawing.Helpers;
-using BrinoVel.Helpers;
 using BrinoVel.Model;
 using BrinoVel.Model.Responses;
 using BrinoVel.Model.Tokens;
 using BrinoVel.Model.Tokens.Links;
-using BrinoVel.View.Models;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using GalveNo.GUI;
 using GalveNo.GUI.Components;
 using GalveNo.Helpers;
-using XDepend.Tree;
 using static BrinoVel.Model.Tokens.AIToken;
 
 namespace BrinoVel.View.Drawing

@@ -1,13 +1,11 @@
 using Avalonia.Controls;
 using Avalonia.Controls.Documents;
 using Avalonia.Media;
-using BrinoVel.Agent;
 using BrinoVel.Drawing.Helpers;
 using BrinoVel.Model;
 using BrinoVel.Model.Responses;
 using BrinoVel.Model.Tokens;
 using GalveNo.API.CodeModel;
-using GalveNo.API.XQuery;
 using GalveNo.Helpers;
 
 namespace BrinoVel.View.Drawing

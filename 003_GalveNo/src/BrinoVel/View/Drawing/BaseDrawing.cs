@@ -1,7 +1,6 @@
 using Avalonia;
 using Avalonia.Media;
 using Avalonia.Threading;
-using BrinoVel.Helpers;
 using BrinoVel.Model;
 using BrinoVel.Model.Responses;
 using BrinoVel.Model.Tokens;

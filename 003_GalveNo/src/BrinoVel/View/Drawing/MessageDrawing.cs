@@ -5,7 +5,6 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
-using BrinoVel.Drawing.Drawing;
 using BrinoVel.Drawing.Helpers;
 using BrinoVel.Model;
 using BrinoVel.Model.Responses;

@@ -9,7 +9,6 @@ namespace NDepend.UI.Shared.CodeContextMenu {
    using Avalonia.Media;
    using Avalonia.Media.Imaging;
    using Avalonia.Styling;
-   using NDepend.UI.Shared.CodeView;
    using GalveNo;
    using GalveNo.API.CodeModel;
    using GalveNo.API.Localization;

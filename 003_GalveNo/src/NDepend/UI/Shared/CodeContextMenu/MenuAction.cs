@@ -31,6 +31,10 @@ public enum MenuAction : ulong
     Resolve = 15,
     Document = 16,
     Test = 17,
+    // The names the AI prompt page gives the same skills.
+    Explain = Understand,
+    ResolveIssue = Resolve,
+    GenerateUnitTest = Test,
 
     // Dependency matrix
     ViewInternalDependenciesMatrix = 18,
