@@ -126,7 +126,7 @@ namespace GalveNo.GUI
                 // undecodable asset throws at that lookup, not at startup. Each key keeps its own
                 // factory and Bitmap, so keys that share a file, such as the three that point at
                 // graph.png, decode that file separately.
-                Resources.AddDeferred(key, _ => new Bitmap(AssetLoader.Open(uri)));
+                ((ResourceDictionary)Resources).AddDeferred(key, _ => new Bitmap(AssetLoader.Open(uri)));
             }
         }
 

@@ -9,11 +9,11 @@ using Avalonia;
 using Avalonia.Markup;
 using Avalonia.Markup.Xaml;
 using GalveNo.GUI.Helpers;
+using GalveNo.Helpers;
 using GalveNo.API.Localization;
 using GalveNo.CodeModel;
 using System;
 using Avalonia.Controls.Primitives;
-using static GalveNo.Helpers.BitmapManager;
 using GalveNo.GUI.Settings;
 using GalveNo.GUI.Extensions;
 using System.IO;
@@ -510,7 +510,7 @@ namespace GalveNo.GUI
         {
             var TreeViewItem = CreateTreeViewItem("Quality Gates", "gate.png");
             TreeViewItem.ContextMenu = new global::Avalonia.Controls.ContextMenu();
-            var mi = new MenuItem() { Header = @"Add Quality Gate", Icon = new Image { Source = Gate, Width = 16, Height = 16 } };
+            var mi = new MenuItem() { Header = @"Add Quality Gate", Icon = new Image { Source = BitmapManager.Gate, Width = 16, Height = 16 } };
             TreeViewItem.ContextMenu.Items.Add(mi);
             return TreeViewItem;
         }
@@ -519,7 +519,7 @@ namespace GalveNo.GUI
         {
             var TreeViewItem = CreateTreeViewItem("Charts", "icons8-combo-chart-64.png");
             TreeViewItem.ContextMenu = new global::Avalonia.Controls.ContextMenu();
-            var mi = new MenuItem() { Header = @"Add Chart", Icon = new Image { Source = Chart, Width = 16, Height = 16 } };
+            var mi = new MenuItem() { Header = @"Add Chart", Icon = new Image { Source = BitmapManager.Chart, Width = 16, Height = 16 } };
             TreeViewItem.ContextMenu.Items.Add(mi);
             return TreeViewItem;
         }
@@ -528,7 +528,7 @@ namespace GalveNo.GUI
         {
             var TreeViewItem = CreateTreeViewItem("Metrics", "CustomMetric.png");
             TreeViewItem.ContextMenu = new global::Avalonia.Controls.ContextMenu();
-            var mi = new MenuItem() { Header = @"Add Metrics Group", Icon = new Image { Source = Metric, Width = 16, Height = 16 } };
+            var mi = new MenuItem() { Header = @"Add Metrics Group", Icon = new Image { Source = BitmapManager.Metric, Width = 16, Height = 16 } };
             TreeViewItem.ContextMenu.Items.Add(mi);
             return TreeViewItem;
         }
@@ -539,7 +539,7 @@ namespace GalveNo.GUI
             // resolved per theme.
             var TreeViewItem = CreateTreeViewItem("Queries", "icons8-query-64.png".Theme());
             TreeViewItem.ContextMenu = new global::Avalonia.Controls.ContextMenu();
-            var mi = new MenuItem() { Header = @"Add Queries Group", Icon = new Image { Source = Query, Width = 16, Height = 16 } };
+            var mi = new MenuItem() { Header = @"Add Queries Group", Icon = new Image { Source = BitmapManager.Query, Width = 16, Height = 16 } };
             TreeViewItem.ContextMenu.Items.Add(mi);
             return TreeViewItem;
         }
@@ -549,7 +549,7 @@ namespace GalveNo.GUI
             var TreeViewItem = CreateTreeViewItem("Rules", "rule.png");
             TreeViewItem.ContextMenu = new global::Avalonia.Controls.ContextMenu();
             // This menu icon is drawn at 20 px, while the other menu icons here are 16 px.
-            var mi = new MenuItem() { Header = @"Add Rules Group", Icon = new Image { Source = Rule, Width = 20, Height = 20 } };
+            var mi = new MenuItem() { Header = @"Add Rules Group", Icon = new Image { Source = BitmapManager.Rule, Width = 20, Height = 20 } };
             TreeViewItem.ContextMenu.Items.Add(mi);
             return TreeViewItem;
         }
@@ -562,14 +562,14 @@ namespace GalveNo.GUI
             var mi = new MenuItem()
             {
                 Header = @"Add new rules file",
-                Icon = new Image { Source = Rule, Width = 16, Height = 16 }
+                Icon = new Image { Source = BitmapManager.Rule, Width = 16, Height = 16 }
             };
             mi.Click += AddrulesMenu_Click;
 
             var mi2 = new MenuItem()
             {
                 Header = @"Reference an existing rules file",
-                Icon = new Image { Source = Rule, Width = 16, Height = 16 }
+                Icon = new Image { Source = BitmapManager.Rule, Width = 16, Height = 16 }
             };
             mi2.Click += ReferencerulesMenu_Click;
 

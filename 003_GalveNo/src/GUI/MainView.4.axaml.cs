@@ -259,9 +259,9 @@ namespace GalveNo.GUI
 
             UpdateItemCounts(gatesResultsItem, new[]
             {
-                (DashboardGates.FailGates.Count,  (IImmutableSolidColorBrush)Brushes.OrangeRed,  (IImmutableSolidColorBrush)Brushes.White),
-                (DashboardGates.WarnGates.Count,  (IImmutableSolidColorBrush)ColorsManager.LightPink2,  (IImmutableSolidColorBrush)Brushes.Black),
-                (DashboardGates.PassGates.Count,  (IImmutableSolidColorBrush)Brushes.DarkSeaGreen,  (IImmutableSolidColorBrush)Brushes.Black),
+                (DashboardData.DashboardGates.FailGates.Count,  (IImmutableSolidColorBrush)Brushes.OrangeRed,  (IImmutableSolidColorBrush)Brushes.White),
+                (DashboardData.DashboardGates.WarnGates.Count,  (IImmutableSolidColorBrush)ColorsManager.LightPink2,  (IImmutableSolidColorBrush)Brushes.Black),
+                (DashboardData.DashboardGates.PassGates.Count,  (IImmutableSolidColorBrush)Brushes.DarkSeaGreen,  (IImmutableSolidColorBrush)Brushes.Black),
             }, Localization.Loc("QualityGates"));
         }
 

@@ -2,6 +2,7 @@ using System;
 using Avalonia.Media.Imaging;
 using GalveNo.API.Analysis;
 using GalveNo.API.CodeModel;
+using GalveNo.API.Issue;
 using GalveNo.CodeModel;
 
 

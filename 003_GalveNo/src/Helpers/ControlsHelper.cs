@@ -12,6 +12,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using GalveNo.API.CodeModel;
 
+using CodeKindOfNode = GalveNo.API.CodeModel.KindOfElement;
+
 namespace GalveNo.Helpers
 {
     /// <summary>

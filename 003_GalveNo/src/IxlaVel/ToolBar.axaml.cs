@@ -72,6 +72,14 @@ namespace IxlaVel
             this.InvalidateVisual();
         }
         
+        /// <summary>
+        /// The main view whose pages and actions the toolbar buttons open.
+        /// </summary>
+        public void Init(GalveNo.GUI.MainView mainView)
+        {
+            m_mainWindow = mainView;
+        }
+
         public bool IsProjectLoaded
         {
             get { return m_isProjectLoaded; }

@@ -44,6 +44,20 @@ public partial class WidgetContainer : UserControl
         set { m_widgetConfig = value; }
     }
 
+    /// <summary>
+    /// A widget of a page; a new one (isNewWidget) is removed again when its first configuration
+    /// is cancelled.
+    /// </summary>
+    public WidgetContainer(WidgetConfig widgetConfig, PageCreator pageCreator, MainView mainView, bool isNewWidget)
+    {
+        InitializeComponent();
+        m_widgetConfig = widgetConfig;
+        m_PageCreator = pageCreator;
+        m_MainWindow = mainView;
+        m_IsNewwidget = isNewWidget;
+        HeaderTitle.Text = widgetConfig.Title;
+    }
+
     private TreeViewItem CreateChartsItem()
     {
         var chartsItem = TreeViewHelper.CreateTreeViewItem(Localization.Loc("Charts"), $"avares://XDepend.GUI/Assets/charts.png",
@@ -321,9 +335,9 @@ public partial class WidgetContainer : UserControl
             ErrorText.IsVisible = true;
             return;
         }
-        // Only the VSCode and Rule kinds require a query. Gate, Metric and Chart can be saved with
+        // Only the Query and Rule kinds require a query. Gate, Metric and Chart can be saved with
         // currentQuery still null.
-        if (string.IsNullOrEmpty(currentQuery) && (m_widgetConfig.Kind == WidgetKind.VSCode || m_widgetConfig.Kind == WidgetKind.Rule))
+        if (string.IsNullOrEmpty(currentQuery) && (m_widgetConfig.Kind == WidgetKind.Query || m_widgetConfig.Kind == WidgetKind.Rule))
         {
             ErrorText.Text = Localization.Loc("A query must be chosen");
             ErrorText.IsVisible = true;
@@ -399,7 +413,7 @@ public partial class WidgetContainer : UserControl
                 }
             });
         }
-        else if (m_widgetConfig.Kind == WidgetKind.VSCode || m_widgetConfig.Kind == WidgetKind.Rule)
+        else if (m_widgetConfig.Kind == WidgetKind.Query || m_widgetConfig.Kind == WidgetKind.Rule)
         {
             m_widgetConfig.SpecificConfig = currentQuery;
             if (contentArea.Children.Count > 0)
