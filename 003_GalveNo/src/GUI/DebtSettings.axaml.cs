@@ -19,7 +19,7 @@ using GalveNo.GUI.Settings;
 
 namespace GalveNo.GUI;
 
-public partial class DebtSettingsPanel : UserControl, IGalveNoForm
+public partial class DebtSettingsPanel : UserControl, IXDependForm
 {
     private void BuildLayout()
     {

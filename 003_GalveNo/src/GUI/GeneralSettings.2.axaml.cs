@@ -8,10 +8,8 @@ using Avalonia.Platform.Storage;
 using IxlaVel;
 using IxlaVel.Windows;
 using GalveNo.API.Analysis;
-using GalveNo.API.Analysis.GUI;
 using GalveNo.API.Localization;
 using GalveNo.CodeModel;
-using XDepend.Executables;
 using GalveNo.GUI.Settings;
 using Window = Avalonia.Controls.Window;
 

@@ -13,43 +13,12 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Animation.Easings;
 using GalveNo.API;
 using GalveNo.API.Analysis;
-using GalveNo.API.Tools.XQueryGalveNo;
-using GalveNo.API.Rules;
 using GalveNo.CodeModel;
-using GalveNo.CodeModel.CodeMetrics;
-using GalveNo.CodeModel.CQLinq;
-using GalveNo.CodeModel.CQLinq.InBuiltMethods;
-using GalveNo.CodeModel.AsyncAwait;
-using GalveNo.CodeModel.XmlDoc;
-using GalveNo.CodeModel.Metrics;
-using GalveNo.CodeModel.CommentFeature;
-using GalveNo.CodeModel.Snippets;
-using GalveNo.API.Common;
-using GalveNo.Common.Interprocesses;
-using GalveNo.GUI.CodeQuery;
-using GalveNo.GUI.Common;
-using GalveNo.GUI.DataGrid;
-using GalveNo.GUI.MessageBox;
-using GalveNo.GUI.Misc;
-using GalveNo.GUI.Navigation;
-using GalveNo.GUI.Project;
-using GalveNo.GUI.Project.ProjectProperties;
-using GalveNo.GUI.Project.Baseline;
-using GalveNo.GUI.Project.CQLinqCodeExplorer;
-using GalveNo.GUI.Project.SourceDirectories;
-using GalveNo.GUI.Project.Users;
-using GalveNo.GUI.RulesManagement;
 using GalveNo.GUI.Settings;
-using GalveNo.GUI.StartupVisualizer.DetailsManager;
-using GalveNo.GUI.Test.API;
-using GalveNo.GUI.TestCover;
-using GalveNo.Common.Analytics.Proxies;
-using Line = GalveNo.CodeModel.CommentFeature.Line;
-using GalveNo.Common.IProcessProviders;
 
 namespace GalveNo.GUI;
 
-public partial class GeneralSettings : UserControl, IGalveNoForm
+public partial class GeneralSettings : UserControl, IXDependForm
 {
     /// <summary>
     /// Refresh drops pending edits. The buttons are turned off before reloading so the form no

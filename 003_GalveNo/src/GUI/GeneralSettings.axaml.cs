@@ -12,7 +12,7 @@ using GalveNo.CodeModel;
 
 namespace GalveNo.GUI;
 
-public partial class GeneralSettings : UserControl, IGalveNoForm
+public partial class GeneralSettings : UserControl, IXDependForm
 {
     private MainView m_MainView;
     String m_ModifiedFilePath;

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using IxlaVel.Windows;
-using GalveNo.API.Report;
 using GalveNo.GUI.Settings;
 
 namespace GalveNo.GUI

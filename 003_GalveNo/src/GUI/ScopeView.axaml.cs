@@ -9,7 +9,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using GalveNo.API.CodeModel;
 using GalveNo.CodeModel;
-using GalveNo.GUI.Dialogs;
 using GalveNo.GUI.Helpers;
 using GalveNo.GUI.Settings;
 using GalveNo.Helpers;

@@ -6,7 +6,6 @@ using System;
 using System.Text.Json;
 using System.Net.Http;
 using System.IO;
-using GalveNo.API.CodeModel.Issues;
 using GalveNo.API.CodeModel;
 using GalveNo.API.Helpers;
 

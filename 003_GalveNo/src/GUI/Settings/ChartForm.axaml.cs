@@ -18,7 +18,7 @@ using GalveNo.Helpers;
 
 namespace GalveNo.GUI.Settings
 {
-    public partial class ChartForm : UserControl, IGalveNoForm
+    public partial class ChartForm : UserControl, IXDependForm
     {
         // This class represents a form for managing chart settings.
         private MainView m_MainView;
@@ -649,7 +649,7 @@ namespace GalveNo.GUI.Settings
         {
         }
 
-        async Task IGalveNoForm.CheckDataSaved()
+        async Task IXDependForm.CheckDataSaved()
         {
             // This method checks if the data has been saved.
             string name = ChartNameTextBox.Text;

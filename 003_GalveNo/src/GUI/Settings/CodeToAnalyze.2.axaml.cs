@@ -15,12 +15,7 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using LoadingIndicators.Avalonia;
 using GalveNo.API;
-using GalveNo.GUI.DLL;
-using GalveNo.GUI.GraphUI;
 using GalveNo.GUI.Helpers;
-using GalveNo.GUI.Icons;
-using GalveNo.GUI.MainUI;
-using GalveNo.GUI.UI;
 
 namespace GalveNo.GUI.Settings
 {

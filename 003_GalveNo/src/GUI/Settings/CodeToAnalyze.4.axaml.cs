@@ -10,8 +10,6 @@ using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using Avalonia.Media.Transformation;
 using System;
-using GalveNo.API.Model;
-using GalveNo.GUI.Dlg;
 using GalveNo.GUI.Helpers;
 
 namespace GalveNo.GUI.Settings
@@ -73,6 +71,7 @@ namespace GalveNo.GUI.Settings
 			else textBlock.Text=value?.ToString();
 		}
 
+#if false // alternative version; the RowInfo one in CodeToAnalyze.cs is built
 		void RemoveAdditionalIncludes_Click( object? sender, RoutedEventArgs e )
 		{
 			MouseOutHandler();
@@ -83,7 +82,9 @@ namespace GalveNo.GUI.Settings
 			l.RemoveAt(index);
 			HorUCListForInclude.OnRemoveItem();
 		}
+#endif
 
+#if false // alternative version; the RowInfo one in CodeToAnalyze.cs is built
 		void RemoveExclude_Click( object? sender, RoutedEventArgs e )
 		{
 			MouseOutHandler();
@@ -94,5 +95,6 @@ namespace GalveNo.GUI.Settings
 			l.RemoveAt(index);
 			HorUCListForExclude.OnRemoveItem();
 		}
+#endif
 	}
 }

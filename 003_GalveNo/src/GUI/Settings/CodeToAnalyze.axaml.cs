@@ -11,16 +11,8 @@ using IxlaVel.Windows;
 using Newtonsoft.Json;
 using System.IO;
 using System.Linq;
-using XDepend;
 using GalveNo.CodeModel;
-using GalveNo.CodeModel.Engine;
-using XDepend.Configuration;
-using XDepend.Configuration.Windows.Choose;
-using XDepend.Configuration.Windows.Excludes;
-using XDepend.Configuration.Windows.ExternalInclude;
-using XDepend.Languages;
 using GalveNo.Helpers;
-using XDepend.TypeCentric;
 
 namespace GalveNo.GUI.Settings;
 

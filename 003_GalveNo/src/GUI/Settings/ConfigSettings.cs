@@ -6,15 +6,10 @@ using System.Reflection;
 using System.Xml.Serialization;
 
 using GalveNo.API.AI.Model;
-using GalveNo.API.Extensions;
 using GalveNo.API.Graph;
 using GalveNo.API.Issue;
-using GalveNo.API.LogEntities;
-using GalveNo.API.Metric;
 using GalveNo.API.Treemap;
-using GalveNo.API.UI.Home;
 using GalveNo.CodeModel;
-using GalveNo.CodeModel.Application.Logic;
 
 namespace GalveNo.GUI.Settings;
 

@@ -13,17 +13,11 @@ using AvaloniaEdit.Indentation;
 using Newtonsoft.Json;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using GalveNo.API.Model;
 using GalveNo.GUI.Components;
-using GalveNo.GUI.Components.CodeCompletion;
-using GalveNo.GUI.Components.DependencyGraph;
 using GalveNo.GUI.Helpers;
-using GalveNo.GUI.Properties;
-using GalveNo.IL;
-using static GalveNo.API.Model.ISetting;
 
 namespace GalveNo.GUI.Settings {
-	public partial class RulesForm : UserControl, IGalveNoForm {
+	public partial class RulesForm : UserControl, IXDependForm {
 
 		internal Border TreeGrid;
 		internal SettingTree RulesTreeView;

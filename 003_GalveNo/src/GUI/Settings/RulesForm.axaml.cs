@@ -1,12 +1,10 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
-using IxlaVel.Input;
 using GalveNo.API.Query;
 using GalveNo.Helpers;
 using GalveNo.GUI.Components;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using IxlaVel.DataviewModel;
 using IxlaVel.Windows;
 
 namespace GalveNo.GUI.Settings

@@ -10,8 +10,6 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using CommandLine;
 using GalveNo.API.Localization;
-using XDepend.Control.Common;
-using GalveNo.GUI.Dashboard;
 using GalveNo.GUI.Components;
 namespace GalveNo.GUI.Settings;
 

@@ -16,5 +16,6 @@ public enum WidgetKind
     Issues,
     Gate,
     Graph,
-    Summary
+    Summary,
+    VSCode
 }
