@@ -68,6 +68,19 @@ namespace GalveNo.GUI
 
         private bool _isNewsPaperImageInitialized = false;
 
+        /// <summary>
+        /// The treemap of a view; nodeId is the element the city is built for (0: the whole code
+        /// base).
+        /// </summary>
+        public TreemapControl(TreemapView treemapView, int nodeId = 0)
+        {
+            InitializeComponent();
+            m_treemapView = treemapView;
+            m_currentNodeId = nodeId;
+            PointerPressed += TreemapControl_PointerPressed;
+            PointerExited += TreemapControl_PointerExited;
+        }
+
         private void TreemapControl_PointerExited(object? sender, PointerEventArgs e)
         {
             if (m_treemapView.TreemapOverlay.IsHitTestVisible == false)
@@ -206,7 +219,7 @@ namespace GalveNo.GUI
         public void UpdateBitmap(byte[] pngData, int currentStep, int totalSteps, int nodeId, int x, int y)
         {
             m_treemapView.HideSpinner();
-            var _ = m_treemapView.UpdateTourData(currentStep, totalSteps, nodeId);
+            m_treemapView.UpdateTourData(currentStep, totalSteps, nodeId);
             // Dispose old bitmap
             if (_bitmap != null)
             {

@@ -806,7 +806,7 @@ public partial class TreemapView : UserControl
             if (menu != null)
             {
                 menu.IsChecked = isEnabled;
-                OnMarkerMenuItemClick(menu, null);
+                BtnToggleCategory_Click(menu, null);
             }
         }
     }

@@ -1,3 +1,4 @@
+using Treemap = GalveNo.API.Treemap;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Interactivity;

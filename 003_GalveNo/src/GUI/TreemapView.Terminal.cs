@@ -123,7 +123,7 @@ namespace GalveNo.GUI
                            menuItem.IsChecked = desiredState;
                            // The checkbox is set first because the click handler reads IsChecked;
                            // it is called with a null event argument.
-                           OnMarkerMenuItemClick(menuItem, null!);
+                           BtnToggleCategory_Click(menuItem, null!);
                            AddLineToTerminal($"\n [MARKER] {target.ToUpper()} is now: ", Colors.White);
                            AddLineToTerminal(desiredState ? "VISIBLE" : "HIDDEN", desiredState ? Colors.LimeGreen : Colors.Red);
                         }

@@ -1,3 +1,4 @@
+using Look = GalveNo.API.CodeModel.KindOfElement;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -424,7 +425,7 @@ Issues=t.AllIssuesCount()}");
 
             RecommendationText.Inlines.Clear();
 
-            Run("ANALYSIS:\n", "#FFD700", true);
+            AppendRecommendationRun("ANALYSIS:\n", "#FFD700", true);
 
             if (metrics.ImplementationData.TryGetValue("LOC", out var locStr) && int.TryParse(locStr, out int loc))
             {
@@ -432,13 +433,13 @@ Issues=t.AllIssuesCount()}");
                 // bits instead.
                 if ((long)metrics.Kind == (long)Look.CCMethod && loc > 50)
                 {
-                    Run("• Method is too large. ", "#FF4B4B");
-                    Run($"({loc} LOC). Split into smaller, functional units.\n", "#DCDCDC");
+                    AppendRecommendationRun("• Method is too large. ", "#FF4B4B");
+                    AppendRecommendationRun($"({loc} LOC). Split into smaller, functional units.\n", "#DCDCDC");
                 }
                 else if ((long)metrics.Kind == (long)Look.CCType && loc > 500)
                 {
-                    Run("• Large Class detected. ", "#FF4B4B");
-                    Run($"({loc} LOC). Consider splitting into multiple classes (SRP).\n", "#DCDCDC");
+                    AppendRecommendationRun("• Large Class detected. ", "#FF4B4B");
+                    AppendRecommendationRun($"({loc} LOC). Consider splitting into multiple classes (SRP).\n", "#DCDCDC");
                 }
             }
 
@@ -446,8 +447,8 @@ Issues=t.AllIssuesCount()}");
             {
                 if (coh > 0.8)
                 {
-                    Run("• Poor Cohesion (LCOM). ", "#F39C12");
-                    Run("Class handles too many unrelated responsibilities.\n", "#DCDCDC");
+                    AppendRecommendationRun("• Poor Cohesion (LCOM). ", "#F39C12");
+                    AppendRecommendationRun("Class handles too many unrelated responsibilities.\n", "#DCDCDC");
                 }
             }
 
@@ -455,53 +456,53 @@ Issues=t.AllIssuesCount()}");
             {
                 if (cc > 20)
                 {
-                    Run("• High Cyclomatic Complexity. ", "#FF4B4B");
-                    Run("Logic is too branchy. Simplify conditions.\n", "#DCDCDC");
+                    AppendRecommendationRun("• High Cyclomatic Complexity. ", "#FF4B4B");
+                    AppendRecommendationRun("Logic is too branchy. Simplify conditions.\n", "#DCDCDC");
                 }
             }
             if (metrics.DesignData.TryGetValue("EC", out var ecStr) && int.TryParse(ecStr, out int ec))
             {
                 if (ec > 15)
                 {
-                    Run("• High Efferent Coupling. ", "#F39C12");
-                    Run("Too many dependencies. Use interfaces/DI.\n", "#DCDCDC");
+                    AppendRecommendationRun("• High Efferent Coupling. ", "#F39C12");
+                    AppendRecommendationRun("Too many dependencies. Use interfaces/DI.\n", "#DCDCDC");
                 }
             }
 
             if (metrics.IssuesData.TryGetValue("critical", out var critStr) && int.TryParse(critStr, out int crit) && crit > 0)
             {
-                Run($"• {crit} Critical Issues. ", "#FF4B4B", true);
-                Run("Security or stability risk. Fix immediately.\n", "#DCDCDC");
+                AppendRecommendationRun($"• {crit} Critical Issues. ", "#FF4B4B", true);
+                AppendRecommendationRun("Security or stability risk. Fix immediately.\n", "#DCDCDC");
             }
 
             if (metrics.IssuesData.TryGetValue("high", out var highStr) && int.TryParse(highStr, out int high) && high > 0)
             {
-                Run($"• {high} High Severity Issues. ", "#F39C12", true);
-                Run("Significant technical debt. Plan fix soon.\n", "#DCDCDC");
+                AppendRecommendationRun($"• {high} High Severity Issues. ", "#F39C12", true);
+                AppendRecommendationRun("Significant technical debt. Plan fix soon.\n", "#DCDCDC");
             }
 
             if (metrics.IssuesData.TryGetValue("medium", out var medStr) && int.TryParse(medStr, out int med) && med > 0)
             {
-                Run($"• {med} Medium Issues. ", "#3EB4FF", true);
-                Run("Code quality improvements recommended.\n", "#DCDCDC");
+                AppendRecommendationRun($"• {med} Medium Issues. ", "#3EB4FF", true);
+                AppendRecommendationRun("Code quality improvements recommended.\n", "#DCDCDC");
             }
 
             if (metrics.CoverageData.TryGetValue("CoveragePercent", out var covStr) && int.TryParse(covStr, out int cov))
             {
                 if (cov < 50)
                 {
-                    Run($"• Low Coverage ({cov}%). ", "#C0392B");
-                    Run("Add unit tests for this element.\n", "#DCDCDC");
+                    AppendRecommendationRun($"• Low Coverage ({cov}%). ", "#C0392B");
+                    AppendRecommendationRun("Add unit tests for this element.\n", "#DCDCDC");
                 }
             }
 
             // The summary reads LOC, issues and rating with the indexer, so these three keys must
             // be present whenever the panel is filled.
             RecommendationText.Inlines.Add(new LineBreak());
-            Run("METRICS SUMMARY:\n", "#88FFFFFF", true); 
-            Run("LOC: " + metrics.ImplementationData["LOC"] + " | ", "#3EB4FF");
-            Run("Issues: " + metrics.IssuesData["issues"] + " | ", "#3EB4FF");
-            Run("Rating: " + metrics.IssuesData["rating"], "#3EB4FF");
+            AppendRecommendationRun("METRICS SUMMARY:\n", "#88FFFFFF", true); 
+            AppendRecommendationRun("LOC: " + metrics.ImplementationData["LOC"] + " | ", "#3EB4FF");
+            AppendRecommendationRun("Issues: " + metrics.IssuesData["issues"] + " | ", "#3EB4FF");
+            AppendRecommendationRun("Rating: " + metrics.IssuesData["rating"], "#3EB4FF");
         }
 
         /// <summary>

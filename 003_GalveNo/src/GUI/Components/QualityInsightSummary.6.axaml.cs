@@ -53,7 +53,7 @@ public partial class QualityInsightSummary : UserControl
 
             // Design findings use an editable issue run and list issues rather than code, the
             // opposite of the severity-based categories further down.
-            BuildAdviceBlock(HighlyCoupledMethodsAdvice, "Design", issueRunEditable: true, showCode: false, showIssue: true, issues: insightsData.HighlyCoupledMethods);
+            BuildAdviceBlock(HighlyCoupledMethodsAdvice, "Design", true, false, true, null, insightsData.HighlyCoupledMethods);
         }
         else
         {
@@ -71,7 +71,7 @@ public partial class QualityInsightSummary : UserControl
             SRPClassesCount.Inlines.AddRange(GetExtraData(SRPClassesSection.Name, insightsData.SRPClasses.Debt, new[] { (Localization.Loc("Maintainability"), Localization.Loc("High")), (Localization.Loc("Readability"), Localization.Loc("High")), (Localization.Loc("Testability"), Localization.Loc("High")), (Localization.Loc("Scalability"), Localization.Loc("High")), (Localization.Loc("Reusability"), Localization.Loc("High")) }));
             SRPClassesCount.Tag = insightsData.SRPClasses;
 
-            BuildAdviceBlock(SRPClassesAdvice, "Design", issueRunEditable: true, showCode: false, showIssue: true, issues: insightsData.SRPClasses);
+            BuildAdviceBlock(SRPClassesAdvice, "Design", true, false, true, null, insightsData.SRPClasses);
         }
         else
         {
@@ -89,7 +89,7 @@ public partial class QualityInsightSummary : UserControl
             ClassesWithPoorCohesionCount.Inlines.AddRange(GetExtraData(ClassesWithPoorCohesionSection.Name, insightsData.ClassesWithPoorCohesion.Debt, new[] { (Localization.Loc("Maintainability"), Localization.Loc("High")), (Localization.Loc("Readability"), Localization.Loc("High")), (Localization.Loc("Testability"), Localization.Loc("High")), (Localization.Loc("Scalability"), Localization.Loc("High")), (Localization.Loc("Reusability"), Localization.Loc("High")) }));
             ClassesWithPoorCohesionCount.Tag = insightsData.ClassesWithPoorCohesion;
 
-            BuildAdviceBlock(ClassesWithPoorCohesionAdvice, "Design", issueRunEditable: true, showCode: false, showIssue: true, issues: insightsData.ClassesWithPoorCohesion);
+            BuildAdviceBlock(ClassesWithPoorCohesionAdvice, "Design", true, false, true, null, insightsData.ClassesWithPoorCohesion);
         }
         else
         {
@@ -107,7 +107,7 @@ public partial class QualityInsightSummary : UserControl
             ClassesWithManyMethodsCount.Inlines.AddRange(GetExtraData(ClassesWithManyMethodsSection.Name, insightsData.ClassesWithManyMethods.Debt, new[] { (Localization.Loc("Maintainability"), Localization.Loc("High")), (Localization.Loc("Readability"), Localization.Loc("High")), (Localization.Loc("Testability"), Localization.Loc("High")), (Localization.Loc("Scalability"), Localization.Loc("High")), (Localization.Loc("Reusability"), Localization.Loc("High")) }));
             ClassesWithManyMethodsCount.Tag = insightsData.ClassesWithManyMethods;
 
-            BuildAdviceBlock(ClassesWithManyMethodsAdvice, "Design", issueRunEditable: true, showCode: false, showIssue: true, issues: insightsData.ClassesWithManyMethods);
+            BuildAdviceBlock(ClassesWithManyMethodsAdvice, "Design", true, false, true, null, insightsData.ClassesWithManyMethods);
         }
         else
         {
@@ -125,7 +125,7 @@ public partial class QualityInsightSummary : UserControl
             ClassesWithManyFieldsCount.Inlines.AddRange(GetExtraData(ClassesWithManyFieldsSection.Name, insightsData.ClassesWithManyFields.Debt, new[] { (Localization.Loc("Maintainability"), Localization.Loc("High")), (Localization.Loc("Readability"), Localization.Loc("High")), (Localization.Loc("Testability"), Localization.Loc("High")), (Localization.Loc("Scalability"), Localization.Loc("High")), (Localization.Loc("Reusability"), Localization.Loc("High")) }));
             ClassesWithManyFieldsCount.Tag = insightsData.ClassesWithManyFields;
 
-            BuildAdviceBlock(ClassesWithManyFieldsAdvice, "Design", issueRunEditable: true, showCode: false, showIssue: true, issues: insightsData.ClassesWithManyFields);
+            BuildAdviceBlock(ClassesWithManyFieldsAdvice, "Design", true, false, true, null, insightsData.ClassesWithManyFields);
         }
         else
         {
@@ -143,7 +143,7 @@ public partial class QualityInsightSummary : UserControl
             ClassesWithManyBasesCount.Inlines.AddRange(GetExtraData(ClassesWithManyBasesSection.Name, insightsData.ClassesWithManyBases.Debt, new[] { (Localization.Loc("Maintainability"), Localization.Loc("High")), (Localization.Loc("Readability"), Localization.Loc("High")), (Localization.Loc("Testability"), Localization.Loc("High")), (Localization.Loc("Scalability"), Localization.Loc("High")), (Localization.Loc("Reusability"), Localization.Loc("High")) }));
             ClassesWithManyBasesCount.Tag = insightsData.ClassesWithManyBases;
 
-            BuildAdviceBlock(ClassesWithManyBasesAdvice, "Design", issueRunEditable: true, showCode: false, showIssue: true, issues: insightsData.ClassesWithManyBases);
+            BuildAdviceBlock(ClassesWithManyBasesAdvice, "Design", true, false, true, null, insightsData.ClassesWithManyBases);
         }
         else
         {
@@ -188,7 +188,7 @@ public partial class QualityInsightSummary : UserControl
 
             // The title passed here is localized, while the design and smell blocks pass a fixed
             // key. Issue runs are read-only here, and code is shown instead of the issue list.
-            BuildAdviceBlock(TolaretedHighIssuesAdvice, Localization.Loc("High Issues"), issueRunEditable: false, showCode: true, showIssue: false, issues: insightsData.TolaretedHighIssues);
+            BuildAdviceBlock(TolaretedHighIssuesAdvice, Localization.Loc("High Issues"), false, true, false, null, insightsData.TolaretedHighIssues);
         }
         else
         {
@@ -206,7 +206,7 @@ public partial class QualityInsightSummary : UserControl
             MediumIssuesCount.Inlines.AddRange(GetExtraData(MediumIssuesSection.Name, insightsData.MediumIssues.Debt, new[] { (Localization.Loc("Security"), Localization.Loc("Medium")), (Localization.Loc("Reliability"), Localization.Loc("Medium")), (Localization.Loc("Maintainability"), Localization.Loc("Low")) }));
             MediumIssuesCount.Tag = insightsData.MediumIssues;
 
-            BuildAdviceBlock(MediumIssuesAdvice, Localization.Loc("Medium Issues"), issueRunEditable: false, showCode: true, showIssue: false, issues: insightsData.MediumIssues);
+            BuildAdviceBlock(MediumIssuesAdvice, Localization.Loc("Medium Issues"), false, true, false, null, insightsData.MediumIssues);
         }
         else
         {
@@ -225,7 +225,7 @@ public partial class QualityInsightSummary : UserControl
             NewLowRulesIssuesCount.Inlines.AddRange(GetExtraData(NewLowRulesIssuesSection.Name, insightsData.NewLowRulesIssues.Debt, new[] { (Localization.Loc("Security"), Localization.Loc("Low")), (Localization.Loc("Reliability"), Localization.Loc("Low")), (Localization.Loc("Maintainability"), Localization.Loc("Low")) }));
             NewLowRulesIssuesCount.Tag = insightsData.NewLowRulesIssues;
 
-            BuildAdviceBlock(NewLowRulesIssuesAdvice, Localization.Loc("Low Issues"), issueRunEditable: false, showCode: true, showIssue: false, issues: insightsData.NewLowRulesIssues);
+            BuildAdviceBlock(NewLowRulesIssuesAdvice, Localization.Loc("Low Issues"), false, true, false, null, insightsData.NewLowRulesIssues);
         }
         else
         {
@@ -243,7 +243,7 @@ public partial class QualityInsightSummary : UserControl
             NewLowIssuesCount.Inlines.AddRange(GetExtraData(NewLowIssuesSection.Name, insightsData.NewLowIssues.Debt, new[] { (Localization.Loc("Security"), Localization.Loc("Low")), (Localization.Loc("Reliability"), Localization.Loc("Low")), (Localization.Loc("Maintainability"), Localization.Loc("Low")) }));
             NewLowIssuesCount.Tag = insightsData.NewLowIssues;
 
-            BuildAdviceBlock(NewLowIssuesAdvice, Localization.Loc("Low Issues"), issueRunEditable: false, showCode: true, showIssue: false, issues: insightsData.NewLowIssues);
+            BuildAdviceBlock(NewLowIssuesAdvice, Localization.Loc("Low Issues"), false, true, false, null, insightsData.NewLowIssues);
         }
         else
         {
@@ -265,7 +265,7 @@ public partial class QualityInsightSummary : UserControl
 
             // The two method-level smells use the "Smells" title and the same editable,
             // issue-listing advice layout as the design categories.
-            BuildAdviceBlock(MethodsWithTooManyParamsAdvice, "Smells", issueRunEditable: true, showCode: false, showIssue: true, issues: insightsData.MethodsWithTooManyParams);
+            BuildAdviceBlock(MethodsWithTooManyParamsAdvice, "Smells", true, false, true, null, insightsData.MethodsWithTooManyParams);
         }
         else
         {
@@ -283,7 +283,7 @@ public partial class QualityInsightSummary : UserControl
             MethodsWithTooManyVarsCount.Inlines.AddRange(GetExtraData(MethodsWithTooManyVarsSection.Name, insightsData.MethodsWithTooManyVars.Debt, new[] { (Localization.Loc("Maintainability"), Localization.Loc("High")), (Localization.Loc("Readability"), Localization.Loc("High")), (Localization.Loc("Testability"), Localization.Loc("High")), (Localization.Loc("Scalability"), Localization.Loc("High")), (Localization.Loc("Reusability"), Localization.Loc("High")) }));
             MethodsWithTooManyVarsCount.Tag = insightsData.MethodsWithTooManyVars;
 
-            BuildAdviceBlock(MethodsWithTooManyVarsAdvice, "Smells", issueRunEditable: true, showCode: false, showIssue: true, issues: insightsData.MethodsWithTooManyVars);
+            BuildAdviceBlock(MethodsWithTooManyVarsAdvice, "Smells", true, false, true, null, insightsData.MethodsWithTooManyVars);
         }
         else
         {

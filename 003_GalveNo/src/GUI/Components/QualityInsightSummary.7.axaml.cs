@@ -70,7 +70,7 @@ namespace GalveNo.GUI.Components
 
                     // For low issues the advice block omits improvements and debt and shows only
                     // qualities, under the "Low Issues" key rather than "Smells".
-                    BuildAdviceBlock(LowIssuesAdvice, "Low Issues", improvements: false, qualities: true, debt: false, null, insightsData.LowIssues);
+                    BuildAdviceBlock(LowIssuesAdvice, "Low Issues", false, true, false, null, insightsData.LowIssues);
                 }
                 else
                 {
@@ -101,7 +101,7 @@ namespace GalveNo.GUI.Components
                     MethodsWithManyParamsCount2.Tag = insightsData.MethodsWithManyParams;
                     // Both too-many entries ask for debt in the advice block. The readability
                     // entries below turn debt off.
-                    BuildAdviceBlock(MethodsWithManyParamsAdvice2, "Smells", improvements: true, qualities: true, debt: true, null, insightsData.MethodsWithManyParams);
+                    BuildAdviceBlock(MethodsWithManyParamsAdvice2, "Smells", true, true, true, null, insightsData.MethodsWithManyParams);
                 }
                 else
                 {
@@ -126,7 +126,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Reusability"), Localization.Loc("High"))));
 
                     MethodsWithManyVarsCount2.Tag = insightsData.MethodsWithManyVars;
-                    BuildAdviceBlock(MethodsWithManyVarsAdvice2, "Smells", improvements: true, qualities: true, debt: true, null, insightsData.MethodsWithManyVars);
+                    BuildAdviceBlock(MethodsWithManyVarsAdvice2, "Smells", true, true, true, null, insightsData.MethodsWithManyVars);
                 }
                 else
                 {
@@ -180,7 +180,7 @@ namespace GalveNo.GUI.Components
                     FieldsNamingCount.Tag = insightsData.FieldsNaming;
                     // Readability entries request improvements and qualities but no debt in the
                     // advice block, although their debt is still passed to GetExtraData above.
-                    BuildAdviceBlock(FieldsNamingAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.FieldsNaming);
+                    BuildAdviceBlock(FieldsNamingAdvice, "Smells", true, true, false, null, insightsData.FieldsNaming);
                 }
                 else
                 {
@@ -202,7 +202,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Readability"), Localization.Loc("High"))));
 
                     MethodsNamingCount.Tag = insightsData.MethodsNaming;
-                    BuildAdviceBlock(MethodsNamingAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.MethodsNaming);
+                    BuildAdviceBlock(MethodsNamingAdvice, "Smells", true, true, false, null, insightsData.MethodsNaming);
                 }
                 else
                 {
@@ -224,7 +224,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Readability"), Localization.Loc("High"))));
 
                     ClassesNamingCount.Tag = insightsData.ClassesNaming;
-                    BuildAdviceBlock(ClassesNamingAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.ClassesNaming);
+                    BuildAdviceBlock(ClassesNamingAdvice, "Smells", true, true, false, null, insightsData.ClassesNaming);
                 }
                 else
                 {
@@ -249,7 +249,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Readability"), Localization.Loc("High"))));
 
                     NotCommentedBigMethodsCount.Tag = insightsData.NotCommentedBigMethods;
-                    BuildAdviceBlock(NotCommentedBigMethodsAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.NotCommentedBigMethods);
+                    BuildAdviceBlock(NotCommentedBigMethodsAdvice, "Smells", true, true, false, null, insightsData.NotCommentedBigMethods);
                 }
                 else
                 {
@@ -271,7 +271,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Readability"), Localization.Loc("High"))));
 
                     NotCommentedBigTypesCount.Tag = insightsData.NotCommentedBigTypes;
-                    BuildAdviceBlock(NotCommentedBigTypesAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.NotCommentedBigTypes);
+                    BuildAdviceBlock(NotCommentedBigTypesAdvice, "Smells", true, true, false, null, insightsData.NotCommentedBigTypes);
                 }
                 else
                 {
@@ -293,7 +293,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Readability"), Localization.Loc("High"))));
 
                     NotCommentedComplexMethodsCount.Tag = insightsData.NotCommentedComplexMethods;
-                    BuildAdviceBlock(NotCommentedComplexMethodsAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.NotCommentedComplexMethods);
+                    BuildAdviceBlock(NotCommentedComplexMethodsAdvice, "Smells", true, true, false, null, insightsData.NotCommentedComplexMethods);
                 }
                 else
                 {
@@ -315,7 +315,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Readability"), Localization.Loc("High"))));
 
                     NotCommentedAbstractTypesCount.Tag = insightsData.NotCommentedAbstractTypes;
-                    BuildAdviceBlock(NotCommentedAbstractTypesAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.NotCommentedAbstractTypes);
+                    BuildAdviceBlock(NotCommentedAbstractTypesAdvice, "Smells", true, true, false, null, insightsData.NotCommentedAbstractTypes);
                 }
                 else
                 {
@@ -361,7 +361,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Readability"), Localization.Loc("High"))));
 
                     PartiallyCommentedBigMethodsCount.Tag = insightsData.PartiallyCommentedBigMethods;
-                    BuildAdviceBlock(PartiallyCommentedBigMethodsAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.PartiallyCommentedBigMethods);
+                    BuildAdviceBlock(PartiallyCommentedBigMethodsAdvice, "Smells", true, true, false, null, insightsData.PartiallyCommentedBigMethods);
                 }
                 else
                 {
@@ -383,7 +383,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Readability"), Localization.Loc("High"))));
 
                     PartiallyCommentedBigTypesCount.Tag = insightsData.PartiallyCommentedBigTypes;
-                    BuildAdviceBlock(PartiallyCommentedBigTypesAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.PartiallyCommentedBigTypes);
+                    BuildAdviceBlock(PartiallyCommentedBigTypesAdvice, "Smells", true, true, false, null, insightsData.PartiallyCommentedBigTypes);
                 }
                 else
                 {
@@ -405,7 +405,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Readability"), Localization.Loc("High"))));
 
                     PartiallyCommentedComplexMethodsCount.Tag = insightsData.PartiallyCommentedComplexMethods;
-                    BuildAdviceBlock(PartiallyCommentedComplexMethodsAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.PartiallyCommentedComplexMethods);
+                    BuildAdviceBlock(PartiallyCommentedComplexMethodsAdvice, "Smells", true, true, false, null, insightsData.PartiallyCommentedComplexMethods);
                 }
                 else
                 {
@@ -427,7 +427,7 @@ namespace GalveNo.GUI.Components
                         (Localization.Loc("Readability"), Localization.Loc("High"))));
 
                     PartiallyCommentedAbstractTypesCount.Tag = insightsData.PartiallyCommentedAbstractTypes;
-                    BuildAdviceBlock(PartiallyCommentedAbstractTypesAdvice, "Smells", improvements: true, qualities: true, debt: false, null, insightsData.PartiallyCommentedAbstractTypes);
+                    BuildAdviceBlock(PartiallyCommentedAbstractTypesAdvice, "Smells", true, true, false, null, insightsData.PartiallyCommentedAbstractTypes);
                 }
                 else
                 {

@@ -1,5 +1,6 @@
 #region
 
+using NodeKind = GalveNo.API.CodeModel.KindOfElement;
 using System;
 using System.Collections;
 using System.Collections.Frozen;
@@ -754,6 +755,18 @@ public partial class QueryDataGrid : UserControl
             });
         }, handledEventsToo: true);
 
+    }
+
+    /// <summary>
+    /// Records the direction of the sorted column and shows its arrow (▲ ascending, ▼
+    /// descending); the other columns lose theirs.
+    /// </summary>
+    private void UpdateColumnSortState(int columnIndex, bool ascending)
+    {
+        _columnSortDirections[columnIndex] = ascending;
+        _lastSortedColumnIndex = columnIndex;
+        foreach (var item in _columnArrows)
+            item.Value.Text = item.Key == columnIndex ? ascending ? "▲" : "▼" : "";
     }
     public void GetAllResultNodes(Action<List<int>> action)
     {

@@ -107,6 +107,7 @@ namespace GalveNo.GUI.Components
         }
 #endif
 
+#if false // an earlier version of UpdateTreeDataGrid (QueryDataGrid.2.axaml.cs), which the callers use; nothing calls this one
         /// <summary>
         /// This rebuilds the grid from a query result: it clears it for an empty result, otherwise
         /// it builds a hierarchical source with typed columns, expands everything and selects the
@@ -388,5 +389,6 @@ namespace GalveNo.GUI.Components
                 }
             }
         }
+#endif
     }
 }

@@ -39,7 +39,7 @@ public partial class QueryDataGrid : UserControl
     private ToggleButton MetricsCheck;
     private Button ScopeDropDown;
     private TextBlock CurrentScope;
-    private TreeDataGrid treeDataGrid;
+    internal TreeDataGrid treeDataGrid;
     private Border SpinnerBorder;
     private LoadingIndicator Spinner;
     private GridSplitter splitter;
@@ -483,6 +483,23 @@ public partial class QueryDataGrid : UserControl
         item.Click += handler;
         item.Icon = CreateIcon(iconKey);
         return item;
+    }
+
+    /// <summary>
+    /// The look of the splitter before the metrics panel: a thin vertical bar in the
+    /// GridSplitterBackground colour.
+    /// </summary>
+    private static Control BuildSplitterTemplate()
+    {
+        var grip = new Border
+        {
+            Width = 2,
+            CornerRadius = new CornerRadius(3),
+            HorizontalAlignment = HorizontalAlignment.Center,
+            VerticalAlignment = VerticalAlignment.Stretch
+        };
+        grip.Bind(Border.BackgroundProperty, new DynamicResourceExtension("GridSplitterBackground"));
+        return grip;
     }
 
     private static Path CreateDropDownArrow(string fillKey)

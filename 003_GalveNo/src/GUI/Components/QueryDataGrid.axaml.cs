@@ -1,3 +1,4 @@
+using CodeElementKind = GalveNo.API.CodeModel.KindOfElement;
 using Avalonia.Interactivity;
 using Avalonia.Media;
 using GalveNo.API.CodeModel;
@@ -50,6 +51,12 @@ public partial class QueryDataGrid : UserControl
     private Dictionary<string, VirtualFileElement> virtualFiles = new Dictionary<string, VirtualFileElement>();
     private string m_currentQuery;
     private double latestGridWidth = 260;
+    // The grouping row of each result row and its label, and the folder row of each row when
+    // grouping by folder; rebuilt with every result.
+    private Dictionary<CCQueryRowResult, NodeBaseProxy> _rowGroups = new Dictionary<CCQueryRowResult, NodeBaseProxy>();
+    private Dictionary<CCQueryRowResult, string> _groupLabels = new Dictionary<CCQueryRowResult, string>();
+    private Dictionary<CCQueryRowResult, NodeBaseProxy> m_rowParents = new Dictionary<CCQueryRowResult, NodeBaseProxy>();
+    private int? _currentSortColumn;
 
     public QueryDataGrid(MainView mainWindow)
     {
@@ -223,8 +230,8 @@ public partial class QueryDataGrid : UserControl
                                 DataGridContainer.ColumnDefinitions[2].Width = new Avalonia.Controls.GridLength(260);
                             }
                             m_currentDescription = data.TypeDescription;
-                            propertyGrid.PopulateWith(data.MetricDescriptions, m_currentDescription);
-                            CardManager.HighlightNode(codeElement.Id);
+                            propertyGrid.UpdatePropertyGrid(data, codeElement);
+                            // CardManager.HighlightNode(codeElement.Id); (no card view is declared anywhere)
                         });
 
                         // ClickCount is 2 on the second press of a double-click, so that press
@@ -245,11 +252,11 @@ public partial class QueryDataGrid : UserControl
                                 // The LiteralString test comes first, so the Issue flag test only
                                 // decides for nodes that are not literal strings.
                                 if (codeElement.KindOfNode == CodeElementKind.LiteralString) // Strings are not sorted by the parser for the moment, so use whole path
-                                    CCApplication.GetInstance().PlatformProxy.GetSourceFileForImportedIssue(codeElement.Id, (result) => CodeElementHelper.OpenSourceFile(result.FilePath, result.Line));
+                                    CCApplication.GetInstance().PlatformProxy.GetSourceFileForImportedIssue(codeElement.Id, (result) => IxlaVelBrowser.Browser.VsCodeBridge.OpenFileAtLine(result.FilePath, result.Line));
                                 else if ((codeElement.KindOfNode & CodeElementKind.Issue) != 0) // Issues may not be sorted by the parser, so use whole path
-                                    CCApplication.GetInstance().PlatformProxy.GetSourceFileForIssue(codeElement.Id, (result) => CodeElementHelper.OpenSourceFile(result.FilePath, result.Line));
+                                    CCApplication.GetInstance().PlatformProxy.GetSourceFileForIssue(codeElement.Id, (result) => IxlaVelBrowser.Browser.VsCodeBridge.OpenFileAtLine(result.FilePath, result.Line));
                                 else
-                                    CCApplication.GetInstance().PlatformProxy.GetSourceFileForNode(codeElement.Id, (result) => CodeElementHelper.OpenSourceFile(result.FilePath, result.Line));
+                                    CCApplication.GetInstance().PlatformProxy.GetSourceFileForNode(codeElement.Id, (result) => IxlaVelBrowser.Browser.VsCodeBridge.OpenFileAtLine(result.FilePath, result.Line));
                             }
 
                             NodeDoubleClicked?.Invoke(this, codeElement);
@@ -259,11 +266,11 @@ public partial class QueryDataGrid : UserControl
                             if (NodeDoubleClicked == null && RowDoubleClicked == null)
                             {
                                 if (codeElement.KindOfNode == CodeElementKind.LiteralString) // Strings are not sorted by the parser for the moment, so use whole path
-                                    CCApplication.GetInstance().PlatformProxy.OpenSourceFileForImportedIssue(codeElement.Id, (filePath) => CCApplication.GetInstance().Platform.OpenInDefaultApplication(filePath));
+                                    CCApplication.GetInstance().PlatformProxy.OpenSourceFileForImportedIssue(codeElement.Id, EditSourceForRows);
                                 else if ((codeElement.KindOfNode & CodeElementKind.Issue) != 0) // Issues may not be sorted by the parser, so use whole path
-                                    CCApplication.GetInstance().PlatformProxy.OpenSourceFileForIssue(codeElement.Id, (filePath) => CCApplication.GetInstance().Platform.OpenInDefaultApplication(filePath));
+                                    CCApplication.GetInstance().PlatformProxy.OpenSourceFileForIssue(codeElement.Id, EditSourceForRows);
                                 else
-                                    CCApplication.GetInstance().PlatformProxy.OpenSourceFileForNode(codeElement.Id, (filePath) => CCApplication.GetInstance().Platform.OpenInDefaultApplication(filePath));
+                                    CCApplication.GetInstance().PlatformProxy.OpenSourceFileForNode(codeElement.Id, EditSourceForRows);
                             }
                         }
 
@@ -370,7 +377,7 @@ public partial class QueryDataGrid : UserControl
             {
                 if (row is HierarchicalRow<CCQueryRowResult> hierarchicalRow)
                 {
-                    ExpandWithChildren(hierarchicalRow);
+                    ExpandRecursivelyAllNodes(hierarchicalRow);
                 }
             }
         }
@@ -384,7 +391,7 @@ public partial class QueryDataGrid : UserControl
         {
             if (row is HierarchicalRow<CCQueryRowResult> hierarchicalRow)
             {
-                CollapseWithChildren(hierarchicalRow);
+                CollapserRecursivelyAllNodes(hierarchicalRow);
             }
         }
     }
@@ -460,8 +467,8 @@ public partial class QueryDataGrid : UserControl
                 CCApplication.GetInstance().PlatformProxy.GetMetrics(codeElement.Id, (data) =>
                 {
                     m_currentDescription = data.TypeDescription;
-                    propertyGrid.PopulateWith(data.MetricDescriptions, m_currentDescription);
-                    CardManager.HighlightNode(codeElement.Id);
+                    propertyGrid.UpdatePropertyGrid(data, codeElement);
+                    // CardManager.HighlightNode(codeElement.Id); (no card view is declared anywhere)
                 });
             }
         }

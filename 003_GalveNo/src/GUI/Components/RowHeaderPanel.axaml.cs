@@ -1,3 +1,4 @@
+using MinusPlusLinkLines = GalveNo.API.Matrix.MinusPlusLinkLinesToDraw;
 using Avalonia;
 using Avalonia.Collections;
 using Avalonia.Controls;

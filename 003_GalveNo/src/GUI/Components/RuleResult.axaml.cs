@@ -36,7 +36,7 @@ namespace GalveNo.GUI.Components
             string uri = "";
             int pos = 0;
             var app = CCApplication.GetInstance();
-            var source = dataGrid.GetSelectedItemPosition(e, ref uri, ref pos);
+            dataGrid.GetSelectedItemPosition(e, ref uri, ref pos);
         }
 
         private void InitSourceBrowser(IXIssue issue)

@@ -1,3 +1,4 @@
+using NodeType = GalveNo.API.CodeModel.KindOfElement;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;

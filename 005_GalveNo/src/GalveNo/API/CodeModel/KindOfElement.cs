@@ -173,5 +173,13 @@ namespace GalveNo.API.CodeModel
         CCNamespace = Namespace,
         CCType = Type,
         CCMethod = Method,
+        // The synthesis card's names (NodeType): kinds of namespaces and types by their language
+        // names; a generic type keeps the type bits with one more of its own.
+        GlobalNamespace = NamespaceRootLevelNamespace,
+        IInterface = TypeInterface,
+        Enumeration = TypeEnumeration,
+        Record = AnyClass,
+        Annotation = TypeInterface,
+        Generic = Type | 1L << 63,
     }
 }

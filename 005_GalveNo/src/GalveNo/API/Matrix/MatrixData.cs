@@ -69,7 +69,7 @@ namespace GalveNo.API.Matrix
         public NodeBaseProxy NodeA { get; set; }
         public NodeBaseProxy NodeB { get; set; }
         public DependencyRelation Relation { get; set; }
-        public uint Weight { get; set; }
+        public uint? Weight { get; set; }
         public bool Cycle { get; set; }
         public ComparisonState DependencyComparisonState { get; set; }
         public CellBorder CellBorderOfCycles { get; set; }

@@ -28,5 +28,20 @@ namespace GalveNo.API.Query
         /// The description of each metric shown, by the metric's name.
         /// </summary>
         public Dictionary<string, string> MetricDescriptions { get; set; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// Set when the element under the pointer is a road of the city (a dependency between two
+        /// projects) rather than a building; null otherwise.
+        /// </summary>
+        public List<ProjectConnection> Connections { get; set; }
+    }
+
+    /// <summary>
+    /// A dependency between two projects, drawn as a road of the code city.
+    /// </summary>
+    public class ProjectConnection
+    {
+        public NodeBaseProxy Source { get; set; }
+        public NodeBaseProxy Target { get; set; }
     }
 }
