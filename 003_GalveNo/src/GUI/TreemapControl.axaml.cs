@@ -48,6 +48,7 @@ namespace GalveNo.GUI
         // DATA
         // ------------------------------------
         private Bitmap? _bitmap;
+        internal bool IsDrawn => _bitmap != null;
 
         // ------------------------------------
         // Drag functionnality

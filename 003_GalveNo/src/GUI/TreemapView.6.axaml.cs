@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
@@ -20,6 +21,34 @@ public partial class TreemapView : UserControl
 	public TreemapView()
 	{
 		InitializeComponent();
+	}
+
+	/// <summary>
+	/// True once the view has its city settings, which both constructors set; the main view shows
+	/// a treemap only then.
+	/// </summary>
+	public bool DataLoaded => CityData != null;
+
+	/// <summary>
+	/// The engine builds the city's elements when the treemap control is initialised, which the
+	/// control does by itself on its first layout with a size; this starts it when it already has
+	/// one (a view shown again).
+	/// </summary>
+	public Task AddNodes(bool isShown)
+	{
+		if (treemap != null && treemap.Bounds.Width > 0 && treemap.Bounds.Height > 0)
+			treemap.Init();
+		return Task.CompletedTask;
+	}
+
+	/// <summary>
+	/// Draws the 3D city again from the camera angles kept in CityData (Yaw, Pitch), once it has
+	/// been drawn.
+	/// </summary>
+	public void RotateCamera(bool isShown)
+	{
+		if (Is3D && treemap != null && treemap.IsDrawn)
+			treemap.ModifyCity(CityData, null);
 	}
 
 	#region Events
