@@ -75,7 +75,6 @@ namespace GalveNo.API.CodeModel
         Application = 1L << 63,
 
         KSolution = Solution,
-        Application = Solution,
         Jproject = Project,
         ProjectAssembly = Project | Assembly,
         Module_IL = Module,
