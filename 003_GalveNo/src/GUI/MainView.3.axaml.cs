@@ -16,6 +16,7 @@ using GalveNo.API.CodeModel;
 using GalveNo.API.Dashboard;
 using GalveNo.API.Graph;
 using GalveNo.API.Localization;
+using GalveNo.API.Helpers;
 using GalveNo.API.Matrix;
 using GalveNo.API.Providers;
 using GalveNo.API.Query;
