@@ -1,0 +1,39 @@
+using Avalonia;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using GalveNo.GUI;
+using GalveNo.GUI.Components;
+using Xunit;
+
+[assembly: AvaloniaTestApplication(typeof(XDepend.Tests.GuiTestApp))]
+
+namespace XDepend.Tests
+{
+    /// <summary>
+    /// The GUI's App under Avalonia's headless platform (one per test assembly).
+    /// </summary>
+    public static class GuiTestApp
+    {
+        public static AppBuilder BuildAvaloniaApp() =>
+            AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+    }
+
+    public class GuiStartTests
+    {
+        /// <summary>
+        /// G1: the main window opens on the start page; nothing is licensed (the activation
+        /// refuses), so TreatLicenData leaves the start page's project actions disabled.
+        /// </summary>
+        [AvaloniaFact]
+        public void MainWindowOpensOnTheStartPage()
+        {
+            var window = new MainWindow();
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+
+            var startup = Assert.IsType<Startup>(window.mainView.MainContentPanel.Child);
+            Assert.False(startup.OpenProject.IsEnabled);
+        }
+    }
+}
