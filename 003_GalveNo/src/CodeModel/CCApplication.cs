@@ -51,6 +51,7 @@ namespace GalveNo.CodeModel
         private static CCApplication m_Instance;
 
         public static bool IsBrowser;
+        public static bool IsSwift;
 
         /// <summary>
         /// Rules, rule lookup and gate statuses are excluded from JSON, so they must be rebuilt

@@ -33,6 +33,7 @@ namespace GalveNo.GUI
             await ((IXDependForm)this).CheckDataSaved();
         }
         
+#if false // alternative version of OnOk (GeneralSettings.3.axaml.cs), which saves through MainView.SaveProject
         private async void Save_Click(object sender, RoutedEventArgs e)
         {
             // The name is checked and saved before the change check, so a valid name is always
@@ -152,6 +153,7 @@ namespace GalveNo.GUI
             m_MainView.ConfigSettings.ProjectParserSettings.Save();
             m_MainView.ConfigSettings.Save();
         }
+#endif
         
         /// <summary>
         /// Reports whether any panel value differs from stored settings, and enables Save and
@@ -254,9 +256,9 @@ namespace GalveNo.GUI
                     MessageKind.Alert);
                 if (ret.DialogResult == true)
                 {
-                    // Save_Click is async void, so this returns before the save finishes and its
+                    // OnOk is async void, so this returns before the save finishes and its
                     // exceptions are not observed here.
-                    Save_Click(null, null);
+                    OnOk(null, null);
                     return;
                 }
             }

@@ -3,6 +3,7 @@ using Avalonia.Controls;
 using Avalonia.Interactivity;
 using IxlaVel.Windows;
 using GalveNo.GUI.Settings;
+using NDepend.Project;
 
 namespace GalveNo.GUI
 {
@@ -75,7 +76,7 @@ namespace GalveNo.GUI
             if (ProjectMetricsCheckBox.IsChecked.GetValueOrDefault())
                 enabledSections |= ReportSections.ProjectsMetrics;
             if (AbstractnessInstabilityCheckBox.IsChecked.GetValueOrDefault())
-                enabledSections |= ReportSections.AbstractnessVsInstability;
+                enabledSections |= ReportSections.ProjectsAbstractnessVSInstability;
             if (ProjectDependenciesCheckBox.IsChecked.GetValueOrDefault())
                 enabledSections |= ReportSections.ProjectsDependencies;
             if (ProjectsBuildOrderCheckBox.IsChecked.GetValueOrDefault())
@@ -87,13 +88,13 @@ namespace GalveNo.GUI
             if (QualityGatesCheckBox.IsChecked.GetValueOrDefault())
                 enabledSections |= ReportSections.QualityGates;
             if (CodeRulesCheckBox.IsChecked.GetValueOrDefault())
-                enabledSections |= ReportSections.RulesViolated;
+                enabledSections |= ReportSections.CodeRules;
             if (CodeQueriesCheckBox.IsChecked.GetValueOrDefault())
-                enabledSections |= ReportSections.GroupOfQueries;
+                enabledSections |= ReportSections.CodeQueries;
             if (NamespacesMetricsCheckBox.IsChecked.GetValueOrDefault())
-                enabledSections |= ReportSections.NamespacesMetrics;
+                enabledSections |= ReportSections.PackagesMetrics;
             if (NamespacesDependenciesCheckBox.IsChecked.GetValueOrDefault())
-                enabledSections |= ReportSections.NamespacesDependencies;
+                enabledSections |= ReportSections.PackagesDependencies;
             if (TypesMetricsCheckBox.IsChecked.GetValueOrDefault())
                 enabledSections |= ReportSections.TypesMetrics;
             if (TypesDependenciesCheckBox.IsChecked.GetValueOrDefault())
@@ -105,19 +106,19 @@ namespace GalveNo.GUI
             //Flags
             ReportOptionsFlags flags = 0L;
             if (HideTypesMetricsCheckBox.IsChecked.GetValueOrDefault())
-                flags |= ReportOptionsFlags.HideTypesMetricsIf1000OrMoreTypes;
+                flags |= ReportOptionsFlags.HideTypesMetricsOnLargeApp;
             if (HideTypesDependenciesCheckBox.IsChecked.GetValueOrDefault())
-                flags |= ReportOptionsFlags.HideTypesDependenciesIf300OrMoreTypes;
+                flags |= ReportOptionsFlags.HideTypesDependenciesOnLargeApp;
             if (HideNamespacesMetricsCheckBox.IsChecked.GetValueOrDefault())
-                flags |= ReportOptionsFlags.HideNamespacesMetricsIf1000OrMoreNamespaces;
+                flags |= ReportOptionsFlags.HidePackagesMetricsOnLargeApp;
             if (HideNamespacesDependenciesCheckBox.IsChecked.GetValueOrDefault())
-                flags |= ReportOptionsFlags.HideNamespacesDependenciesIf300OrMoreNamespaces;
+                flags |= ReportOptionsFlags.HidePackagesDependenciesOnLargeApp;
             if (TooManyCodeRulesCheckBox.IsChecked.GetValueOrDefault())
-                flags |= ReportOptionsFlags.LimitDisplayingRuleMatches;
+                flags |= ReportOptionsFlags.DontShowTooManyCodeRulesMatchedItems;
             if (CollapseRulesBodiesCheckBox.IsChecked.GetValueOrDefault())
-                flags |= ReportOptionsFlags.CollapseRulesBodies;
+                flags |= ReportOptionsFlags.CollapseCodeQueriesBodies;
             if (AllowBreakLongLineCheckBox.IsChecked.GetValueOrDefault())
-                flags |= ReportOptionsFlags.AllowBreakingLongCodeElementsNames;
+                flags |= ReportOptionsFlags.AllowBreakLongLine;
             // Stored as decimal text of the ulong mask. It is read back with ulong.Parse.
             report.Flags = ((ulong)flags).ToString();
 
@@ -163,7 +164,7 @@ namespace GalveNo.GUI
                 hasBeenChanged = true;
             if (ProjectMetricsCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.ProjectsMetrics))
                 hasBeenChanged = true;
-            if (AbstractnessInstabilityCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.AbstractnessVsInstability))
+            if (AbstractnessInstabilityCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.ProjectsAbstractnessVSInstability))
                 hasBeenChanged = true;
             if (ProjectDependenciesCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.ProjectsDependencies))
                 hasBeenChanged = true;
@@ -175,13 +176,13 @@ namespace GalveNo.GUI
                 hasBeenChanged = true;
             if (QualityGatesCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.QualityGates))
                 hasBeenChanged = true;
-            if (CodeRulesCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.RulesViolated))
+            if (CodeRulesCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.CodeRules))
                 hasBeenChanged = true;
-            if (CodeQueriesCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.GroupOfQueries))
+            if (CodeQueriesCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.CodeQueries))
                 hasBeenChanged = true;
-            if (NamespacesMetricsCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.NamespacesMetrics))
+            if (NamespacesMetricsCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.PackagesMetrics))
                 hasBeenChanged = true;
-            if (NamespacesDependenciesCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.NamespacesDependencies))
+            if (NamespacesDependenciesCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.PackagesDependencies))
                 hasBeenChanged = true;
             if (TypesMetricsCheckBox.IsChecked != enabledSections.HasFlag(ReportSections.TypesMetrics))
                 hasBeenChanged = true;
@@ -189,19 +190,19 @@ namespace GalveNo.GUI
                 hasBeenChanged = true;
 
             var flags = (ReportOptionsFlags)ulong.Parse(m_MainView.ConfigSettings.Report.Flags);
-            if (HideTypesMetricsCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.HideTypesMetricsIf1000OrMoreTypes))
+            if (HideTypesMetricsCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.HideTypesMetricsOnLargeApp))
                 hasBeenChanged = true;
-            if (HideTypesDependenciesCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.HideTypesDependenciesIf300OrMoreTypes))
+            if (HideTypesDependenciesCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.HideTypesDependenciesOnLargeApp))
                 hasBeenChanged = true;
-            if (HideNamespacesMetricsCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.HideNamespacesMetricsIf1000OrMoreNamespaces))
+            if (HideNamespacesMetricsCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.HidePackagesMetricsOnLargeApp))
                 hasBeenChanged = true;
-            if (HideNamespacesDependenciesCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.HideNamespacesDependenciesIf300OrMoreNamespaces))
+            if (HideNamespacesDependenciesCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.HidePackagesDependenciesOnLargeApp))
                 hasBeenChanged = true;
-            if (TooManyCodeRulesCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.LimitDisplayingRuleMatches))
+            if (TooManyCodeRulesCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.DontShowTooManyCodeRulesMatchedItems))
                 hasBeenChanged = true;
-            if (CollapseRulesBodiesCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.CollapseRulesBodies))
+            if (CollapseRulesBodiesCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.CollapseCodeQueriesBodies))
                 hasBeenChanged = true;
-            if (AllowBreakLongLineCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.AllowBreakingLongCodeElementsNames))
+            if (AllowBreakLongLineCheckBox.IsChecked != flags.HasFlag(ReportOptionsFlags.AllowBreakLongLine))
                 hasBeenChanged = true;
 
             if (hasBeenChanged && isIntialized)
@@ -225,25 +226,25 @@ namespace GalveNo.GUI
             var enabledSections = (ReportSections)reportSectionsEnabled;
             ApplicationMetricsCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.ApplicationMetrics);
             ProjectMetricsCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.ProjectsMetrics);
-            AbstractnessInstabilityCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.AbstractnessVsInstability);
+            AbstractnessInstabilityCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.ProjectsAbstractnessVSInstability);
             ProjectDependenciesCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.ProjectsDependencies);
             ProjectsBuildOrderCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.ProjectsBuildOrder);
             TrendChartsCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.TrendCharts);
             AnalysisLogCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.AnalysisLog);
             QualityGatesCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.QualityGates);
-            CodeRulesCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.RulesViolated);
-            CodeQueriesCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.GroupOfQueries);
-            NamespacesMetricsCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.NamespacesMetrics);
-            NamespacesDependenciesCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.NamespacesDependencies);
+            CodeRulesCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.CodeRules);
+            CodeQueriesCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.CodeQueries);
+            NamespacesMetricsCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.PackagesMetrics);
+            NamespacesDependenciesCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.PackagesDependencies);
             TypesMetricsCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.TypesMetrics);
             TypesDependenciesCheckBox.IsChecked = enabledSections.HasFlag(ReportSections.TypesDependencies);
-            HideTypesMetricsCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.HideTypesMetricsIf1000OrMoreTypes);
-            HideTypesDependenciesCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.HideTypesDependenciesIf300OrMoreTypes);
-            HideNamespacesMetricsCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.HideNamespacesMetricsIf1000OrMoreNamespaces);
-            HideNamespacesDependenciesCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.HideNamespacesDependenciesIf300OrMoreNamespaces);
-            TooManyCodeRulesCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.LimitDisplayingRuleMatches);
-            CollapseRulesBodiesCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.CollapseRulesBodies);
-            AllowBreakLongLineCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.AllowBreakingLongCodeElementsNames);
+            HideTypesMetricsCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.HideTypesMetricsOnLargeApp);
+            HideTypesDependenciesCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.HideTypesDependenciesOnLargeApp);
+            HideNamespacesMetricsCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.HidePackagesMetricsOnLargeApp);
+            HideNamespacesDependenciesCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.HidePackagesDependenciesOnLargeApp);
+            TooManyCodeRulesCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.DontShowTooManyCodeRulesMatchedItems);
+            CollapseRulesBodiesCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.CollapseCodeQueriesBodies);
+            AllowBreakLongLineCheckBox.IsChecked = flags.HasFlag(ReportOptionsFlags.AllowBreakLongLine);
         }
 
 

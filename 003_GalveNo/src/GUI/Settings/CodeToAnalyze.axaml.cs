@@ -48,7 +48,7 @@ public partial class CodeToAnalyze : UserControl
 
                     // Entries are stored with a "File:" prefix, and the check ignores case, so
                     // picking a file already excluded under a different casing adds nothing.
-                    if (!m_mainView.ConfigSettings.Excludes.Exclude.ContainsIgnoreCase("File:" + path))
+                    if (!ListOfStringHelper.ContainsIgnoreCase(m_mainView.ConfigSettings.Excludes.Exclude, "File:" + path))
                     {
                         m_mainView.ConfigSettings.Excludes.Exclude.Add("File:" + path);
                     }
@@ -87,7 +87,7 @@ public partial class CodeToAnalyze : UserControl
 
                 // The check uses the trimmed path with the "Folder:" prefix, the same form as the
                 // stored entry, so a second pick of the same folder is skipped.
-                if (!m_mainView.ConfigSettings.Excludes.Exclude.ContainsIgnoreCase("Folder:" + selectedPath))
+                if (!ListOfStringHelper.ContainsIgnoreCase(m_mainView.ConfigSettings.Excludes.Exclude, "Folder:" + selectedPath))
                 {
                     m_mainView.ConfigSettings.Excludes.Exclude.Add("Folder:" + selectedPath);
                 }

@@ -103,7 +103,7 @@ public partial class CoverageSettings : UserControl
                     return;
                 }
                 configSettings.CoverageFiles.CoverageFile.Add(selectedPath);
-                m_mainView.SaveProject(promptForEdit: true);
+                m_mainView.SaveProject(true);
                 RefreshData();
             }
         }
@@ -130,7 +130,7 @@ public partial class CoverageSettings : UserControl
                     coverageFileList.RemoveAt(i);
             }
 
-            m_mainView.SaveProject(promptForEdit: true);
+            m_mainView.SaveProject(true);
         }
     }
 }

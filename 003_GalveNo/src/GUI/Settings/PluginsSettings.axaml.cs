@@ -95,7 +95,7 @@ namespace GalveNo.GUI.Settings
                     // use file path
                     string path = files[0].Path.LocalPath;
                     // Picking a file already listed, in any letter case, does nothing.
-                    if (!m_mainView.ConfigSettings.Plugins.Plugin.ContainsIgnoreCase(path))
+                    if (!ListOfStringHelper.ContainsIgnoreCase(m_mainView.ConfigSettings.Plugins.Plugin, path))
                     {
                         m_mainView.ConfigSettings.Plugins.Plugin.Add(path);
 
