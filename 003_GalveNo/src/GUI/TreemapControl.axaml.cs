@@ -19,7 +19,7 @@ using System.Runtime.CompilerServices;
 
 namespace GalveNo.GUI
 {
-    public class TreemapControl : UserControl
+    public partial class TreemapControl : UserControl
     {
         // ------------------------------------
         // ZOOM / SCROLL
@@ -48,6 +48,7 @@ namespace GalveNo.GUI
         // DATA
         // ------------------------------------
         private Bitmap? _bitmap;
+        internal bool IsDrawn => _bitmap != null;
 
         // ------------------------------------
         // Drag functionnality
@@ -67,6 +68,19 @@ namespace GalveNo.GUI
         public NodeBaseProxy? CurrentNodeBase;
 
         private bool _isNewsPaperImageInitialized = false;
+
+        /// <summary>
+        /// The treemap of a view; nodeId is the element the city is built for (0: the whole code
+        /// base).
+        /// </summary>
+        public TreemapControl(TreemapView treemapView, int nodeId = 0)
+        {
+            InitializeComponent();
+            m_treemapView = treemapView;
+            m_currentNodeId = nodeId;
+            PointerPressed += TreemapControl_PointerPressed;
+            PointerExited += TreemapControl_PointerExited;
+        }
 
         private void TreemapControl_PointerExited(object? sender, PointerEventArgs e)
         {
@@ -206,7 +220,7 @@ namespace GalveNo.GUI
         public void UpdateBitmap(byte[] pngData, int currentStep, int totalSteps, int nodeId, int x, int y)
         {
             m_treemapView.HideSpinner();
-            var _ = m_treemapView.UpdateTourData(currentStep, totalSteps, nodeId);
+            m_treemapView.UpdateTourData(currentStep, totalSteps, nodeId);
             // Dispose old bitmap
             if (_bitmap != null)
             {
@@ -627,6 +641,7 @@ namespace GalveNo.GUI
         }
         
         
+#if false // generated from TreemapControl.axaml
         [System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         [global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public void InitializeComponent(bool loadXaml = true) {
@@ -634,5 +649,6 @@ namespace GalveNo.GUI
                 global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
             }
         }
+#endif
     }
 }

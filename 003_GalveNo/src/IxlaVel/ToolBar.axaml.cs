@@ -9,14 +9,9 @@ using System;
 using Avalonia.Layout;
 using GalveNo.API;
 using GalveNo.CodeModel;
-using GalveNo.CodeModel.Fundamentals;
-using GalveNo.CodeModel.Environment;
 using Avalonia.Threading;
-using GalveNo.CodeModel.Fundamentals.Base;
 using GalveNo.Helpers;
-using GalveNo.GUI.Data;
 using System.Collections.Generic;
-using GalveNo.GUI.Data.IxlaVel;
 using Avalonia.Input;
 using IxlaVel.Windows;
 using static System.Net.Mime.MediaTypeNames;
@@ -77,6 +72,14 @@ namespace IxlaVel
             this.InvalidateVisual();
         }
         
+        /// <summary>
+        /// The main view whose pages and actions the toolbar buttons open.
+        /// </summary>
+        public void Init(GalveNo.GUI.MainView mainView)
+        {
+            m_mainWindow = mainView;
+        }
+
         public bool IsProjectLoaded
         {
             get { return m_isProjectLoaded; }

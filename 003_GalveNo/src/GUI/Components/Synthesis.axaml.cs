@@ -1,3 +1,4 @@
+using NodeType = GalveNo.API.CodeModel.KindOfElement;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
@@ -10,7 +11,6 @@ using System.Linq;
 using System.Xml;
 using GalveNo.API.CodeInsight;
 using GalveNo.API.CodeModel;
-using GalveNo.API.Helpers;
 using GalveNo.API.Localization;
 using GalveNo.CodeModel;
 using GalveNo.Helpers;

@@ -69,7 +69,7 @@ namespace GalveNo.API.Matrix
         public NodeBaseProxy NodeA { get; set; }
         public NodeBaseProxy NodeB { get; set; }
         public DependencyRelation Relation { get; set; }
-        public uint Weight { get; set; }
+        public uint? Weight { get; set; }
         public bool Cycle { get; set; }
         public ComparisonState DependencyComparisonState { get; set; }
         public CellBorder CellBorderOfCycles { get; set; }
@@ -105,13 +105,11 @@ namespace GalveNo.API.Matrix
     [Flags]
     public enum MinusPlusLinkLinesToDraw
     {
-        None = 0,
         TopPartOfPlusMinusVerticalLink = 1,
-        BottomPartOfPlusMinusVerticalLink = 2,
+        VerticalDown = 2,
         LeftPartOfPlusMinusHorizontalLink = 4,
         RightPartOfPlusMinusHorizontalLink = 8,
         VerticalUp = TopPartOfPlusMinusVerticalLink,
-        VerticalDown = BottomPartOfPlusMinusVerticalLink,
         Horizontal = LeftPartOfPlusMinusHorizontalLink | RightPartOfPlusMinusHorizontalLink
     }
 }
