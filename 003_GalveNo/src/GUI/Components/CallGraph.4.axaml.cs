@@ -60,7 +60,7 @@ public partial class CallGraph : UserControl
         Border? borderItem = hit is Control control ? GetBorderForNode(control) : null;
         if (borderItem != null)
         {
-            ChangeBorderColors(borderItem, ColorsManager.HoveredNode);
+            ChangeBorderColors(borderItem, ColorsManager.HoveredNode, !isDarkTheme);
 
             var tag = borderItem.Tag;
             // ID 0 marks a node that is not a real code element. Such a node gets the hover colour

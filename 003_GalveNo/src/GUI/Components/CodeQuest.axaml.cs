@@ -269,7 +269,7 @@ public partial class CodeQuest : UserControl
 
         // The label is shortened with ReduceString(title, 15), so the full title stays available
         // through the tooltip.
-        var label = new TextBlock{Text = ReduceString(title,15),Margin = new  Thickness(0,0,5,0)};
+        var label = new TextBlock{Text = title.ReduceString(15),Margin = new  Thickness(0,0,5,0)};
         label.Foreground = ColorsManager.TextPrimary;
         ToolTip.SetTip(label,title);
         DockPanel.SetDock(label, Dock.Left);

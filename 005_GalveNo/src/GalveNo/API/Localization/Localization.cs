@@ -6,7 +6,7 @@ namespace GalveNo.API.Localization
     /// </summary>
     public static class Localization
     {
-        public static string Loc(this string key)
+        public static string Loc(string key)
         {
             return key;
         }
@@ -17,6 +17,18 @@ namespace GalveNo.API.Localization
         public static string Plural(string ending)
         {
             return ending;
+        }
+    }
+
+    /// <summary>
+    /// Loc in the form "text".Loc(), for the files that write it so. It is a class of its own, so
+    /// that files importing Localization with using static still find Loc as a plain name.
+    /// </summary>
+    public static class LocalizationExtensions
+    {
+        public static string Loc(this string key)
+        {
+            return Localization.Loc(key);
         }
     }
 }
