@@ -8,39 +8,61 @@ using NDepend.Core.AnalysisBase;
 using NDepend.Core.CodeModelImpl;
 using NDepend.Path;
 using NDepend.Project;
+using UMLChecker.Report;
 using Xunit;
 
 namespace XDepend.Tests
 {
     // JavaProviderImpl.Go finds the sample's source folder, has the Java parser read it, and builds
-    // the projects: types, methods and fields with their lines and metrics, and what uses what.
-    public class JavaProviderTests
+    // the projects: types, methods and fields with their lines and metrics, and what uses what;
+    // it checks the code against the project's UML model. Its registry of types is static (one
+    // analysis a process), so the tests share one run.
+    public class JavaProviderTests : IClassFixture<JavaProviderTests.SampleAnalysis>
     {
+        public sealed class SampleAnalysis : IDisposable
+        {
+            public readonly string Output = Directory.CreateTempSubdirectory().FullName;
+            public readonly PlatformAnalysisOutput Result;
+            public readonly NodeApplication App;
+
+            public SampleAnalysis()
+            {
+                string root = AppContext.BaseDirectory;
+                while (!File.Exists(Path.Combine(root, "XDepend.slnx")))
+                    root = Path.GetDirectoryName(root.TrimEnd('/'));
+                var input = new PlatformAnalysisInput(new[] { "Directory:" + Path.Combine(root, "tests/Samples/JavaSample") },
+                    new List<IAbsoluteDirectoryPath>(), Output.ToAbsoluteDirectoryPath(), new AnalysisLogger());
+                input.UMLSettings = new DesignValidation();
+                input.UMLSettings.AddUMLFile(Path.Combine(root, "tests/Samples/JavaSample/design.xmi").ToAbsoluteFilePath());
+                Result = new JavaProviderImpl().Go(input);
+                App = new NodeApplication(Result, input.IdGenerator);
+            }
+
+            public void Dispose() => Directory.Delete(Output, true);
+        }
+
         // The project's UML settings: the XMI models the design check compares the code with.
         sealed class DesignValidation : IProjectDesignValidation
         {
-            public List<IFilePath> Files = new List<IFilePath>();
-            public bool AddUMLFile(IFilePath path) { Files.Add(path); return true; }
-            public bool RemoveUMLFile(IFilePath path) => Files.Remove(path);
-            public NDepend.Helpers.IReadOnlyList<IFilePath> UMLFiles => new NDepend.Helpers.ReadOnlyWrappedList<IFilePath>(Files);
+            readonly List<IFilePath> m_Files = new List<IFilePath>();
+            public bool AddUMLFile(IFilePath path) { m_Files.Add(path); return true; }
+            public bool RemoveUMLFile(IFilePath path) => m_Files.Remove(path);
+            public NDepend.Helpers.IReadOnlyList<IFilePath> UMLFiles => new NDepend.Helpers.ReadOnlyWrappedList<IFilePath>(m_Files);
             public UMLSections UMLSectionsEnabled { get; set; }
             public string GetUMLDescription() => "";
+        }
+
+        readonly SampleAnalysis m_Analysis;
+
+        public JavaProviderTests(SampleAnalysis analysis)
+        {
+            m_Analysis = analysis;
         }
 
         [Fact]
         public void GoBuildsTheSampleModel()
         {
-            string root = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "XDepend.slnx")))
-                root = Path.GetDirectoryName(root.TrimEnd('/'));
-            string output = Directory.CreateTempSubdirectory().FullName;
-            var input = new PlatformAnalysisInput(new[] { "Directory:" + Path.Combine(root, "tests/Samples/JavaSample") },
-                new List<IAbsoluteDirectoryPath>(), output.ToAbsoluteDirectoryPath(), new AnalysisLogger());
-            input.UMLSettings = new DesignValidation();
-
-            var result = new JavaProviderImpl().Go(input);
-            var app = new NodeApplication(result, input.IdGenerator);
-
+            var app = m_Analysis.App;
             IType Type(string name) => app.Types.Single(t => t.FullName == name);
             IMethod Method(string name) => app.Methods.Single(m => m.FullName == name);
             var drawing = Type("sample.app.Drawing");
@@ -51,11 +73,25 @@ namespace XDepend.Tests
             var totalArea = Method("sample.app.Drawing.totalArea(double)");
             Assert.Equal((21u, 5u, 3u), (totalArea.SourceDecls.Single().Line, totalArea.NbLinesOfCode.Value, totalArea.CyclomaticComplexity.Value));
             Assert.Same(Method("sample.shapes.Shape.area()"), totalArea.MethodsCalled.Single());
-            Assert.Contains(app.Fields.Single(f => f.FullName == "sample.app.Drawing.count"), Method("sample.app.Drawing.add(Shape)").FieldsUsed);
-            Assert.Equal(12u, app.Fields.Single(f => f.FullName == "sample.app.Drawing.count").SourceDecls.Single().Line);
+            var count = app.Fields.Single(f => f.FullName == "sample.app.Drawing.count");
+            Assert.Contains(count, Method("sample.app.Drawing.add(Shape)").FieldsUsed);
+            Assert.Equal(12u, count.SourceDecls.Single().Line);
             Assert.Contains(Type("sample.shapes.Circle"), drawing.TypesUsed);
             Assert.True(Type("java.lang.String").IsThirdParty);
-            Directory.Delete(output, true);
+        }
+
+        [Fact]
+        public void GoChecksTheDesignAgainstTheUMLModel()
+        {
+            // The model has Shape with getName, area and perimeter, and Circle deriving from Shape.
+            var issues = m_Analysis.Result.Projects.Single(p => p.FilePath.ToString() == "/home/Externals.jar").ListOfChildrenType
+                .Single(t => t.FullName == "__Violations.__ExternalIssues").Children.Select(f => f.m_Name.Split("$$__$$")[1]);
+            Assert.Equal("sample.shapes.Shape:perimeter method from UML, not found in code.", issues.Single());
+
+            var report = new ReportData { ApplicationName = "JavaSample" };
+            report.MissingMethodsInCode.Add(new("sample.shapes.Shape", "perimeter"));
+            new ReportGenerator().GenerateReport(report, m_Analysis.Output + "/design.html");
+            Assert.Contains("<td>sample.shapes.Shape</td><td>perimeter</td>", File.ReadAllText(m_Analysis.Output + "/design.html"));
         }
     }
 }

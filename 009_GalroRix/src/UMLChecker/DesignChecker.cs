@@ -69,7 +69,7 @@ namespace UMLChecker
                         // Looking for model members not represented in the code
                         var methodsInCode = new HashSet<string>();
                         foreach (var met in matchedTypeInCode.Methods)
-                            methodsInCode.Add(met.Name);
+                            methodsInCode.Add(met.SimpleName);
 
                         foreach (var met in umlType.Methods)
                             if (!methodsInCode.Contains(met.Name))
@@ -153,7 +153,7 @@ namespace UMLChecker
                 // Constructors and compiler-generated methods are left out, so they never show up
                 // as missing from the model.
                 foreach (var met in typeInCode.Methods.Where(m => !m.IsConstructor && !m.IsGeneratedByCompiler))
-                    if (!methodsInUML.Contains(met.Name))
+                    if (!methodsInUML.Contains(met.SimpleName))
                         report.MissingMethodsInUML.Add(new(typeInCode.FullName, met.Name));
 
                 var fieldsInUML = new HashSet<string>();
@@ -207,7 +207,7 @@ namespace UMLChecker
                 nbMethodsFields = 0;
 
                 foreach (var method in type.Methods)
-                    if (allMethodsFieldsInUML.Contains(method.Name))
+                    if (allMethodsFieldsInUML.Contains(method.SimpleName))
                         ++nbMethodsFields;
 
                 foreach (var field in type.Fields)

@@ -1435,6 +1435,9 @@ public class JavaProviderImpl : IPlatformAnalysis
                 parser.ParseXMIFile(xmi.ToString());
             }
             DesignChecker checker = new DesignChecker();
+            // The checker reads the members of the types, which are their children only once set.
+            foreach (NodeAssemblyAnalyzed project in projects)
+                foreach (NodeTypeAnalyzed type in project.ListOfChildrenType) type.TransformChildren();
             // UML findings are attached to the Externals project, which is added to the project
             // list if absent.
             ReportData data = checker.CheckModel(parser.Model, projects);
