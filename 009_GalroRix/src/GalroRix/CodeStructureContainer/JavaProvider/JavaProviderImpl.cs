@@ -782,7 +782,7 @@ public class JavaProviderImpl : IPlatformAnalysis
                         // RunCheckStyle names its output.
                         String hash = Tools.HashWithMD5(file);
                         String hashlow = Tools.HashWithMD5(file.ToLower());
-                        hashlow = errorpath + "\\" + hashlow + ".xml";
+                        hashlow = errorpath + "/" + hashlow + ".xml";
                         if (File.Exists(hashlow))
                         {
                             if (filesByProject.ContainsKey(formatFile(file)))
@@ -1740,7 +1740,7 @@ public class JavaProviderImpl : IPlatformAnalysis
         s_pIn.AnalysisLogger.LogInfo.Info("Running CheckStyle analysis.You can disable it from 'Project Properties=>Plugins Tab'");
         s_pIn.AnalysisLogger.LogAnalysisProgress.ParseCheckStyleFiles();
         String productdir = GetExecutingDirectory();
-        String xmlfile = productdir + "\\Plugins\\checkstyle-6.10.1\\config\\customrules.xml";
+        String xmlfile = productdir + "/Plugins/checkstyle-6.10.1/config/customrules.xml";
         String java_bin = productdir + "/SourceAnalyzer/jre/bin";
         if (OperatingSystem.IsMacOS())
             java_bin = productdir + "/SourceAnalyzer/plugins/org.eclipse.justj.openjdk.hotspot.jre.full.macosx.aarch64_17.0.5.v20221102-0933/jre/bin"; // MAC
@@ -1791,7 +1791,7 @@ public class JavaProviderImpl : IPlatformAnalysis
         foreach (String file in allfiles)
         {
             String hashlow = Tools.HashWithMD5(file.ToLower());
-            hashlow = OutPutDir + "\\" + hashlow + ".xml";
+            hashlow = OutPutDir + "/" + hashlow + ".xml";
             if (!File.Exists(hashlow))
             {
                 filestoparse.Add(file);
@@ -1816,7 +1816,7 @@ public class JavaProviderImpl : IPlatformAnalysis
             foreach (String file in filestoparse)
             {
                 String PmdXML = HashWithMD5(file.ToLower());
-                PmdXML = OutPutDir + "\\" + PmdXML + ".xml";
+                PmdXML = OutPutDir + "/" + PmdXML + ".xml";
                 try
                 {
                     File.Delete(PmdXML);
@@ -1833,7 +1833,6 @@ public class JavaProviderImpl : IPlatformAnalysis
                     startInfo.FileName = java_bin + "/java";
                 startInfo.ArgumentList.Add("-jar");
                 startInfo.ArgumentList.Add(productdir + "//Plugins//checkstyle-6.10.1//checkstyle-6.10.1-all.jar");
-                startInfo.ArgumentList.Add("com.puppycrawl.tools.checkstyle.gui.Main");
                 startInfo.ArgumentList.Add(file);
                 startInfo.ArgumentList.Add("-c");
                 startInfo.ArgumentList.Add(xmlfile);
