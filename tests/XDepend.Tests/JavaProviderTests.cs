@@ -15,7 +15,7 @@ namespace XDepend.Tests
 {
     // JavaProviderImpl.Go finds the sample's source folder, has the Java parser read it, and builds
     // the projects: types, methods and fields with their lines and metrics, and what uses what;
-    // it checks the code against the project's UML model. Its registry of types is static (one
+    // it runs CheckStyle when the project enables it and checks the code against its UML model. Its registry of types is static (one
     // analysis a process), so the tests share one run.
     public class JavaProviderTests : IClassFixture<JavaProviderTests.SampleAnalysis>
     {
@@ -32,6 +32,7 @@ namespace XDepend.Tests
                     root = Path.GetDirectoryName(root.TrimEnd('/'));
                 var input = new PlatformAnalysisInput(new[] { "Directory:" + Path.Combine(root, "tests/Samples/JavaSample") },
                     new List<IAbsoluteDirectoryPath>(), Output.ToAbsoluteDirectoryPath(), new AnalysisLogger());
+                input.Options = AnalysisOptimizationOptions.EnableCheckStyle;
                 input.UMLSettings = new DesignValidation();
                 input.UMLSettings.AddUMLFile(Path.Combine(root, "tests/Samples/JavaSample/design.xmi").ToAbsoluteFilePath());
                 Result = new JavaProviderImpl().Go(input);
@@ -78,6 +79,16 @@ namespace XDepend.Tests
             Assert.Equal(12u, count.SourceDecls.Single().Line);
             Assert.Contains(Type("sample.shapes.Circle"), drawing.TypesUsed);
             Assert.True(Type("java.lang.String").IsThirdParty);
+        }
+
+        [Fact]
+        public void GoImportsTheCheckStyleFindings()
+        {
+            var issues = m_Analysis.Result.Projects.Single(p => p.FilePath.ToString().EndsWith("JavaSample")).ListOfChildrenType
+                .Single(t => t.FullName == "__Violations.__ExternalIssues").Children.Select(f => f.m_Name.Split("$$__$$"));
+            // The shapes' constructors name their parameter after the field they set.
+            Assert.Equal(new[] { "'name' hides a field.", "'radius' hides a field.", "'side' hides a field." },
+                issues.Where(i => i[0] == "coding.HiddenFieldCheck").Select(i => i[1]).OrderBy(d => d));
         }
 
         [Fact]
