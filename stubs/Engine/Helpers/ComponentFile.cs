@@ -1,7 +1,6 @@
-// Stand-in for the engine's component files (NDepend.Helpers.ComponentFile, .StringFormatting,
-// .Pointable): a file the user lists as part of the code to analyse (for Java: a jar, a Maven,
-// Eclipse, IntelliJ or NetBeans project, or a source folder), the factory a platform gives to
-// load them, and the formatted text shown when one is not found.
+// Stand-in for the engine's component-file helpers (NDepend.Helpers.ComponentFile,
+// .StringFormatting, .Pointable): the base of the files a platform recognises as code to analyze
+// (jars, project files, source folders), their factory, and the formatted text of their messages.
 using System;
 using System.Collections.Generic;
 using NDepend.Helpers.Pointable;
@@ -10,28 +9,6 @@ using NDepend.Path;
 
 namespace NDepend.Helpers.ComponentFile
 {
-    public enum KindOfComponentFile
-    {
-        Unknown,
-        CSharpOrVisualBasicProject,
-        JavaComponent,
-    }
-
-    public static class KindOfComponentFileHelper
-    {
-        public static KindOfComponentFile GetKindOfComponentFileFromFileExtension(string pathFileName)
-        {
-            string name = System.IO.Path.GetFileName(pathFileName).ToLowerInvariant();
-            string extension = System.IO.Path.GetExtension(name);
-            if (extension == ".csproj" || extension == ".vbproj")
-                return KindOfComponentFile.CSharpOrVisualBasicProject;
-            if (pathFileName.StartsWith("Directory:") || name == "pom.xml" || name == ".project" || name == "project.properties" ||
-                extension == ".jar" || extension == ".war" || extension == ".ear" || extension == ".iml" || extension == ".ipr")
-                return KindOfComponentFile.JavaComponent;
-            return KindOfComponentFile.Unknown;
-        }
-    }
-
     public enum ComponentFileError
     {
         NoError,
@@ -39,6 +16,34 @@ namespace NDepend.Helpers.ComponentFile
         UnresolvedPathOrErrorWhenLoading,
     }
 
+    public enum KindOfComponentFile
+    {
+        Unknown,
+        CSharpOrVisualBasicProject,
+        JavaArchive,
+        JavaProjectFile,
+        SourceDirectory,
+    }
+
+    public static class KindOfComponentFileHelper
+    {
+        /// <summary>The kind of a code-to-analyze entry from its name: archive, project descriptor, Directory: entry, or .NET project.</summary>
+        public static KindOfComponentFile GetKindOfComponentFileFromFileExtension(string pathFileName)
+        {
+            if (pathFileName.StartsWith("Directory:")) return KindOfComponentFile.SourceDirectory;
+            var fileName = System.IO.Path.GetFileName(pathFileName).ToLowerInvariant();
+            var extension = System.IO.Path.GetExtension(fileName);
+            if (extension == ".csproj" || extension == ".vbproj") return KindOfComponentFile.CSharpOrVisualBasicProject;
+            if (extension == ".jar" || extension == ".war" || extension == ".ear") return KindOfComponentFile.JavaArchive;
+            if (fileName == ".project" || fileName == "pom.xml" || fileName == "workspace.xml" || fileName == "project.properties" || extension == ".iml" || extension == ".ipr")
+            {
+                return KindOfComponentFile.JavaProjectFile;
+            }
+            return KindOfComponentFile.Unknown;
+        }
+    }
+
+    /// <summary>A file (or folder) of code to analyze, as the project settings list it.</summary>
     public abstract class ComponentFileBase
     {
         protected ComponentFileError m_Error;
@@ -65,20 +70,22 @@ namespace NDepend.Helpers.ComponentFile
         public abstract IPointable Pointable { get; }
     }
 
-    public sealed class ComponentFileLoadingProperties
-    {
-    }
-
     public sealed class ComponentFileLightInfo
     {
     }
 
-    /// <summary>Loads the component files of a platform.</summary>
+    public sealed class ComponentFileLoadingProperties
+    {
+    }
+
+    /// <summary>Recognises the component files of a platform.</summary>
     public abstract class ComponentFileFactoryBase
     {
         protected abstract bool TryGetComponentFile(string pathFileName, ComponentFileLoadingProperties componentFileLoadingProperties,
             IEnumerable<IAbsoluteDirectoryPath> dirs, out ComponentFileBase componentFile);
+
         public abstract bool TryGetComponentFileLightInfo(IAbsoluteFilePath filePath, out ComponentFileLightInfo componentFileLightInfo);
+
         protected abstract IEnumerable<StringFormatted> GetComponentFileNotFoundExtraDescription(string fileNameWithoutExtension);
     }
 }
@@ -88,17 +95,19 @@ namespace NDepend.Helpers.StringFormatting
     public enum FontStyle
     {
         Regular,
-        Italic,
         Bold,
+        Italic,
     }
 
-    /// <summary>A piece of text with its font style; LineFeed and TinyVerticalSpace separate the pieces.</summary>
+    /// <summary>A piece of a message with its font style; LineFeed and TinyVerticalSpace separate lines.</summary>
     public sealed class StringFormatted
     {
-        public static readonly StringFormatted LineFeed = new StringFormatted(Environment.NewLine);
-        public static readonly StringFormatted TinyVerticalSpace = new StringFormatted(Environment.NewLine);
+        public static readonly StringFormatted LineFeed = new StringFormatted("\n");
+        public static readonly StringFormatted TinyVerticalSpace = new StringFormatted("\n");
 
-        public StringFormatted(string text, FontStyle fontStyle = FontStyle.Regular)
+        public StringFormatted(string text) : this(text, FontStyle.Regular) { }
+
+        public StringFormatted(string text, FontStyle fontStyle)
         {
             Text = text;
             FontStyle = fontStyle;
@@ -106,13 +115,16 @@ namespace NDepend.Helpers.StringFormatting
 
         public string Text { get; }
         public FontStyle FontStyle { get; }
+        public override string ToString() => Text;
     }
 }
 
 namespace NDepend.Helpers.Pointable
 {
-    /// <summary>Something the UI can point at (select in a panel).</summary>
+    /// <summary>Something the UI can point at (open, select).</summary>
     public interface IPointable
     {
     }
 }
+
+namespace NDepend.Helpers.Interval { }

@@ -1,5 +1,6 @@
-// Stand-in for the engine's file hierarchy helper (NDepend.Helpers.FileHierarchy): the report's
-// extra files, embedded as resources under one prefix, copied out into a folder.
+// Stand-in for the engine's file-hierarchy helper (NDepend.Helpers.FileHierarchy): a set of files
+// kept as embedded resources (the report's scripts, styles and images) and copied out to a folder.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -8,56 +9,63 @@ using NDepend.Path;
 
 namespace NDepend.Helpers.FileHierarchy
 {
-    /// <summary>The files of a hierarchy: each relative path with the resource that holds it.</summary>
+    /// <summary>Files of an assembly's resources, each with the path it takes relative to the output folder.</summary>
     public sealed class FilesDirectoriesObject
     {
-        internal Assembly Assembly;
-        internal readonly Dictionary<string, string> ResourceByRelativePath = new Dictionary<string, string>();
+        internal FilesDirectoriesObject(Assembly assembly, List<(string resourceName, string relativePath)> files)
+        {
+            Assembly = assembly;
+            Files = files;
+        }
+
+        internal Assembly Assembly { get; }
+        internal List<(string resourceName, string relativePath)> Files { get; }
     }
 
     public static class FileHierarchyHelper
     {
         /// <summary>
-        /// Takes the resources whose names start with the prefix. The rest of a name gives the path:
-        /// its last two dotted parts are the file name, the parts before are folders; the names
-        /// listed in fileInRootDirNames go to the root.
+        /// The resources named <paramref name="prefix"/> + name: a name in <paramref name="fileInRootDirNames"/>
+        /// goes to the root; otherwise the last two dot-separated parts are the file name and
+        /// extension and the parts before are folders ("img.logo.png" gives img/logo.png).
         /// </summary>
         public static FilesDirectoriesObject InitFileHierarchyFromEmbeddedResources(Assembly assembly, string prefix, List<string> fileInRootDirNames)
         {
-            var hierarchy = new FilesDirectoriesObject { Assembly = assembly };
-            foreach (string resource in assembly.GetManifestResourceNames().Where(r => r.StartsWith(prefix)))
+            var files = new List<(string, string)>();
+            foreach (var resourceName in assembly.GetManifestResourceNames().Where(n => n.StartsWith(prefix, StringComparison.Ordinal)))
             {
-                string[] parts = resource.Substring(prefix.Length).Split('.');
-                string fileName = parts.Length < 2 ? parts[0] : parts[parts.Length - 2] + "." + parts[parts.Length - 1];
-                string relativePath = fileInRootDirNames.Contains(fileName) || parts.Length <= 2
-                    ? fileName
-                    : string.Join("/", parts.Take(parts.Length - 2)) + "/" + fileName;
-                hierarchy.ResourceByRelativePath[relativePath] = resource;
+                var name = resourceName.Substring(prefix.Length);
+                var parts = name.Split('.');
+                var relativePath = fileInRootDirNames.Contains(name) || parts.Length <= 2
+                    ? name
+                    : System.IO.Path.Combine(System.IO.Path.Combine(parts.Take(parts.Length - 2).ToArray()), parts[parts.Length - 2] + "." + parts[parts.Length - 1]);
+                files.Add((resourceName, relativePath));
             }
-            return hierarchy;
+            return new FilesDirectoriesObject(assembly, files);
         }
 
-        /// <summary>Writes the files under dirPath; an existing file is kept unless rewriteAllFiles.</summary>
-        public static bool TryCopyHierarchyIn(IAbsoluteDirectoryPath dirPath, FilesDirectoriesObject hierarchy, bool rewriteAllFiles, out string failureReason)
+        /// <summary>Writes the files under <paramref name="dirPath"/>; unless <paramref name="rewriteAllFiles"/>, files already there are kept.</summary>
+        public static bool TryCopyHierarchyIn(IAbsoluteDirectoryPath dirPath, FilesDirectoriesObject filesDirectories, bool rewriteAllFiles, out string failureReason)
         {
             failureReason = null;
             try
             {
-                foreach (var pair in hierarchy.ResourceByRelativePath)
+                foreach (var (resourceName, relativePath) in filesDirectories.Files)
                 {
-                    string path = System.IO.Path.Combine(dirPath.ToString(), pair.Key);
-                    if (File.Exists(path) && !rewriteAllFiles)
-                        continue;
-                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
-                    using (var stream = hierarchy.Assembly.GetManifestResourceStream(pair.Value))
-                    using (var file = File.Create(path))
-                        stream.CopyTo(file);
+                    var target = System.IO.Path.Combine(dirPath.ToString(), relativePath);
+                    if (!rewriteAllFiles && File.Exists(target)) continue;
+                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
+                    using (var source = filesDirectories.Assembly.GetManifestResourceStream(resourceName))
+                    using (var destination = File.Create(target))
+                    {
+                        source.CopyTo(destination);
+                    }
                 }
                 return true;
             }
-            catch (IOException ex)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
-                failureReason = ex.Message;
+                failureReason = "Cannot copy the files in {" + dirPath + "}: " + e.Message;
                 return false;
             }
         }

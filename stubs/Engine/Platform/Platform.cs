@@ -1,9 +1,6 @@
-// Stand-in for the engine's platform services (NDepend.Platform, .Option, .ExternalTools): what a
-// platform (here Java, part 009) implements for the host: its links, resources, query words,
-// code-model helpers, options and issue-file parsers. The host reads none of their members yet.
-using System.Xml;
-using NDepend.Helpers.ExternalTools;
-
+// Stand-in for the engine's platform services (NDepend.Platform, .Option): what a
+// platform (here Java, part 009) implements for the host: its links, resources, query words
+// and options. The host reads none of their members yet.
 namespace NDepend.Platform
 {
     public interface IPlatformLinks
@@ -15,10 +12,6 @@ namespace NDepend.Platform
     }
 
     public interface ICodeQueryWordsConversion
-    {
-    }
-
-    public interface IPlatformCodeModelHelpers
     {
     }
 }
@@ -35,20 +28,6 @@ namespace NDepend.Platform.Option
 
     public enum OptionPanelKind
     {
-    }
-}
-
-namespace NDepend.Platform.ExternalTools
-{
-    public interface IIssueFileParser
-    {
-        string ToolTechnology { get; }
-        void ParseProtected();
-    }
-
-    public interface IIssueFileParserFactory
-    {
-        IIssueFileParser GetParser(ExternalToolFile file, XmlTextReader xmlTextReader);
     }
 }
 
