@@ -1,0 +1,134 @@
+// Stand-in for the engine's in-process analysis (NDepend.AnalysisImpl.InProcessAnalysis): loads a
+// project file, runs the platform registered for its language, links the model, runs the project's
+// queries and rules, and writes the analysis result, the trend metrics and the HTML report into the
+// project's output folder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using NDepend.Analysis;
+using NDepend.Core.AnalysisBase;
+using NDepend.Core.AnalysisImpl.BaselineStore;
+using NDepend.Core.API;
+using NDepend.Core.CodeModelImpl;
+using NDepend.Core.CodeQueryImpl.InternalAPI;
+using NDepend.Core.ProjectImpl;
+using NDepend.Core.Results;
+using NDepend.Issue;
+using NDepend.Path;
+using NDepend.TechnicalDebt;
+
+namespace NDepend.Core.AnalysisBase
+{
+    /// <summary>The analysis a standalone start-up runs in its own process.</summary>
+    public interface IInProcessAnalysis
+    {
+        int Analyze(IAbsoluteFilePath projectFilePath, AnalysisLogger logger, out IAnalysisResultRef analysisResultRef);
+    }
+}
+
+namespace NDepend.AnalysisImpl
+{
+    public sealed class InProcessAnalysis : IInProcessAnalysis
+    {
+        public const int ExitSuccess = 0;
+        public const int ExitFailure = 1;
+        public const int ExitQualityGateFailed = 2;
+
+        static readonly Dictionary<string, IPlatformAnalysis> s_Platforms = new Dictionary<string, IPlatformAnalysis>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Registers the platform that analyses the projects whose file has this extension (".jdproj", ".cdproj", ".rdproj").</summary>
+        public static void RegisterPlatform(string projectFileExtension, IPlatformAnalysis platform)
+        {
+            lock (s_Platforms) s_Platforms[projectFileExtension] = platform;
+        }
+
+        /// <summary>
+        /// Analyses the project: exit code 0 on success, 2 when a quality gate fails, 1 when the
+        /// project can't be loaded, no platform analyses it, or the analysis throws (logged).
+        /// </summary>
+        public int Analyze(IAbsoluteFilePath projectFilePath, AnalysisLogger logger, out IAnalysisResultRef analysisResultRef)
+        {
+            analysisResultRef = null;
+            try
+            {
+                if (!ProjectHelper.TryLoadProjectFromFile(projectFilePath, out var project, out var reason))
+                {
+                    logger.LogWarning.lz(reason);
+                    return ExitFailure;
+                }
+                IPlatformAnalysis platform;
+                lock (s_Platforms) s_Platforms.TryGetValue(projectFilePath.FileExtension, out platform);
+                if (platform == null)
+                {
+                    logger.LogWarning.lz("No platform analyses the projects of {" + projectFilePath + "}.");
+                    return ExitFailure;
+                }
+                var outputDir = ProjectHelper.GetOutputDirectoryAbsolutePath(project);
+                Directory.CreateDirectory(outputDir.ToString());
+                var codeToAnalyze = project.CodeToAnalyze;
+                var input = new PlatformAnalysisInput(codeToAnalyze.ApplicationProjectsNames.ToList(), ((NDepend.Core.ProjectImpl.Project)project).DirectoriesAbsolute.ToList(), outputDir, logger)
+                {
+                    Excludedes = codeToAnalyze.Excludes,
+                    ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => e.Value).ToList() ?? new List<string>(),
+                };
+                logger.LogAnalysisProgress.Begin();
+                var output = platform.Go(input);
+                var codeBase = new NodeApplication(output, input.IdGenerator);
+                return Store(project, codeBase, DateTime.Now, out analysisResultRef);
+            }
+            catch (Exception e)
+            {
+                logger.LogWarning.lz("The analysis failed: " + e.Message);
+                return ExitFailure;
+            }
+        }
+
+        /// <summary>
+        /// Writes the analysis result of a linked code base, runs the project's queries on it (against
+        /// the most recent stored result as baseline), appends the trend metrics and writes the report.
+        /// </summary>
+        public static int Store(NDepend.Project.IProject project, NodeApplication codeBase, DateTime date, out IAnalysisResultRef analysisResultRef)
+        {
+            var outputDir = ProjectHelper.GetOutputDirectoryAbsolutePath(project);
+            Directory.CreateDirectory(outputDir.ToString());
+            var extension = project.Properties.FilePath.FileExtension.Equals(".jdproj", StringComparison.OrdinalIgnoreCase) ? ".jdar" : ".cdar";
+            var baselineRef = ProjectHelper.GetAvailableAnalysisResultsRefs(project).FirstOrDefault();
+            var resultPath = System.IO.Path.Combine(outputDir.ToString(), project.Properties.Name + "_" + date.ToString("yyyy_MM_dd_HH_mm_ss") + extension).ToAbsoluteFilePath();
+            AnalysisResultStore.Save(codeBase, resultPath);
+            File.SetLastWriteTime(resultPath.ToString(), date);
+            analysisResultRef = ProjectHelper.GetAvailableAnalysisResultsRefs(project).First(r => r.AnalysisResultFilePath.ToString() == resultPath.ToString());
+
+            var queries = Controller.FromProject(project).RootParent.AllQueriesRecursive.ToList();
+            var debtSettings = new DebtSettings();
+            QueriesRunResult older = null;
+            NodeApplication olderCodeBase = null;
+            if (baselineRef != null)
+            {
+                olderCodeBase = AnalysisResultStore.Load(baselineRef.AnalysisResultFilePath);
+                older = QueriesRunner.Run(olderCodeBase, null, queries, debtSettings, null);
+            }
+            var compareContext = olderCodeBase == null ? null : new NDepend.Core.CodeModelComparison.CompareContext(olderCodeBase, codeBase);
+            var newer = QueriesRunner.Run(codeBase, compareContext, queries, debtSettings, older?.IssuesSet);
+
+            var issues = newer.IssuesSet;
+            var gates = issues.AllQualityGates.ToList();
+            var metrics = new List<KeyValuePair<string, double>>
+            {
+                new KeyValuePair<string, double>("# Lines of Code", codeBase.Application.Types.Sum(t => (double)(t.NbLinesOfCode ?? 0))),
+                new KeyValuePair<string, double>("# Types", codeBase.Application.Types.Count()),
+                new KeyValuePair<string, double>("# Methods", codeBase.Application.Methods.Count()),
+                new KeyValuePair<string, double>("# Issues", issues.AllIssuesCount),
+                new KeyValuePair<string, double>("# Rules Violated", issues.AllRules.Count(issues.IsViolated)),
+                new KeyValuePair<string, double>("# Quality Gates", gates.Count),
+                new KeyValuePair<string, double>("# Quality Gates Fail", gates.Count(g => g.Fail)),
+                new KeyValuePair<string, double>("# Quality Gates Warn", gates.Count(g => g.Warn)),
+                new KeyValuePair<string, double>("Debt (man-days)", issues.AllDebt.Value.TotalHours / debtSettings.NumberOfWorkHourPerDay),
+            };
+            metrics.AddRange(newer.TrendMetrics.Where(m => metrics.All(x => x.Key != m.Key)));
+            TrendMetricsStore.Append(outputDir, date, null, metrics);
+            HtmlReport.Write(outputDir.GetChildFileWithName("IxlaVelReport.html"), project.Properties.Name, date, metrics, issues);
+            return gates.Any(g => g.Fail) ? ExitQualityGateFailed : ExitSuccess;
+        }
+    }
+}
