@@ -105,6 +105,7 @@ namespace NDepend.Core.IssuesImpl
         /// <summary>The severity the annual interest reaches in the debt settings' thresholds (critical rules: at least Critical).</summary>
         static Severity SeverityOf(AnnualInterest interest, DebtSettings settings, bool isCritical)
         {
+            if (settings == null) return isCritical ? Severity.Critical : Severity.Medium;
             var value = interest.Value;
             var severity = value >= settings.Critical2Blocker_SeverityThreshold.Value ? Severity.Blocker
                 : value >= settings.Major2Critical_SeverityThreshold.Value ? Severity.Critical
@@ -157,7 +158,7 @@ namespace NDepend.Core.IssuesImpl
         }
 
         IRuleIssues Of(IRule rule) => m_Rules.FirstOrDefault(r => r.Rule == rule || r.Rule.Name == rule?.Name);
-        static Debt SumDebt(IEnumerable<IIssue> issues) => issues.Aggregate(NDepend.TechnicalDebt.Debt.Zero, (s, i) => s + i.Debt);
+        static Debt SumDebt(IEnumerable<IIssue> issues) => new Debt(TimeSpan.FromTicks(issues.Sum(i => i.Debt.Value.Ticks)));
         static AnnualInterest SumInterest(IEnumerable<IIssue> issues) => new AnnualInterest(issues.Aggregate(TimeSpan.Zero, (s, i) => s + i.AnnualInterest.Value));
         static bool IsIn(IIssue issue, ICodeElement element)
         {
@@ -201,8 +202,8 @@ namespace NDepend.Core.IssuesImpl
         public DebtRating? DebtRating(ICodeElement codeElement)
         {
             var ratio = DebtRatio(codeElement);
-            if (ratio == null) return null;
             var s = m_DebtSettings;
+            if (ratio == null || s == null) return null;
             return ratio < s.A2B_RatingThreshold ? NDepend.TechnicalDebt.DebtRating.A : ratio < s.B2C_RatingThreshold ? NDepend.TechnicalDebt.DebtRating.B
                 : ratio < s.C2D_RatingThreshold ? NDepend.TechnicalDebt.DebtRating.C : ratio < s.D2E_RatingThreshold ? NDepend.TechnicalDebt.DebtRating.D : NDepend.TechnicalDebt.DebtRating.E;
         }
@@ -213,7 +214,7 @@ namespace NDepend.Core.IssuesImpl
         public double? DebtRatio(ICodeElement codeElement)
         {
             var loc = (codeElement as ICodeContainer)?.NbLinesOfCode ?? (codeElement as IMethod)?.NbLinesOfCode;
-            if (loc == null || loc == 0) return null;
+            if (loc == null || loc == 0 || m_DebtSettings == null) return null;
             var effort = TimeSpan.FromTicks(m_DebtSettings.EstimatedEffortToDevelopOneLogicalLineOfCode.Ticks * (long)loc.Value);
             return 100.0 * AllDebtIn(codeElement).Value.Ticks / effort.Ticks;
         }
@@ -238,8 +239,8 @@ namespace NDepend.Core.IssuesImpl
     {
         public IssuesSetDiffImpl(IIssuesSet newer, IIssuesSet older, ICompareContext compareContext)
         {
-            NewerIssuesSet = newer ?? new IssuesSetImpl(compareContext?.NewerCodeBase, new DebtSettings());
-            OlderIssuesSet = older ?? new IssuesSetImpl(compareContext?.OlderCodeBase, new DebtSettings());
+            NewerIssuesSet = newer ?? new IssuesSetImpl(compareContext?.NewerCodeBase, null);
+            OlderIssuesSet = older ?? new IssuesSetImpl(compareContext?.OlderCodeBase, null);
             CompareContext = compareContext;
         }
 
@@ -248,7 +249,7 @@ namespace NDepend.Core.IssuesImpl
         static T ByName<T>(IEnumerable<T> seq, Func<T, string> name, T x) where T : class => seq.FirstOrDefault(y => name(y) == name(x));
         static IEnumerable<IIssue> Minus(IEnumerable<IIssue> a, IEnumerable<IIssue> b) { var keys = new HashSet<string>(b.Select(Key)); return a.Where(i => !keys.Contains(Key(i))); }
         static IEnumerable<IIssue> In(IEnumerable<IIssue> issues, ICodeElement e) => issues.Where(i => i.CodeElement?.FullName == e.FullName);
-        static Debt D(IEnumerable<IIssue> s) => s.Aggregate(Debt.Zero, (a, i) => a + i.Debt);
+        static Debt D(IEnumerable<IIssue> s) => new Debt(TimeSpan.FromTicks(s.Sum(i => i.Debt.Value.Ticks)));
         static AnnualInterest A(IEnumerable<IIssue> s) => new AnnualInterest(s.Aggregate(TimeSpan.Zero, (a, i) => a + i.AnnualInterest.Value));
 
         public IIssuesSet NewerIssuesSet { get; }

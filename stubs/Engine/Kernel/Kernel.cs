@@ -198,7 +198,10 @@ namespace NDepend.UI.Base.KernelInterface
         public bool IssuesComputed { get; private set; }
         public IIssuesSet IssuesSet { get; private set; }
         public IIssuesSetDiff IssuesSetDiff { get; private set; }
-        public DebtSettings DebtSettings { get; } = new DebtSettings();
+        DebtSettings m_DebtSettings;
+
+        /// <summary>Made on first use: the debt types need the 007 API initialised.</summary>
+        public DebtSettings DebtSettings => m_DebtSettings ??= new DebtSettings();
 
         public void OnIssuesComputed(IIssuesSet issuesSet, IIssuesSetDiff issuesSetDiff)
         {
@@ -292,9 +295,8 @@ namespace NDepend.UI.Top.KernelImpl
             return new QueryExecutionContext(codeBase)
             {
                 JustMyCode = Session?.State.JustMyCodeNew ?? codeBase.Application,
-                IssuesSet = issues?.IssuesSet ?? new IssuesSetImpl(codeBase, issues?.DebtSettings ?? new DebtSettings()),
+                IssuesSet = issues?.IssuesSet ?? new IssuesSetImpl(codeBase, null),
                 IssuesSetDiff = issues?.IssuesSetDiff ?? new IssuesSetDiffImpl(null, null, Session?.State.CompareContext),
-                DebtSettings = issues?.DebtSettings ?? new DebtSettings(),
             };
         }
     }

@@ -31,12 +31,11 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
             JustMyCode = justMyCode;
             Application = codeBase.Application;
             ThirdParty = codeBase.ThirdParty;
-            m_IssuesSet = context.IssuesSet;
-            m_IssuesSetDiff = context.IssuesSetDiff;
         }
 
-        readonly IIssuesSet m_IssuesSet;
-        readonly IIssuesSetDiff m_IssuesSetDiff;
+        // Read when a query uses them: the context falls back to the code base's defaults otherwise.
+        IIssuesSet m_IssuesSet => context.IssuesSet;
+        IIssuesSetDiff m_IssuesSetDiff => context.IssuesSetDiff;
 
         public readonly ICodeBase codeBase;
         public readonly QueryExecutionContext context;

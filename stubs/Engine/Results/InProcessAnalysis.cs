@@ -79,7 +79,7 @@ namespace NDepend.AnalysisImpl
             }
             catch (Exception e)
             {
-                logger.LogWarning.lz("The analysis failed: " + e.Message);
+                logger.LogWarning.lz("The analysis failed: " + e);
                 return ExitFailure;
             }
         }
@@ -100,7 +100,7 @@ namespace NDepend.AnalysisImpl
             analysisResultRef = ProjectHelper.GetAvailableAnalysisResultsRefs(project).First(r => r.AnalysisResultFilePath.ToString() == resultPath.ToString());
 
             var queries = Controller.FromProject(project).RootParent.AllQueriesRecursive.ToList();
-            var debtSettings = new DebtSettings();
+            DebtSettings debtSettings = null;
             QueriesRunResult older = null;
             NodeApplication olderCodeBase = null;
             if (baselineRef != null)
@@ -123,7 +123,7 @@ namespace NDepend.AnalysisImpl
                 new KeyValuePair<string, double>("# Quality Gates", gates.Count),
                 new KeyValuePair<string, double>("# Quality Gates Fail", gates.Count(g => g.Fail)),
                 new KeyValuePair<string, double>("# Quality Gates Warn", gates.Count(g => g.Warn)),
-                new KeyValuePair<string, double>("Debt (man-days)", issues.AllDebt.Value.TotalHours / debtSettings.NumberOfWorkHourPerDay),
+                new KeyValuePair<string, double>("Debt (man-hours)", issues.AllIssues.Sum(i => i.Debt.Value.TotalHours)),
             };
             metrics.AddRange(newer.TrendMetrics.Where(m => metrics.All(x => x.Key != m.Key)));
             TrendMetricsStore.Append(outputDir, date, null, metrics);

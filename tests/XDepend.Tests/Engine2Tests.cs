@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GalroRix.CodeStructureContainer.JavaProvider;
+using GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider;
+using NDepend.AnalysisImpl;
+using NDepend.Attributes;
+using NDepend.CodeModel;
+using NDepend.CodeQuery;
+using NDepend.Core.AnalysisBase;
+using NDepend.Core.CodeModelImpl;
+using NDepend.Core.CodeModelImpl.PlatformAnalysis;
+using NDepend.Core.CodeQueryImpl.InternalAPI.Compilation;
+using NDepend.Core.ProjectImpl;
+using NDepend.Data.Providers;
+using NDepend.Path;
+using NDepend.UI.Base.KernelInterface.Load;
+using NDepend.UI.Top.Startup.Standalone;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    // The engine's second part on a tiny hand-built Java model: CQLinq compiled and run with Roslyn,
+    // a project analysed in process (rules, issues, stored result, trend metrics, report), and the
+    // stored result loaded back into a kernel session.
+    public class Engine2Tests
+    {
+        /// <summary>A platform that returns a model built by hand: Order (total, 12 lines) and Money (add, 3 lines).</summary>
+        sealed class HandBuiltPlatform : IPlatformAnalysis
+        {
+            public PlatformAnalysisOutput Go(PlatformAnalysisInput input)
+            {
+                JavaProviderImpl.s_pIn = input;
+                var project = new NodeAssemblyAnalyzed(input.OutputFolder.ToString());
+                var order = new NodeTypeAnalyzed("shop.Order", "");
+                var money = new NodeTypeAnalyzed("shop.Money", "");
+                order.SetAssemblyParent(project);
+                money.SetAssemblyParent(project);
+                var total = order.AddMethod("shop.Order.total()", "total()");
+                var add = money.AddMethod("shop.Money.add(shop.Money)", "add(Money)");
+                total.SetNbLinesOfCode(12);
+                add.SetNbLinesOfCode(3);
+                total.AddNodeThatIUse(add);
+                project.secondPass();
+                return new PlatformAnalysisOutput(new List<NodeProjectForAnalysis> { project }, new Dictionary<CodeRuleAttribute, NodeBase>(), 0, false);
+            }
+
+            public PlatformIncrementalAnalysisResultCode GoIncremental(PlatformIncrementalAnalysisInput input, out PlatformIncrementalAnalysisOutput output) =>
+                throw new NotSupportedException();
+        }
+
+        static NodeApplication Model()
+        {
+            var input = new PlatformAnalysisInput(new string[0], new List<IAbsoluteDirectoryPath>(), Directory.CreateTempSubdirectory().FullName.ToAbsoluteDirectoryPath(), new AnalysisLogger());
+            return new NodeApplication(new HandBuiltPlatform().Go(input), input.IdGenerator);
+        }
+
+        static IQueryExecutionSuccessResult Run(string query, ICodeBase codeBase)
+        {
+            var compiled = CQLinqCompiler.Compile(query, codeBase, null);
+            Assert.False(compiled.HasErrors);
+            var result = CQLinqRunner.Execute(compiled.QueryCompiledSuccess, new QueryExecutionContext(codeBase) { JustMyCode = codeBase.Application });
+            Assert.True(result.Status == QueryExecutionStatus.Success, result.Exception?.ToString());
+            return result.SuccessResult;
+        }
+
+        [Fact]
+        public void QueryCompilesAndReturnsItsRows()
+        {
+            var result = Run("// <Name>Methods by size</Name>\nfrom m in Methods where m.NbLinesOfCode > 5 select new { m, m.NbLinesOfCode }", Model());
+
+            Assert.Equal(new[] { "m", "NbLinesOfCode" }, result.ColumnsNames);
+            var row = Assert.Single(result.Records);
+            Assert.Equal("total()", ((IMethod)row[0].m_UntypedValue).Name);
+            Assert.Equal(RecordCellType.Method, row[0].m_RecordCellType);
+            Assert.Equal(12u, (uint?)row[1].m_UntypedValue);
+            Assert.Equal(RecordCellType.Method, result.KindOfMatch);
+        }
+
+        [Fact]
+        public void TopLevelLetsAndSelectGiveAScalar()
+        {
+            var result = Run("let big = Methods.Where(m => m.NbLinesOfCode > 5)\nlet all = Methods\nselect 100.0 * big.Count() / all.Count()", Model());
+
+            Assert.True(result.IsSingleScalarResult);
+            Assert.Equal(50.0, result.SingleScalarValue);
+        }
+
+        [Fact]
+        public void CompileErrorCarriesItsLine()
+        {
+            var query = "let x = 1\nfrom t in Types\nwhere t.NoSuchMember > 1\nselect t";
+            var compiled = CQLinqCompiler.Compile(query, Model(), null);
+
+            Assert.True(compiled.HasErrors);
+            var error = compiled.QueryCompiledError.Errors.First();
+            Assert.Contains("NoSuchMember", error.Description);
+            Assert.Equal(query.IndexOf("NoSuchMember"), error.SubStringStartPos);
+        }
+
+        [Fact]
+        public void AnalysisStoresTheResultAndTheLoaderOpensASessionOnIt()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            string file = Path.Combine(dir, "shop.jdproj");
+            File.WriteAllText(file,
+                "<NDepend AppName=\"Shop\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir><Projects><Name>Directory:" + dir + "</Name></Projects>" +
+                "<Queries><Group Name=\"Size\"><Query Active=\"True\"><![CDATA[// <Name>Avoid big methods</Name>\n" +
+                "warnif count > 0 from m in Methods where m.NbLinesOfCode > 10 select new { m, m.NbLinesOfCode }]]></Query>" +
+                "<Query Active=\"True\"><![CDATA[// <QualityGate Name=\"Few issues\" Unit=\"issues\" />\nfailif value > 5 issues\nIssues.Count()]]></Query></Group></Queries></NDepend>");
+            InProcessAnalysis.RegisterPlatform(".jdproj", new HandBuiltPlatform());
+
+            var logger = new AnalysisLogger();
+            var log = new List<string>();
+            logger.OnLog += (category, message) => log.Add(message);
+            int exit = new InProcessAnalysis().Analyze(file.ToAbsoluteFilePath(), logger, out var resultRef);
+
+            Assert.True(exit == InProcessAnalysis.ExitSuccess, string.Join("\n", log));
+            Assert.EndsWith(".jdar", resultRef.AnalysisResultFilePath.ToString());
+            Assert.True(File.Exists(Path.Combine(dir, "out", "IxlaVelReport.html")));
+            var trend = MetricsProvider.LoadMetricsFromFolder(Path.Combine(dir, "out", "TrendMetrics")).Single();
+            Assert.Equal(1, trend.MetricsValues["# Issues"]);
+            Assert.Equal(1, trend.MetricsValues["# Quality Gates"]);
+            Assert.Equal(0, trend.MetricsValues["# Quality Gates Fail"]);
+
+            var kernel = new EntryPointStandalone().InitKernel(new string[0], new StandaloneStartupContext(new InProcessAnalysis(), null));
+            var opened = new ManualResetEventSlim();
+            kernel.App.Events.OnSessionOpened += opened.Set;
+            kernel.App.Loader.Load(new LoadingActionCollection { new LoadingAction_LoadAnalysisResult(AnalysisMode.Standalone, resultRef) });
+
+            Assert.True(opened.Wait(TimeSpan.FromSeconds(30)));
+            var codeBase = kernel.Session.State.CurrentAnalysisProperties.NodeApplication;
+            Assert.Equal(new[] { "add(Money)", "total()" }, codeBase.Methods.Select(m => m.Name).OrderBy(n => n));
+            var total = codeBase.Methods.Single(m => m.Name == "total()");
+            Assert.Equal("add(Money)", total.MethodsCalled.Single().Name);
+            Assert.Equal("Shop", kernel.GetCurrentProject().Properties.Name);
+        }
+
+        [Fact]
+        public void TheActivationRefusesEveryKey()
+        {
+            var entryPoint = new EntryPointStandalone();
+            var kernel = entryPoint.InitKernel(new string[0], new StandaloneStartupContext(new InProcessAnalysis(), null));
+
+            Assert.False(kernel.App.Context.ActivationStatus.AllowProductToRun);
+            Assert.False(entryPoint.ActivateLicenseKey("ANY-KEY", out var error).AllowProductToRun);
+            Assert.NotNull(error);
+            Assert.False(entryPoint.ActivateManualTrial("response").AllowProductToRun);
+        }
+    }
+}
