@@ -11,6 +11,10 @@ using NDepend.Project;
 using UMLChecker.Report;
 using Xunit;
 
+// The Java platform keeps its input and its registry of types in statics (one analysis a process),
+// which several test classes set: they run one after the other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace XDepend.Tests
 {
     // JavaProviderImpl.Go finds the sample's source folder, has the Java parser read it, and builds

@@ -1,6 +1,6 @@
 // Stand-in for the engine's base helpers (NDepend.Base): the pair of values that the platform
-// option, link and query-word classes and the query persistence hand around, and the UI services
-// the platform option panels are given.
+// option, link and query-word classes and the query persistence hand around, and the keyboard
+// shortcuts the platform option panels are given.
 namespace NDepend.Base
 {
     public sealed class Pair<TLeft, TRight>
@@ -13,10 +13,6 @@ namespace NDepend.Base
 
         public TLeft Left { get; }
         public TRight Right { get; }
-    }
-
-    public interface IMessageBoxShower
-    {
     }
 
     public interface IVSExtensionKeyboardShortcuts
