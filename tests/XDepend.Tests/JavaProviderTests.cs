@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GalroRix.CodeStructureContainer.JavaProvider;
+using GalroRix.Platform.Java;
 using NDepend.CodeModel;
 using NDepend.Core.AnalysisBase;
 using NDepend.Core.CodeModelImpl;
 using NDepend.Path;
+using NDepend.Platform.HigherLevel;
 using NDepend.Project;
 using UMLChecker.Report;
 using Xunit;
+using static NDepend.NDependServicesProvider;
 
 // The Java platform keeps its input and its registry of types in statics (one analysis a process),
 // which several test classes set: they run one after the other.
@@ -62,6 +65,17 @@ namespace XDepend.Tests
         public JavaProviderTests(SampleAnalysis analysis)
         {
             m_Analysis = analysis;
+        }
+
+        [Fact]
+        public void ApiInitializationRegistersTheJavaProviderOnce()
+        {
+            IAPIInitializerPlatformDotNet initializer = new APIInitializerImplPlatformDotNet();
+            initializer.InitJava();
+            var platform = PlatformRoot.Instance;
+            initializer.InitJava();
+            Assert.Same(platform, PlatformRoot.Instance);
+            Assert.IsType<JavaProviderImpl>(platform.ProviderImpl);
         }
 
         [Fact]
