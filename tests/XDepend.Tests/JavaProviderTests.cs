@@ -42,6 +42,14 @@ namespace XDepend.Tests
                 input.Options = AnalysisOptimizationOptions.EnableCheckStyle;
                 input.UMLSettings = new DesignValidation();
                 input.UMLSettings.AddUMLFile(Path.Combine(root, "tests/Samples/JavaSample/design.xmi").ToAbsoluteFilePath());
+                // A SARIF log and a plugin report, each with one finding in Drawing.java.
+                string src = Path.Combine(root, "tests/Samples/JavaSample/src/");
+                File.WriteAllText(Output + "/lint.sarif", "{\"runs\":[{\"tool\":{\"driver\":{\"name\":\"Lint\",\"rules\":[{\"id\":\"L1\",\"shortDescription\":{\"text\":\"Count is never read\"}}]}}," +
+                    "\"originalUriBaseIds\":{\"SRC\":{\"uri\":\"file://" + src + "\"}},\"results\":[{\"ruleId\":\"L1\",\"locations\":[{\"physicalLocation\":" +
+                    "{\"artifactLocation\":{\"uri\":\"sample/app/Drawing.java\",\"uriBaseId\":\"SRC\"},\"region\":{\"startLine\":12}}}]}]}]}");
+                File.WriteAllText(Output + "/review.xml", "<jarchitect-plugin tool=\"Review\"><file name=\"" + src + "sample/app/Drawing.java\">" +
+                    "<violation beginline=\"21\" rule=\"R7\" ruleset=\"Design\" priority=\"2\">Split totalArea</violation></file></jarchitect-plugin>");
+                input.ExportedPlugins = new[] { Output + "/lint.sarif", Output + "/review.xml" };
                 Result = new JavaProviderImpl().Go(input);
                 App = new NodeApplication(Result, input.IdGenerator);
             }
@@ -99,11 +107,22 @@ namespace XDepend.Tests
             Assert.True(Type("java.lang.String").IsThirdParty);
         }
 
+        // The findings imported on the sample's project: rule, description, tool, family, ..., file, line.
+        IEnumerable<string[]> SampleIssues() => m_Analysis.Result.Projects.Single(p => p.FilePath.ToString().EndsWith("JavaSample")).ListOfChildrenType
+            .Single(t => t.FullName == "__Violations.__ExternalIssues").Children.Select(f => f.m_Name.Split("$$__$$"));
+
+        [Fact]
+        public void GoImportsTheSarifAndPluginFindings()
+        {
+            var issues = SampleIssues().Where(i => i[2] == "Lint" || i[2] == "Review").OrderBy(i => i[2]);
+            Assert.Equal(new[] { "L1 Count is never read Lint 12", "R7 Split totalArea Review 21" },
+                issues.Select(i => i[0] + " " + i[1] + " " + i[2] + " " + i[i.Length - 1]));
+        }
+
         [Fact]
         public void GoImportsTheCheckStyleFindings()
         {
-            var issues = m_Analysis.Result.Projects.Single(p => p.FilePath.ToString().EndsWith("JavaSample")).ListOfChildrenType
-                .Single(t => t.FullName == "__Violations.__ExternalIssues").Children.Select(f => f.m_Name.Split("$$__$$"));
+            var issues = SampleIssues();
             // The shapes' constructors name their parameter after the field they set.
             Assert.Equal(new[] { "'name' hides a field.", "'radius' hides a field.", "'side' hides a field." },
                 issues.Where(i => i[0] == "coding.HiddenFieldCheck").Select(i => i[1]).OrderBy(d => d));

@@ -962,10 +962,10 @@ public class JavaProviderImpl : IPlatformAnalysis
     {
         // Remove URI scheme if present
         if (uri.StartsWith("file:///"))
-            uri = uri.Substring("file:///".Length);
+            uri = new Uri(uri).LocalPath;
 
-        // Convert / → \
-        uri = uri.Replace("/", "\\");
+        // Convert / → \ on Windows
+        uri = uri.Replace('/', Path.DirectorySeparatorChar);
 
         // Collapse .. and .
         return Path.GetFullPath(uri);
