@@ -21,9 +21,10 @@ using static NDepend.NDependServicesProvider;
 namespace XDepend.Tests
 {
     // JavaProviderImpl.Go finds the sample's source folder, has the Java parser read it, and builds
-    // the projects: types, methods and fields with their lines and metrics, and what uses what;
-    // it runs CheckStyle when the project enables it and checks the code against its UML model. Its registry of types is static (one
-    // analysis a process), so the tests share one run.
+    // the projects: types, methods and fields with their lines and metrics, and what uses what; it
+    // imports SARIF and plugin reports, runs CheckStyle when the project enables it and checks the
+    // code against its UML model. Its registry of types is static (one analysis a process), so the
+    // tests share one run.
     public class JavaProviderTests : IClassFixture<JavaProviderTests.SampleAnalysis>
     {
         public sealed class SampleAnalysis : IDisposable
