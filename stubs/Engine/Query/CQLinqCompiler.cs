@@ -242,7 +242,7 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
             var script = s_Cache.GetOrAdd(text.Script, s => CSharpScript.Create<object>(s, Options, typeof(CQLinqContext)));
             var errors = script.Compile()
                 .Where(d => d.Severity == DiagnosticSeverity.Error)
-                .Select(d => (IQueryCompilationError)new QueryCompilationError(d.GetMessage(), text.ToQueryPosition(d.Location.SourceSpan.Start), d.Location.SourceSpan.Length))
+                .Select(d => (IQueryCompilationError)new CQLinqCompilationError(d.GetMessage(), text.ToQueryPosition(d.Location.SourceSpan.Start), d.Location.SourceSpan.Length))
                 .ToList();
             if (errors.Count > 0)
             {
@@ -253,9 +253,9 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
         }
     }
 
-    public sealed class QueryCompilationError : IQueryCompilationError
+    public sealed class CQLinqCompilationError : IQueryCompilationError
     {
-        public QueryCompilationError(string description, int start, int length)
+        public CQLinqCompilationError(string description, int start, int length)
         {
             Description = description;
             SubStringStartPos = start;

@@ -82,7 +82,7 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.ExecutionResult
         bool DoWeShowSeverityIconWithInterest();
     }
 
-    public static class QueryExecutionResultHelper
+    public static partial class QueryExecutionResultHelper
     {
         public static string GetExecutionErrorDescription(IQueryExecutionResult result) =>
             result.Status == QueryExecutionStatus.TimeOut

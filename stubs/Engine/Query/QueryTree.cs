@@ -6,6 +6,7 @@ using System.Linq;
 using System.Xml.Linq;
 using NDepend.CodeQuery;
 using NDepend.Helpers;
+using NDepend.Path;
 
 namespace NDepend.Core.API
 {
@@ -19,7 +20,7 @@ namespace NDepend.Core.API
     public sealed class WhatToSave
     {
         public WhatToSaveKind Kind { get; set; }
-        public object RuleFileInfo { get; set; }
+        public RootGroupRuleFileInfo RuleFileInfo { get; set; }
     }
 
     public enum DeleteOccurBeforeInsertInADragDropOp
@@ -65,6 +66,18 @@ namespace NDepend.Core.API
                 var rules = new QueryGroup(controller, controller.Root, "Rules", true, true);
                 controller.Root.m_Groups.Add(rules);
                 foreach (var group in queries.Elements("Group")) rules.m_Groups.Add(ReadGroup(controller, rules, group));
+            }
+            // One root group per rule file the project references.
+            foreach (var ruleFile in project?.RuleFiles.RuleFilesRef ?? new ReadOnlyWrappedList<NDepend.Project.IRuleFileRef>(new NDepend.Project.IRuleFileRef[0]))
+            {
+                var path = ruleFile.Path?.ToString();
+                if (path == null || !System.IO.File.Exists(path)) continue;
+                var group = new QueryGroup(controller, controller.Root, System.IO.Path.GetFileNameWithoutExtension(path), ruleFile.IsActive, true)
+                {
+                    RuleFileInfo = new RootGroupRuleFileInfo(ruleFile, path.ToAbsoluteFilePath()),
+                };
+                foreach (var child in XDocument.Load(path).Root.Elements("Group")) group.m_Groups.Add(ReadGroup(controller, group, child));
+                controller.Root.m_Groups.Add(group);
             }
             return controller;
         }
@@ -144,7 +157,9 @@ namespace NDepend.Core.API
         }
 
         internal QueryGroup ParentGroup { get; set; }
-        internal QueryGroup CloneShallow() => new QueryGroup((Controller)Controller, ParentGroup, Name, IsActive, ShownInReport);
+        /// <summary>Set on the root group of a rule file.</summary>
+        internal RootGroupRuleFileInfo RuleFileInfo { get; set; }
+        internal QueryGroup CloneShallow() => new QueryGroup((Controller)Controller, ParentGroup, Name, IsActive, ShownInReport) { RuleFileInfo = RuleFileInfo };
 
         public IController Controller { get; }
         public IGroupOfGroups Parent => ParentGroup;
@@ -199,7 +214,7 @@ namespace NDepend.Core.API
 
         public IGroup CloneDeep(IController controller)
         {
-            var clone = new QueryGroup((Controller)controller, null, Name, IsActive, ShownInReport);
+            var clone = new QueryGroup((Controller)controller, null, Name, IsActive, ShownInReport) { RuleFileInfo = RuleFileInfo };
             foreach (var q in m_Queries) clone.AddQuery(q.Clone(controller));
             foreach (var g in m_Groups) clone.AddGroup(g.CloneDeep(controller));
             return clone;

@@ -50,7 +50,7 @@ namespace NDepend.Proxy.CodeQuery
         readonly QueryCompilerAsync m_QueryCompilerAsync;
         IQueryExecutionNotifications m_QueryExecutionNotifications;
         NDepend.Core.CodeQueryImpl.TopLevelImpl.QueryManagerImpl m_QueryManagerImpl;
-        NDepend.UI.Base.ExportToWhat m_ExportToWhat;
+        GalveNo.API.ExportToWhat m_ExportToWhat;
         public bool IsFree = false;
         /// <summary>
         /// These fields hold the settings of the latest ExecuteQuery call. The asynchronous
@@ -893,7 +893,7 @@ namespace NDepend.Proxy.CodeQuery
 
             currentResult.Rows = new List<CCQueryRowResult>();
             currentResult.Columns = new List<string>();
-            currentResult.KindofMatch = queryExecutionSuccessResult.KindOfMatch;
+            currentResult.KindofMatch = (RecordCellType2)queryExecutionSuccessResult.KindOfMatch;
             // A single scalar result becomes one row with no node and the value in column key 1,
             // matching the record layout where key 0 is the element. Without a value, the result
             // is a quality gate status instead.
