@@ -12,7 +12,12 @@ using NDepend.CodeQuery;
 using NDepend.Core.AnalysisBase;
 using NDepend.Core.CodeModelImpl;
 using NDepend.Core.CodeModelImpl.PlatformAnalysis;
+using NDepend.Core.CodeQueryImpl.InternalAPI;
 using NDepend.Core.CodeQueryImpl.InternalAPI.Compilation;
+using NDepend.Core.CodeQueryImpl.InternalAPI.Edition;
+using NDepend.Issue;
+using NDepend.UI.Base.KernelInterface;
+using NDepend.UI.Top.KernelImpl;
 using NDepend.Core.ProjectImpl;
 using NDepend.Data.Providers;
 using NDepend.Path;
@@ -104,13 +109,13 @@ namespace XDepend.Tests
         public void AnalysisStoresTheResultAndTheLoaderOpensASessionOnIt()
         {
             string dir = Directory.CreateTempSubdirectory().FullName;
-            string file = Path.Combine(dir, "shop.jdproj");
+            string file = Path.Combine(dir, "shop.cdproj");
             File.WriteAllText(file,
                 "<NDepend AppName=\"Shop\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir><Projects><Name>Directory:" + dir + "</Name></Projects>" +
                 "<Queries><Group Name=\"Size\"><Query Active=\"True\"><![CDATA[// <Name>Avoid big methods</Name>\n" +
-                "warnif count > 0 from m in Methods where m.NbLinesOfCode > 10 select new { m, m.NbLinesOfCode }]]></Query>" +
+                "warnif count > 0 from m in Methods where m.NbLinesOfCode > 10 select new { m, Debt = ((int)m.NbLinesOfCode.Value * 2).ToMinutes().ToDebt() }]]></Query>" +
                 "<Query Active=\"True\"><![CDATA[// <QualityGate Name=\"Few issues\" Unit=\"issues\" />\nfailif value > 5 issues\nIssues.Count()]]></Query></Group></Queries></NDepend>");
-            InProcessAnalysis.RegisterPlatform(".jdproj", new HandBuiltPlatform());
+            InProcessAnalysis.RegisterPlatform(".cdproj", new HandBuiltPlatform());
 
             var logger = new AnalysisLogger();
             var log = new List<string>();
@@ -118,10 +123,11 @@ namespace XDepend.Tests
             int exit = new InProcessAnalysis().Analyze(file.ToAbsoluteFilePath(), logger, out var resultRef);
 
             Assert.True(exit == InProcessAnalysis.ExitSuccess, string.Join("\n", log));
-            Assert.EndsWith(".jdar", resultRef.AnalysisResultFilePath.ToString());
+            Assert.EndsWith(".cdar", resultRef.AnalysisResultFilePath.ToString());
             Assert.True(File.Exists(Path.Combine(dir, "out", "IxlaVelReport.html")));
             var trend = MetricsProvider.LoadMetricsFromFolder(Path.Combine(dir, "out", "TrendMetrics")).Single();
             Assert.Equal(1, trend.MetricsValues["# Issues"]);
+            Assert.Equal(0.4, trend.MetricsValues["Debt (man-hours)"], 3);
             Assert.Equal(1, trend.MetricsValues["# Quality Gates"]);
             Assert.Equal(0, trend.MetricsValues["# Quality Gates Fail"]);
 
@@ -136,6 +142,21 @@ namespace XDepend.Tests
             var total = codeBase.Methods.Single(m => m.Name == "total()");
             Assert.Equal("add(Money)", total.MethodsCalled.Single().Name);
             Assert.Equal("Shop", kernel.GetCurrentProject().Properties.Name);
+
+            // As the data provider does on OnSessionOpened: run the session's queries in the background.
+            var computer = QueryManagerInternalAPI.CreateAsyncQueryComputer(new QueryEditionContext(kernel, null), new QueryExecutionSuperficialResultCache(), () => true);
+            var done = new ManualResetEventSlim();
+            IIssuesSet issues = null;
+            var violations = new Dictionary<string, int>();
+            computer.OnIssuesComputed += (set, diff) => issues = set;
+            computer.OnQuerySuperficialResultComputed += (name, r) => violations[name] = r.NbViolations;
+            computer.OnAllQueriesComputed += done.Set;
+            computer.CompileAndRunAllQueries(Kernel.m_GlobalQueriesController);
+
+            Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal("total()", issues.AllIssues.Single().CodeElement.Name);
+            Assert.Equal(1, violations["Avoid big methods"]);
+            Assert.Equal(AppStatus.Analysed, kernel.App.Status);
         }
 
         [Fact]

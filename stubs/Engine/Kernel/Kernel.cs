@@ -295,7 +295,7 @@ namespace NDepend.UI.Top.KernelImpl
             return new QueryExecutionContext(codeBase)
             {
                 JustMyCode = Session?.State.JustMyCodeNew ?? codeBase.Application,
-                IssuesSet = issues?.IssuesSet ?? new IssuesSetImpl(codeBase, null),
+                IssuesSet = issues?.IssuesSet ?? new IssuesSetImpl(codeBase, issues?.DebtSettings),
                 IssuesSetDiff = issues?.IssuesSetDiff ?? new IssuesSetDiffImpl(null, null, Session?.State.CompareContext),
             };
         }

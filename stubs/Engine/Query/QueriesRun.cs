@@ -156,7 +156,7 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI
             {
                 var queries = controller.RootParent.AllQueriesRecursive.ToList();
                 var state = session.State;
-                DebtSettings debtSettings = null;
+                var debtSettings = session.Issues.DebtSettings;
                 QueriesRunResult older = null;
                 if (state.OlderAnalysisProperties != null)
                 {

@@ -100,7 +100,7 @@ namespace NDepend.AnalysisImpl
             analysisResultRef = ProjectHelper.GetAvailableAnalysisResultsRefs(project).First(r => r.AnalysisResultFilePath.ToString() == resultPath.ToString());
 
             var queries = Controller.FromProject(project).RootParent.AllQueriesRecursive.ToList();
-            DebtSettings debtSettings = null;
+            var debtSettings = new DebtSettings();
             QueriesRunResult older = null;
             NodeApplication olderCodeBase = null;
             if (baselineRef != null)

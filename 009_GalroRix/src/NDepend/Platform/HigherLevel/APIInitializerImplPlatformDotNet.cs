@@ -1,6 +1,6 @@
 using NDepend.DotNet;
 using NDepend.DotNet.NDependServices;
-using NDepend.NDependServicesProvider;
+using static NDepend.NDependServicesProvider;
 using NDepend.Attributes;
 using NDepend.DotNet.VisualStudio;
 
