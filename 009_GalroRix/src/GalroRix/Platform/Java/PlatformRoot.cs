@@ -1,9 +1,11 @@
+using NDepend.AnalysisImpl;
 using NDepend.Core.AnalysisBase;
 
 namespace GalroRix.Platform.Java
 {
    /// <summary>
-   /// The Java platform once InitJava has set it up: the analysis takes its provider from here.
+   /// The Java platform once InitJava has set it up: the analysis takes its provider from here,
+   /// and the in-process analysis runs it for .jdproj projects.
    /// </summary>
    public sealed class PlatformRoot
    {
@@ -16,6 +18,7 @@ namespace GalroRix.Platform.Java
       internal void SetProviderImpl(IPlatformAnalysis providerImpl)
       {
          ProviderImpl = providerImpl;
+         InProcessAnalysis.RegisterPlatform(".jdproj", providerImpl);
       }
    }
 }
