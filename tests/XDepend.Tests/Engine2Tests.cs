@@ -15,6 +15,7 @@ using NDepend.Core.CodeModelImpl.PlatformAnalysis;
 using NDepend.Core.CodeQueryImpl.InternalAPI;
 using NDepend.Core.CodeQueryImpl.InternalAPI.Compilation;
 using NDepend.Core.CodeQueryImpl.InternalAPI.Edition;
+using NDepend.Core.CodeQueryImpl.TopLevelImpl;
 using NDepend.Issue;
 using NDepend.UI.Base.KernelInterface;
 using NDepend.UI.Top.KernelImpl;
@@ -35,6 +36,8 @@ namespace XDepend.Tests
         /// <summary>A platform that returns a model built by hand: Order (total, 12 lines) and Money (add, 3 lines).</summary>
         sealed class HandBuiltPlatform : IPlatformAnalysis
         {
+            internal bool WithNegate;
+
             public PlatformAnalysisOutput Go(PlatformAnalysisInput input)
             {
                 JavaProviderImpl.s_pIn = input;
@@ -48,6 +51,7 @@ namespace XDepend.Tests
                 total.SetNbLinesOfCode(12);
                 add.SetNbLinesOfCode(3);
                 total.AddNodeThatIUse(add);
+                if (WithNegate) money.AddMethod("shop.Money.negate()", "negate()");
                 project.secondPass();
                 return new PlatformAnalysisOutput(new List<NodeProjectForAnalysis> { project }, new Dictionary<CodeRuleAttribute, NodeBase>(), 0, false);
             }
@@ -56,10 +60,10 @@ namespace XDepend.Tests
                 throw new NotSupportedException();
         }
 
-        static NodeApplication Model()
+        static NodeApplication Model(bool withNegate = false)
         {
             var input = new PlatformAnalysisInput(new string[0], new List<IAbsoluteDirectoryPath>(), Directory.CreateTempSubdirectory().FullName.ToAbsoluteDirectoryPath(), new AnalysisLogger());
-            return new NodeApplication(new HandBuiltPlatform().Go(input), input.IdGenerator);
+            return new NodeApplication(new HandBuiltPlatform { WithNegate = withNegate }.Go(input), input.IdGenerator);
         }
 
         static IQueryExecutionSuccessResult Run(string query, ICodeBase codeBase)
@@ -157,6 +161,46 @@ namespace XDepend.Tests
             Assert.Equal("total()", issues.AllIssues.Single().CodeElement.Name);
             Assert.Equal(1, violations["Avoid big methods"]);
             Assert.Equal(AppStatus.Analysed, kernel.App.Status);
+        }
+
+        [Fact]
+        public void CompletionOffersTheMembersAfterADotAndTheDomainsOtherwise()
+        {
+            var manager = new QueryManagerImpl();
+
+            var members = manager.GenerateCompletionItems("from t in Types where t.NbLi", 28);
+            var domains = manager.GenerateCompletionItems("from t in Ty", 12);
+
+            Assert.Contains(members, i => i.Text == "NbLinesOfCode" && i.Kind == KindOfCompletionItem.Property);
+            Assert.Equal("Types", Assert.Single(domains).Text);
+        }
+
+        [Fact]
+        public void ASecondResultIsComparedWithTheFirstByFullName()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            string file = Path.Combine(dir, "shop.cdproj");
+            File.WriteAllText(file, "<NDepend AppName=\"Shop\"><OutputDir>./out</OutputDir></NDepend>");
+            ProjectHelper.TryLoadProjectFromFile(file.ToAbsoluteFilePath(), out var project, out _);
+            project.BaselineInUI.ProjectMode = NDepend.Project.BaselineProjectMode.CurrentProject;
+            var older = Model();
+            var newer = Model(withNegate: true);
+            InProcessAnalysis.Store(project, older, new DateTime(2026, 1, 1), out _);
+            InProcessAnalysis.Store(project, newer, new DateTime(2026, 1, 2), out var newerRef);
+
+            var kernel = new EntryPointStandalone().InitKernel(new string[0], new StandaloneStartupContext(new InProcessAnalysis(), null));
+            var opened = new ManualResetEventSlim();
+            kernel.App.Events.OnSessionOpened += opened.Set;
+            kernel.App.Loader.Load(new LoadingActionCollection { new LoadingAction_LoadAnalysisResult(AnalysisMode.Standalone, newerRef) });
+
+            Assert.True(opened.Wait(TimeSpan.FromSeconds(30)));
+            var state = kernel.Session.State;
+            var compare = state.CompareContext;
+            var types = state.CurrentAnalysisProperties.NodeApplication.Types.ToList();
+            Assert.True(compare.WasAdded(state.CurrentAnalysisProperties.NodeApplication.Methods.Single(m => m.Name == "negate()")));
+            Assert.True(compare.WasChanged(types.Single(t => t.Name == "Money")));
+            Assert.False(compare.WasChanged(types.Single(t => t.Name == "Order")));
+            Assert.Equal(new DateTime(2026, 1, 1), state.OlderAnalysisProperties.AnalysisResult.AnalysisResultRef.Date);
         }
 
         [Fact]
