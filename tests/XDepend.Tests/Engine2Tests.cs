@@ -52,6 +52,7 @@ namespace XDepend.Tests
                 add.SetNbLinesOfCode(3);
                 total.AddNodeThatIUse(add);
                 if (WithNegate) money.AddMethod("shop.Money.negate()", "negate()");
+                project.GetClassFromDiagnostics().AddIssue("/src/shop/Order.java", 7, "UnusedLocal", "shop", "Order", "total", 2, "Avoid unused locals", "PMD", "bestpractices");
                 project.secondPass();
                 return new PlatformAnalysisOutput(new List<NodeProjectForAnalysis> { project }, new Dictionary<CodeRuleAttribute, NodeBase>(), 0, false);
             }
@@ -146,6 +147,10 @@ namespace XDepend.Tests
             var total = codeBase.Methods.Single(m => m.Name == "total()");
             Assert.Equal("add(Money)", total.MethodsCalled.Single().Name);
             Assert.Equal("Shop", kernel.GetCurrentProject().Properties.Name);
+            var imported = Assert.Single(codeBase.ImportedIssues);
+            Assert.Equal("PMD", imported.ToolName);
+            Assert.Equal(7, imported.BeginLine);
+            Assert.Same(total, imported.RelatedMethod);
 
             // As the data provider does on OnSessionOpened: run the session's queries in the background.
             var computer = QueryManagerInternalAPI.CreateAsyncQueryComputer(new QueryEditionContext(kernel, null), new QueryExecutionSuperficialResultCache(), () => true);

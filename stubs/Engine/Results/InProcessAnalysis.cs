@@ -75,6 +75,7 @@ namespace NDepend.AnalysisImpl
                 logger.LogAnalysisProgress.Begin();
                 var output = platform.Go(input);
                 var codeBase = new NodeApplication(output, input.IdGenerator);
+                NDepend.Core.IssuesImpl.ImportedIssueNode.ImportAll(codeBase);
                 return Store(project, codeBase, DateTime.Now, out analysisResultRef);
             }
             catch (Exception e)
