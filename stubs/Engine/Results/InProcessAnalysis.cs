@@ -29,6 +29,24 @@ namespace NDepend.Core.AnalysisBase
 
 namespace NDepend.AnalysisImpl
 {
+    /// <summary>The UML files the design check compares the code with: the UMLFiles element's children and its UMLSections attribute.</summary>
+    sealed class ProjectDesignValidation : NDepend.Project.IProjectDesignValidation
+    {
+        readonly List<IFilePath> m_Files;
+
+        internal ProjectDesignValidation(System.Xml.Linq.XElement umlFiles)
+        {
+            m_Files = umlFiles?.Elements().Select(e => (IFilePath)e.Value.ToAbsoluteFilePath()).ToList() ?? new List<IFilePath>();
+            UMLSectionsEnabled = Enum.TryParse((string)umlFiles?.Attribute("UMLSections"), out NDepend.Project.UMLSections s) ? s : default;
+        }
+
+        public bool AddUMLFile(IFilePath filePath) { if (filePath == null || m_Files.Contains(filePath)) return false; m_Files.Add(filePath); return true; }
+        public bool RemoveUMLFile(IFilePath filePath) => m_Files.Remove(filePath);
+        public string GetUMLDescription() => m_Files.Count + " UML file(s) checked: " + UMLSectionsEnabled;
+        public NDepend.Helpers.IReadOnlyList<IFilePath> UMLFiles => new NDepend.Helpers.ReadOnlyWrappedList<IFilePath>(m_Files);
+        public NDepend.Project.UMLSections UMLSectionsEnabled { get; set; }
+    }
+
     public sealed class InProcessAnalysis : IInProcessAnalysis
     {
         public const int ExitSuccess = 0;
@@ -52,6 +70,8 @@ namespace NDepend.AnalysisImpl
             analysisResultRef = null;
             try
             {
+                // The API's initialisation registers the platforms (InitJava) and the debt types need it.
+                NDepend.ReservedLowLevel.APIInitializer.EnsureAPIInitialized();
                 if (!ProjectHelper.TryLoadProjectFromFile(projectFilePath, out var project, out var reason))
                 {
                     logger.LogWarning.lz(reason);
@@ -71,6 +91,7 @@ namespace NDepend.AnalysisImpl
                 {
                     Excludedes = codeToAnalyze.Excludes,
                     ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => e.Value).ToList() ?? new List<string>(),
+                    UMLSettings = new ProjectDesignValidation(((NDepend.Core.ProjectImpl.Project)project).Root.Element("UMLFiles")),
                 };
                 logger.LogAnalysisProgress.Begin();
                 var output = platform.Go(input);
