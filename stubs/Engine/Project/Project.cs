@@ -60,10 +60,10 @@ namespace NDepend.Core.ProjectImpl
         public IProjectTrend Trend => this;
         public IProjectHistoricAnalysisResult HistoricAnalysisResult => this;
         public IProjectRuleFiles RuleFiles => this;
-        public IProjectCodeQueries CodeQueries => throw new NotSupportedException("The project's queries are read by the query engine.");
+        public IProjectCodeQueries CodeQueries => new NDepend.Core.API.ProjectCodeQueries(this);
         public IProjectReport Report => throw new NotSupportedException();
         public IProjectCoverage Coverage => throw new NotSupportedException();
-        public IProjectDesignValidation DesignValidation => throw new NotSupportedException();
+        public IProjectDesignValidation DesignValidation => new NDepend.AnalysisImpl.ProjectDesignValidation(Root.Element("UMLFiles"));
         public IProjectExternalTools ExternalTools => throw new NotSupportedException();
         public IProjectDisabledWarnings DisabledWarnings => throw new NotSupportedException();
         public IProjectSourceFilesRebasing SourceFilesRebasing => throw new NotSupportedException();
