@@ -27,8 +27,7 @@ public partial class ChatsWindow : UserControl
         ChatsTreeView.Items.Clear();
         var rootItem = TreeViewHelper.CreateTreeViewItem(
             "Available Chats",
-            "avares://XDepend.GUI/Assets/bot.png",
-            hasToolTip: true);
+            "avares://XDepend.GUI/Assets/bot.png");
 
         rootItem.IsExpanded = true;
         
@@ -36,8 +35,7 @@ public partial class ChatsWindow : UserControl
         {
             var chatItem = TreeViewHelper.CreateTreeViewItem(
                 chat.Name,
-                "avares://XDepend.GUI/Assets/bot.png",
-                hasToolTip: true);
+                "avares://XDepend.GUI/Assets/bot.png");
             
             chatItem.Tag = chat;
 

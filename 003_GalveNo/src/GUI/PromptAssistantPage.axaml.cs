@@ -368,7 +368,7 @@ namespace GalveNo.GUI
                     var query = $"from codeElement in CodeElements where codeElement.UniqueID=={currentNode.Id} from issue in codeElement.AllIssues()\r\n" +
                         @"        select new{issue,issue.SourceDecl.Line,issue.Severity}";
                     IssuesGrid.FirstColumnWidth = 500;
-                    IssuesGrid.ResetGrouping();
+                    IssuesGrid.ResetGrouping(false, false, false);
                     IssuesGrid.UpdateWithQuery(query);
                     IssuesPopup.IsOpen = true;
                 }
@@ -382,7 +382,7 @@ namespace GalveNo.GUI
 
         StackPanel CreateChooseMethodPanel()
         {
-            // Cached like the issue panel so the beg handler is not attached twice.
+            // Cached like the issue panel so the choose-method handler is not attached twice.
             if (chooseMethodPanel!=null) return chooseMethodPanel;
 
             chooseMethodPanel = new StackPanel()
@@ -411,7 +411,7 @@ namespace GalveNo.GUI
             };
             chooseMethodPanel.Children.Add(chooseMethodText);
 
-            chooseMethodPanel.PointerReleased += beg;
+            chooseMethodPanel.PointerReleased += btn_ChooseMethod;
             return chooseMethodPanel;
         }
 

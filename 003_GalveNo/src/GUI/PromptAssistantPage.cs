@@ -149,7 +149,7 @@ public partial class PromptAssistantPage : UserControl
         // The config is rebuilt from the controls on every change and saved without a prompt, so
         // the project file always matches the current selections.
         m_MainView.ConfigSettings.AIPromptConfig = GetConfigFromGUI();
-        m_MainView.SaveProject(prompt: false);
+        m_MainView.SaveProject(doesAffectAnalysis: false);
 
         UpdateSelectedOptionsText();
 

@@ -6,6 +6,7 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using BrinoVel.Drawing.Helpers;
 using BrinoVel.Model;
+using static BrinoVel.View.AIView;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
