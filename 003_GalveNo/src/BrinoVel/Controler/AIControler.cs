@@ -10,20 +10,22 @@ namespace BrinoVel.Controler;
 
 /// <summary>
 /// Handles the events of one AIView. Every handler is subscribed in the constructor, so each
-/// instance stays tied to the view it was built with.
+/// instance stays tied to the view it was built with. The data provider builds it over the kernel
+/// instead (AIControler.2.cs), with no view.
 /// </summary>
-internal class AIControler
+internal partial class AIControler
 {
     BrinoVel.View.AIView m_View = null!;
     BrinoVel.View.ChatsForm chatsForm = null!;
     BrinoVel.View.NewChatForm newChatForm = null!;
-    BrinoVel.View.RemoveMessageForm removeMessageForm = new BrinoVel.View.RemoveMessageForm();
+    BrinoVel.View.RemoveMessageForm removeMessageForm = null!;
 
     public AIControler(BrinoVel.View.AIView aiView)
     {
         m_View = aiView;
         chatsForm = new BrinoVel.View.ChatsForm(this);
         newChatForm = new BrinoVel.View.NewChatForm();
+        removeMessageForm = new BrinoVel.View.RemoveMessageForm();
         m_View.QueryAskedEvent += aiView_QueryAskedEvent;
         m_View.ClickedLinkEvent += aiView_ClickedLinkEvent;
         m_View.NewChatEvent += aiView_NewChatEvent;

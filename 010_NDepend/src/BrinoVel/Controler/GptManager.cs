@@ -1,5 +1,6 @@
 using BrinoVel.Controler;
 using BrinoVel.Settings;
+using GalveNo.Helpers;
 using NDepend.CodeModel;
 using NDepend.Helpers;
 using NDepend.UI;
@@ -11,7 +12,8 @@ using System.Threading.Tasks;
 namespace BrinoVel.Controler
 {
   /// <summary>
-  /// Sends fix and query requests to the online service and returns its reply text unchanged.
+  /// Sends fix and query requests to the AI service at the address of the AI settings (ai.xml)
+  /// and returns its reply text unchanged.
   /// </summary>
   class GptManager
   {
@@ -21,17 +23,18 @@ namespace BrinoVel.Controler
     public GptManager(NDepend.UI.Base.KernelInterface.IKernel? kernel)
     {
       m_Kernel = kernel;
+      m_Setttings = AISetting.Load(AISetting.FilePath);
     }
 
     public async Task<string> SubmitFixQuery(string context)
     {
-      string outputResult = await WebHelper.TryDoPostJsonRequestAsync("https://www.analysis-vendor.example/aifix",context);
+      string outputResult = await WebHelper.TryDoPostJsonRequestAsync(m_Setttings.ServiceAddress + "/aifix",context);
       return outputResult;
     }
 
     public async Task<string> SubmitQuery(string context)
     {
-      string outputResult = await WebHelper.TryDoPostJsonRequestAsync("https://www.analysis-vendor.example/aiquery", context);
+      string outputResult = await WebHelper.TryDoPostJsonRequestAsync(m_Setttings.ServiceAddress + "/aiquery", context);
       return outputResult;
     }
 

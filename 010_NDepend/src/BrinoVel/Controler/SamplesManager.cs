@@ -1,7 +1,6 @@
 using NDepend.Core.CodeModelImpl;
 using System;
 using System.Collections.Generic;
-using BrinoVel.ViewModel;
 using BrinoVel.Model;
 using System.Linq;
 
