@@ -1,24 +1,12 @@
-using Avalonia;
-using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using GalveNo.GUI;
 using GalveNo.GUI.Components;
 using Xunit;
 
-[assembly: AvaloniaTestApplication(typeof(XDepend.Tests.GuiTestApp))]
-
 namespace XDepend.Tests
 {
-    /// <summary>
-    /// The GUI's App under Avalonia's headless platform (one per test assembly).
-    /// </summary>
-    public static class GuiTestApp
-    {
-        public static AppBuilder BuildAvaloniaApp() =>
-            AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
-    }
-
+    // The headless App is set up once for the test assembly (AvaloniaTestApplication, in AICompanionTests).
     public class GuiStartTests
     {
         /// <summary>
