@@ -99,7 +99,8 @@ namespace GalveNo.GUI
         };
 
         /// <summary>
-        /// Loads App.axaml and then adds the shared dark images.
+        /// Loads App.axaml and then adds the shared dark images, the dark theme entries (App.2) and
+        /// the icons (App.6).
         /// </summary>
         public override void Initialize()
         {
