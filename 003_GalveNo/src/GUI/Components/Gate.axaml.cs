@@ -25,9 +25,6 @@ namespace GalveNo.GUI.Components
       MainView m_MainWindow;
       Settings.Query m_currentGate;
 
-      // Localization.Loc is an extension method, which using static does not bring in as a plain name.
-      private static string Loc(string key) => GalveNo.API.Localization.Localization.Loc(key);
-
       private Inline GetGateStatus(Settings.Query gate)
       {
          Bitmap gateImage = BitmapManager.PassGate;

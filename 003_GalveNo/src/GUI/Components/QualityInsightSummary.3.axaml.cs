@@ -19,9 +19,6 @@ namespace GalveNo.GUI.Components;
 
 public partial class QualityInsightSummary : UserControl
 {
-    // Localization.Loc is an extension method, which using static does not bring in as a plain name.
-    private static string Loc(string key) => GalveNo.API.Localization.Localization.Loc(key);
-
     public void BuildAdviceBlock(
         TextBlock textBlock,
         string category,
