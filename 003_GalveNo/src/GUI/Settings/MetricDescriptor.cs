@@ -1,4 +1,4 @@
-namespace GalveNo.GUI.Settings;
+namespace GalveNo.CodeModel;
 
 /// <summary>
 /// One row of the chart settings' metric grid: when it was measured and the value.
