@@ -1774,6 +1774,7 @@ internal class CodeSummary
 
     return content;
   }
+
   /// <summary>
   /// This draws the methods of the element in five maintainability bands, lowest first, one
   /// coloured column per band, as the type chart of the code insight page does.
