@@ -30,7 +30,7 @@ namespace NDepend.Core.AnalysisBase
     }
 
     /// <summary>What the analysis of a project gives its platform.</summary>
-    public sealed class PlatformAnalysisInput
+    public sealed partial class PlatformAnalysisInput
     {
         public PlatformAnalysisInput(IEnumerable<string> applicationProjectsSimpleName, IList<IAbsoluteDirectoryPath> dirsWhereToFindProjects,
             IAbsoluteDirectoryPath outputFolder, AnalysisLogger analysisLogger)

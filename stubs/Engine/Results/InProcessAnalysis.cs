@@ -71,6 +71,7 @@ namespace NDepend.AnalysisImpl
                 {
                     Excludedes = codeToAnalyze.Excludes,
                     ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => e.Value).ToList() ?? new List<string>(),
+                    CppStandard = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("CppStandard")?.Value,
                 };
                 logger.LogAnalysisProgress.Begin();
                 var output = platform.Go(input);

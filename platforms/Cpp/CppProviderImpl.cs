@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using ClangSharp.Interop;
+using NDepend.Attributes;
+using NDepend.Core.AnalysisBase;
+using NDepend.Core.CodeModelImpl;
+using NDepend.Core.CodeModelImpl.PlatformAnalysis;
+using NDepend.Helpers.SourceCode;
+
+namespace IxlaVel.Platform.Cpp
+{
+    /// <summary>
+    /// The C/C++ platform: each project entry is a source folder whose .c/.cpp/.h/.hpp files are
+    /// parsed with libclang (ClangSharp); the declarations become types, methods and fields, and
+    /// what their code uses becomes dependencies, as the Java platform builds its projects.
+    /// </summary>
+    public class CppProviderImpl : IPlatformAnalysis
+    {
+        static readonly string[] s_SourceExtensions = { ".c", ".cc", ".cpp", ".cxx", ".c++" };
+        static readonly string[] s_HeaderExtensions = { ".h", ".hh", ".hpp", ".hxx", ".h++", ".inl" };
+
+        /// <summary>Every node declared in the analysed files, by the USR clang gives its declarations.</summary>
+        internal readonly Dictionary<string, NodeBase> Repository = new Dictionary<string, NodeBase>();
+
+        public PlatformAnalysisOutput Go(PlatformAnalysisInput pIn)
+        {
+            var projects = new List<NodeProjectForAnalysis>();
+            var entries = pIn.ApplicationProjectsSimpleName.Where(e => !IsExcluded(pIn, e, null)).ToList();
+            pIn.AnalysisLogger.LogAnalysisProgress.SetNbApplicationProjectsToAnalyze(entries.Count);
+            using (var index = CXIndex.Create(false, false))
+            {
+                foreach (var entry in entries)
+                {
+                    // "Directory:" is 10 characters; a file entry (CMakeLists.txt, a solution) stands for its folder.
+                    var path = entry.StartsWith("Directory:") ? entry.Substring(10) : entry;
+                    if (File.Exists(path)) path = Path.GetDirectoryName(Path.GetFullPath(path));
+                    if (!Directory.Exists(path))
+                    {
+                        pIn.AnalysisLogger.LogWarning.lz("The project {" + entry + "} is not found.");
+                        continue;
+                    }
+                    path = Path.GetFullPath(path).TrimEnd('/', '\\');
+                    pIn.AnalysisLogger.LogAnalysisProgress.AnalyzeApplicationProject(path, 1);
+                    var project = new NodeCppProjectAnalyzed(path, pIn.IdGenerator);
+                    AnalyzeProject(index, project, pIn);
+                    projects.Add(project);
+                }
+            }
+            DetectDependencies(projects.Cast<NodeCppProjectAnalyzed>());
+            foreach (NodeCppProjectAnalyzed project in projects)
+            {
+                project.SourceFiles = project.DicoSourceFiles.Values.Cast<SourceFile>().ToArray();
+                foreach (var type in project.ListOfChildrenType.Cast<NodeCppTypeAnalyzed>().Where(t => t.list.Count == 0 && t.m_KindOfNode == KindOfNode.Type && t.IsStatic).ToList())
+                    project.ListOfChildrenType.Remove(type); // a file holder whose functions all moved to their definitions
+                foreach (NodeCppTypeAnalyzed type in project.ListOfChildrenType)
+                {
+                    type.SetChildren(type.list.ToArray());
+                    type.TransformListOfUserUsedToArray();
+                    foreach (var child in type.list) child.TransformListOfUserUsedToArray();
+                }
+            }
+            return new PlatformAnalysisOutput(projects, new Dictionary<CodeRuleAttribute, NodeBase>(), 0, false);
+        }
+
+        public PlatformIncrementalAnalysisResultCode GoIncremental(PlatformIncrementalAnalysisInput input, out PlatformIncrementalAnalysisOutput output)
+        {
+            output = null;
+            return PlatformIncrementalAnalysisResultCode.AnalysisFailed;
+        }
+
+        /// <summary>Parses the project's files, the sources before the headers, so a function's definition decides where it goes.</summary>
+        void AnalyzeProject(CXIndex index, NodeCppProjectAnalyzed project, PlatformAnalysisInput pIn)
+        {
+            var files = Directory.EnumerateFiles(project.DirectoryPath, "*", SearchOption.AllDirectories)
+                .Where(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
+                .Where(f => !IsExcluded(pIn, null, f))
+                .OrderBy(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) ? 0 : 1).ThenBy(f => f, StringComparer.Ordinal)
+                .ToList();
+            // A folder with C sources only is a C project: its headers are read as C.
+            bool isC = !files.Any(f => Path.GetExtension(f).ToLowerInvariant() is ".cc" or ".cpp" or ".cxx" or ".c++" or ".hpp" or ".hh" or ".hxx" or ".h++");
+            var args = new List<string>();
+            foreach (var dir in pIn.DirsWhereToFindProjects ?? new List<NDepend.Path.IAbsoluteDirectoryPath>()) args.Add("-I" + dir);
+            args.Add("-I" + project.DirectoryPath);
+            foreach (var define in pIn.Defines ?? Enumerable.Empty<string>()) args.Add("-D" + define);
+            string standard = "-std=" + (pIn.CppStandard ?? "C++17").ToLowerInvariant();
+            pIn.AnalysisLogger.LogAnalysisProgress.AnalyzeSourceFiles();
+            foreach (var file in files)
+            {
+                bool fileIsC = Path.GetExtension(file).ToLowerInvariant() == ".c" || (isC && Path.GetExtension(file).ToLowerInvariant() == ".h");
+                var fileArgs = new List<string> { "-x", fileIsC ? "c" : "c++" };
+                if (!fileIsC) fileArgs.Add(standard);
+                fileArgs.AddRange(args);
+                new CppSourceFileParser(this, project, pIn).Parse(index, file, fileArgs.ToArray());
+            }
+            uint comments = 0;
+            foreach (var file in project.DicoSourceFiles.Keys) comments += (uint)CppSourceFileParser.CommentLines(File.ReadAllText(file)).Count(c => c);
+            project.SetNbLinesOfComment(comments);
+        }
+
+        /// <summary>The exclusions: File:, Folder:, Regex: (on file paths) and Project: (on project entries).</summary>
+        static bool IsExcluded(PlatformAnalysisInput pIn, string project, string file)
+        {
+            foreach (var exclude in pIn.Excludedes)
+            {
+                int colon = exclude.IndexOf(':');
+                if (colon < 0) continue;
+                string kind = exclude.Substring(0, colon), value = exclude.Substring(colon + 1);
+                if (project != null ? kind == "Project" && (project == value || project.EndsWith(value))
+                    : kind == "File" ? Path.GetFullPath(file) == Path.GetFullPath(value)
+                    : kind == "Folder" ? Path.GetFullPath(file).StartsWith(Path.GetFullPath(value).TrimEnd('/', '\\') + Path.DirectorySeparatorChar)
+                    : kind == "Regex" && Regex.IsMatch(file, value))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>Turns the USRs the parser recorded into edges: base classes, and what types, methods and fields use and write.</summary>
+        void DetectDependencies(IEnumerable<NodeCppProjectAnalyzed> projects)
+        {
+            foreach (var type in projects.SelectMany(p => p.ListOfChildrenType).Cast<NodeCppTypeAnalyzed>())
+            {
+                foreach (var usr in type.baseUsrs)
+                {
+                    if (!(Repository.TryGetValue(usr, out var node) && node is NodeType baseType)) continue;
+                    if (type.BaseClass == null) type.SetBaseClass(baseType);
+                    else type.AddInterfaceThatIImplement(baseType);
+                    type.AddNodeThatIUse(baseType);
+                }
+                foreach (var usr in type.usedUsrs) if (Repository.TryGetValue(usr, out var node)) type.AddNodeThatIUse(node);
+                foreach (var member in type.list)
+                {
+                    var usrs = (member as NodeCppMethodAnalyzed)?.usedUsrs ?? (member as NodeCppFieldAnalyzed)?.usedUsrs ?? new List<string>();
+                    foreach (var usr in usrs) if (Repository.TryGetValue(usr, out var node)) member.AddNodeThatIUse(node);
+                    if (!(member is NodeCppMethodAnalyzed method)) continue;
+                    foreach (var usr in method.writtenUsrs)
+                    {
+                        if (!(Repository.TryGetValue(usr, out var node) && node is NodeField field)) continue;
+                        field.AddMethodThatWriteMe(method);
+                        if (field.m_Parent == method.m_Parent)
+                            method.SetBooleanAttribute(field.IsStatic ? BooleanAttributes1.HasStaticWriteAccessOnFieldOfSameTypeDecl : BooleanAttributes1.HasInstanceWriteAccessOnFieldOfSameTypeDecl);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,4 @@
+// Found through the project's include paths (<Dirs>), not beside the sources.
+#pragma once
+
+#define MAX_SHAPES 16

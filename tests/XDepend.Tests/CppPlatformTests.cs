@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IxlaVel.Platform.Cpp;
+using IxlaVel.Platform.HigherLevel;
+using NDepend.AnalysisImpl;
+using NDepend.CodeModel;
+using NDepend.Core.AnalysisBase;
+using NDepend.Core.Results;
+using NDepend.Core.CodeModelImpl;
+using NDepend.Path;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    // The C/C++ platform parses the sample (two namespaces, a class hierarchy, free functions and
+    // calls, a header found only through the include paths, a method only under a define) with
+    // libclang and builds the model the engine links.
+    public class CppPlatformTests
+    {
+        static string Sample()
+        {
+            string root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "XDepend.slnx")))
+                root = Path.GetDirectoryName(root.TrimEnd('/'));
+            return Path.Combine(root, "tests/Samples/CppSample");
+        }
+
+        [Fact]
+        public void GoBuildsTheSampleModel()
+        {
+            string sample = Sample();
+            var log = new List<string>();
+            var input = new PlatformAnalysisInput(new[] { "Directory:" + sample }, new List<IAbsoluteDirectoryPath> { (sample + "/include").ToAbsoluteDirectoryPath() },
+                Directory.CreateTempSubdirectory().FullName.ToAbsoluteDirectoryPath(), new AnalysisLogger());
+            input.AnalysisLogger.OnLog += (category, message) => log.Add(message);
+            input.Defines = new[] { "WITH_PERIMETER" };
+            var app = new NodeApplication(new CppProviderImpl().Go(input), input.IdGenerator);
+
+            Assert.Empty(log);
+            IType Type(string name) => app.Types.Single(t => t.FullName == name);
+            IMethod Method(string name) => app.Methods.Single(m => m.FullName == name);
+            var shape = Type("geo.Shape");
+            Assert.True(shape.IsAbstract);
+            Assert.Equal(6u, shape.SourceDecls.Single().Line);
+            Assert.Same(shape, Type("geo.Circle").BaseClass);
+            Assert.True(((NodeBase)Type("geo.Square")).IsStructure);
+            Assert.Contains(Method("geo.Square.perimeter()"), Type("geo.Square").Methods);
+            Assert.Equal(new[] { "app", "geo" }, app.Packages.Select(p => p.Name).Where(n => n != "").OrderBy(n => n));
+
+            var totalArea = Method("app.Drawing.totalArea(double)");
+            Assert.Equal(new uint[] { 15, 11 }, totalArea.SourceDecls.Select(d => d.Line));
+            Assert.Equal((4u, 3u, 2u), (totalArea.NbLinesOfCode.Value, (uint)totalArea.CyclomaticComplexity.Value, totalArea.NbLinesOfComment.Value));
+            Assert.Same(Method("geo.Shape.area()"), totalArea.MethodsCalled.Single());
+            Assert.Equal(3, (int)Method("app.Drawing.add(geo::Shape *)").CyclomaticComplexity);
+            Assert.Contains(shape, Type("app.Drawing").TypesUsed);
+
+            // Free functions go in a type named after the file that defines them.
+            var square = Method("geo.Shape.cpp.square(double)");
+            Assert.Equal(new[] { "geo.Circle.area()", "geo.Square.area()" }, square.MethodsCallingMe.Select(m => m.FullName).OrderBy(n => n));
+            var run = Method("main.cpp.run()");
+            Assert.True(run.IsPrivate && run.IsStatic);
+            Assert.True(run.CreateA(Type("geo.Circle")));
+        }
+
+        [Fact]
+        public void CdprojIsAnalysedByThePlatformInitCppRegisters()
+        {
+            string sample = Sample(), dir = Directory.CreateTempSubdirectory().FullName, file = Path.Combine(dir, "sample.cdproj");
+            File.WriteAllText(file, "<NDepend AppName=\"CppSample\" Platform=\"Cpp\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
+                "<Projects><Name>Directory:" + sample + "</Name></Projects><Dirs><Dir>" + sample + "/include</Dir></Dirs><CppStandard>C++98</CppStandard></NDepend>");
+            InitCpp.Go();
+
+            var logger = new AnalysisLogger();
+            var log = new List<string>();
+            logger.OnLog += (category, message) => log.Add(message);
+            int exit = new InProcessAnalysis().Analyze(file.ToAbsoluteFilePath(), logger, out var resultRef);
+
+            Assert.True(exit == InProcessAnalysis.ExitSuccess, string.Join("\n", log));
+            // The standard is the project's: C++98 has no override, nullptr nor member initializers.
+            Assert.Contains(log, m => m.Contains("'nullptr'"));
+            var codeBase = AnalysisResultStore.Load(resultRef.AnalysisResultFilePath);
+            Assert.Contains("geo.Shape.area()", codeBase.Methods.Single(m => m.FullName == "app.Drawing.totalArea(double)").MethodsCalled.Select(m => m.FullName));
+        }
+    }
+}
