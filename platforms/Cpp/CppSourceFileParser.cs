@@ -130,6 +130,7 @@ namespace IxlaVel.Platform.Cpp
             var type = isMember ? GetType(h.SemanticParent) : GetFileType(h);
             if (type == null) return;
             string usr = h.Usr.ToString();
+            if (usr.Length == 0) return;
             var parameters = cursor.CursorChildren.Where(c => c.CursorKind == CXCursorKind.CXCursor_ParmDecl).ToList();
             if (!m_Provider.Repository.TryGetValue(usr, out var node))
             {
@@ -172,6 +173,7 @@ namespace IxlaVel.Platform.Cpp
             var type = isMember ? declaringType ?? GetType(h.SemanticParent) : GetFileType(h);
             if (type == null) return;
             string usr = h.Usr.ToString();
+            if (usr.Length == 0) return;
             if (!m_Provider.Repository.TryGetValue(usr, out var node))
             {
                 var created = new NodeCppFieldAnalyzed();
@@ -206,7 +208,7 @@ namespace IxlaVel.Platform.Cpp
             string usr = declaration.Usr.ToString();
             if (m_Provider.Repository.TryGetValue(usr, out var node)) return node as NodeCppTypeAnalyzed;
             string name = declaration.Spelling.ToString();
-            if (name.Length == 0 || declaration.IsAnonymous) return null;
+            if (usr.Length == 0 || name.Length == 0 || declaration.IsAnonymous) return null;
             var outer = IsRecord(declaration.SemanticParent.Kind) ? GetType(declaration.SemanticParent) : null;
             string package = PackageOf(declaration);
             string fullName = outer != null ? outer.m_FullName + "." + name : package.Length == 0 ? name : package + "." + name;
