@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using ClangSharp.Interop;
 using NDepend.Attributes;
@@ -34,10 +35,17 @@ namespace IxlaVel.Platform.Cpp
             {
                 foreach (var entry in entries)
                 {
-                    // "Directory:" is 10 characters; a file entry (CMakeLists.txt, a solution) stands for its folder.
+                    // "Directory:" is 10 characters. A CMake compilation database gives the files and
+                    // their compile options; another file (a solution, a build file) stands for its folder.
                     var path = entry.StartsWith("Directory:") ? entry.Substring(10) : entry;
-                    if (File.Exists(path)) path = Path.GetDirectoryName(Path.GetFullPath(path));
-                    if (!Directory.Exists(path))
+                    var commands = new Dictionary<string, List<string>>();
+                    if (File.Exists(path) && path.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
+                    {
+                        commands = ReadCompilationDatabase(path);
+                        path = CommonDirectory(commands.Keys);
+                    }
+                    else if (File.Exists(path)) path = Path.GetDirectoryName(Path.GetFullPath(path));
+                    if (path == null || !Directory.Exists(path))
                     {
                         pIn.AnalysisLogger.LogWarning.lz("The project {" + entry + "} is not found.");
                         continue;
@@ -45,7 +53,7 @@ namespace IxlaVel.Platform.Cpp
                     path = Path.GetFullPath(path).TrimEnd('/', '\\');
                     pIn.AnalysisLogger.LogAnalysisProgress.AnalyzeApplicationProject(path, 1);
                     var project = new NodeCppProjectAnalyzed(path, pIn.IdGenerator);
-                    AnalyzeProject(index, project, pIn);
+                    AnalyzeProject(index, project, pIn, commands);
                     projects.Add(project);
                 }
             }
@@ -71,8 +79,12 @@ namespace IxlaVel.Platform.Cpp
             return PlatformIncrementalAnalysisResultCode.AnalysisFailed;
         }
 
-        /// <summary>Parses the project's files, the sources before the headers, so a function's definition decides where it goes.</summary>
-        void AnalyzeProject(CXIndex index, NodeCppProjectAnalyzed project, PlatformAnalysisInput pIn)
+        /// <summary>
+        /// Parses the project's files, the sources before the headers, so a function's definition
+        /// decides where it goes. A file of the compilation database gets its own options, a header
+        /// those of the database's first file.
+        /// </summary>
+        void AnalyzeProject(CXIndex index, NodeCppProjectAnalyzed project, PlatformAnalysisInput pIn, Dictionary<string, List<string>> commands)
         {
             var files = Directory.EnumerateFiles(project.DirectoryPath, "*", SearchOption.AllDirectories)
                 .Where(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
@@ -84,20 +96,62 @@ namespace IxlaVel.Platform.Cpp
             var args = new List<string>();
             foreach (var dir in pIn.DirsWhereToFindProjects ?? new List<NDepend.Path.IAbsoluteDirectoryPath>()) args.Add("-I" + dir);
             args.Add("-I" + project.DirectoryPath);
-            foreach (var define in pIn.Defines ?? Enumerable.Empty<string>()) args.Add("-D" + define);
             string standard = "-std=" + (pIn.CppStandard ?? "C++17").ToLowerInvariant();
             pIn.AnalysisLogger.LogAnalysisProgress.AnalyzeSourceFiles();
             foreach (var file in files)
             {
                 bool fileIsC = Path.GetExtension(file).ToLowerInvariant() == ".c" || (isC && Path.GetExtension(file).ToLowerInvariant() == ".h");
                 var fileArgs = new List<string> { "-x", fileIsC ? "c" : "c++" };
-                if (!fileIsC) fileArgs.Add(standard);
+                if (!commands.TryGetValue(file, out var options)) options = commands.Values.FirstOrDefault();
+                if (!fileIsC && (options == null || !options.Any(o => o.StartsWith("-std=")))) fileArgs.Add(standard);
+                if (options != null) fileArgs.AddRange(options);
                 fileArgs.AddRange(args);
                 new CppSourceFileParser(this, project, pIn).Parse(index, file, fileArgs.ToArray());
             }
             uint comments = 0;
             foreach (var file in project.DicoSourceFiles.Keys) comments += (uint)CppSourceFileParser.CommentLines(File.ReadAllText(file)).Count(c => c);
             project.SetNbLinesOfComment(comments);
+        }
+
+        /// <summary>
+        /// Reads a CMake compilation database (compile_commands.json): for each file, the options
+        /// that tell how to preprocess it (-I, -D, -U, -std, -isystem, -iquote, -include), run in the
+        /// entry's directory.
+        /// </summary>
+        static Dictionary<string, List<string>> ReadCompilationDatabase(string path)
+        {
+            var commands = new Dictionary<string, List<string>>();
+            using (var document = JsonDocument.Parse(File.ReadAllText(path)))
+            {
+                foreach (var entry in document.RootElement.EnumerateArray())
+                {
+                    string directory = entry.GetProperty("directory").GetString();
+                    var arguments = entry.TryGetProperty("arguments", out var list) ? list.EnumerateArray().Select(a => a.GetString()).ToList()
+                        : Regex.Matches(entry.GetProperty("command").GetString(), "\"((?:\\\\.|[^\"])*)\"|(\\S+)").Select(m => (m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).Replace("\\\"", "\"")).ToList();
+                    var options = new List<string> { "-working-directory", directory };
+                    for (int i = 1; i < arguments.Count; i++)
+                    {
+                        string a = arguments[i];
+                        if (a is "-isystem" or "-iquote" or "-include" or "-I" or "-D" or "-U" && i + 1 < arguments.Count) options.AddRange(new[] { a, arguments[++i] });
+                        else if (a.StartsWith("-I") || a.StartsWith("-D") || a.StartsWith("-U") || a.StartsWith("-std=")) options.Add(a);
+                    }
+                    commands[Path.GetFullPath(Path.Combine(directory, entry.GetProperty("file").GetString()))] = options;
+                }
+            }
+            return commands;
+        }
+
+        /// <summary>The deepest folder holding every file, or null for none.</summary>
+        static string CommonDirectory(IEnumerable<string> files)
+        {
+            string common = null;
+            foreach (var file in files)
+            {
+                var dir = Path.GetDirectoryName(file);
+                common ??= dir;
+                while (!(dir + "/").StartsWith(common.TrimEnd('/') + "/")) common = Path.GetDirectoryName(common);
+            }
+            return common;
         }
 
         /// <summary>The exclusions: File:, Folder:, Regex: (on file paths) and Project: (on project entries).</summary>

@@ -16,7 +16,8 @@ namespace XDepend.Tests
 {
     // The C/C++ platform parses the sample (two namespaces, a class hierarchy, free functions and
     // calls, a header found only through the include paths, a method only under a define) with
-    // libclang and builds the model the engine links.
+    // libclang and builds the model the engine links. The project is a folder, or a CMake
+    // compilation database that gives each file its include paths and defines.
     public class CppPlatformTests
     {
         static string Sample()
@@ -30,12 +31,12 @@ namespace XDepend.Tests
         [Fact]
         public void GoBuildsTheSampleModel()
         {
-            string sample = Sample();
+            string sample = Sample(), build = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(build + "/compile_commands.json", "[" + string.Join(",", new[] { "app/Drawing.cpp", "app/main.cpp", "shapes/Shape.cpp" }.Select(f =>
+                "{\"directory\": \"" + sample + "/shapes\", \"file\": \"../" + f + "\", \"command\": \"c++ -DWITH_PERIMETER -I ../include -o x.o -c ../" + f + "\"}")) + "]");
             var log = new List<string>();
-            var input = new PlatformAnalysisInput(new[] { "Directory:" + sample }, new List<IAbsoluteDirectoryPath> { (sample + "/include").ToAbsoluteDirectoryPath() },
-                Directory.CreateTempSubdirectory().FullName.ToAbsoluteDirectoryPath(), new AnalysisLogger());
+            var input = new PlatformAnalysisInput(new[] { build + "/compile_commands.json" }, new List<IAbsoluteDirectoryPath>(), build.ToAbsoluteDirectoryPath(), new AnalysisLogger());
             input.AnalysisLogger.OnLog += (category, message) => log.Add(message);
-            input.Defines = new[] { "WITH_PERIMETER" };
             var app = new NodeApplication(new CppProviderImpl().Go(input), input.IdGenerator);
 
             Assert.Empty(log);
