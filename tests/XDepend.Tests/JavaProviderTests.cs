@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GalroRix.CodeStructureContainer.JavaProvider;
+using GalroRix.Platform.Java;
 using NDepend.CodeModel;
 using NDepend.Core.AnalysisBase;
 using NDepend.Core.CodeModelImpl;
 using NDepend.Path;
+using NDepend.Platform.HigherLevel;
 using NDepend.Project;
 using UMLChecker.Report;
 using Xunit;
+using static NDepend.NDependServicesProvider;
 
 // The Java platform keeps its input and its registry of types in statics (one analysis a process),
 // which several test classes set: they run one after the other.
@@ -18,9 +21,10 @@ using Xunit;
 namespace XDepend.Tests
 {
     // JavaProviderImpl.Go finds the sample's source folder, has the Java parser read it, and builds
-    // the projects: types, methods and fields with their lines and metrics, and what uses what;
-    // it runs CheckStyle when the project enables it and checks the code against its UML model. Its registry of types is static (one
-    // analysis a process), so the tests share one run.
+    // the projects: types, methods and fields with their lines and metrics, and what uses what; it
+    // imports SARIF and plugin reports, runs CheckStyle when the project enables it and checks the
+    // code against its UML model. Its registry of types is static (one analysis a process), so the
+    // tests share one run.
     public class JavaProviderTests : IClassFixture<JavaProviderTests.SampleAnalysis>
     {
         public sealed class SampleAnalysis : IDisposable
@@ -39,6 +43,14 @@ namespace XDepend.Tests
                 input.Options = AnalysisOptimizationOptions.EnableCheckStyle;
                 input.UMLSettings = new DesignValidation();
                 input.UMLSettings.AddUMLFile(Path.Combine(root, "tests/Samples/JavaSample/design.xmi").ToAbsoluteFilePath());
+                // A SARIF log and a plugin report, each with one finding in Drawing.java.
+                string src = Path.Combine(root, "tests/Samples/JavaSample/src/");
+                File.WriteAllText(Output + "/lint.sarif", "{\"runs\":[{\"tool\":{\"driver\":{\"name\":\"Lint\",\"rules\":[{\"id\":\"L1\",\"shortDescription\":{\"text\":\"Count is never read\"}}]}}," +
+                    "\"originalUriBaseIds\":{\"SRC\":{\"uri\":\"file://" + src + "\"}},\"results\":[{\"ruleId\":\"L1\",\"locations\":[{\"physicalLocation\":" +
+                    "{\"artifactLocation\":{\"uri\":\"sample/app/Drawing.java\",\"uriBaseId\":\"SRC\"},\"region\":{\"startLine\":12}}}]}]}]}");
+                File.WriteAllText(Output + "/review.xml", "<jarchitect-plugin tool=\"Review\"><file name=\"" + src + "sample/app/Drawing.java\">" +
+                    "<violation beginline=\"21\" rule=\"R7\" ruleset=\"Design\" priority=\"2\">Split totalArea</violation></file></jarchitect-plugin>");
+                input.ExportedPlugins = new[] { Output + "/lint.sarif", Output + "/review.xml" };
                 Result = new JavaProviderImpl().Go(input);
                 App = new NodeApplication(Result, input.IdGenerator);
             }
@@ -65,6 +77,17 @@ namespace XDepend.Tests
         }
 
         [Fact]
+        public void ApiInitializationRegistersTheJavaProviderOnce()
+        {
+            IAPIInitializerPlatformDotNet initializer = new APIInitializerImplPlatformDotNet();
+            initializer.InitJava();
+            var platform = PlatformRoot.Instance;
+            initializer.InitJava();
+            Assert.Same(platform, PlatformRoot.Instance);
+            Assert.IsType<JavaProviderImpl>(platform.ProviderImpl);
+        }
+
+        [Fact]
         public void GoBuildsTheSampleModel()
         {
             var app = m_Analysis.App;
@@ -85,11 +108,22 @@ namespace XDepend.Tests
             Assert.True(Type("java.lang.String").IsThirdParty);
         }
 
+        // The findings imported on the sample's project: rule, description, tool, family, ..., file, line.
+        IEnumerable<string[]> SampleIssues() => m_Analysis.Result.Projects.Single(p => p.FilePath.ToString().EndsWith("JavaSample")).ListOfChildrenType
+            .Single(t => t.FullName == "__Violations.__ExternalIssues").Children.Select(f => f.m_Name.Split("$$__$$"));
+
+        [Fact]
+        public void GoImportsTheSarifAndPluginFindings()
+        {
+            var issues = SampleIssues().Where(i => i[2] == "Lint" || i[2] == "Review").OrderBy(i => i[2]);
+            Assert.Equal(new[] { "L1 Count is never read Lint 12", "R7 Split totalArea Review 21" },
+                issues.Select(i => i[0] + " " + i[1] + " " + i[2] + " " + i[i.Length - 1]));
+        }
+
         [Fact]
         public void GoImportsTheCheckStyleFindings()
         {
-            var issues = m_Analysis.Result.Projects.Single(p => p.FilePath.ToString().EndsWith("JavaSample")).ListOfChildrenType
-                .Single(t => t.FullName == "__Violations.__ExternalIssues").Children.Select(f => f.m_Name.Split("$$__$$"));
+            var issues = SampleIssues();
             // The shapes' constructors name their parameter after the field they set.
             Assert.Equal(new[] { "'name' hides a field.", "'radius' hides a field.", "'side' hides a field." },
                 issues.Where(i => i[0] == "coding.HiddenFieldCheck").Select(i => i[1]).OrderBy(d => d));
