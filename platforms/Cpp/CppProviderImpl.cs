@@ -23,6 +23,16 @@ namespace IxlaVel.Platform.Cpp
         static readonly string[] s_SourceExtensions = { ".c", ".cc", ".cpp", ".cxx", ".c++" };
         static readonly string[] s_HeaderExtensions = { ".h", ".hh", ".hpp", ".hxx", ".h++", ".inl" };
 
+        /// <summary>
+        /// libclang's package has no builtin headers (stddef.h, stdarg.h...), which the system's
+        /// headers include: those of the newest clang installed (Debian's libclang-common-N-dev) are used.
+        /// </summary>
+        static readonly string s_ResourceDir = (Directory.Exists("/usr/lib") ? Directory.GetDirectories("/usr/lib", "llvm-*") : new string[0])
+            .SelectMany(d => Directory.Exists(d + "/lib/clang") ? Directory.GetDirectories(d + "/lib/clang") : new string[0])
+            .Where(d => File.Exists(d + "/include/stddef.h"))
+            .OrderByDescending(d => int.TryParse(d.Substring(d.IndexOf("llvm-") + 5).Split('/')[0], out var version) ? version : 0)
+            .FirstOrDefault();
+
         /// <summary>Every node declared in the analysed files, by the USR clang gives its declarations.</summary>
         internal readonly Dictionary<string, NodeBase> Repository = new Dictionary<string, NodeBase>();
 
@@ -96,6 +106,7 @@ namespace IxlaVel.Platform.Cpp
             var args = new List<string>();
             foreach (var dir in pIn.DirsWhereToFindProjects ?? new List<NDepend.Path.IAbsoluteDirectoryPath>()) args.Add("-I" + dir);
             args.Add("-I" + project.DirectoryPath);
+            if (s_ResourceDir != null) args.AddRange(new[] { "-resource-dir", s_ResourceDir });
             string standard = "-std=" + (pIn.CppStandard ?? "C++17").ToLowerInvariant();
             pIn.AnalysisLogger.LogAnalysisProgress.AnalyzeSourceFiles();
             foreach (var file in files)
