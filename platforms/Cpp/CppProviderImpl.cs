@@ -14,9 +14,10 @@ using NDepend.Helpers.SourceCode;
 namespace IxlaVel.Platform.Cpp
 {
     /// <summary>
-    /// The C/C++ platform: each project entry is a source folder whose .c/.cpp/.h/.hpp files are
-    /// parsed with libclang (ClangSharp); the declarations become types, methods and fields, and
-    /// what their code uses becomes dependencies, as the Java platform builds its projects.
+    /// The C/C++ platform: each project entry is a source folder (or a CMake compilation database)
+    /// whose .c/.cpp/.h/.hpp files are parsed with libclang (ClangSharp); the declarations become
+    /// types, methods and fields, and what their code uses becomes dependencies, as the Java
+    /// platform builds its projects.
     /// </summary>
     public class CppProviderImpl : IPlatformAnalysis
     {
@@ -38,6 +39,8 @@ namespace IxlaVel.Platform.Cpp
 
         public PlatformAnalysisOutput Go(PlatformAnalysisInput pIn)
         {
+            // InitCpp registers one instance, which every analysis runs.
+            Repository.Clear();
             var projects = new List<NodeProjectForAnalysis>();
             var entries = pIn.ApplicationProjectsSimpleName.Where(e => !IsExcluded(pIn, e, null)).ToList();
             pIn.AnalysisLogger.LogAnalysisProgress.SetNbApplicationProjectsToAnalyze(entries.Count);

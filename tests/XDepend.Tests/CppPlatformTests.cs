@@ -35,9 +35,13 @@ namespace XDepend.Tests
             File.WriteAllText(build + "/compile_commands.json", "[" + string.Join(",", new[] { "app/Drawing.cpp", "app/main.cpp", "shapes/Shape.cpp" }.Select(f =>
                 "{\"directory\": \"" + sample + "/shapes\", \"file\": \"../" + f + "\", \"command\": \"c++ -DWITH_PERIMETER -I ../include -o x.o -c ../" + f + "\"}")) + "]");
             var log = new List<string>();
-            var input = new PlatformAnalysisInput(new[] { build + "/compile_commands.json" }, new List<IAbsoluteDirectoryPath>(), build.ToAbsoluteDirectoryPath(), new AnalysisLogger());
+            PlatformAnalysisInput Input() => new PlatformAnalysisInput(new[] { build + "/compile_commands.json" }, new List<IAbsoluteDirectoryPath>(), build.ToAbsoluteDirectoryPath(), new AnalysisLogger());
+            var input = Input();
             input.AnalysisLogger.OnLog += (category, message) => log.Add(message);
-            var app = new NodeApplication(new CppProviderImpl().Go(input), input.IdGenerator);
+            // The registered platform runs every analysis: the second one starts anew.
+            var provider = new CppProviderImpl();
+            provider.Go(Input());
+            var app = new NodeApplication(provider.Go(input), input.IdGenerator);
 
             Assert.Empty(log);
             IType Type(string name) => app.Types.Single(t => t.FullName == name);
