@@ -164,10 +164,10 @@ namespace NDepend.UI.Shared.CodeContextMenu {
          // Issue nodes match if either severity flag is set. They get a short fixed menu, and the
          // early return keeps all the code-element entries and queries out of it.
          if ((m_CodeElement.KindOfNode & (KindOfElement.Issue_Warning | KindOfElement.Issue_Error)) != 0) {
-            list.Add(CreateMenuItem(BitmapManager.Severity_High, Loc("AI prompt to fix issue"), MenuAction.Resolve));
+            list.Add(CreateMenuItem(BitmapManager.Severity_High, Localization.Loc("AI prompt to fix issue"), MenuAction.Resolve));
             list.Add(CreateMenuItem(s_ImageFile, OPEN_IN_IXLAVEL, MenuAction.OpenSourceInIxlaVel));
-            list.Add(CreateMenuItem(BitmapManager.Remove, Loc("Ignore all the issues of the same kind"), MenuAction.IgnoreIssues));
-            list.Add(CreateMenuItem(BitmapManager.Settings, Loc("Go to its rule setting"), MenuAction.GoToRule));
+            list.Add(CreateMenuItem(BitmapManager.Remove, Localization.Loc("Ignore all the issues of the same kind"), MenuAction.IgnoreIssues));
+            list.Add(CreateMenuItem(BitmapManager.Settings, Localization.Loc("Go to its rule setting"), MenuAction.GoToRule));
             InsertOpenWithOtherTools(list);
             return list;
          }
@@ -251,17 +251,17 @@ namespace NDepend.UI.Shared.CodeContextMenu {
       /// actions in one submenu.
       /// </summary>
       protected virtual void InsertPromptEngeneering(IList<object> list) {
-         var item = CreateMenuItem(s_ImagePrompt, Loc("Prompt Builder"));
-         item.Items.Add(CreateMenuItem(s_ImageUnderstand, Loc("Understand"), MenuAction.Understand));
-         item.Items.Add(CreateMenuItem(s_ImageRefactoring, Loc("Refactor"), MenuAction.Refactor));
-         item.Items.Add(CreateMenuItem(BitmapManager.Severity_High, Loc("Resolve Issues"), MenuAction.Resolve));
-         item.Items.Add(CreateMenuItem(BitmapManager.Help, Loc("Document"), MenuAction.Document));
-         item.Items.Add(CreateMenuItem(BitmapManager.Testing, Loc("Test"), MenuAction.Test));
+         var item = CreateMenuItem(s_ImagePrompt, Localization.Loc("Prompt Builder"));
+         item.Items.Add(CreateMenuItem(s_ImageUnderstand, Localization.Loc("Understand"), MenuAction.Understand));
+         item.Items.Add(CreateMenuItem(s_ImageRefactoring, Localization.Loc("Refactor"), MenuAction.Refactor));
+         item.Items.Add(CreateMenuItem(BitmapManager.Severity_High, Localization.Loc("Resolve Issues"), MenuAction.Resolve));
+         item.Items.Add(CreateMenuItem(BitmapManager.Help, Localization.Loc("Document"), MenuAction.Document));
+         item.Items.Add(CreateMenuItem(BitmapManager.Testing, Localization.Loc("Test"), MenuAction.Test));
          list.Add(item);
       }
 
       protected virtual void InsertOpenOnDependencyMatrixGraph(IList<object> list) {
-         var item = CreateMenuItem(s_ImageGraph, Loc("Dependency Graph"));
+         var item = CreateMenuItem(s_ImageGraph, Localization.Loc("Dependency Graph"));
          item.Items.Add(CreateMenuItem(s_ImageGraph, SHOW_ON_DEPENDENCY_GRAPH, MenuAction.FocusOnANodeInGraph));
          item.Items.Add(CreateMenuItem(s_ImageAppendToGraph, APPEND_TO_DEPENDENCY_GRAPH, MenuAction.AppendANodeToGraph));
          item.Items.Add(CreateMenuItem(s_ImageAppendToGraph, APPEND_ALL_TO_DEPENDENCY_GRAPH, MenuAction.AppendANodeToGraph));
