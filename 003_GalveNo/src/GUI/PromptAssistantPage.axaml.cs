@@ -426,7 +426,7 @@ namespace GalveNo.GUI
             if (currentNode != null)
             {
 
-                TxtSelectedOptions.Inlines.Add(new Run(currentNode.Name.ReduceString(40) + "   ") { BaselineAlignment = BaselineAlignment.Center });
+                TxtSelectedOptions.Inlines.Add(new Run(StringHelper.ReduceString(currentNode.Name, 40) + "   ") { BaselineAlignment = BaselineAlignment.Center });
             }
             else
             {
