@@ -7,7 +7,6 @@ using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Documents;
-using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
@@ -23,8 +22,6 @@ using GalveNo.GUI.Components;
 using NDepend.UI.Shared.CodeContextMenu;
 using Xunit;
 
-[assembly: AvaloniaTestApplication(typeof(XDepend.Tests.AICompanionTests))]
-
 namespace XDepend.Tests
 {
     // The AI settings (ai.xml) are read under XDG_CONFIG_HOME, which the first test changes.
@@ -34,8 +31,6 @@ namespace XDepend.Tests
     [Collection("AI settings")]
     public class AICompanionTests
     {
-        public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
-
         [AvaloniaFact]
         public async Task AQuestionIsAnsweredByTheAIServiceAndDrawnAsAChatMessage()
         {
