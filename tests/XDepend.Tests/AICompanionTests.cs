@@ -76,7 +76,7 @@ namespace XDepend.Tests
             var platform = DispatchProxy.Create<IPlatformProxy, RecordingPlatformProxy>();
             var recorder = (RecordingPlatformProxy)(object)platform;
             recorder.Extended = new ExtendedNodeBase { FullName = "Shapes.Circle", FullNameWithPrefix = "[Shapes]Shapes.Circle", ProjectName = "Shapes" };
-            var mainView = new MainView();
+            var mainView = new MainView { ConfigSettings = new GalveNo.GUI.Settings.ConfigSettings() };
             CCApplication.GetInstance().PlatformProxy = platform;
             GlobalMenus.MainView = mainView;
             var window = new Window { Content = mainView };
