@@ -8,7 +8,7 @@ public static class StringHelper
     /// Null or empty input is returned unchanged; longer input is cut to maxLength characters plus
     /// "...", e.g. 30 chars become 25 + "...".
     /// </summary>
-    public static string ReduceString(string input, int maxLength = 25)
+    public static string ReduceString(this string input, int maxLength = 25)
     {
         if (string.IsNullOrEmpty(input))
             return input;
