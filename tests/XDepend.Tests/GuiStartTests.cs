@@ -6,7 +6,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    // The headless App is set up once for the test assembly (AvaloniaTestApplication, in AICompanionTests).
+    // The headless App of the test assembly is GuiTestApp.
     public class GuiStartTests
     {
         /// <summary>
