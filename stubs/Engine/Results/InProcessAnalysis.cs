@@ -92,6 +92,7 @@ namespace NDepend.AnalysisImpl
                     Excludedes = codeToAnalyze.Excludes,
                     ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => e.Value).ToList() ?? new List<string>(),
                     UMLSettings = new ProjectDesignValidation(((NDepend.Core.ProjectImpl.Project)project).Root.Element("UMLFiles")),
+                    CppStandard = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("CppStandard")?.Value,
                 };
                 logger.LogAnalysisProgress.Begin();
                 var output = platform.Go(input);
