@@ -147,7 +147,7 @@ namespace NDepend.Data.Providers
             var methodList = new List<NodeBaseProxy>();
 
             // The composite overload reads CC instead of CyclomaticComplexity.
-            var mostMethods = codeContainer.FindAllChildrenOfKind(KindOfNode.Method).Where(m => m.CC > 15)
+            var mostMethods = codeContainer.FindAllChildrenOfKind(KindOfNode.Method).OfType<NodeMethod>().Where(m => m.CC > 15)
                     .OrderByDescending(m => m.CC).Take(5);
 
             if (mostMethods.Count() > 0)
@@ -181,7 +181,7 @@ namespace NDepend.Data.Providers
             var methodList = new List<NodeBaseProxy>();
 
             // The composite overload ranks by MethodCa instead of NbMethodsCallingMe.
-            var mostMethods = codeContainer.FindAllChildrenOfKind(KindOfNode.Method).Where(m => m.MethodCa > 5)
+            var mostMethods = codeContainer.FindAllChildrenOfKind(KindOfNode.Method).OfType<NodeMethod>().Where(m => m.MethodCa > 5)
                     .OrderByDescending(m => m.MethodCa).Take(5);
 
             if (mostMethods.Count() > 0)
@@ -681,10 +681,10 @@ namespace NDepend.Data.Providers
                 codeInsightData.AfferentCoupling = (int)codeelementPackageContainer.TypeCa;
                 // The package container works on the NodeComposite tree, so FindAllChildrenOfKind
                 // is used here instead of ChildTypes and ChildMethods.
-                codeInsightData.NbAbstracts = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Where(t => t.IsAbstract).Count();
+                codeInsightData.NbAbstracts = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).OfType<NodeType>().Where(t => t.IsAbstract).Count();
                 // Generic types are filtered with IsInFrameworkProject here, while the parent
                 // block filters with IsThirdParty.
-                codeInsightData.NbGenerics = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Where(t => !t.IsInFrameworkProject && t.IsGeneric).Count();
+                codeInsightData.NbGenerics = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).OfType<NodeType>().Where(t => !t.IsInFrameworkProject && t.IsGeneric).Count();
 
                 // Most Complex Methods
                 codeInsightData.MostBigMethods = GetMostBigMethods((NodeComposite)codeelementPackageContainer);
@@ -750,7 +750,7 @@ namespace NDepend.Data.Providers
                 codeInsightData.HardlyMaintainableMethods = GetHardlyMaintainableMethods((ICodeElementParent)codeElementType);
 
                 // LCOM is rounded to two decimals for display, so 0.8349 is shown as 0.83.
-                codeInsightData.LCOM4 = Math.Round(codeElementType.LCOM, 2);
+                codeInsightData.LCOM4 = Math.Round(codeElementType.LCOM.GetValueOrDefault(), 2);
                 codeInsightData.EfferentCoupling = (int)codeElementType.TypeCe;
                 codeInsightData.AfferentCoupling = (int)codeElementType.TypeCa;
                 // For a type, NbUsed and NbUsingMe repeat the efferent and afferent coupling

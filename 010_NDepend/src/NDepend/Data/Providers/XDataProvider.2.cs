@@ -28,7 +28,7 @@ namespace NDepend.Data.Providers
                 // Fields sort first because false orders before true. Every other kind then sorts
                 // by case-insensitive name.
                 codeTreeInitialData.Childs[nodeNamespace.m_Id] = list
-                    .OrderBy(c => c.KindOfNode != KindOfNode.Field)
+                    .OrderBy(c => c.KindOfNode != KindOfElement.Field)
                     .ThenBy(c => c.Name ?? string.Empty, StringComparer.OrdinalIgnoreCase)
                     .ToList();
             }
@@ -218,7 +218,7 @@ namespace NDepend.Data.Providers
             // are sorted again as well.
             foreach (var id in droppedCodeTreeInitialData.Childs.Keys.ToList()) {
                 droppedCodeTreeInitialData.Childs[id] = droppedCodeTreeInitialData.Childs[id]
-                    .OrderBy(c => c.KindOfNode != KindOfNode.Field)
+                    .OrderBy(c => c.KindOfNode != KindOfElement.Field)
                     .ThenBy(c => c.Name ?? string.Empty, StringComparer.OrdinalIgnoreCase)
                     .ToList();
             }
@@ -244,7 +244,7 @@ namespace NDepend.Data.Providers
             // children.
             foreach (var id in droppedCodeTreeInitialData.Childs.Keys.ToList()) {
                 droppedCodeTreeInitialData.Childs[id] = droppedCodeTreeInitialData.Childs[id]
-                    .OrderBy(c => c.KindOfNode != KindOfNode.Field)
+                    .OrderBy(c => c.KindOfNode != KindOfElement.Field)
                     .ThenBy(c => c.Name ?? string.Empty, StringComparer.OrdinalIgnoreCase)
                     .ToList();
             }

@@ -65,7 +65,7 @@ namespace NDepend.Data.Providers
                 tempData.ImplementationData["LOC"] = result.NbLinesOfCode.ToString();
                 // Percentages are rounded to whole numbers, e.g. 37.6 becomes "38". All numbers go
                 // through ToString() with the current culture, so decimal separators follow it.
-                tempData.ImplementationData["Comments"] = Math.Round(result.PercentageComment, 0).ToString();
+                tempData.ImplementationData["Comments"] = Math.Round(result.PercentageComment.GetValueOrDefault(), 0).ToString();
                 tempData.DesignData["EC"] = (result.NodesThatIUse != null) ? result.NodesThatIUse.Count().ToString() : "0";
                 tempData.DesignData["AC"] = (result.NodesWhichUseMe != null) ? result.NodesWhichUseMe.Count().ToString() : "0";
                 tempData.IssuesData["debt"] = GetDebtForCodeElement(result as ICodeElement);
@@ -90,10 +90,10 @@ namespace NDepend.Data.Providers
                     tempData.ImplementationData["Maintainability"] = project.m_MaintainabilityIndex.ToString();
                     // Abstractness is rounded to two places, e.g. 0.456 becomes "0.46".
                     // Instability is sent unrounded.
-                    tempData.DesignData["Abstractness"] = Math.Round(project.Abstractness, 2).ToString();
+                    tempData.DesignData["Abstractness"] = Math.Round(project.Abstractness.GetValueOrDefault(), 2).ToString();
                     tempData.DesignData["Instability"] = project.Instability.ToString();
                     tempData.CoverageData["Covered"] = project.NbLinesOfCodeCovered.ToString();
-                    tempData.CoverageData["CoveragePercent"] = Math.Round(project.PercentageCoverage, 0).ToString() + "%";
+                    tempData.CoverageData["CoveragePercent"] = Math.Round(project.PercentageCoverage.GetValueOrDefault(), 0).ToString() + "%";
                 }
 
                 NodePackage pack = result as NodePackage;
@@ -103,7 +103,7 @@ namespace NDepend.Data.Providers
                     tempData.ImplementationData["NbMethods"] = pack.NbMethods.ToString();
                     tempData.ImplementationData["Maintainability"] = pack.m_MaintainabilityIndex.ToString();
                     tempData.CoverageData["Covered"] = pack.NbLinesOfCodeCovered.ToString();
-                    tempData.CoverageData["CoveragePercent"] = Math.Round(pack.PercentageCoverage, 0).ToString() + "%";
+                    tempData.CoverageData["CoveragePercent"] = Math.Round(pack.PercentageCoverage.GetValueOrDefault(), 0).ToString() + "%";
                     tempData.Project = pack.GetParentOfKind(KindOfNode.Assembly).m_Name; ;
                 }
 
@@ -112,10 +112,10 @@ namespace NDepend.Data.Providers
                 {
                     tempData.ImplementationData["NbFields"] = type.NbFields.ToString();
                     tempData.ImplementationData["NbMethods"] = type.NbMethods.ToString();
-                    tempData.DesignData["cohesion"] = Math.Round(type.LCOMHS, 2).ToString();
+                    tempData.DesignData["cohesion"] = Math.Round(type.LCOMHS.GetValueOrDefault(), 2).ToString();
                     tempData.ImplementationData["Maintainability"] = type.m_MaintainabilityIndex.ToString();
                     tempData.CoverageData["Covered"] = type.NbLinesOfCodeCovered.ToString();
-                    tempData.CoverageData["CoveragePercent"] = Math.Round(type.PercentageCoverage, 0).ToString() + "%";
+                    tempData.CoverageData["CoveragePercent"] = Math.Round(type.PercentageCoverage.GetValueOrDefault(), 0).ToString() + "%";
                     tempData.Project = type.GetParentOfKind(KindOfNode.Assembly).m_Name;
                     tempData.Namespace = type.GetParentOfKind(KindOfNode.Namespace).m_Name;
                 }
@@ -128,7 +128,7 @@ namespace NDepend.Data.Providers
                     tempData.ImplementationData["CC"] = method.CC.ToString();
                     tempData.ImplementationData["Maintainability"] = method.m_MaintainabilityIndex.ToString();
                     tempData.CoverageData["Covered"] = method.NbLinesOfCodeCovered.ToString();
-                    tempData.CoverageData["CoveragePercent"] = Math.Round(method.PercentageCoverage, 0).ToString() + "%";
+                    tempData.CoverageData["CoveragePercent"] = Math.Round(method.PercentageCoverage.GetValueOrDefault(), 0).ToString() + "%";
                     tempData.Project = method.GetParentOfKind(KindOfNode.Assembly).m_Name;
                     tempData.Namespace = method.GetParentOfKind(KindOfNode.Namespace).m_Name;
                     // Type uses SimpleName, while Project and Namespace use m_Name.
@@ -418,7 +418,7 @@ namespace NDepend.Data.Providers
             if (rootNode != null)
             {
                 graphData.Name = rootNode.m_Name;
-                graphData.KindOfNode = rootNode.m_KindOfNode;
+                graphData.KindOfNode = GetKindOfElement(rootNode);
                 NodeBase p = rootNode.GetParentOfKind(KindOfNode.Assembly);
                 if (p != null) graphData.ParentProject = p.m_Name;
                 NodeBase n = rootNode.GetParentOfKind(KindOfNode.Namespace);

@@ -108,7 +108,7 @@ public partial class XDataProvider
             var sourceDecl = method.SourceDecls.First();
 
             // Chargement du fichier source
-            if (!CodeBase.TryGetSourceFileContent(
+            if (!((NodeApplication)CodeBase).TryGetSourceFileContent(
                     sourceDecl.SourceFile.FilePath,
                     out var content,
                     out var encoding))

@@ -30,7 +30,6 @@ using NDepend.Helpers.Metrics;
 using NDepend.Helpers.Threading;
 using NDepend.Helpers.Zip;
 using NDepend.Issue;
-using NDepend.Math;
 using NDepend.Path;
 using NDepend.PlatformAbstraction;
 using NDepend.Product;
@@ -158,7 +157,7 @@ namespace NDepend.Data.Providers
         static void RunNDependConsole(string projectPath, string pipe)
         {
             // Path to your host app location
-            string appDir = AppContext.BaseDirectory;
+            string appDir = System.AppContext.BaseDirectory;
 
             // Path to the console app
             string consolePath = System.IO.Path.Combine(appDir, "NDepend.Console.exe");
@@ -803,7 +802,7 @@ namespace NDepend.Data.Providers
             }
 
         }
-        static IProject? GetProject(IProjectRef projectRef)
+        static NDepend.Project.IProject? GetProject(IProjectRef projectRef)
         {
             if (!ProjectHelper.TryLoadProjectFromFile(projectRef.ProjectFilePath, out var project, out _))
             {
@@ -894,7 +893,7 @@ namespace NDepend.Data.Providers
                 if (arg2.NbViolations != 0)
                 status = QueryStatus.ISSUES_ON_CURRENT_ANALYSIS;
 
-            m_ProxyNotifications.QueryResultAvailable(arg1, arg2.NbNodesMatched,
+            m_ProxyNotifications.QueryResultAvailable(arg1, (uint)arg2.NbNodesMatched,
                 status);
         }
         public GalveNo.API.Analysis.AnalysisData GetAnalysisData()

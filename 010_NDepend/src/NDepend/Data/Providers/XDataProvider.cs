@@ -17,6 +17,7 @@ using NDepend.UI.Top.Startup.Standalone;
 using Newtonsoft.Json;
 using NDepend.CodeModel;
 using NDepend.Data;
+using NDepend.Core.CodeQueryImpl.InternalAPI;
 using NDepend.Core.CodeQueryImpl.InternalAPI.ExecutionResult;
 using System.IO;
 using NDepend.Path;
@@ -516,7 +517,7 @@ namespace NDepend.Data.Providers
         {
             if (node == null)
                 return Enumerable.Empty<NodeBase>();
-            if (node is IProject project)
+            if (node is NDepend.CodeModel.IProject project)
                 return project.ChildPackages?.Cast<NodeBase>() ?? Enumerable.Empty<NodeBase>();
             if (node is IPackage package)
                 return package.ChildTypes?.Where(t => !((NodeBase)(NodeType)t).IsSerializable)?.Cast<NodeBase>() ?? Enumerable.Empty<NodeBase>();
