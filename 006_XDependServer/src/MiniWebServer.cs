@@ -2,7 +2,8 @@ using System.Collections.Concurrent;
 using System.Net.WebSockets;
 using System.Text;
 using System.Text.Json;
-using IxlaVel.Data.Providers;
+using Avalonia.Threading;
+using NDepend.Data.Providers;
 using IxlaVel.Platform.HigherLevel;
 using IxlaVel.Proxy;
 using Microsoft.AspNetCore.Builder;
@@ -31,6 +32,9 @@ public class MiniWebServer
         PlatformProxy.IsBrowser = true;
         Kernel.IsBrowser = true;
         InitCpp.Go();
+        // The provider posts the analysis' progress and log lines to the Avalonia dispatcher. The
+        // server runs no Avalonia application, so a background thread runs the queued jobs.
+        new Thread(() => { while (true) { Dispatcher.UIThread.RunJobs(); Thread.Sleep(20); } }) { IsBackground = true }.Start();
         notifications = new ();
         XDataProvider.GetInstance().Init(notifications,(licenseData, error, language) =>
         {
@@ -193,7 +197,7 @@ public class MiniWebServer
                         {
                             var serverConfig = new
                             {
-                                webSocketUrl = $"ws://127.0.0.1:{Program.ActivePort}/ws",
+                                webSocketUrl = $"ws://127.0.0.1:{port}/ws",
                                 projectPath = Program.ProjectPath
                             };
 
@@ -296,7 +300,7 @@ public class MiniWebServer
 
         if (request != null)
         {
-            var extraContext = Uri.UnescapeDataString(request.extraContext);
+            var extraContext = request.extraContext;
             XDataProvider.GetInstance().GetPromptMessage(
              request.nodeId,
              request.promptConfig,
@@ -389,8 +393,6 @@ public class MiniWebServer
 
             XDataProvider.GetInstance().GetSourceContent(nodeId, (rawSourceCode) =>
             {
-                // Notice we use the dedicated SendStringResponse helper
-                // to prevent re-encoding quotes and destroying your raw C++ or C# layout
                 notifications.SendStringResponse(socket, "GetSourceContentResponse", rawSourceCode);
             });
         }
@@ -479,6 +481,8 @@ public class MiniWebServer
 
     static async Task HandleGetAnalyisDataAsync(MessageRequest message, WebSocket socket)
     {
+        var analysisData = XDataProvider.GetInstance().GetAnalysisData();
+        notifications.SendContextResponse(socket, "GetAnalysisDataResponse", analysisData, AppJsonContext.Default.AnalysisData);
         await Task.CompletedTask;
     }
 
@@ -495,10 +499,10 @@ public class MiniWebServer
     {
         using var doc = JsonDocument.Parse(message.payload);
         var root = doc.RootElement;
-        string fProj = root.GetProperty("firstproject").GetString() ?? string.Empty;
-        string fAna = root.GetProperty("firstanalysis").GetString() ?? string.Empty;
-        string sProj = root.GetProperty("secondproject").GetString() ?? string.Empty;
-        string sAna = root.GetProperty("secondanalysis").GetString() ?? string.Empty;
+        string fProj = Uri.UnescapeDataString(root.GetProperty("firstproject").GetString() ?? string.Empty);
+        string fAna = Uri.UnescapeDataString(root.GetProperty("firstanalysis").GetString() ?? string.Empty);
+        string sProj = Uri.UnescapeDataString(root.GetProperty("secondproject").GetString() ?? string.Empty);
+        string sAna = Uri.UnescapeDataString(root.GetProperty("secondanalysis").GetString() ?? string.Empty);
 
         XDataProvider.GetInstance().CompareAnalyses(fProj, fAna, sProj, sAna);
         await Task.CompletedTask;
@@ -507,7 +511,7 @@ public class MiniWebServer
     static async Task HandleLoadSpecificAnalysisAsync(MessageRequest message, WebSocket socket)
     {
         using var doc = JsonDocument.Parse(message.payload);
-        string path = doc.RootElement.GetProperty("analysisPath").GetString() ?? string.Empty;
+        string path = Uri.UnescapeDataString(doc.RootElement.GetProperty("analysisPath").GetString() ?? string.Empty);
 
         // Trigger the execution pipeline without needing a response callback
         XDataProvider.GetInstance().LoadSpecificAnalysis(path);
@@ -528,7 +532,7 @@ public class MiniWebServer
     static async Task HandleGetAllAnalysisAsync(MessageRequest message, WebSocket socket)
     {
         using var doc = JsonDocument.Parse(message.payload);
-        string path = doc.RootElement.GetProperty("path").GetString() ?? string.Empty;
+        string path = Uri.UnescapeDataString(doc.RootElement.GetProperty("path").GetString() ?? string.Empty);
 
         XDataProvider.GetInstance().GetAllAnalysis(path, (analysisNames, selected) =>
         {
@@ -550,10 +554,10 @@ public class MiniWebServer
             var root = doc.RootElement;
 
             string rawProjectPath = root.GetProperty("projectPath").GetString() ?? string.Empty;
-            string projectPath = Uri.UnescapeDataString(rawProjectPath);
+            string projectPath = rawProjectPath;
 
             string rawOutFolder = root.GetProperty("outputFolder").GetString() ?? string.Empty;
-            string outFolder = Uri.UnescapeDataString(rawOutFolder);
+            string outFolder = rawOutFolder;
 
             bool isFull = root.GetProperty("isFullAnalysis").GetBoolean();
             var sonarConfig = JsonSerializer.Deserialize(root.GetProperty("sonarConfig").GetRawText(), AppJsonContext.Default.SonarQubeConfig);
@@ -571,6 +575,11 @@ public class MiniWebServer
 
     static async Task HandleAnalyzeProjectFromConsoleAsync(MessageRequest message, WebSocket socket)
     {
+        var request = JsonSerializer.Deserialize(message.payload, AppJsonContext.Default.AnalyzeConsoleRequest);
+        XDataProvider.GetInstance().AnalyzeProjectFromConsole(request.args, (exitCode) =>
+        {
+            notifications.SendIntResponse(socket, "AnalyzeProjectFromConsoleResponse", exitCode);
+        });
         await Task.CompletedTask;
     }
 
@@ -603,11 +612,11 @@ public class MiniWebServer
     static async Task HandleOpenSourceFileForNodeAsync(MessageRequest message, WebSocket socket)
     {
         using var doc = JsonDocument.Parse(message.payload);
-        int node = doc.RootElement.GetProperty("node").GetInt32();
+        int node = doc.RootElement.GetProperty("Node").GetInt32();
 
         XDataProvider.GetInstance().OpenSourceFileForNode(node, (sourcePath) =>
         {
-            notifications.SendStringResponse(socket, "OpenSourceFileForNodeResponse", sourcePath);
+            notifications.SendStringResponse(socket, "OpenSourceFileForNodeWithCallbackResponse", sourcePath);
         });
         await Task.CompletedTask;
     }
@@ -615,20 +624,81 @@ public class MiniWebServer
     static async Task HandleReviewSourceFileForNodeAsync(MessageRequest message, WebSocket socket)
     {
         using var doc = JsonDocument.Parse(message.payload);
-        int node = doc.RootElement.GetProperty("node").GetInt32();
+        int node = doc.RootElement.GetProperty("Node").GetInt32();
         XDataProvider.GetInstance().ReviewSourceFileForNode(node);
         await Task.CompletedTask;
     }
 
     static async Task HandleActivateLicenseKeyAsync(MessageRequest message, WebSocket socket)
     {
+        using var doc = JsonDocument.Parse(message.payload);
+        string licenseKey = doc.RootElement.GetProperty("LicenseKey").GetString() ?? string.Empty;
+
+        XDataProvider.GetInstance().ActivateLicenseKey(licenseKey, (validationMessage, licenseData) =>
+        {
+            // The client reads the reply by reflection, as its LicenseActivationWrapper.
+            var reply = new { ValidationMessage = validationMessage, LicenseStatus = licenseData };
+            _ = notifications.SendNotificationAsync(socket, new RequestNotification { type = "notification", @event = "ActivateLicenseKeyResponse", data = JsonSerializer.Serialize(reply) });
+        });
+        await Task.CompletedTask;
+    }
+
+    static async Task HandleRecycleAsync(MessageRequest message, WebSocket socket)
+    {
+        XDataProvider.GetInstance().Recycle();
+        await Task.CompletedTask;
+    }
+
+    static async Task HandleInitNamedPipeAsync(MessageRequest message, WebSocket socket)
+    {
+        using var doc = JsonDocument.Parse(message.payload);
+        string pipe = Uri.UnescapeDataString(doc.RootElement.GetProperty("pipe").GetString() ?? string.Empty);
+        XDataProvider.GetInstance().InitNamedPipe(pipe);
+        await Task.CompletedTask;
+    }
+
+    static async Task HandleExportQueryWithScopeAsync(MessageRequest message, WebSocket socket)
+    {
+        using var doc = JsonDocument.Parse(message.payload);
+        var root = doc.RootElement;
+
+        XDataProvider.GetInstance().ExportQuery(
+            root.GetProperty("Query").GetString(),
+            Enum.Parse<ExportToWhat>(root.GetProperty("ExportToWhat").GetString()),
+            root.GetProperty("Scope").GetString(),
+            Enum.Parse<GroupingMode>(root.GetProperty("GroupingMode").GetString()),
+            (queryResult) =>
+            {
+                notifications.SendContextResponse(socket, "ExportQueryWithScopeResponse", queryResult, AppJsonContext.Default.CCQueryResult);
+            });
+        await Task.CompletedTask;
+    }
+
+    static async Task HandleGetSonarQubeRulesAsync(MessageRequest message, WebSocket socket)
+    {
+        using var doc = JsonDocument.Parse(message.payload);
+        var config = JsonSerializer.Deserialize(doc.RootElement.GetProperty("SonarQubeConfig").GetRawText(), AppJsonContext.Default.SonarQubeConfig);
+
+        XDataProvider.GetInstance().GetSonarQubeRules(config, (rulesJson, errorMessage) =>
+        {
+            // The client reads the reply by reflection, as its SonarQubeRulesWrapper.
+            var reply = new { RulesJson = rulesJson, ErrorMessage = errorMessage };
+            _ = notifications.SendNotificationAsync(socket, new RequestNotification { type = "notification", @event = "GetSonarQubeRulesResponse", data = JsonSerializer.Serialize(reply) });
+        });
+        await Task.CompletedTask;
+    }
+
+    static async Task HandleGetDashboardDataAsync(MessageRequest message, WebSocket socket)
+    {
+        var dashboardData = XDataProvider.GetInstance().GetDashboardData();
+        notifications.SendContextResponse(socket, "GetDashboardDataResponse", dashboardData, AppJsonContext.Default.DashboardData);
         await Task.CompletedTask;
     }
 
     static async Task HandleOpenSourceFileForImportedIssueAsync(MessageRequest message, WebSocket socket)
     {
         using var doc = JsonDocument.Parse(message.payload);
-        int importedIssue = doc.RootElement.GetProperty("importedIssue").GetInt32();
+        int importedIssue = doc.RootElement.GetProperty("ImportedIssue").GetInt32();
 
         XDataProvider.GetInstance().OpenSourceFileForImportedIssue(importedIssue, (sourcePath) =>
         {
@@ -640,11 +710,11 @@ public class MiniWebServer
     static async Task HandleOpenSourceFileForIssueAsync(MessageRequest message, WebSocket socket)
     {
         using var doc = JsonDocument.Parse(message.payload);
-        int issue = doc.RootElement.GetProperty("issue").GetInt32();
+        int issue = doc.RootElement.GetProperty("Issue").GetInt32();
 
         XDataProvider.GetInstance().OpenSourceFileForIssue(issue, (sourcePath) =>
         {
-            notifications.SendStringResponse(socket, "OpenSourceFileForIssueResponse", sourcePath);
+            notifications.SendStringResponse(socket, "OpenSourceFileForIssueWithCallbackResponse", sourcePath);
         });
         await Task.CompletedTask;
     }
@@ -756,7 +826,7 @@ public class MiniWebServer
 
         int chatId = root.GetProperty("chatId").GetInt32();
         int nodeId = root.GetProperty("nodeId").GetInt32();
-        var actionKind = (BrinoVel.Model.Tokens.Links.ActionKind)root.GetProperty("actionKind").GetInt32();
+        var actionKind = Enum.Parse<BrinoVel.Model.Tokens.Links.ActionKind>(root.GetProperty("actionKind").GetString());
 
         XDataProvider.GetInstance().AddChatMessage(chatId, nodeId, actionKind);
         await Task.CompletedTask;
@@ -774,7 +844,7 @@ public class MiniWebServer
     static async Task HandleAddNewChatAsync(MessageRequest message, WebSocket socket)
     {
         using var doc = JsonDocument.Parse(message.payload);
-        string name = doc.RootElement.GetProperty("name").GetString() ?? string.Empty;
+        string name = Uri.UnescapeDataString(doc.RootElement.GetProperty("name").GetString() ?? string.Empty);
 
         XDataProvider.GetInstance().AddNewChat(name, (newChat) =>
         {
@@ -789,7 +859,7 @@ public class MiniWebServer
         var root = doc.RootElement;
 
         int chatId = root.GetProperty("chatId").GetInt32();
-        string gptquery = root.GetProperty("gptquery").GetString() ?? string.Empty;
+        string gptquery = Uri.UnescapeDataString(root.GetProperty("gptquery").GetString() ?? string.Empty);
 
         XDataProvider.GetInstance().TreatQuery(chatId, gptquery, (aiResponse) =>
         {
@@ -801,7 +871,7 @@ public class MiniWebServer
     static async Task HandleTreatQueryForCityAsync(MessageRequest message, WebSocket socket)
     {
         using var doc = JsonDocument.Parse(message.payload);
-        string gptquery = doc.RootElement.GetProperty("gptquery").GetString() ?? string.Empty;
+        string gptquery = Uri.UnescapeDataString(doc.RootElement.GetProperty("gptquery").GetString() ?? string.Empty);
 
         XDataProvider.GetInstance().TreatQueryForCity(gptquery, (aiResponse) =>
         {
@@ -826,7 +896,7 @@ public class MiniWebServer
         try
         {
             using var doc = System.Text.Json.JsonDocument.Parse(message.payload);
-            string scope = doc.RootElement.GetProperty("scope").GetString() ?? string.Empty;
+            string scope = Uri.UnescapeDataString(doc.RootElement.GetProperty("scope").GetString() ?? string.Empty);
 
             XDataProvider.GetInstance().GetQualityInsights(scope, (insightsData) =>
             {
@@ -910,7 +980,7 @@ public class MiniWebServer
     static async Task HandleGetCodeElementIdAsync(MessageRequest message, WebSocket socket)
     {
         using var doc = JsonDocument.Parse(message.payload);
-        string fullname = doc.RootElement.GetProperty("fullname").GetString() ?? string.Empty;
+        string fullname = Uri.UnescapeDataString(doc.RootElement.GetProperty("fullname").GetString() ?? string.Empty);
 
         XDataProvider.GetInstance().GetCodeElementId(fullname, (proxyNode) =>
         {
@@ -1150,10 +1220,10 @@ public class MiniWebServer
         { "DoUpdateTreemapLevel", HandleDoUpdateTreemapLevelAsync },
         { "HighlightOnTreemap", HandleHighlightOnTreemapAsync },
         { "RefreshTreemap", HandleRefreshTreemapAsync },
-        { "DoUpdateTreemapShowColor", HandleDoUpdateTreemapShowColorAsync },
+        { "DoUpdateTreemapShowColorSelected", HandleDoUpdateTreemapShowColorAsync },
         { "DoUpdateTreemapSize", HandleDoUpdateTreemapSizeAsync },
         { "DoUpdateTreemapColor", HandleDoUpdateTreemapColorAsync },
-        { "ResetMetricViewWithMe", HandleResetMetricViewWithMeAsync },
+        { "ResetMetricView", HandleResetMetricViewWithMeAsync },
         { "GetMovedPointIntreemap", HandleGetMovedPointIntreemapAsync },
         { "GetGraphStateDataWithFullNames", HandleGetGraphStateDataWithFullNamesAsync },
         { "GetGraphStateData", HandleGetGraphStateDataAsync },
@@ -1180,15 +1250,15 @@ public class MiniWebServer
         { "AddNewChat", HandleAddNewChatAsync },
         { "TreatQuery", HandleTreatQueryAsync },
         { "TreatQueryForCity", HandleTreatQueryForCityAsync },
-        { "OpenSourceFileForNode", HandleOpenSourceFileForNodeAsync },
+        { "OpenSourceFileForNodeWithCallback", HandleOpenSourceFileForNodeAsync },
         { "ReviewSourceFileForNode", HandleReviewSourceFileForNodeAsync },
         { "ActivateLicenseKey", HandleActivateLicenseKeyAsync },
         { "OpenSourceFileForImportedIssue", HandleOpenSourceFileForImportedIssueAsync },
-        { "OpenSourceFileForIssue", HandleOpenSourceFileForIssueAsync },
+        { "OpenSourceFileForIssueWithCallback", HandleOpenSourceFileForIssueAsync },
         { "GetExtendedNodeBase", HandleGetExtendedNodeBaseAsync},
         { "GetItemsToCompareWith", HandleGetItemsToCompareWithAsync},
         { "GetSolutionConfigurations", HandleGetSolutionConfigurationsAsync},
-        { "GetAnalyisData", HandleGetAnalyisDataAsync},
+        { "GetAnalysisData", HandleGetAnalyisDataAsync},
         { "GetAllProjectAnalysis", HandleGetAllProjectAnalysisAsync},
         { "CompareAnalyses", HandleCompareAnalysesAsync},
         { "LoadSpecificAnalysis", HandleLoadSpecificAnalysisAsync},
@@ -1231,7 +1301,12 @@ public class MiniWebServer
         { "GetSourceFileForImportedIssue", HandleGetSourceFileForImportedIssueAsync},
         { "GetSourceFileForIssue", HandleGetSourceFileForIssueAsync},
         { "GetSourceFileForNode", HandleGetSourceFileForNodeAsync},
-        {"ExportNodesOnMatrix", ExportNodesOnMatrixAsync}
+        {"ExportNodesOnMatrix", ExportNodesOnMatrixAsync},
+        { "Recycle", HandleRecycleAsync},
+        { "InitNamedPipe", HandleInitNamedPipeAsync},
+        { "ExportQueryWithScope", HandleExportQueryWithScopeAsync},
+        { "GetSonarQubeRules", HandleGetSonarQubeRulesAsync},
+        { "GetDashboardData", HandleGetDashboardDataAsync}
         };
 
     private delegate Task HandleMessageDelegate(MessageRequest message, WebSocket socket);
@@ -1244,7 +1319,7 @@ public class MiniWebServer
         if (data != null)
         {
             // Read the string text and the integer caret position
-            string directText = (string)data.text;
+            string directText = Uri.UnescapeDataString((string)data.text);
             int directCaret = (int)data.caret;
 
             // Execute native code element extraction tracking logic
@@ -1466,7 +1541,7 @@ public class MiniWebServer
         int id = root.GetProperty("id").GetInt32();
 
         // Cast back down into your domain Enum structure
-        DetailLevel detailLevel = (DetailLevel)root.GetProperty("detailLevel").GetInt32();
+        DetailLevel detailLevel = Enum.Parse<DetailLevel>(root.GetProperty("detailLevel").GetString());
 
         int width = root.GetProperty("width").GetInt32();
         int height = root.GetProperty("height").GetInt32();
@@ -1629,10 +1704,10 @@ public class MiniWebServer
             var root = doc.RootElement;
 
             string rawQuery = root.GetProperty("query").GetString() ?? string.Empty;
-            string query = Uri.UnescapeDataString(rawQuery);
+            string query = rawQuery;
 
             string rawScope = root.GetProperty("scope").GetString() ?? string.Empty;
-            string scope = Uri.UnescapeDataString(rawScope);
+            string scope = rawScope;
 
             int page = root.GetProperty("page").GetInt32();
             int sorted = root.GetProperty("sorted").GetInt32();

@@ -325,8 +325,7 @@ namespace XDependServer
         }
 
         /// <summary>
-        /// textData is placed in data as it is, without JSON encoding. Compare ProjectError, which
-        /// sends a quoted JSON string.
+        /// textData is sent as a JSON string literal, quoted and escaped, as the client reads it.
         /// </summary>
         public void SendStringResponse(WebSocket socket, string eventName, string textData)
         {
@@ -334,7 +333,7 @@ namespace XDependServer
             {
                 type = "notification",
                 @event = eventName,
-                data = textData
+                data = JsonSerializer.Serialize(textData, AppJsonContext.Default.String)
             };
 
             Task.Run(() => SendNotificationAsync(socket, notification))
@@ -640,14 +639,13 @@ namespace XDependServer
             // characters. A null pngData throws here, on the caller's thread, before any send is
             // queued.
             var base64Image = Convert.ToBase64String(pngData);
-            // The keys are the literal property names, including currenstep, and the client must
-            // match them exactly.
+            // The keys are the literal property names, and the client must match them exactly.
             var payload = new
             {
                 id = id,
-                pngdata = base64Image,
-                currenstep = currentStep,
-                totalsteps = totalSteps,
+                pngBase64 = base64Image,
+                currentStep = currentStep,
+                totalSteps = totalSteps,
                 nodeId = nodeId,
                 x = x,
                 y = y,

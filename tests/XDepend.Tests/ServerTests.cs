@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Net.WebSockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
+using GalveNo.API;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    // The server (part 006) started as the README starts it, on a free port: /hello and /config
+    // answer, and over /ws the Java sample is analysed (the console, through NDependRunner),
+    // loaded, and queried, as the browser client does it.
+    public class ServerTests
+    {
+        [Fact]
+        public async Task ServerAnalysesLoadsAndQueriesTheJavaSampleOverTheWebSocket()
+        {
+            var testDir = new DirectoryInfo(System.AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            var root = testDir.Parent.Parent.Parent.Parent.Parent.FullName;
+            var server = Path.Combine(root, "build", "XDependServer", "bin", testDir.Parent.Name, "net10.0", "XDependServer.dll");
+
+            // LoadProject rewrites the project file, so the project is written in a folder of its own.
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            string project = Path.Combine(dir, "JavaSample.jdproj");
+            File.WriteAllText(project, "<NDepend AppName=\"JavaSample\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
+                "<Projects><Name>Directory:" + Path.Combine(root, "tests/Samples/JavaSample") + "</Name></Projects></NDepend>");
+
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+            start.ArgumentList.Add(server);
+            start.ArgumentList.Add(port.ToString());
+            using var process = Process.Start(start);
+            process.BeginOutputReadLine();
+            try
+            {
+                using var http = new HttpClient();
+                string hello = null;
+                for (int i = 0; i < 150 && hello == null; i++)
+                {
+                    try { hello = await http.GetStringAsync($"http://127.0.0.1:{port}/hello"); }
+                    catch (HttpRequestException) { await Task.Delay(200); }
+                }
+                Assert.Equal("Hello from endpoint!", hello);
+                Assert.Contains($"\"webSocketUrl\":\"ws://127.0.0.1:{port}/ws\"", await http.GetStringAsync($"http://127.0.0.1:{port}/config"));
+
+                using var socket = new ClientWebSocket();
+                using var timeout = new CancellationTokenSource(System.TimeSpan.FromMinutes(3));
+                await socket.ConnectAsync(new System.Uri($"ws://127.0.0.1:{port}/ws"), timeout.Token);
+                var events = new List<string>();
+
+                var analyze = new AnalyzeProjectRequest(project, null, Path.Combine(dir, "out"), true);
+                await SendAsync(socket, "AnalyzeProject", JsonSerializer.Serialize(analyze, AppJsonContext.Default.AnalyzeProjectRequest), timeout.Token);
+                var ready = JsonSerializer.Deserialize((await ReceiveAsync(socket, "AnalysisReadyResponse", events, timeout.Token)).GetProperty("data").GetString(), AppJsonContext.Default.AnalysisReadyDto);
+                Assert.Equal(0, ready.ExitCode);
+                Assert.Contains("AnalysisProgressResponse", events);
+                Assert.Contains("AnalysisLogResponse", events);
+
+                await SendAsync(socket, "load", project, timeout.Token);
+                await ReceiveAsync(socket, "SessionOpened", events, timeout.Token);
+
+                var query = new ExecuteQueryRequest("from t in Application.Types select t", "", 1, 0, 50, true, 0);
+                await SendAsync(socket, "ExecuteQuery", JsonSerializer.Serialize(query, AppJsonContext.Default.ExecuteQueryRequest), timeout.Token, "query-1");
+                var reply = await ReceiveAsync(socket, "ExecuteQueryResponse", events, timeout.Token);
+                Assert.Equal("query-1", reply.GetProperty("requestId").GetString());
+                var result = JsonSerializer.Deserialize(reply.GetProperty("data").GetString(), AppJsonContext.Default.CCQueryResult);
+                Assert.NotEmpty(result.Rows);
+            }
+            finally
+            {
+                process.Kill(true);
+            }
+        }
+
+        static Task SendAsync(ClientWebSocket socket, string command, string payload, CancellationToken token, string id = "1")
+        {
+            var message = new MessageRequest { type = "request", id = id, command = command, payload = payload };
+            var bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(message, AppJsonContext.Default.MessageRequest));
+            return socket.SendAsync(bytes, WebSocketMessageType.Text, true, token);
+        }
+
+        /// <summary>Reads the frames up to the first notification named eventName; the names read go to events.</summary>
+        static async Task<JsonElement> ReceiveAsync(ClientWebSocket socket, string eventName, List<string> events, CancellationToken token)
+        {
+            var buffer = new byte[8192];
+            while (true)
+            {
+                using var frame = new MemoryStream();
+                WebSocketReceiveResult received;
+                do
+                {
+                    received = await socket.ReceiveAsync(buffer, token);
+                    frame.Write(buffer, 0, received.Count);
+                }
+                while (!received.EndOfMessage);
+                var root = JsonDocument.Parse(frame.ToArray()).RootElement;
+                events.Add(root.GetProperty("event").GetString());
+                if (events[^1] == eventName)
+                    return root;
+            }
+        }
+    }
+}
