@@ -75,6 +75,11 @@ namespace XDepend.Tests
                 Assert.Equal("query-1", reply.GetProperty("requestId").GetString());
                 var result = JsonSerializer.Deserialize(reply.GetProperty("data").GetString(), AppJsonContext.Default.CCQueryResult);
                 Assert.NotEmpty(result.Rows);
+
+                // The client's name, key and reading of the reply (a JSON string) for a source file.
+                await SendAsync(socket, "OpenSourceFileForNodeWithCallback", "{\"Node\":" + result.Rows[0].NodeProxy.Id + "}", timeout.Token);
+                var file = await ReceiveAsync(socket, "OpenSourceFileForNodeWithCallbackResponse", events, timeout.Token);
+                Assert.Equal(result.Rows[0].NodeProxy.FilePath, JsonSerializer.Deserialize(file.GetProperty("data").GetString(), AppJsonContext.Default.String));
             }
             finally
             {
