@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GalveNo.API;
+using GalveNo.API.Analysis;
+using GalveNo.API.CodeInsight;
+using GalveNo.API.CodeModel;
+using GalveNo.API.Dashboard;
+using GalveNo.API.Graph;
+using GalveNo.API.Issue;
+using GalveNo.API.Matrix;
+using GalveNo.API.Providers;
+using GalveNo.API.Query;
+using XDepend.Proxy;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    // The desktop proxy over the data provider, on two analysis results of the Java sample that the
+    // console wrote (one process an analysis): loading the project opens a session on the most
+    // recent one and computes its issues; then the screens' requests.
+    public class ProviderTests : IClassFixture<ProviderTests.Session>
+    {
+        public sealed class Session : IProxyNotifications, IDisposable
+        {
+            public readonly string Dir = Directory.CreateTempSubdirectory().FullName;
+            public readonly string ProjectFile;
+            public readonly IPlatformProxy Proxy = PlatformManagerFactory.CreateInstance(Programminglanguage.Java);
+            public readonly ManualResetEventSlim Opened = new ManualResetEventSlim(), IssuesReady = new ManualResetEventSlim();
+            public SessionData SessionData;
+            public DashboardData Dashboard;
+
+            public Session()
+            {
+                ProjectFile = Path.Combine(Dir, "Sample.jdproj");
+                File.WriteAllText(ProjectFile, "<NDepend AppName=\"JavaSample\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
+                    "<Projects><Name>Directory:" + Path.Combine(ConsoleTests.Root, "tests/Samples/JavaSample/src") + "</Name></Projects><Dirs /><Excludes /><Queries>" +
+                    "<Group Name=\"Size\"><Query Active=\"True\"><![CDATA[// <Name>Types with fields</Name>\nwarnif count > 0 from t in Types where t.NbFields > 0 select t]]></Query></Group></Queries></NDepend>");
+                Assert.Equal(0, ConsoleTests.Run(ProjectFile).ExitCode);
+                Thread.Sleep(1100); // results are named after the second they are written
+                Assert.Equal(0, ConsoleTests.Run(ProjectFile).ExitCode);
+                Proxy.Init(this, (license, language, programmingLanguage) => { });
+                Proxy.LoadProject(ProjectFile);
+                Assert.True(IssuesReady.Wait(TimeSpan.FromSeconds(60)), "IssuesComputed");
+            }
+
+            public void Dispose() => Directory.Delete(Dir, true);
+
+            public void SessionOpened(SessionData sessionData) { SessionData = sessionData; Opened.Set(); }
+            public void IssuesComputed(DashboardData dashboardData) { Dashboard = dashboardData; IssuesReady.Set(); }
+            public void AllQueriesComputed() { }
+            public void AnalysisProgress(int progress, string text) { }
+            public void AnalysisLog(string category, string text) { }
+            public void AnalysisReady(string projectPath, int exitcode) { }
+            public void MatrixCalculated(MatrixData matrixData) { }
+            public void ProjectOpened(string settings) { }
+            public void ProjectError(string error) { }
+            public void QueryResultAvailable(string name, uint nbOccurences, QueryStatus queryStatus) { }
+            public void TreemapCalculated(int id, byte[] treemapData, int currentStep, int totalSteps, int nodeId, int x, int y) { }
+            public void UpdateGraphDependencies(GraphDependenciesData graphData) { }
+            public bool IsBrowser() => false;
+
+            public NodeBaseProxy Type(string name)
+            {
+                NodeBaseProxy found = null;
+                Proxy.GetCodeElementId("Code:T:" + name, p => found = p);
+                return found;
+            }
+        }
+
+        readonly Session m_Session;
+
+        public ProviderTests(Session session)
+        {
+            m_Session = session;
+        }
+
+        [Fact]
+        public void LoadingTheProjectOpensTheSessionAndComputesItsIssues()
+        {
+            Assert.True(m_Session.Opened.IsSet);
+            Assert.Equal(m_Session.ProjectFile, m_Session.SessionData.SettingsPath);
+            Assert.Contains("Coding Skills", m_Session.SessionData.Settings);
+            Assert.True(m_Session.Dashboard.DashboardSummary.NbTypes >= 4);
+            Assert.Equal("JavaSample", m_Session.Dashboard.DashboardSummary.ProjectName);
+            Assert.True(m_Session.Dashboard.DashboardIssues.Allissues > 0);
+            Assert.Equal((0, 1, 0), (m_Session.Dashboard.DashboardRules.PassRules, m_Session.Dashboard.DashboardRules.WarnRules, m_Session.Dashboard.DashboardRules.CriticalRules));
+        }
+
+        [Fact]
+        public void ExecuteQueryReturnsRows()
+        {
+            CCQueryResult result = null;
+            var done = new ManualResetEventSlim();
+            m_Session.Proxy.ExecuteQuery("from t in Types where t.Name == \"Circle\" || t.Name == \"Square\" select t", "", 0, 0, 100, true, GroupingMode.Default, r => { result = r; done.Set(); });
+            Assert.True(done.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Equal(new[] { "Circle", "Square" }, result.Rows.Select(r => r.NodeProxy.Name).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void CodeInsightAndDependenciesOfAType()
+        {
+            var square = m_Session.Type("sample.shapes.Square");
+            CodeInsightData insight = null;
+            m_Session.Proxy.GetCodeInsightData(square.Id, d => insight = d);
+            Assert.Equal("Square", insight.NodeBaseProxy.Name);
+            Assert.Equal("sample.shapes", insight.ParentNamespace.Name);
+
+            List<NodeBaseProxy> used = null, usingMe = null;
+            Dictionary<int, NodeBaseProxy> parents = null;
+            m_Session.Proxy.GetNodeDependencies(square.Id, (u, um, p) => { used = u; usingMe = um; parents = p; });
+            Assert.Contains(used, p => p.Name == "Shape");
+            Assert.Contains(usingMe, p => p.Name == "Drawing");
+            Assert.Contains(parents.Values, p => p.Name == "sample.app");
+        }
+
+        [Fact]
+        public void CompareAnalysesOpensTheNewerWithTheOlderAsBaseline()
+        {
+            var results = Directory.GetFiles(Path.Combine(m_Session.Dir, "out"), "*.jdar").OrderBy(f => f).ToList();
+            Assert.Equal(2, results.Count);
+            m_Session.Opened.Reset();
+            m_Session.IssuesReady.Reset();
+            m_Session.Proxy.CompareAnalyses(m_Session.ProjectFile, results[0], m_Session.ProjectFile, results[1]);
+            Assert.True(m_Session.IssuesReady.Wait(TimeSpan.FromSeconds(60)));
+            var summary = m_Session.Dashboard.DashboardSummary;
+            Assert.True(summary.IsComparing);
+            Assert.Equal(summary.NbTypes, summary.OldNbTypes);
+            Assert.Equal(0, summary.AddedTypes + summary.RemovedTypes);
+        }
+    }
+}
