@@ -87,7 +87,7 @@ namespace NDepend.AnalysisImpl
                 var outputDir = ProjectHelper.GetOutputDirectoryAbsolutePath(project);
                 Directory.CreateDirectory(outputDir.ToString());
                 var codeToAnalyze = project.CodeToAnalyze;
-                var input = new PlatformAnalysisInput(codeToAnalyze.ApplicationProjectsNames.ToList(), ((NDepend.Core.ProjectImpl.Project)project).DirectoriesAbsolute.ToList(), outputDir, logger)
+                var input = new PlatformAnalysisInput(codeToAnalyze.ApplicationProjectsNames.Select(n => AbsoluteProjectName(n, projectFilePath.ParentDirectoryPath.ToString())).ToList(), ((NDepend.Core.ProjectImpl.Project)project).DirectoriesAbsolute.ToList(), outputDir, logger)
                 {
                     Excludedes = codeToAnalyze.Excludes,
                     ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => e.Value).ToList() ?? new List<string>(),
@@ -104,6 +104,18 @@ namespace NDepend.AnalysisImpl
                 logger.LogWarning.lz("The analysis failed: " + e);
                 return ExitFailure;
             }
+        }
+
+        /// <summary>
+        /// A project name of the project file relative to its folder ("Directory:src", "app/pom.xml")
+        /// made absolute, as the platforms take them.
+        /// </summary>
+        static string AbsoluteProjectName(string name, string projectDirectory)
+        {
+            const string directory = "Directory:";
+            var path = name.StartsWith(directory, StringComparison.Ordinal) ? name.Substring(directory.Length) : name;
+            if (System.IO.Path.IsPathRooted(path)) return name;
+            return (path.Length < name.Length ? directory : "") + System.IO.Path.GetFullPath(System.IO.Path.Combine(projectDirectory, path));
         }
 
         /// <summary>
