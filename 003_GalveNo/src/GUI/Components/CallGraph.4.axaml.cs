@@ -27,7 +27,6 @@ using GalveNo.API.CodeModel;
 using GalveNo.API.Graph;
 using GalveNo.API.Localization;
 using GalveNo.API.Query;
-using GalveNo.API.Reporting;
 using GalveNo.CodeModel;
 using GalveNo.GUI.Settings;
 using GalveNo.Helpers;
@@ -61,7 +60,7 @@ public partial class CallGraph : UserControl
         Border? borderItem = hit is Control control ? GetBorderForNode(control) : null;
         if (borderItem != null)
         {
-            ChangeBorderColors(borderItem, ColorsManager.HoveredNode);
+            ChangeBorderColors(borderItem, ColorsManager.HoveredNode, !isDarkTheme);
 
             var tag = borderItem.Tag;
             // ID 0 marks a node that is not a real code element. Such a node gets the hover colour
@@ -532,6 +531,7 @@ public partial class CallGraph : UserControl
         ElementBitmap.Source = BitmapManager.Graph;
         m_CurrentElementInDependenciesGrid = 0;
     }
+#if false
     private void PopulateDependencies(GraphNode codeNode)
     {
         int codenodeid = codeNode.ID;
@@ -574,6 +574,7 @@ public partial class CallGraph : UserControl
 
 
     }
+#endif
 
     private void CallGraph_SizeChanged(object? sender, SizeChangedEventArgs e)
     {

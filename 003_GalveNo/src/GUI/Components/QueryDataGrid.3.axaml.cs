@@ -16,12 +16,8 @@ using Avalonia.Styling;
 using Avalonia.Threading;
 using LiveChartsCore;
 using LoadingIndicators.Avalonia;
-using GalveNo.GUI.Common;
-using GalveNo.GUI.Exploration;
-using GalveNo.GUI.Exploration.Scopes;
+using Path = Avalonia.Controls.Shapes.Path;
 using GalveNo.GUI.Helpers;
-using GalveNo.GUI.IO;
-using GalveNo.GUI.Q;
 
 namespace GalveNo.GUI.Components;
 
@@ -43,13 +39,14 @@ public partial class QueryDataGrid : UserControl
     private ToggleButton MetricsCheck;
     private Button ScopeDropDown;
     private TextBlock CurrentScope;
-    private TreeDataGrid treeDataGrid;
+    internal TreeDataGrid treeDataGrid;
     private Border SpinnerBorder;
     private LoadingIndicator Spinner;
     private GridSplitter splitter;
     private Border propertyGridContainer;
     private PropertyGrid propertyGrid;
 
+#if false // the parameterless constructor is the one in QueryDataGrid.axaml.cs
     public QueryDataGrid()
     {
         // Subscribed before the controls exist and never removed here, so TrSet must cope with
@@ -57,6 +54,7 @@ public partial class QueryDataGrid : UserControl
         Loc.LanguageChanged += TrSet;
         InitializeComponent();
     }
+#endif
 
     /// <summary>
     /// Every control is built in code and registered in one name scope, which is attached and
@@ -485,6 +483,23 @@ public partial class QueryDataGrid : UserControl
         item.Click += handler;
         item.Icon = CreateIcon(iconKey);
         return item;
+    }
+
+    /// <summary>
+    /// The look of the splitter before the metrics panel: a thin vertical bar in the
+    /// GridSplitterBackground colour.
+    /// </summary>
+    private static Control BuildSplitterTemplate()
+    {
+        var grip = new Border
+        {
+            Width = 2,
+            CornerRadius = new CornerRadius(3),
+            HorizontalAlignment = HorizontalAlignment.Center,
+            VerticalAlignment = VerticalAlignment.Stretch
+        };
+        grip.Bind(Border.BackgroundProperty, new DynamicResourceExtension("GridSplitterBackground"));
+        return grip;
     }
 
     private static Path CreateDropDownArrow(string fillKey)

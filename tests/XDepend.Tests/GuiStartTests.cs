@@ -1,0 +1,27 @@
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using GalveNo.GUI;
+using GalveNo.GUI.Components;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    // The headless App is set up once for the test assembly (AvaloniaTestApplication, in AICompanionTests).
+    public class GuiStartTests
+    {
+        /// <summary>
+        /// G1: the main window opens on the start page; nothing is licensed (the activation
+        /// refuses), so TreatLicenData leaves the start page's project actions disabled.
+        /// </summary>
+        [AvaloniaFact]
+        public void MainWindowOpensOnTheStartPage()
+        {
+            var window = new MainWindow();
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+
+            var startup = Assert.IsType<Startup>(window.mainView.MainContentPanel.Child);
+            Assert.False(startup.OpenProject.IsEnabled);
+        }
+    }
+}
