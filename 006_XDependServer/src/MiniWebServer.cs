@@ -2,7 +2,7 @@ using System.Collections.Concurrent;
 using System.Net.WebSockets;
 using System.Text;
 using System.Text.Json;
-using IxlaVel.Data.Providers;
+using NDepend.Data.Providers;
 using IxlaVel.Platform.HigherLevel;
 using IxlaVel.Proxy;
 using Microsoft.AspNetCore.Builder;

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Pipes;
+using System.Threading.Tasks;
 using System.Linq;
 using Xunit;
 
@@ -48,11 +50,7 @@ namespace XDepend.Tests
             var dir = Directory.CreateTempSubdirectory().FullName;
             try
             {
-                var project = Path.Combine(dir, "Sample.jdproj");
-                File.WriteAllText(project, "<NDepend AppName=\"JavaSample\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
-                    "<Projects><Name>Directory:" + Path.Combine(Root, "tests/Samples/JavaSample/src") + "</Name></Projects><Dirs /><Excludes /></NDepend>");
-
-                var result = Run(project);
+                var result = Run(WriteSampleProject(dir));
 
                 Assert.True(result.ExitCode == 0, result.Output);
                 var output = Path.Combine(dir, "out");
@@ -60,6 +58,42 @@ namespace XDepend.Tests
                 Assert.Single(Directory.GetFiles(Path.Combine(output, "TrendMetrics")));
                 Assert.Contains("JavaSample", File.ReadAllText(Path.Combine(output, "IxlaVelReport.html")));
                 Assert.Contains("Analyze project", result.Output);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        static string WriteSampleProject(string dir)
+        {
+            var project = Path.Combine(dir, "Sample.jdproj");
+            File.WriteAllText(project, "<NDepend AppName=\"JavaSample\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
+                "<Projects><Name>Directory:" + Path.Combine(Root, "tests/Samples/JavaSample/src") + "</Name></Projects><Dirs /><Excludes /></NDepend>");
+            return project;
+        }
+
+        [Fact]
+        public void TheProgressAndTheLogsGoIntoTheNamedPipe()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            var pipe = "xdepend-tests-" + Environment.ProcessId;
+            try
+            {
+                using (var server = new NamedPipeServerStream(pipe, PipeDirection.In))
+                {
+                    var reading = Task.Run(() =>
+                    {
+                        server.WaitForConnection();
+                        return new StreamReader(server).ReadToEnd();
+                    });
+
+                    Assert.Equal(0, Run(WriteSampleProject(dir), "/AnalysisLogServerProcessId", pipe).ExitCode);
+                    var lines = reading.Result.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+
+                    Assert.Contains("Progress$0$Begin analysis", lines);
+                    Assert.Contains(lines, l => l.StartsWith("Log$Info$Analysis result written: ") && l.EndsWith(".jdar"));
+                }
             }
             finally
             {
