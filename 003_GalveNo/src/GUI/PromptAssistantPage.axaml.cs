@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 using GalveNo.API.CodeModel;
 using GalveNo.API.Query;
 using GalveNo.Helpers;
-using GalveNo.API.AI.Framework.Data;
 using GalveNo.CodeModel;
 using GalveNo.API.AI.Model;
 
@@ -369,7 +368,7 @@ namespace GalveNo.GUI
                     var query = $"from codeElement in CodeElements where codeElement.UniqueID=={currentNode.Id} from issue in codeElement.AllIssues()\r\n" +
                         @"        select new{issue,issue.SourceDecl.Line,issue.Severity}";
                     IssuesGrid.FirstColumnWidth = 500;
-                    IssuesGrid.ResetGrouping();
+                    IssuesGrid.ResetGrouping(false, false, false);
                     IssuesGrid.UpdateWithQuery(query);
                     IssuesPopup.IsOpen = true;
                 }
@@ -383,7 +382,7 @@ namespace GalveNo.GUI
 
         StackPanel CreateChooseMethodPanel()
         {
-            // Cached like the issue panel so the beg handler is not attached twice.
+            // Cached like the issue panel so the choose-method handler is not attached twice.
             if (chooseMethodPanel!=null) return chooseMethodPanel;
 
             chooseMethodPanel = new StackPanel()
@@ -412,7 +411,7 @@ namespace GalveNo.GUI
             };
             chooseMethodPanel.Children.Add(chooseMethodText);
 
-            chooseMethodPanel.PointerReleased += beg;
+            chooseMethodPanel.PointerReleased += btn_ChooseMethod;
             return chooseMethodPanel;
         }
 
@@ -427,7 +426,7 @@ namespace GalveNo.GUI
             if (currentNode != null)
             {
 
-                TxtSelectedOptions.Inlines.Add(new Run(currentNode.Name.ReduceString(40) + "   ") { BaselineAlignment = BaselineAlignment.Center });
+                TxtSelectedOptions.Inlines.Add(new Run(StringHelper.ReduceString(currentNode.Name, 40) + "   ") { BaselineAlignment = BaselineAlignment.Center });
             }
             else
             {

@@ -10,20 +10,22 @@ namespace BrinoVel.Controler;
 
 /// <summary>
 /// Handles the events of one AIView. Every handler is subscribed in the constructor, so each
-/// instance stays tied to the view it was built with.
+/// instance stays tied to the view it was built with. The data provider builds it over the kernel
+/// instead (AIControler.2.cs), with no view.
 /// </summary>
-internal class AIControler
+internal partial class AIControler
 {
     BrinoVel.View.AIView m_View = null!;
     BrinoVel.View.ChatsForm chatsForm = null!;
     BrinoVel.View.NewChatForm newChatForm = null!;
-    BrinoVel.View.RemoveMessageForm removeMessageForm = new BrinoVel.View.RemoveMessageForm();
+    BrinoVel.View.RemoveMessageForm removeMessageForm = null!;
 
     public AIControler(BrinoVel.View.AIView aiView)
     {
         m_View = aiView;
         chatsForm = new BrinoVel.View.ChatsForm(this);
         newChatForm = new BrinoVel.View.NewChatForm();
+        removeMessageForm = new BrinoVel.View.RemoveMessageForm();
         m_View.QueryAskedEvent += aiView_QueryAskedEvent;
         m_View.ClickedLinkEvent += aiView_ClickedLinkEvent;
         m_View.NewChatEvent += aiView_NewChatEvent;
@@ -36,7 +38,7 @@ internal class AIControler
         m_View.OnlineDocumentationEvent += aiView_OnlineDocumentationEvent;
     }
 
-    private async void aiView_QueryAskedEvent(object? sender, QueryAskedEventArgs e)
+    private async void aiView_QueryAskedEvent(object? sender, AIView.QueryAskedEventArgs e)
     {          
         string gptquery = e.QueryAsked;
         var chat = e.AiChat;
@@ -251,7 +253,7 @@ internal class AIControler
         {
             // A query link is replayed through the same path as a typed question, with a null
             // sender.
-            aiView_QueryAskedEvent(null, new QueryAskedEventArgs(queryLink.Query, queryLink.Chat));
+            aiView_QueryAskedEvent(null, new AIView.QueryAskedEventArgs(queryLink.Query, queryLink.Chat));
         }
         if (e.Link is BrinoVel.Model.Tokens.Links.FixLink)
         {

@@ -19,4 +19,16 @@ namespace GalveNo.API.Localization
             return ending;
         }
     }
+
+    /// <summary>
+    /// Loc in the form "text".Loc(), for the files that write it so. It is a class of its own, so
+    /// that files importing Localization with using static still find Loc as a plain name.
+    /// </summary>
+    public static class LocalizationExtensions
+    {
+        public static string Loc(this string key)
+        {
+            return Localization.Loc(key);
+        }
+    }
 }
