@@ -124,6 +124,8 @@ namespace XDepend.Tests
                 var written = File.ReadAllText(Path.Combine(dir, "out", "project.cdproj"));
                 Assert.Contains("<Projects>\n<Name>" + input + "</Name></Projects>", written);
                 Assert.Contains("<OutputDir KeepXmlFiles=\"False\">.</OutputDir>", written);
+                Assert.True(result.ExitCode == 0, result.Output);
+                Assert.Single(Directory.GetFiles(Path.Combine(dir, "out"), "project_*.cdar"));
             }
             finally
             {

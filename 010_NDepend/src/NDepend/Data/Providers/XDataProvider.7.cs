@@ -212,6 +212,8 @@ namespace NDepend.Data.Providers
             }
             if (projectPath.EndsWith(".jdproj", StringComparison.OrdinalIgnoreCase))
                 InitJava.Go();
+            else if (projectPath.EndsWith(".cdproj", StringComparison.OrdinalIgnoreCase))
+                IxlaVel.Platform.HigherLevel.InitCpp.Go();
 
             var logger = new AnalysisLogger();
             var log = new List<string>();
