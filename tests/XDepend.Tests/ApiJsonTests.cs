@@ -42,6 +42,24 @@ namespace XDepend.Tests
             Assert.Equal(("; expected", 2), (error.Message, error.Line));
         }
 
+        // The call graph reads the distance maps of GetFullNodeDependencies, keyed by node, and
+        // finds the cycles among their keys: both must survive the WebSocket.
+        [Fact]
+        public void DependencyDistancesKeyedByNodeCrossTheWire()
+        {
+            var used = new NodeBaseProxy { Id = 4, Name = "Order" };
+            var result = new NodeDependenciesResult();
+            result.UsedDistances[used] = 2;
+            result.DirectCycles.Add(used);
+
+            string json = JsonSerializer.Serialize(result, AppJsonContext.Default.NodeDependenciesResult);
+            var back = JsonSerializer.Deserialize(json, AppJsonContext.Default.NodeDependenciesResult);
+
+            var pair = Assert.Single(back.UsedDistances);
+            Assert.Equal(("Order", 2), (pair.Key.Name, pair.Value));
+            Assert.Contains(pair.Key, back.DirectCycles);
+        }
+
         // The client dispatches the server's frames on the JSON names "event" and "data".
         [Fact]
         public void NotificationCarriesItsEventUnderTheWireName()

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 using GalveNo.API.Query;
 using GalveNo.API.Resources;
 
@@ -39,12 +42,61 @@ namespace GalveNo.API.CodeModel
         public List<NodeBaseProxy> DirectCycles { get; set; } = new List<NodeBaseProxy>();
         public List<NodeBaseProxy> IndirectCycles { get; set; } = new List<NodeBaseProxy>();
         public Dictionary<int, NodeBaseProxy> Parents { get; set; } = new Dictionary<int, NodeBaseProxy>();
+        [JsonConverter(typeof(NodeDistancesConverter))]
         public Dictionary<NodeBaseProxy, int> UsedDistances { get; set; } = new Dictionary<NodeBaseProxy, int>();
+        [JsonConverter(typeof(NodeDistancesConverter))]
         public Dictionary<NodeBaseProxy, int> UsingMeDistances { get; set; } = new Dictionary<NodeBaseProxy, int>();
         public CCQueryResult TransitiveUsedNodesQueryResult { get; set; }
         public CCQueryResult TransitiveUsersNodesQueryResult { get; set; }
         public CCQueryResult DirectUsedNodes { get; set; }
         public CCQueryResult DirectUsersNodes { get; set; }
+    }
+
+    /// <summary>
+    /// JSON object keys can only be text, so a distance map travels as an array of
+    /// {"Node": ..., "Distance": n} pairs.
+    /// </summary>
+    public sealed class NodeDistancesConverter : JsonConverter<Dictionary<NodeBaseProxy, int>>
+    {
+        public override Dictionary<NodeBaseProxy, int> Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+        {
+            var distances = new Dictionary<NodeBaseProxy, int>();
+            if (reader.TokenType == JsonTokenType.Null)
+                return distances;
+            while (reader.Read() && reader.TokenType == JsonTokenType.StartObject)
+            {
+                NodeBaseProxy node = null;
+                int distance = 0;
+                while (reader.Read() && reader.TokenType == JsonTokenType.PropertyName)
+                {
+                    string name = reader.GetString();
+                    reader.Read();
+                    if (name == "Node")
+                        node = JsonSerializer.Deserialize(ref reader, AppJsonContext.Default.NodeBaseProxy);
+                    else if (name == "Distance")
+                        distance = reader.GetInt32();
+                    else
+                        reader.Skip();
+                }
+                if (node != null)
+                    distances[node] = distance;
+            }
+            return distances;
+        }
+
+        public override void Write(Utf8JsonWriter writer, Dictionary<NodeBaseProxy, int> value, JsonSerializerOptions options)
+        {
+            writer.WriteStartArray();
+            foreach (var kv in value)
+            {
+                writer.WriteStartObject();
+                writer.WritePropertyName("Node");
+                JsonSerializer.Serialize(writer, kv.Key, AppJsonContext.Default.NodeBaseProxy);
+                writer.WriteNumber("Distance", kv.Value);
+                writer.WriteEndObject();
+            }
+            writer.WriteEndArray();
+        }
     }
 
     /// <summary>

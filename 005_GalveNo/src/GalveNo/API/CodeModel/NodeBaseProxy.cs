@@ -21,6 +21,13 @@ namespace GalveNo.API.CodeModel
         public bool IsRemoved { get; set; }
 
         /// <summary>
+        /// One element is one Id: proxies that came over the wire separately still match the
+        /// keys of the dependency maps and the members of the cycle lists.
+        /// </summary>
+        public override bool Equals(object obj) => obj is NodeBaseProxy other && other.Id == Id;
+        public override int GetHashCode() => Id;
+
+        /// <summary>
         /// The word for the element's kind in the screens' sentences ("method", "type" ...).
         /// </summary>
         public string GetElementType()
