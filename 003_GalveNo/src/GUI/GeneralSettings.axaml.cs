@@ -471,7 +471,7 @@ public partial class GeneralSettings : UserControl, IXDependForm
     public String GetHistoricAnalysisResultSettingsDescription()
     {
         String persistRecurrence = m_MainView.ConfigSettings.HistoricAnalysisResult.PersistRecurrence;
-        if (m_MainView.ConfigSettings.HistoricAnalysisResult.PersistRecurrenceEnum == LogRecurrence.NEVER)
+        if (m_MainView.ConfigSettings.HistoricAnalysisResult.PersistRecurrenceEnum == NDepend.Project.LogRecurrence.Never)
         {
             return Localization.Loc("Historic analysis results are not stored.");
         }

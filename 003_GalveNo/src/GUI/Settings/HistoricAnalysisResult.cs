@@ -5,7 +5,7 @@ namespace GalveNo.GUI.Settings
 {
     /// <summary>
     /// Persist recurrence is stored as an integer string in an XML attribute, and the typed view
-    /// falls back to OverWrite on missing, non-numeric or undefined values.
+    /// falls back to Default on missing, non-numeric or undefined values.
     /// </summary>
     public class HistoricAnalysisResult
     {
@@ -19,19 +19,19 @@ namespace GalveNo.GUI.Settings
         public string CustomDir { get; set; }
 
         [XmlIgnore]
-        public GalveNo.API.Analysis.LogRecurrence PersistRecurrenceEnum
+        public NDepend.Project.LogRecurrence PersistRecurrenceEnum
         {
             get
             {
                 int value;
                 if (int.TryParse(PersistRecurrence, out value))
                 {
-                    if (Enum.IsDefined(typeof(GalveNo.API.Analysis.LogRecurrence), value))
-                        return (GalveNo.API.Analysis.LogRecurrence)value;
+                    if (Enum.IsDefined(typeof(NDepend.Project.LogRecurrence), value))
+                        return (NDepend.Project.LogRecurrence)value;
                 }
                 // Covers null, unparsable text and integers that name no defined LogRecurrence
                 // member.
-                return GalveNo.API.Analysis.LogRecurrence.OverWrite;
+                return NDepend.Project.LogRecurrence.Default;
             }
             set { PersistRecurrence = ((int)value).ToString(); }
         }

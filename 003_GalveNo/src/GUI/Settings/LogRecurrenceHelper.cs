@@ -1,5 +1,5 @@
-using GalveNo.API.Analysis;
 using GalveNo.API.Localization;
+using NDepend.Project;
 
 namespace GalveNo.GUI.Settings;
 
@@ -10,6 +10,16 @@ public static class LogRecurrenceHelper
 {
     public static string EnumToString(LogRecurrence recurrence)
     {
-        return recurrence == LogRecurrence.OverWrite ? Localization.Loc("Overwriting the previous one") : Localization.Loc("Never");
+        return recurrence switch
+        {
+            LogRecurrence.Always => Localization.Loc("Always"),
+            LogRecurrence.Never => Localization.Loc("Never"),
+            LogRecurrence.AtMostOnceADay => Localization.Loc("At most once a day"),
+            LogRecurrence.AtMostOnceADayMondayToFriday => Localization.Loc("At most once a day, Monday to Friday"),
+            LogRecurrence.AtMostOnceEveryTwoDays => Localization.Loc("At most once every two days"),
+            LogRecurrence.AtMostOnceAWeek => Localization.Loc("At most once a week"),
+            LogRecurrence.AtMostOnceEveryTwoWeeks => Localization.Loc("At most once every two weeks"),
+            _ => Localization.Loc("At most once a month"),
+        };
     }
 }

@@ -40,7 +40,7 @@ namespace GalveNo.GUI.Settings {
 		internal Button RemoveButton;
 		internal TextBox RuleIdTextBox;
 		internal TextBox NameTextBox;
-		internal CodeQuery CodeQuery;
+		internal Components.CodeQuery CodeQuery;
 
 		/// <summary>
 		/// Builds the whole tree in code. The group and rule panels share column 1, and which one
@@ -338,7 +338,7 @@ namespace GalveNo.GUI.Settings {
 				Margin = new Thickness(0, 5, 0, 0)
 			};
 			Grid.SetRow(queryGrid, 3);
-			CodeQuery = new CodeQuery { Name = "CodeQuery" };
+			CodeQuery = new Components.CodeQuery { Name = "CodeQuery" };
 			queryGrid.Children.Add(CodeQuery);
 			RuleSettings.Children.Add(queryGrid);
 

@@ -1,0 +1,86 @@
+using System.IO;
+using System.Linq;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
+using GalveNo.API.Helpers;
+using GalveNo.GUI;
+using GalveNo.GUI.Settings;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    /// <summary>
+    /// G18: the settings pages of the navigation tree open on a project, and what a form saves goes
+    /// into the project file.
+    /// </summary>
+    public class GuiSettingsTests
+    {
+        const string ProjectXml =
+            "<NDepend AppName=\"Sample\" Platform=\"Cpp\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
+            "<Projects /><Dirs /><Excludes /><CppStandard>C++17</CppStandard><Plugins /><Queries /><RuleFiles />" +
+            "<Report SectionsEnabled=\"110591\" Flags=\"261120\" /><BuildComparisonSetting /><BaselineInUISetting />" +
+            "<CoverageFiles /><TrendMetrics /><ProjectDebtSettings><DebtSettings /></ProjectDebtSettings>" +
+            "<HistoricAnalysisResult PersistRecurrence=\"1\" /><ProjectParserSettings ParserTimeOut=\"60\" ParserNbCores=\"2\" ParserNbErrors=\"1000\" /><SourceFileRebasing /><PathVariables /></NDepend>";
+
+        static MainView OpenProject(string file)
+        {
+            File.WriteAllText(file, ProjectXml);
+            var window = new MainWindow();
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+            MainView view = window.mainView;
+            view.m_LoadedProject = file;
+            view.ProjectOpened(File.ReadAllText(file));
+            Dispatcher.UIThread.RunJobs();
+            return view;
+        }
+
+        static void LeftClick(TreeViewItem item)
+        {
+            var pointer = new Pointer(Pointer.GetNextFreeId(), PointerType.Mouse, true);
+            var properties = new PointerPointProperties(RawInputModifiers.LeftMouseButton, PointerUpdateKind.LeftButtonPressed);
+            item.RaiseEvent(new PointerPressedEventArgs(item, pointer, item, default, 0, properties, KeyModifiers.None));
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        [AvaloniaFact]
+        public void EachSettingsPageOpensAndGeneralSettingsSaveTheProjectName()
+        {
+            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "sample.cdproj");
+            MainView view = OpenProject(file);
+
+            var settingsItem = view.LorvoraTreeView.Items.OfType<TreeViewItem>().Last();
+            foreach (TreeViewItem item in settingsItem.Items.OfType<TreeViewItem>())
+            {
+                view.MainContentPanel.Child = null;
+                LeftClick(item);
+                Assert.NotNull(view.MainContentPanel.Child);
+            }
+
+            LeftClick(settingsItem.Items.OfType<TreeViewItem>().ElementAt(1));
+            var general = Assert.IsType<GeneralSettings>(view.MainContentPanel.Child);
+            general.ProjectName.Text = "Renamed";
+            Dispatcher.UIThread.RunJobs();
+            general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+            Assert.Equal("Renamed", SettingsManager.Load(file).AppName);
+        }
+
+        [AvaloniaFact]
+        public void SonarQubeTokenIsStoredEncryptedAndReadsBack()
+        {
+            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "sample.cdproj");
+            MainView view = OpenProject(file);
+
+            var form = new SonarQubeSettingsForm(view);
+            form.TokenBox.Text = "squ_secret_token";
+            form.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+            Assert.DoesNotContain("squ_secret_token", File.ReadAllText(file));
+            Assert.Equal("squ_secret_token", SecureStorage.Decrypt(SettingsManager.Load(file).SonarQube.Token));
+        }
+    }
+}
