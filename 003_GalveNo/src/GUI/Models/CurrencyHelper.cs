@@ -1,9 +1,10 @@
 namespace GalveNo.GUI.Models;
 
 /// <summary>
-/// The currency symbols offered in the debt settings' currency list.
+/// The currencies offered in the debt settings' currency list, as the ISO codes the debt settings
+/// store (the default is "USD").
 /// </summary>
 public static class CurrencyHelper
 {
-    public static readonly string[] s_Currencies = { "$", "€", "£", "¥", "₹", "CHF", "kr", "R$", "₽", "₩" };
+    public static readonly string[] s_Currencies = { "USD", "EUR", "GBP", "JPY", "CNY", "INR", "CHF", "CAD", "AUD", "BRL" };
 }
