@@ -6,7 +6,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    // The headless App of the test assembly is GuiTestApp.
+    // The headless App of the test assembly is GuiHeadlessApp.
     public class GuiStartTests
     {
         /// <summary>
