@@ -89,7 +89,7 @@ public partial class RowHeaderPanel : UserControl
     {
         // The height covers all rows, not just the visible ones. For example, 50 rows with
         // CellSize 20 give 1000.
-        double height = Rows.Count * CellSize;
+        double height = (Rows?.Count ?? 0) * CellSize;
         if (Rows != null && Rows.Count > 0) return new Size(Bounds.Width, height);
         return base.MeasureOverride(availableSize);
     }
