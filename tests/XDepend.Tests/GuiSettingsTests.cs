@@ -25,17 +25,14 @@ namespace XDepend.Tests
             "<CoverageFiles /><TrendMetrics /><ProjectDebtSettings><DebtSettings /></ProjectDebtSettings>" +
             "<HistoricAnalysisResult PersistRecurrence=\"1\" /><ProjectParserSettings ParserTimeOut=\"60\" ParserNbCores=\"2\" ParserNbErrors=\"1000\" /><SourceFileRebasing /><PathVariables /></NDepend>";
 
-        static MainView OpenProject(string file)
+        static MainView NewMainView(string file)
         {
             File.WriteAllText(file, ProjectXml);
             var window = new MainWindow();
             window.Show();
             Dispatcher.UIThread.RunJobs();
-            MainView view = window.mainView;
-            view.m_LoadedProject = file;
-            view.ProjectOpened(File.ReadAllText(file));
-            Dispatcher.UIThread.RunJobs();
-            return view;
+            window.mainView.m_LoadedProject = file;
+            return window.mainView;
         }
 
         static void LeftClick(TreeViewItem item)
@@ -50,7 +47,9 @@ namespace XDepend.Tests
         public void EachSettingsPageOpensAndGeneralSettingsSaveTheProjectName()
         {
             string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "sample.cdproj");
-            MainView view = OpenProject(file);
+            MainView view = NewMainView(file);
+            view.ProjectOpened(File.ReadAllText(file));
+            Dispatcher.UIThread.RunJobs();
 
             var settingsItem = view.LorvoraTreeView.Items.OfType<TreeViewItem>().Last();
             foreach (TreeViewItem item in settingsItem.Items.OfType<TreeViewItem>())
@@ -73,7 +72,8 @@ namespace XDepend.Tests
         public void SonarQubeTokenIsStoredEncryptedAndReadsBack()
         {
             string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "sample.cdproj");
-            MainView view = OpenProject(file);
+            MainView view = NewMainView(file);
+            view.ConfigSettings = SettingsManager.Load(file);
 
             var form = new SonarQubeSettingsForm(view);
             form.TokenBox.Text = "squ_secret_token";
