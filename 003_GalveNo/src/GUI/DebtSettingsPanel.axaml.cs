@@ -79,6 +79,21 @@ public partial class DebtSettingsPanel : UserControl, IXDependForm
 		}
 		else
 		{
+			// The boxes are written back into the settings first (the reverse of RefreshData), so
+			// the save carries the edited values.
+			var debtSettings = m_mainView.ConfigSettings.ProjectDebtSettings.DebtSettings;
+			debtSettings.DebtFactor = DebtFactor.Text;
+			debtSettings.A2B_RatingThreshold = RatingA.Text;
+			debtSettings.B2C_RatingThreshold = RatingB.Text;
+			debtSettings.C2D_RatingThreshold = RatingC.Text;
+			debtSettings.D2E_RatingThreshold = RatingD.Text;
+			debtSettings.EstimatedNumberOfManDayToDevelop1000LogicalLinesOfCode = DebtRatio.Text;
+			debtSettings.NumberOfWorkHourPerDay = WorkHour.Text;
+			debtSettings.NumberOfWorkDayPerYear = WorkDay.Text;
+			debtSettings.Currency = CurrencyList.SelectedItem as string ?? debtSettings.Currency;
+			debtSettings.MoneyPerManHour = AverageCost.Text;
+			double defaultDebt = double.Parse(DefaultDebt.Text);
+			debtSettings.DebtDefault = (DebtKind.SelectedIndex == 0 ? TimeSpan.FromMinutes(defaultDebt) : TimeSpan.FromHours(defaultDebt)).Ticks.ToString();
 			// The buttons are disabled only after SaveProject returns, so an exception there
 			// leaves them enabled.
 			m_mainView.SaveProject(true);
