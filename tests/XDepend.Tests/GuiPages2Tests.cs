@@ -1,3 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using GalveNo.API;
+using GalveNo.CodeModel;
+using GalveNo.GUI;
+using GalveNo.GUI.Components;
 using GalveNo.GUI.Components.Search;
 using GalveNo.GUI.Components.Search.SearchByName;
 using Xunit;
@@ -5,8 +17,9 @@ using Xunit;
 namespace XDepend.Tests
 {
     /// <summary>
-    /// Code search by name (the search pages and the city's search box): the CQLinq query it
-    /// builds from the typed names and the name options.
+    /// Pages E-Z: code search by name (the search pages and the city's search box) builds its
+    /// CQLinq query from the typed names and the name options; the dependency matrix's weight
+    /// menu reaches the data provider.
     /// </summary>
     public class GuiPages2Tests
     {
@@ -38,6 +51,44 @@ namespace XDepend.Tests
                          "   e.SimpleNameLike(@\"Sha.e\\i\") &&\r\n" +
                          "   e.SimpleNameLike(@\"^C\\i\")\r\n" +
                          "select e", query);
+        }
+    
+        /// <summary>
+        /// DSM: choosing "Direct: # types" in the weight menu shows it on the toolbar, checks
+        /// Direct and asks the data provider for that cell weight.
+        /// </summary>
+        [AvaloniaFact]
+        public void MatrixWeightChoiceReachesTheDataProvider()
+        {
+            var proxy = DispatchProxy.Create<IPlatformProxy, RecordingProxy>();
+            CCApplication.GetInstance().PlatformProxy = proxy;
+            var matrix = new MatrixView();
+            var window = new Window { Content = matrix };
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+
+            var weightMenu = (MenuFlyout)matrix.DepthText.FindAncestorOfType<Button>().Flyout;
+            var directTypes = weightMenu.Items.OfType<MenuItem>().First(m => (string)m.Header == "Direct: # types");
+            directTypes.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+
+            Assert.Equal("Direct: # types", matrix.DepthText.Text);
+            Assert.True(matrix.DirectCheck.IsChecked);
+            Assert.Contains("OnCellWeightChanged(Direct: # types)", ((RecordingProxy)(object)proxy).Calls);
+        }
+
+        /// <summary>
+        /// A data provider that writes down the calls it gets and answers nothing.
+        /// </summary>
+        public class RecordingProxy : DispatchProxy
+        {
+            public List<string> Calls { get; } = new List<string>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                Calls.Add(method.Name + "(" + string.Join(", ", args.Where(a => a is string)) + ")");
+                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? System.Activator.CreateInstance(method.ReturnType) : null;
+            }
         }
     }
 }
