@@ -73,15 +73,14 @@ namespace NDepend.Product.Activation
 
 namespace NDepend.UI.Top.Startup.Standalone
 {
-    /// <summary>What the standalone start-up gets: the in-process analysis and the activation manager (the refusing one when none is given).</summary>
+    /// <summary>What the standalone start-up gets: the in-process analysis; its activation manager is always the refusing one.</summary>
     public sealed class StandaloneStartupContext : IStandaloneStartupContext
     {
-        readonly IActivationManager m_ActivationManager;
+        readonly IActivationManager m_ActivationManager = new RefusingActivationManager();
 
-        public StandaloneStartupContext(IInProcessAnalysis inProcessAnalysis, IActivationManager activationManager)
+        public StandaloneStartupContext(IInProcessAnalysis inProcessAnalysis, object activationSettings)
         {
             InProcessAnalysis = inProcessAnalysis;
-            m_ActivationManager = activationManager ?? new RefusingActivationManager();
         }
 
         public IInProcessAnalysis InProcessAnalysis { get; }
