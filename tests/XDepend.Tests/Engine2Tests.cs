@@ -114,13 +114,14 @@ namespace XDepend.Tests
         public void AnalysisStoresTheResultAndTheLoaderOpensASessionOnIt()
         {
             string dir = Directory.CreateTempSubdirectory().FullName;
-            string file = Path.Combine(dir, "shop.cdproj");
+            string file = Path.Combine(dir, "shop.rdproj");
             File.WriteAllText(file,
                 "<NDepend AppName=\"Shop\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir><Projects><Name>Directory:" + dir + "</Name></Projects>" +
                 "<Queries><Group Name=\"Size\"><Query Active=\"True\"><![CDATA[// <Name>Avoid big methods</Name>\n" +
                 "warnif count > 0 from m in Methods where m.NbLinesOfCode > 10 select new { m, Debt = ((int)m.NbLinesOfCode.Value * 2).ToMinutes().ToDebt() }]]></Query>" +
                 "<Query Active=\"True\"><![CDATA[// <QualityGate Name=\"Few issues\" Unit=\"issues\" />\nfailif value > 5 issues\nIssues.Count()]]></Query></Group></Queries></NDepend>");
-            InProcessAnalysis.RegisterPlatform(".cdproj", new HandBuiltPlatform());
+            // .rdproj: no real platform is registered for it, so the hand-built one replaces none.
+            InProcessAnalysis.RegisterPlatform(".rdproj", new HandBuiltPlatform());
 
             var logger = new AnalysisLogger();
             var log = new List<string>();
