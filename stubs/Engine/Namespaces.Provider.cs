@@ -36,7 +36,6 @@ namespace NDepend.Core.UIProvidersLink.SuggestionsImpl { }
 namespace NDepend.Core.UIProvidersLink.TreeMapImpl { }
 namespace NDepend.Diagram { }
 namespace NDepend.Factories { }
-namespace NDepend.Helpers.Collections { }
 namespace NDepend.Helpers.GraphicsHelper { }
 namespace NDepend.Helpers.Metrics { }
 namespace NDepend.Helpers.UI.ColorCursors { }

@@ -95,6 +95,7 @@ namespace NDepend.UI.Base.KernelInterface
     {
         public string CurrentLanguage { get; set; } = "en";
         public TrendMetricsOptions TrendMetricsOptions { get; } = new TrendMetricsOptions();
+        public PackageHierarchyMode PackageHierarchyMode { get; set; } = PackageHierarchyMode.Flat;
     }
 
     /// <summary>Opens sessions: each loading action reads a stored analysis result.</summary>

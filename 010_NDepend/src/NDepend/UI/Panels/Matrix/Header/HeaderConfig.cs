@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using NDepend.Base;
 using NDepend.Core;
 using NDepend.Core.CodeModelImpl;
-using NDepend.Helpers.Collections;
+using GalveNo.Helpers.Collections;
 using NDepend.UI.Base.KernelInterface;
 using NDepend.UI.Panels.Matrix.Base;
 
