@@ -55,7 +55,8 @@ namespace XDepend.Tests
             public void AnalysisProgress(int progress, string text) { }
             public void AnalysisLog(string category, string text) { }
             public void AnalysisReady(string projectPath, int exitcode) { }
-            public void MatrixCalculated(MatrixData matrixData) { }
+            public MatrixData Matrix;
+            public void MatrixCalculated(MatrixData matrixData) { Matrix = matrixData; }
             public void ProjectOpened(string settings) { }
             public void ProjectError(string error) { }
             public void QueryResultAvailable(string name, uint nbOccurences, QueryStatus queryStatus) { }
@@ -115,6 +116,25 @@ namespace XDepend.Tests
             Assert.Contains(used, p => p.Name == "Shape");
             Assert.Contains(usingMe, p => p.Name == "Drawing");
             Assert.Contains(parents.Values, p => p.Name == "sample.app");
+        }
+
+        [Fact]
+        public void TheMatrixOpensAProjectAndShowsWhichNamespaceUsesWhich()
+        {
+            m_Session.Proxy.UpdateMatrix();
+            var project = Assert.Single(m_Session.Matrix.RowsIds);
+            m_Session.Proxy.OpenVerticalNode(project);
+
+            var matrix = m_Session.Matrix;
+            var names = matrix.VerticalHeader.Where(h => matrix.RowsIds.Contains(h.Id)).Select(h => h.Name).ToList();
+            Assert.Contains("sample.app", names);
+            // Bound headers: the columns open with the rows.
+            Assert.Equal(names, matrix.HorizontalHeader.Where(h => matrix.ColumnsIds.Contains(h.Id)).Select(h => h.Name));
+            int app = names.IndexOf("sample.app"), shapes = names.IndexOf("sample.shapes");
+            Assert.Equal(DependencyRelation.A_Uses_B, matrix.Data[app, shapes].Relation);
+            Assert.True(matrix.Data[app, shapes].Weight > 0);
+            Assert.Equal(DependencyRelation.B_Uses_A, matrix.Data[shapes, app].Relation);
+            Assert.True(m_Session.Matrix.IsUndoItemAvailable);
         }
 
         [Fact]

@@ -1,50 +1,58 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BrinoVel.Model;
 using BrinoVel.Model.Responses;
 using BrinoVel.Model.Tokens.Links;
 using GalveNo.API.AI.Model;
+using GalveNo.API.Matrix;
 using GalveNo.API.Treemap;
 
 namespace NDepend.Data.Providers
 {
     /// <summary>
-    /// The commands of the dependency matrix, of the code city's tours and colours, and of the AI
-    /// chats that the screens and the server send. The matrix and the code city are not computed
-    /// yet: their commands say so. The chats are the AI companion's (AIControler).
+    /// The commands of the dependency matrix (each sends the matrix back through MatrixCalculated),
+    /// of the code city's tours and colours, and of the AI chats that the screens and the server
+    /// send. The code city is not drawn yet: its commands say so. The chats are the AI
+    /// companion's (AIControler).
     /// </summary>
     public partial class XDataProvider
     {
-        const string MatrixNotWritten = "The dependency matrix is not computed yet.";
+        /// <summary>Sends the matrix as it is now.</summary>
+        void MatrixCalculated()
+        {
+            m_ProxyNotifications.MatrixCalculated(m_MatrixControler.GetMatrixData());
+        }
+
         const string TreemapNotWritten = "The code city is not drawn yet.";
         const string AINotWritten = "The AI companion's actions are not run yet.";
 
-        public void UpdateMatrix() { throw new NotSupportedException(MatrixNotWritten); }
-        public void OpenHorizontalNode(int index) { throw new NotSupportedException(MatrixNotWritten); }
-        public void Triangularize() { throw new NotSupportedException(MatrixNotWritten); }
-        public void RemoveEmptyRows() { throw new NotSupportedException(MatrixNotWritten); }
-        public void RemoveEmptyColumns() { throw new NotSupportedException(MatrixNotWritten); }
-        public void RemoveEmptyRowsColumns() { throw new NotSupportedException(MatrixNotWritten); }
-        public void RemoveThirdPartyRows() { throw new NotSupportedException(MatrixNotWritten); }
-        public void RemoveApplicationRows() { throw new NotSupportedException(MatrixNotWritten); }
-        public void SwapHeaders() { throw new NotSupportedException(MatrixNotWritten); }
-        public void CopyMatrixVerticalToHorizontal() { throw new NotSupportedException(MatrixNotWritten); }
-        public void CopyMatrixHorizontalToVertical() { throw new NotSupportedException(MatrixNotWritten); }
-        public void OnMatrixUndo() { throw new NotSupportedException(MatrixNotWritten); }
-        public void OnMatrixRedo() { throw new NotSupportedException(MatrixNotWritten); }
-        public void OnCellWeightChanged(string newWeight) { throw new NotSupportedException(MatrixNotWritten); }
-        public void ViewProjectsOnMatrix() { throw new NotSupportedException(MatrixNotWritten); }
-        public void ViewApplicationProjectsOnMatrix() { throw new NotSupportedException(MatrixNotWritten); }
-        public void ViewNamespacesOnMatrix() { throw new NotSupportedException(MatrixNotWritten); }
-        public void ViewApplicationNamespacesOnMatrix() { throw new NotSupportedException(MatrixNotWritten); }
-        public void SetBindingNone() { throw new NotSupportedException(MatrixNotWritten); }
-        public void SetBinding() { throw new NotSupportedException(MatrixNotWritten); }
-        public void CloseHorizontalNode(int index) { throw new NotSupportedException(MatrixNotWritten); }
-        public void OpenVerticalNode(int index) { throw new NotSupportedException(MatrixNotWritten); }
-        public void CloseVerticalNode(int index) { throw new NotSupportedException(MatrixNotWritten); }
-        public void OpenMatrixCell(int nodeA, int nodeB) { throw new NotSupportedException(MatrixNotWritten); }
-        public void ExportNodesOnMatrix(List<int> nodes) { throw new NotSupportedException(MatrixNotWritten); }
-        public void SetBindingIndex() { throw new NotSupportedException(MatrixNotWritten); }
+        public void UpdateMatrix() { MatrixCalculated(); }
+        public void OpenHorizontalNode(int index) { m_MatrixControler.OpenHorizontalNode(index); MatrixCalculated(); }
+        public void Triangularize() { m_MatrixControler.Triangularize(); MatrixCalculated(); }
+        public void RemoveEmptyRows() { m_MatrixControler.RemoveEmpty(true, false); MatrixCalculated(); }
+        public void RemoveEmptyColumns() { m_MatrixControler.RemoveEmpty(false, true); MatrixCalculated(); }
+        public void RemoveEmptyRowsColumns() { m_MatrixControler.RemoveEmpty(true, true); MatrixCalculated(); }
+        public void RemoveThirdPartyRows() { m_MatrixControler.RemoveRows(true); MatrixCalculated(); }
+        public void RemoveApplicationRows() { m_MatrixControler.RemoveRows(false); MatrixCalculated(); }
+        public void SwapHeaders() { m_MatrixControler.SwapHeaders(); MatrixCalculated(); }
+        public void CopyMatrixVerticalToHorizontal() { m_MatrixControler.CopyMatrixVerticalToHorizontal(); MatrixCalculated(); }
+        public void CopyMatrixHorizontalToVertical() { m_MatrixControler.CopyMatrixHorizontalToVertical(); MatrixCalculated(); }
+        public void OnMatrixUndo() { m_MatrixControler.Undo(); MatrixCalculated(); }
+        public void OnMatrixRedo() { m_MatrixControler.Redo(); MatrixCalculated(); }
+        public void OnCellWeightChanged(string newWeight) { m_MatrixControler.SetWeight(newWeight); MatrixCalculated(); }
+        public void ViewProjectsOnMatrix() { m_MatrixControler.View(false, false); MatrixCalculated(); }
+        public void ViewApplicationProjectsOnMatrix() { m_MatrixControler.View(false, true); MatrixCalculated(); }
+        public void ViewNamespacesOnMatrix() { m_MatrixControler.View(true, false); MatrixCalculated(); }
+        public void ViewApplicationNamespacesOnMatrix() { m_MatrixControler.View(true, true); MatrixCalculated(); }
+        public void SetBindingNone() { m_MatrixControler.SetBinding(MatrixBindingMode.None); MatrixCalculated(); }
+        public void SetBinding() { m_MatrixControler.SetBinding(MatrixBindingMode.Bind); MatrixCalculated(); }
+        public void CloseHorizontalNode(int index) { m_MatrixControler.CloseHorizontalNode(index); MatrixCalculated(); }
+        public void OpenVerticalNode(int index) { m_MatrixControler.OpenVerticalNode(index); MatrixCalculated(); }
+        public void CloseVerticalNode(int index) { m_MatrixControler.CloseVerticalNode(index); MatrixCalculated(); }
+        public void OpenMatrixCell(int nodeA, int nodeB) { m_MatrixControler.OpenMatrixCell(nodeA, nodeB); MatrixCalculated(); }
+        public void ExportNodesOnMatrix(List<int> nodes) { m_MatrixControler.ViewNodes(nodes.Where(allnodes.ContainsKey).Select(id => allnodes[id]).ToList()); MatrixCalculated(); }
+        public void SetBindingIndex() { m_MatrixControler.SetBinding(MatrixBindingMode.BindAndDisplayIndex); MatrixCalculated(); }
         public void DoUpdateTreemapShowColor(int id, bool showColor, int width, int height, List<int> selectedNodes) { throw new NotSupportedException(TreemapNotWritten); }
         public void DoUpdateTreemapColor(int id, CityData cityData, MetricApplied metric, int width, int height, List<int> selectedNodes) { throw new NotSupportedException(TreemapNotWritten); }
         public void ModifyCity(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata = null, Action<string> action = null) { throw new NotSupportedException(TreemapNotWritten); }
