@@ -60,7 +60,8 @@ namespace XDepend.Tests
             public void ProjectOpened(string settings) { }
             public void ProjectError(string error) { }
             public void QueryResultAvailable(string name, uint nbOccurences, QueryStatus queryStatus) { }
-            public void TreemapCalculated(int id, byte[] treemapData, int currentStep, int totalSteps, int nodeId, int x, int y) { }
+            public byte[] Treemap;
+            public void TreemapCalculated(int id, byte[] treemapData, int currentStep, int totalSteps, int nodeId, int x, int y) { Treemap = treemapData; }
             public void UpdateGraphDependencies(GraphDependenciesData graphData) { }
             public bool IsBrowser() => false;
 
@@ -135,6 +136,19 @@ namespace XDepend.Tests
             Assert.True(matrix.Data[app, shapes].Weight > 0);
             Assert.Equal(DependencyRelation.B_Uses_A, matrix.Data[shapes, app].Relation);
             Assert.True(m_Session.Matrix.IsUndoItemAvailable);
+        }
+
+        [Fact]
+        public void TheTreemapIsDrawnAndKnowsTheTypeUnderThePoint()
+        {
+            int id = 0;
+            m_Session.Proxy.CreateTreemap(i => id = i);
+            m_Session.Proxy.InitTreemap(id, -1, 300, 200, new GalveNo.API.Treemap.CityData());
+
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, m_Session.Treemap.Take(4));
+            CCMetricData pointed = null;
+            m_Session.Proxy.GetMovedPointIntreemap(id, 150, 100, m => pointed = m);
+            Assert.NotNull(pointed);
         }
 
         [Fact]

@@ -21,6 +21,9 @@ namespace NDepend.Data.Providers
     /// </summary>
     public partial class XDataProvider
     {
+        /// <summary>Where the controllers of the screens (the treemaps) send what they computed.</summary>
+        internal GalveNo.API.IProxyNotifications ProxyNotifications { get { return m_ProxyNotifications; } }
+
         public NDepend.Analysis.IAnalysisResultRef OlderAnalysisResultRef { get { return m_Kernel.Session.State.OlderAnalysisProperties.AnalysisResult.AnalysisResultRef; } }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace NDepend.Data.Providers
     /// <summary>
     /// The commands of the dependency matrix (each sends the matrix back through MatrixCalculated),
     /// of the code city's tours and colours, and of the AI chats that the screens and the server
-    /// send. The code city is not drawn yet: its commands say so. The chats are the AI
+    /// send. The code city's colours, tours and commands are not written yet: they say so. The chats are the AI
     /// companion's (AIControler).
     /// </summary>
     public partial class XDataProvider
@@ -24,7 +24,7 @@ namespace NDepend.Data.Providers
             m_ProxyNotifications.MatrixCalculated(m_MatrixControler.GetMatrixData());
         }
 
-        const string TreemapNotWritten = "The code city is not drawn yet.";
+        const string TreemapNotWritten = "The code city's colours, tours and commands are not written yet.";
         const string AINotWritten = "The AI companion's actions are not run yet.";
 
         public void UpdateMatrix() { MatrixCalculated(); }
@@ -60,7 +60,7 @@ namespace NDepend.Data.Providers
         public void PauseTour(int id) { throw new NotSupportedException(TreemapNotWritten); }
         public void GotoStepTour(int id, int step, int width, int height, CityData cityData, CityCommandsData cityCommandsdata) { throw new NotSupportedException(TreemapNotWritten); }
         public void StartTour(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata, ZenithMetric metric, ZenithScope scope) { throw new NotSupportedException(TreemapNotWritten); }
-        public void RefreshTreemap(int id, int width, int height) { throw new NotSupportedException(TreemapNotWritten); }
+        public void RefreshTreemap(int id, int width, int height) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].Refresh(width, height); }
         public void ExecuteChatAction(AIMessage message, Action<AIResponse> action) { throw new NotSupportedException(AINotWritten); }
         public void LoadChats(Action<List<BrinoVelChat>> action) { m_AIController.LoadChats(action); }
         public void TreatQuery(int chatId, string gptquery, Action<AIResponse> action) { m_AIController.TreatQuery(chatId, gptquery, action); }

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using NDepend.Core.CodeModelImpl;
+using NDepend.Data.Providers;
 using NDepend.UI.Top.KernelImpl;
 using GalveNo.API.Treemap;
+using SkiaSharp;
 
 namespace NDepend.UI.Panels.Treemap
 {
@@ -17,28 +20,217 @@ namespace NDepend.UI.Panels.Treemap
         }
 
         public MetricApplied MetricApplied { get; }
+
+        /// <summary>The size of an element: lines of code unless the metric is one of the counts below.</summary>
+        internal double GetValue(NodeBase node)
+        {
+            switch (MetricApplied)
+            {
+                case MetricApplied.CC: return node is NodeMethod m ? m.CyclomaticComplexity ?? 0 : node is NodeType t ? t.CyclomaticComplexity ?? 0 : 0;
+                case MetricApplied.NbMethods: return Count(node, KindOfNode.Method);
+                case MetricApplied.NbFields: return Count(node, KindOfNode.Field);
+                case MetricApplied.NbTypes: return Count(node, KindOfNode.Type);
+                default: return node.NbLinesOfCode ?? 0;
+            }
+        }
+
+        static int Count(NodeBase node, KindOfNode kind) => node is NodeComposite composite ? composite.FindAllChildrenOfKind(kind).Count() : 0;
     }
 
     /// <summary>
-    /// The controller of one treemap (code city) over the session's code base. The drawing is not
-    /// written yet: every call says so.
+    /// One treemap of the code (the 2D code city) over the session's code base: the elements of
+    /// the detail level below the root element, each a rectangle whose area is its metric
+    /// (squarified layout), grouped by their parents; the selected elements are highlighted. Each
+    /// change draws the map and sends it as a PNG (TreemapCalculated).
     /// </summary>
     public class TreemapController
     {
-        const string NotWritten = "The treemap is not drawn yet.";
+        readonly int m_Id;
+        NodeBase m_Root;
+        DetailLevel m_DetailLevel = DetailLevel.Type;
+        TreemapMetricApplied m_Metric = new TreemapMetricApplied(MetricApplied.NbLinesOfCode);
+        HashSet<NodeBase> m_Selected = new HashSet<NodeBase>();
+        readonly List<KeyValuePair<SKRect, NodeBase>> m_Rectangles = new List<KeyValuePair<SKRect, NodeBase>>();
 
         public TreemapController(int id, Kernel kernel, object parent)
         {
-            Id = id;
+            m_Id = id;
+            m_Root = kernel.Session.State.CurrentAnalysisProperties.NodeApplication;
         }
 
-        public int Id { get; }
+        public void SetInitialSessionContextState(int width, int height, CityData cityData)
+        {
+            m_Root = (NodeBase)XDataProvider.GetInstance().CodeBase;
+            Draw(width, height);
+        }
 
-        public void SetInitialSessionContextState(int width, int height, CityData cityData) { throw new NotSupportedException(NotWritten); }
-        public void DoUpdateDetailLevel(DetailLevel detailLevel, int width, int height, CityData cityData) { throw new NotSupportedException(NotWritten); }
-        public void DoUpdateDetailLevel(DetailLevel detailLevel, int width, int height, HashSet<NodeBase> selectedCodeElements) { throw new NotSupportedException(NotWritten); }
-        public void DoUpdateSizeMetricApplied(TreemapMetricApplied metric, int width, int height, CityData cityData, HashSet<NodeBase> selectedCodeElements) { throw new NotSupportedException(NotWritten); }
-        public void ResetMetricViewWithMe(NodeBase node, int width, int height, CityData cityData) { throw new NotSupportedException(NotWritten); }
-        public NodeBase GetMovedPointIntreemap(int x, int y) { throw new NotSupportedException(NotWritten); }
+        public void DoUpdateDetailLevel(DetailLevel detailLevel, int width, int height, CityData cityData)
+        {
+            m_DetailLevel = detailLevel;
+            Draw(width, height);
+        }
+
+        public void DoUpdateDetailLevel(DetailLevel detailLevel, int width, int height, HashSet<NodeBase> selectedCodeElements)
+        {
+            m_DetailLevel = detailLevel;
+            m_Selected = selectedCodeElements;
+            Draw(width, height);
+        }
+
+        public void DoUpdateSizeMetricApplied(TreemapMetricApplied metric, int width, int height, CityData cityData, HashSet<NodeBase> selectedCodeElements)
+        {
+            m_Metric = metric;
+            m_Selected = selectedCodeElements;
+            Draw(width, height);
+        }
+
+        public void ResetMetricViewWithMe(NodeBase node, int width, int height, CityData cityData)
+        {
+            m_Root = node;
+            Draw(width, height);
+        }
+
+        public void Refresh(int width, int height)
+        {
+            Draw(width, height);
+        }
+
+        /// <summary>The element drawn at the point, or null.</summary>
+        public NodeBase GetMovedPointIntreemap(int x, int y)
+        {
+            lock (m_Rectangles)
+                return m_Rectangles.LastOrDefault(r => r.Key.Contains(x, y)).Value;
+        }
+
+        static KindOfNode KindOf(DetailLevel detailLevel)
+        {
+            switch (detailLevel)
+            {
+                case DetailLevel.Method: return KindOfNode.Method;
+                case DetailLevel.Field: return KindOfNode.Field;
+                case DetailLevel.Namespace: return KindOfNode.Namespace;
+                case DetailLevel.Assembly: return KindOfNode.Assembly;
+                default: return KindOfNode.Type;
+            }
+        }
+
+        /// <summary>The children of a node that hold elements of the level, with their size.</summary>
+        List<KeyValuePair<NodeBase, double>> Items(NodeBase node, KindOfNode kind)
+        {
+            var items = new List<KeyValuePair<NodeBase, double>>();
+            foreach (var child in node.Children.Where(c => !c.IsThirdParty))
+            {
+                double value = child.m_KindOfNode == kind ? m_Metric.GetValue(child)
+                    : child is NodeComposite composite ? composite.FindAllChildrenOfKind(kind).Sum(m_Metric.GetValue) : 0;
+                if (value > 0) items.Add(new KeyValuePair<NodeBase, double>(child, value));
+            }
+            return items.OrderByDescending(i => i.Value).ToList();
+        }
+
+        void Draw(int width, int height)
+        {
+            width = Math.Max(width, 1);
+            height = Math.Max(height, 1);
+            lock (m_Rectangles)
+            {
+                m_Rectangles.Clear();
+                using (var surface = SKSurface.Create(new SKImageInfo(width, height)))
+                {
+                    var canvas = surface.Canvas;
+                    canvas.Clear(SKColors.White);
+                    Layout(canvas, m_Root, new SKRect(0, 0, width, height), KindOf(m_DetailLevel), 0);
+                    using (var image = surface.Snapshot())
+                    using (var png = image.Encode(SKEncodedImageFormat.Png, 100))
+                    {
+                        XDataProvider.GetInstance().ProxyNotifications.TreemapCalculated(m_Id, png.ToArray(), 0, 0, m_Root.m_Id, 0, 0);
+                    }
+                }
+            }
+        }
+
+        void Layout(SKCanvas canvas, NodeBase node, SKRect rect, KindOfNode kind, int depth)
+        {
+            var items = Items(node, kind);
+            double total = items.Sum(i => i.Value);
+            if (total <= 0) return;
+            foreach (var placed in Squarify(items, rect, total))
+            {
+                var child = placed.Key;
+                var r = placed.Value;
+                if (child.m_KindOfNode == kind || !(child is NodeComposite))
+                {
+                    m_Rectangles.Add(new KeyValuePair<SKRect, NodeBase>(r, child));
+                    using (var fill = new SKPaint { Color = m_Selected.Contains(child) ? SKColors.Orange : SKColor.FromHsl(210, 50, 85 - 10 * (depth % 3)) })
+                    using (var border = new SKPaint { Color = SKColors.DimGray, Style = SKPaintStyle.Stroke })
+                    {
+                        canvas.DrawRect(r, fill);
+                        canvas.DrawRect(r, border);
+                    }
+                }
+                else
+                {
+                    // A group: its frame, then its elements inside.
+                    using (var frame = new SKPaint { Color = SKColors.Black, Style = SKPaintStyle.Stroke, StrokeWidth = 2 })
+                        canvas.DrawRect(r, frame);
+                    var inner = SKRect.Inflate(r, -2, -2);
+                    if (inner.Width > 2 && inner.Height > 2)
+                        Layout(canvas, child, inner, kind, depth + 1);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Squarified treemap: the items, largest first, fill rows along the shorter side of the
+        /// free rectangle while that makes the row's rectangles closer to squares.
+        /// </summary>
+        static IEnumerable<KeyValuePair<NodeBase, SKRect>> Squarify(List<KeyValuePair<NodeBase, double>> items, SKRect rect, double total)
+        {
+            double scale = rect.Width * rect.Height / total;
+            var free = rect;
+            int i = 0;
+            while (i < items.Count)
+            {
+                double side = Math.Min(free.Width, free.Height);
+                var row = new List<KeyValuePair<NodeBase, double>> { items[i] };
+                double rowArea = items[i].Value * scale;
+                double worst = Worst(row, rowArea, side, scale);
+                int j = i + 1;
+                while (j < items.Count)
+                {
+                    double area = rowArea + items[j].Value * scale;
+                    row.Add(items[j]);
+                    double w = Worst(row, area, side, scale);
+                    if (w > worst)
+                    {
+                        row.RemoveAt(row.Count - 1);
+                        break;
+                    }
+                    worst = w;
+                    rowArea = area;
+                    j++;
+                }
+                bool horizontal = free.Width >= free.Height;
+                float thickness = (float)(rowArea / side);
+                float offset = 0;
+                foreach (var item in row)
+                {
+                    float length = (float)(item.Value * scale / thickness);
+                    yield return new KeyValuePair<NodeBase, SKRect>(item.Key, horizontal
+                        ? new SKRect(free.Left, free.Top + offset, free.Left + thickness, free.Top + offset + length)
+                        : new SKRect(free.Left + offset, free.Top, free.Left + offset + length, free.Top + thickness));
+                    offset += length;
+                }
+                free = horizontal ? new SKRect(free.Left + thickness, free.Top, free.Right, free.Bottom) : new SKRect(free.Left, free.Top + thickness, free.Right, free.Bottom);
+                i += row.Count;
+            }
+        }
+
+        /// <summary>The worst aspect ratio of a row of rectangles along a side.</summary>
+        static double Worst(List<KeyValuePair<NodeBase, double>> row, double rowArea, double side, double scale)
+        {
+            double max = row.Max(r => r.Value) * scale, min = row.Min(r => r.Value) * scale;
+            double s2 = side * side, a2 = rowArea * rowArea;
+            return Math.Max(s2 * max / a2, a2 / (s2 * min));
+        }
     }
 }
