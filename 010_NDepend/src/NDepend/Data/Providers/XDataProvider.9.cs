@@ -5,6 +5,8 @@ using BrinoVel.Model;
 using BrinoVel.Model.Responses;
 using BrinoVel.Model.Tokens.Links;
 using GalveNo.API.AI.Model;
+using NDepend.Core.CodeModelImpl;
+using NDepend.UI.Panels.Treemap;
 using GalveNo.API.Matrix;
 using GalveNo.API.Treemap;
 
@@ -13,7 +15,7 @@ namespace NDepend.Data.Providers
     /// <summary>
     /// The commands of the dependency matrix (each sends the matrix back through MatrixCalculated),
     /// of the code city's tours and colours, and of the AI chats that the screens and the server
-    /// send. The code city's colours, tours and commands are not written yet: they say so. The chats are the AI
+    /// send. The 3D code city's tours and commands are not written yet: they say so. The chats are the AI
     /// companion's (AIControler).
     /// </summary>
     public partial class XDataProvider
@@ -24,7 +26,7 @@ namespace NDepend.Data.Providers
             m_ProxyNotifications.MatrixCalculated(m_MatrixControler.GetMatrixData());
         }
 
-        const string TreemapNotWritten = "The code city's colours, tours and commands are not written yet.";
+        const string TreemapNotWritten = "The 3D code city's tours and commands are not written yet.";
         const string AINotWritten = "The AI companion's actions are not run yet.";
 
         public void UpdateMatrix() { MatrixCalculated(); }
@@ -53,8 +55,8 @@ namespace NDepend.Data.Providers
         public void OpenMatrixCell(int nodeA, int nodeB) { m_MatrixControler.OpenMatrixCell(nodeA, nodeB); MatrixCalculated(); }
         public void ExportNodesOnMatrix(List<int> nodes) { m_MatrixControler.ViewNodes(nodes.Where(allnodes.ContainsKey).Select(id => allnodes[id]).ToList()); MatrixCalculated(); }
         public void SetBindingIndex() { m_MatrixControler.SetBinding(MatrixBindingMode.BindAndDisplayIndex); MatrixCalculated(); }
-        public void DoUpdateTreemapShowColor(int id, bool showColor, int width, int height, List<int> selectedNodes) { throw new NotSupportedException(TreemapNotWritten); }
-        public void DoUpdateTreemapColor(int id, CityData cityData, MetricApplied metric, int width, int height, List<int> selectedNodes) { throw new NotSupportedException(TreemapNotWritten); }
+        public void DoUpdateTreemapShowColor(int id, bool showColor, int width, int height, List<int> selectedNodes) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].DoUpdateShowColor(showColor, width, height, new HashSet<NodeBase>(selectedNodes.Where(allnodes.ContainsKey).Select(n => allnodes[n]))); }
+        public void DoUpdateTreemapColor(int id, CityData cityData, MetricApplied metric, int width, int height, List<int> selectedNodes) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].DoUpdateColorMetricApplied(new TreemapMetricApplied(metric), width, height, new HashSet<NodeBase>(selectedNodes.Where(allnodes.ContainsKey).Select(n => allnodes[n]))); }
         public void ModifyCity(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata = null, Action<string> action = null) { throw new NotSupportedException(TreemapNotWritten); }
         public void StopTour(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata) { throw new NotSupportedException(TreemapNotWritten); }
         public void PauseTour(int id) { throw new NotSupportedException(TreemapNotWritten); }

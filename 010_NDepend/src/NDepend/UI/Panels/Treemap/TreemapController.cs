@@ -50,6 +50,9 @@ namespace NDepend.UI.Panels.Treemap
         DetailLevel m_DetailLevel = DetailLevel.Type;
         TreemapMetricApplied m_Metric = new TreemapMetricApplied(MetricApplied.NbLinesOfCode);
         HashSet<NodeBase> m_Selected = new HashSet<NodeBase>();
+        TreemapMetricApplied m_ColorMetric = new TreemapMetricApplied(MetricApplied.CC);
+        bool m_ShowColor;
+        double m_MaxColorValue;
         readonly List<KeyValuePair<SKRect, NodeBase>> m_Rectangles = new List<KeyValuePair<SKRect, NodeBase>>();
 
         public TreemapController(int id, Kernel kernel, object parent)
@@ -80,6 +83,22 @@ namespace NDepend.UI.Panels.Treemap
         public void DoUpdateSizeMetricApplied(TreemapMetricApplied metric, int width, int height, CityData cityData, HashSet<NodeBase> selectedCodeElements)
         {
             m_Metric = metric;
+            m_Selected = selectedCodeElements;
+            Draw(width, height);
+        }
+
+        /// <summary>Colours the elements by the colour metric (green for its lowest value, red for its highest) or not.</summary>
+        public void DoUpdateShowColor(bool showColor, int width, int height, HashSet<NodeBase> selectedCodeElements)
+        {
+            m_ShowColor = showColor;
+            m_Selected = selectedCodeElements;
+            Draw(width, height);
+        }
+
+        public void DoUpdateColorMetricApplied(TreemapMetricApplied metric, int width, int height, HashSet<NodeBase> selectedCodeElements)
+        {
+            m_ColorMetric = metric;
+            m_ShowColor = true;
             m_Selected = selectedCodeElements;
             Draw(width, height);
         }
@@ -134,11 +153,13 @@ namespace NDepend.UI.Panels.Treemap
             lock (m_Rectangles)
             {
                 m_Rectangles.Clear();
+                var kind = KindOf(m_DetailLevel);
+                m_MaxColorValue = m_ShowColor && m_Root is NodeComposite root ? root.FindAllChildrenOfKind(kind).Where(n => !n.IsThirdParty).Select(m_ColorMetric.GetValue).DefaultIfEmpty(0).Max() : 0;
                 using (var surface = SKSurface.Create(new SKImageInfo(width, height)))
                 {
                     var canvas = surface.Canvas;
                     canvas.Clear(SKColors.White);
-                    Layout(canvas, m_Root, new SKRect(0, 0, width, height), KindOf(m_DetailLevel), 0);
+                    Layout(canvas, m_Root, new SKRect(0, 0, width, height), kind, 0);
                     using (var image = surface.Snapshot())
                     using (var png = image.Encode(SKEncodedImageFormat.Png, 100))
                     {
@@ -160,7 +181,10 @@ namespace NDepend.UI.Panels.Treemap
                 if (child.m_KindOfNode == kind || !(child is NodeComposite))
                 {
                     m_Rectangles.Add(new KeyValuePair<SKRect, NodeBase>(r, child));
-                    using (var fill = new SKPaint { Color = m_Selected.Contains(child) ? SKColors.Orange : SKColor.FromHsl(210, 50, 85 - 10 * (depth % 3)) })
+                    var color = m_Selected.Contains(child) ? SKColors.Orange
+                        : m_ShowColor ? SKColor.FromHsl((float)(120 * (1 - (m_MaxColorValue > 0 ? m_ColorMetric.GetValue(child) / m_MaxColorValue : 0))), 70, 60)
+                        : SKColor.FromHsl(210, 50, 85 - 10 * (depth % 3));
+                    using (var fill = new SKPaint { Color = color })
                     using (var border = new SKPaint { Color = SKColors.DimGray, Style = SKPaintStyle.Stroke })
                     {
                         canvas.DrawRect(r, fill);
