@@ -120,6 +120,19 @@ namespace XDepend.Tests
         }
 
         [Fact]
+        public void TheSourceOfATypeAndTheLogOfTheAnalysis()
+        {
+            SourceFileDTO source = null;
+            m_Session.Proxy.GetSourceFileData(m_Session.Type("sample.shapes.Circle").Id, s => source = s);
+            Assert.EndsWith("Circle.java", source.FilePath);
+            Assert.Contains("class Circle", source.Content.Split('\n')[source.Line - 1]);
+
+            List<CLogEntry> logs = null;
+            m_Session.Proxy.GetLogs(l => logs = l);
+            Assert.Contains(logs, l => l.Kind == LogKind.Info && l.Message == "Parsing source files using PMD.");
+        }
+
+        [Fact]
         public void TheMatrixOpensAProjectAndShowsWhichNamespaceUsesWhich()
         {
             m_Session.Proxy.UpdateMatrix();
