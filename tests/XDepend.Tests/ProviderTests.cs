@@ -61,7 +61,13 @@ namespace XDepend.Tests
             public void ProjectError(string error) { }
             public void QueryResultAvailable(string name, uint nbOccurences, QueryStatus queryStatus) { }
             public byte[] Treemap;
-            public void TreemapCalculated(int id, byte[] treemapData, int currentStep, int totalSteps, int nodeId, int x, int y) { Treemap = treemapData; }
+            public (int Step, int Total, int Node) TourStep;
+            public readonly ManualResetEventSlim TourStepDrawn = new ManualResetEventSlim();
+            public void TreemapCalculated(int id, byte[] treemapData, int currentStep, int totalSteps, int nodeId, int x, int y)
+            {
+                Treemap = treemapData;
+                if (totalSteps > 0) { TourStep = (currentStep, totalSteps, nodeId); TourStepDrawn.Set(); }
+            }
             public void UpdateGraphDependencies(GraphDependenciesData graphData) { }
             public bool IsBrowser() => false;
 
@@ -162,6 +168,14 @@ namespace XDepend.Tests
             CCMetricData pointed = null;
             m_Session.Proxy.GetMovedPointIntreemap(id, 150, 100, m => pointed = m);
             Assert.NotNull(pointed);
+
+            // The tour of the biggest types starts at the biggest.
+            m_Session.Proxy.StartTour(id, 300, 200, new GalveNo.API.Treemap.CityData(), null, GalveNo.API.Treemap.ZenithMetric.Biggest, GalveNo.API.Treemap.ZenithScope.Top10);
+            Assert.True(m_Session.TourStepDrawn.Wait(TimeSpan.FromSeconds(30)));
+            m_Session.Proxy.PauseTour(id);
+            Assert.Equal(1, m_Session.TourStep.Step);
+            Assert.True(m_Session.TourStep.Total >= 4);
+            Assert.Equal(m_Session.Type("sample.app.Drawing").Id, m_Session.TourStep.Node);
         }
 
         [Fact]

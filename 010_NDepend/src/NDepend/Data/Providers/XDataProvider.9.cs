@@ -14,9 +14,8 @@ namespace NDepend.Data.Providers
 {
     /// <summary>
     /// The commands of the dependency matrix (each sends the matrix back through MatrixCalculated),
-    /// of the code city's tours and colours, and of the AI chats that the screens and the server
-    /// send. The 3D code city's tours and commands are not written yet: they say so. The chats are the AI
-    /// companion's (AIControler).
+    /// of the code city's tours, colours and highlights, and of the AI chats that the screens and
+    /// the server send. The chats are the AI companion's (AIControler).
     /// </summary>
     public partial class XDataProvider
     {
@@ -26,7 +25,6 @@ namespace NDepend.Data.Providers
             m_ProxyNotifications.MatrixCalculated(m_MatrixControler.GetMatrixData());
         }
 
-        const string TreemapNotWritten = "The 3D code city's tours and commands are not written yet.";
         const string AINotWritten = "The AI companion's actions are not run yet.";
 
         public void UpdateMatrix() { MatrixCalculated(); }
@@ -57,11 +55,20 @@ namespace NDepend.Data.Providers
         public void SetBindingIndex() { m_MatrixControler.SetBinding(MatrixBindingMode.BindAndDisplayIndex); MatrixCalculated(); }
         public void DoUpdateTreemapShowColor(int id, bool showColor, int width, int height, List<int> selectedNodes) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].DoUpdateShowColor(showColor, width, height, new HashSet<NodeBase>(selectedNodes.Where(allnodes.ContainsKey).Select(n => allnodes[n]))); }
         public void DoUpdateTreemapColor(int id, CityData cityData, MetricApplied metric, int width, int height, List<int> selectedNodes) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].DoUpdateColorMetricApplied(new TreemapMetricApplied(metric), width, height, new HashSet<NodeBase>(selectedNodes.Where(allnodes.ContainsKey).Select(n => allnodes[n]))); }
-        public void ModifyCity(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata = null, Action<string> action = null) { throw new NotSupportedException(TreemapNotWritten); }
-        public void StopTour(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata) { throw new NotSupportedException(TreemapNotWritten); }
-        public void PauseTour(int id) { throw new NotSupportedException(TreemapNotWritten); }
-        public void GotoStepTour(int id, int step, int width, int height, CityData cityData, CityCommandsData cityCommandsdata) { throw new NotSupportedException(TreemapNotWritten); }
-        public void StartTour(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata, ZenithMetric metric, ZenithScope scope) { throw new NotSupportedException(TreemapNotWritten); }
+        /// <summary>
+        /// The code city drawn again with the elements of the commands (the selected ones and the
+        /// target) highlighted; the 3D camera of the city data (zoom, pitch, yaw) is not applied.
+        /// </summary>
+        public void ModifyCity(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata = null, Action<string> action = null)
+        {
+            if (!TreemapControllers.ContainsKey(id)) return;
+            var selected = new HashSet<NodeBase>((cityCommandsdata?.SelectedNodes ?? new HashSet<int>()).Append(cityCommandsdata?.TargetId ?? 0).Where(allnodes.ContainsKey).Select(n => allnodes[n]));
+            TreemapControllers[id].Highlight(selected, width, height);
+        }
+        public void StopTour(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].StopTour(width, height); }
+        public void PauseTour(int id) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].PauseTour(); }
+        public void GotoStepTour(int id, int step, int width, int height, CityData cityData, CityCommandsData cityCommandsdata) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].GotoStepTour(step, width, height); }
+        public void StartTour(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata, ZenithMetric metric, ZenithScope scope) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].StartTour(width, height, metric, scope); }
         public void RefreshTreemap(int id, int width, int height) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].Refresh(width, height); }
         public void ExecuteChatAction(AIMessage message, Action<AIResponse> action) { throw new NotSupportedException(AINotWritten); }
         public void LoadChats(Action<List<BrinoVelChat>> action) { m_AIController.LoadChats(action); }

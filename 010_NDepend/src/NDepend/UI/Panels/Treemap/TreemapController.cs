@@ -109,6 +109,82 @@ namespace NDepend.UI.Panels.Treemap
             Draw(width, height);
         }
 
+        List<NodeBase> m_Tour = new List<NodeBase>();
+        int m_TourStep;
+        System.Threading.Timer m_TourTimer;
+
+        /// <summary>How much an element stands out for a tour.</summary>
+        static double TourValue(NodeBase node, ZenithMetric metric)
+        {
+            var provider = XDataProvider.GetInstance();
+            switch (metric)
+            {
+                case ZenithMetric.Complex: return node is NodeMethod m ? m.CyclomaticComplexity ?? 0 : node is NodeType t ? t.CyclomaticComplexity ?? 0 : 0;
+                case ZenithMetric.Coupled: return node.NodesThatIUse.Count() + node.NodesWhichUseMe.Count();
+                case ZenithMetric.Popular: return node.NodesWhichUseMe.Count();
+                case ZenithMetric.Buggy: return provider.GetNbIssuesForCodeElement(node);
+                case ZenithMetric.Modified: return provider.CompareContext != null && provider.CompareContext.WasChanged(node) ? node.NbLinesOfCode ?? 1 : 0;
+                default: return node.NbLinesOfCode ?? 0;
+            }
+        }
+
+        /// <summary>
+        /// Visits the elements of the detail level that stand out most by the metric (the 10 or 20
+        /// first), one every two seconds, each highlighted with its place sent along; a paused tour
+        /// goes on from its step.
+        /// </summary>
+        public void StartTour(int width, int height, ZenithMetric metric, ZenithScope scope)
+        {
+            PauseTour();
+            if (m_TourStep == 0 || m_Tour.Count == 0)
+            {
+                var kind = KindOf(m_DetailLevel);
+                m_Tour = (m_Root as NodeComposite)?.FindAllChildrenOfKind(kind).Where(n => !n.IsThirdParty && TourValue(n, metric) > 0)
+                    .OrderByDescending(n => TourValue(n, metric)).Take((int)scope).ToList() ?? new List<NodeBase>();
+            }
+            if (m_Tour.Count == 0) return;
+            m_TourTimer = new System.Threading.Timer(_ =>
+            {
+                lock (m_Tour)
+                {
+                    if (m_TourStep >= m_Tour.Count)
+                    {
+                        PauseTour();
+                        return;
+                    }
+                    GotoStepTour(m_TourStep++, width, height);
+                }
+            }, null, 0, 2000);
+        }
+
+        public void PauseTour()
+        {
+            m_TourTimer?.Dispose();
+            m_TourTimer = null;
+        }
+
+        public void StopTour(int width, int height)
+        {
+            PauseTour();
+            m_TourStep = 0;
+            m_Selected = new HashSet<NodeBase>();
+            Draw(width, height);
+        }
+
+        public void GotoStepTour(int step, int width, int height)
+        {
+            if (step < 0 || step >= m_Tour.Count) return;
+            m_TourStep = step;
+            m_Selected = new HashSet<NodeBase> { m_Tour[step] };
+            Draw(width, height, step + 1, m_Tour.Count, m_Tour[step]);
+        }
+
+        public void Highlight(HashSet<NodeBase> selectedCodeElements, int width, int height)
+        {
+            m_Selected = selectedCodeElements;
+            Draw(width, height);
+        }
+
         public void Refresh(int width, int height)
         {
             Draw(width, height);
@@ -146,7 +222,7 @@ namespace NDepend.UI.Panels.Treemap
             return items.OrderByDescending(i => i.Value).ToList();
         }
 
-        void Draw(int width, int height)
+        void Draw(int width, int height, int currentStep = 0, int totalSteps = 0, NodeBase stepNode = null)
         {
             width = Math.Max(width, 1);
             height = Math.Max(height, 1);
@@ -163,7 +239,8 @@ namespace NDepend.UI.Panels.Treemap
                     using (var image = surface.Snapshot())
                     using (var png = image.Encode(SKEncodedImageFormat.Png, 100))
                     {
-                        XDataProvider.GetInstance().ProxyNotifications.TreemapCalculated(m_Id, png.ToArray(), 0, 0, m_Root.m_Id, 0, 0);
+                        var center = m_Rectangles.FirstOrDefault(r => r.Value == stepNode).Key;
+                        XDataProvider.GetInstance().ProxyNotifications.TreemapCalculated(m_Id, png.ToArray(), currentStep, totalSteps, (stepNode ?? m_Root).m_Id, (int)center.MidX, (int)center.MidY);
                     }
                 }
             }
