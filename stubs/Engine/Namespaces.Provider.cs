@@ -51,7 +51,6 @@ namespace NDepend.RuleManager { }
 namespace NDepend.Rules { }
 namespace NDepend.Rules.OtherRules.Engine { }
 namespace NDepend.Rules.Url { }
-namespace NDepend.UI.Avalonia { }
 namespace NDepend.UI.Base.KernelInterface.Env { }
 namespace NDepend.UI.Base.UserControls { }
 namespace NDepend.UI.DockableElts { }

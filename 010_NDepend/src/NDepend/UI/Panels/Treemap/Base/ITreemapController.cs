@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using NDepend.UI.Avalonia;
 using NDepend.Core.CodeModelImpl;
 using GalveNo.API.Treemap;
 using NDepend.UI.KernelInterface.Controller;
