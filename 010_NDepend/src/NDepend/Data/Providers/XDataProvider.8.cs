@@ -201,8 +201,7 @@ namespace NDepend.Data.Providers
         }
 
         /// <summary>
-        /// Writes the project file the screens edited; for the open project, the project of the
-        /// session is written too.
+        /// Writes the project file the screens edited.
         /// </summary>
         public void SaveProject(string path, string content)
         {
