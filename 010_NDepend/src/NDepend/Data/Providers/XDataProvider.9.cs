@@ -25,7 +25,6 @@ namespace NDepend.Data.Providers
             m_ProxyNotifications.MatrixCalculated(m_MatrixControler.GetMatrixData());
         }
 
-        const string AINotWritten = "The AI companion's actions are not run yet.";
 
         public void UpdateMatrix() { MatrixCalculated(); }
         public void OpenHorizontalNode(int index) { m_MatrixControler.OpenHorizontalNode(index); MatrixCalculated(); }
@@ -70,7 +69,33 @@ namespace NDepend.Data.Providers
         public void GotoStepTour(int id, int step, int width, int height, CityData cityData, CityCommandsData cityCommandsdata) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].GotoStepTour(step, width, height); }
         public void StartTour(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata, ZenithMetric metric, ZenithScope scope) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].StartTour(width, height, metric, scope); }
         public void RefreshTreemap(int id, int width, int height) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].Refresh(width, height); }
-        public void ExecuteChatAction(AIMessage message, Action<AIResponse> action) { throw new NotSupportedException(AINotWritten); }
+        /// <summary>
+        /// The answer to an action the user ran on a code element of a chat (message.Id, its
+        /// ActionKind): the element's metrics, its synthesis or its call graph, as one component.
+        /// </summary>
+        public void ExecuteChatAction(AIMessage message, Action<AIResponse> action)
+        {
+            if (!allnodes.TryGetValue(message.Id, out var node)) return;
+            var component = new BrinoVel.Model.Tokens.ComponentToken("##action") { ActionKind = message.ActionKind, ComponentData = node.m_Id.ToString() };
+            switch (message.ActionKind)
+            {
+                case ActionKind.Synthesis:
+                    component.ComponentKind = ComponentKind.Synthesis;
+                    break;
+                case ActionKind.CallGraph:
+                    // The call graph's data is "id$$full name$$element type".
+                    component.ComponentKind = ComponentKind.CallGraph;
+                    component.ComponentData = node.m_Id + "$$" + node.FullName + "$$" + GetNodeBaseProxyFromNodeBase(node).GetElementType();
+                    break;
+                default:
+                    component.ComponentKind = ComponentKind.Metrics;
+                    break;
+            }
+            var response = new AIResponse();
+            response.Tokens.Add(component);
+            response.Components[component.Text] = component;
+            action?.Invoke(response);
+        }
         public void LoadChats(Action<List<BrinoVelChat>> action) { m_AIController.LoadChats(action); }
         public void TreatQuery(int chatId, string gptquery, Action<AIResponse> action) { m_AIController.TreatQuery(chatId, gptquery, action); }
         public void AddNewChat(string name, Action<BrinoVelChat> action) { m_AIController.AddNewChat(name, action); }
