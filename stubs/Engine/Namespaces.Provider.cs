@@ -36,7 +36,6 @@ namespace NDepend.Core.UIProvidersLink.SuggestionsImpl { }
 namespace NDepend.Core.UIProvidersLink.TreeMapImpl { }
 namespace NDepend.Diagram { }
 namespace NDepend.Factories { }
-namespace NDepend.Helpers.Collections { }
 namespace NDepend.Helpers.GraphicsHelper { }
 namespace NDepend.Helpers.Metrics { }
 namespace NDepend.Helpers.UI.ColorCursors { }
@@ -52,7 +51,6 @@ namespace NDepend.RuleManager { }
 namespace NDepend.Rules { }
 namespace NDepend.Rules.OtherRules.Engine { }
 namespace NDepend.Rules.Url { }
-namespace NDepend.UI.Avalonia { }
 namespace NDepend.UI.Base.KernelInterface.Env { }
 namespace NDepend.UI.Base.UserControls { }
 namespace NDepend.UI.DockableElts { }
