@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using Avalonia.Threading;
 using GalveNo.API;
 using GalveNo.API.Dashboard;
 using GalveNo.API.Graph;
@@ -10,7 +11,7 @@ namespace GalveNo.GUI.Notifications;
 
 /// <summary>
 /// Desktop host for engine callbacks: every call is passed to the main view unchanged, including
-/// all treemap step fields.
+/// all treemap step fields, on the UI thread (the engine calls from its own threads).
 /// </summary>
 internal class DesktopNotifications : IProxyNotifications
 {
@@ -23,52 +24,52 @@ internal class DesktopNotifications : IProxyNotifications
 
     public void AllQueriesComputed()
     {
-        m_MainView.AllQueriesComputed();
+        Dispatcher.UIThread.Invoke(() => m_MainView.AllQueriesComputed());
     }
 
     public void AnalysisProgress(int progress, string text)
     {
-        m_MainView.AnalysisProgress(progress, text);
+        Dispatcher.UIThread.Invoke(() => m_MainView.AnalysisProgress(progress, text));
     }
 
     public void AnalysisLog(string category, string text)
     {
-        m_MainView.AnalysisLog(category, text);
+        Dispatcher.UIThread.Invoke(() => m_MainView.AnalysisLog(category, text));
     }
 
     public void AnalysisReady(string projectPath, int exitcode)
     {
-        m_MainView.AnalysisReady(projectPath, exitcode);
+        Dispatcher.UIThread.Invoke(() => m_MainView.AnalysisReady(projectPath, exitcode));
     }
 
     public void IssuesComputed(DashboardData dashboardData)
     {
-        m_MainView.IssuesComputed(dashboardData);
+        Dispatcher.UIThread.Invoke(() => m_MainView.IssuesComputed(dashboardData));
     }
 
     public void MatrixCalculated(GalveNo.API.Matrix.MatrixData matrixData)
     {
-        m_MainView.MatrixCalculated(matrixData);
+        Dispatcher.UIThread.Invoke(() => m_MainView.MatrixCalculated(matrixData));
     }
 
     public void ProjectOpened(string settings)
     {
-        m_MainView.ProjectOpened(settings);
+        Dispatcher.UIThread.Invoke(() => m_MainView.ProjectOpened(settings));
     }
 
     public void ProjectError(string error)
     {
-        m_MainView.ProjectError(error);
+        Dispatcher.UIThread.Invoke(() => m_MainView.ProjectError(error));
     }
 
     public void QueryResultAvailable(string name, uint nbOccurences, QueryStatus queryStatus)
     {
-        m_MainView.QueryResultAvailable(name, nbOccurences, queryStatus);
+        Dispatcher.UIThread.Invoke(() => m_MainView.QueryResultAvailable(name, nbOccurences, queryStatus));
     }
 
     public void SessionOpened(SessionData sessionData)
     {
-        m_MainView.SessionOpened(sessionData);
+        Dispatcher.UIThread.Invoke(() => m_MainView.SessionOpened(sessionData));
     }
 
     /// <summary>
@@ -77,12 +78,12 @@ internal class DesktopNotifications : IProxyNotifications
     /// </summary>
     public void TreemapCalculated(int id, byte[] treemapData, int currentStep, int totalSteps, int nodeId, int x, int y)
     {
-        m_MainView.TreemapCalculated(id, treemapData, currentStep, totalSteps, nodeId, x, y);
+        Dispatcher.UIThread.Invoke(() => m_MainView.TreemapCalculated(id, treemapData, currentStep, totalSteps, nodeId, x, y));
     }
 
     public void UpdateGraphDependencies(GraphDependenciesData graphData)
     {
-        m_MainView.UpdateGraphDependencies(graphData);
+        Dispatcher.UIThread.Invoke(() => m_MainView.UpdateGraphDependencies(graphData));
     }
     /// <summary>
     /// Reports a non-browser host, which lets shared code choose desktop behaviour.

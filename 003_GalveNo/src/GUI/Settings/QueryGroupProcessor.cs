@@ -36,7 +36,7 @@ namespace GalveNo.GUI.Settings
             }
 
             // now the RuleFile's queries
-            foreach (var ruleFile in configSettings.RuleFiles.Files)
+            foreach (var ruleFile in configSettings.RuleFiles?.Files ?? new List<RuleFile>())
             {
                 // A rule file that cannot be read or deserialized is skipped and never added to
                 // RuleFilesGroups.
