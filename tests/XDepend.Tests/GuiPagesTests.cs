@@ -17,18 +17,24 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    public class GuiPagesTests
+    public class GuiPagesTests : IClassFixture<GuiSession>
     {
+        readonly GuiSession m_Session;
+
+        public GuiPagesTests(GuiSession session)
+        {
+            m_Session = session;
+        }
+
         /// <summary>
-        /// Issue 9: a click on each item of the main view's navigation tree opens its page (the
-        /// page becomes the main content) without an exception.
+        /// Issue 9: with the Java sample open, a click on each item of the main view's navigation
+        /// tree that a user can click (shown and enabled) opens its page (the page becomes the main
+        /// content) without an exception.
         /// </summary>
         [AvaloniaFact]
         public void EveryPageOfTheNavigationTreeOpens()
         {
-            var window = new MainWindow();
-            window.Show();
-            Dispatcher.UIThread.RunJobs();
+            var window = m_Session.Window;
             var mainView = window.mainView;
 
             var opened = new List<string>();
@@ -86,7 +92,7 @@ namespace XDepend.Tests
 
         private static IEnumerable<TreeViewItem> Items(ItemCollection items)
         {
-            foreach (var item in items.OfType<TreeViewItem>())
+            foreach (var item in items.OfType<TreeViewItem>().Where(i => i.IsVisible && i.IsEnabled).ToList())
             {
                 yield return item;
                 foreach (var child in Items(item.Items))

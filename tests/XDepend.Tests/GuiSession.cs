@@ -68,7 +68,13 @@ namespace XDepend.Tests
             Dispatcher.UIThread.RunJobs();
         }
 
-        // The window stays open: closing the main window ends the process.
-        public void Dispose() => Directory.Delete(Dir, true);
+        // The window stays open (closing the main window ends the process), but no longer counts
+        // its project as loaded, so it does not reload it when the next main view sets the language.
+        public void Dispose()
+        {
+            if (m_Window != null)
+                m_Window.mainView.IsProjectLoaded = false;
+            Directory.Delete(Dir, true);
+        }
     }
 }
