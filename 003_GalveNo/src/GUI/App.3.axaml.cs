@@ -99,7 +99,8 @@ namespace GalveNo.GUI
         };
 
         /// <summary>
-        /// Loads App.axaml and then adds the shared dark images.
+        /// Loads App.axaml and then adds the shared dark images, the dark theme entries (App.2) and
+        /// the icons (App.6).
         /// </summary>
         public override void Initialize()
         {
@@ -107,6 +108,8 @@ namespace GalveNo.GUI
             // Runs after the XAML load so the images land in the Resources dictionary that the
             // markup has already set up.
             AddDarkImageResources();
+            AddDarkThemeResources();
+            AddIconResources();
         }
 
         /// <summary>
@@ -124,7 +127,7 @@ namespace GalveNo.GUI
                 // undecodable asset throws at that lookup, not at startup. Each key keeps its own
                 // factory and Bitmap, so keys that share a file, such as the three that point at
                 // graph.png, decode that file separately.
-                Resources.AddDeferred(key, _ => new Bitmap(AssetLoader.Open(uri)));
+                ((ResourceDictionary)Resources).AddDeferred(key, _ => new Bitmap(AssetLoader.Open(uri)));
             }
         }
 

@@ -35,6 +35,7 @@ namespace GalveNo.GUI.Components
             public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => throw new NotSupportedException();
         }
 
+#if false // built in QueryDataGrid.2.axaml.cs
         private void AttachSortHandler(StackPanel headerPanel, int columnIndex, Func<CCQueryRowResult, CCQueryRowResult, int> compareFunc)
         {
             headerPanel.PointerPressed += (_, __) =>
@@ -104,7 +105,9 @@ namespace GalveNo.GUI.Components
                 this.treeDataGrid.InvalidateVisual();
             };
         }
+#endif
 
+#if false // an earlier version of UpdateTreeDataGrid (QueryDataGrid.2.axaml.cs), which the callers use; nothing calls this one
         /// <summary>
         /// This rebuilds the grid from a query result: it clears it for an empty result, otherwise
         /// it builds a hierarchical source with typed columns, expands everything and selects the
@@ -386,5 +389,6 @@ namespace GalveNo.GUI.Components
                 }
             }
         }
+#endif
     }
 }
