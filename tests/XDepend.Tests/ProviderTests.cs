@@ -55,11 +55,19 @@ namespace XDepend.Tests
             public void AnalysisProgress(int progress, string text) { }
             public void AnalysisLog(string category, string text) { }
             public void AnalysisReady(string projectPath, int exitcode) { }
-            public void MatrixCalculated(MatrixData matrixData) { }
+            public MatrixData Matrix;
+            public void MatrixCalculated(MatrixData matrixData) { Matrix = matrixData; }
             public void ProjectOpened(string settings) { }
             public void ProjectError(string error) { }
             public void QueryResultAvailable(string name, uint nbOccurences, QueryStatus queryStatus) { }
-            public void TreemapCalculated(int id, byte[] treemapData, int currentStep, int totalSteps, int nodeId, int x, int y) { }
+            public byte[] Treemap;
+            public (int Step, int Total, int Node) TourStep;
+            public readonly ManualResetEventSlim TourStepDrawn = new ManualResetEventSlim();
+            public void TreemapCalculated(int id, byte[] treemapData, int currentStep, int totalSteps, int nodeId, int x, int y)
+            {
+                Treemap = treemapData;
+                if (totalSteps > 0) { TourStep = (currentStep, totalSteps, nodeId); TourStepDrawn.Set(); }
+            }
             public void UpdateGraphDependencies(GraphDependenciesData graphData) { }
             public bool IsBrowser() => false;
 
@@ -115,6 +123,59 @@ namespace XDepend.Tests
             Assert.Contains(used, p => p.Name == "Shape");
             Assert.Contains(usingMe, p => p.Name == "Drawing");
             Assert.Contains(parents.Values, p => p.Name == "sample.app");
+        }
+
+        [Fact]
+        public void TheSourceOfATypeAndTheLogOfTheAnalysis()
+        {
+            SourceFileDTO source = null;
+            m_Session.Proxy.GetSourceFileData(m_Session.Type("sample.shapes.Circle").Id, s => source = s);
+            Assert.EndsWith("Circle.java", source.FilePath);
+            Assert.Contains("class Circle", source.Content.Split('\n')[source.Line - 1]);
+
+            List<CLogEntry> logs = null;
+            m_Session.Proxy.GetLogs(l => logs = l);
+            Assert.Contains(logs, l => l.Kind == LogKind.Info && l.Message == "Parsing source files using PMD.");
+        }
+
+        [Fact]
+        public void TheMatrixOpensAProjectAndShowsWhichNamespaceUsesWhich()
+        {
+            m_Session.Proxy.UpdateMatrix();
+            var project = Assert.Single(m_Session.Matrix.RowsIds);
+            m_Session.Proxy.OpenVerticalNode(project);
+
+            var matrix = m_Session.Matrix;
+            var names = matrix.VerticalHeader.Where(h => matrix.RowsIds.Contains(h.Id)).Select(h => h.Name).ToList();
+            Assert.Contains("sample.app", names);
+            // Bound headers: the columns open with the rows.
+            Assert.Equal(names, matrix.HorizontalHeader.Where(h => matrix.ColumnsIds.Contains(h.Id)).Select(h => h.Name));
+            int app = names.IndexOf("sample.app"), shapes = names.IndexOf("sample.shapes");
+            Assert.Equal(DependencyRelation.A_Uses_B, matrix.Data[app, shapes].Relation);
+            Assert.True(matrix.Data[app, shapes].Weight > 0);
+            Assert.Equal(DependencyRelation.B_Uses_A, matrix.Data[shapes, app].Relation);
+            Assert.True(m_Session.Matrix.IsUndoItemAvailable);
+        }
+
+        [Fact]
+        public void TheTreemapIsDrawnAndKnowsTheTypeUnderThePoint()
+        {
+            int id = 0;
+            m_Session.Proxy.CreateTreemap(i => id = i);
+            m_Session.Proxy.InitTreemap(id, -1, 300, 200, new GalveNo.API.Treemap.CityData());
+
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, m_Session.Treemap.Take(4));
+            CCMetricData pointed = null;
+            m_Session.Proxy.GetMovedPointIntreemap(id, 150, 100, m => pointed = m);
+            Assert.NotNull(pointed);
+
+            // The tour of the biggest types starts at the biggest.
+            m_Session.Proxy.StartTour(id, 300, 200, new GalveNo.API.Treemap.CityData(), null, GalveNo.API.Treemap.ZenithMetric.Biggest, GalveNo.API.Treemap.ZenithScope.Top10);
+            Assert.True(m_Session.TourStepDrawn.Wait(TimeSpan.FromSeconds(30)));
+            m_Session.Proxy.PauseTour(id);
+            Assert.Equal(1, m_Session.TourStep.Step);
+            Assert.True(m_Session.TourStep.Total >= 4);
+            Assert.Equal(m_Session.Type("sample.app.Drawing").Id, m_Session.TourStep.Node);
         }
 
         [Fact]
