@@ -847,7 +847,7 @@ public class ConfigSettings
    public ProjectRules? ProjectRules { get; set; }
 
    [XmlElement]
-   public RuleFiles? RuleFiles { get; set; }
+   public RuleFiles? RuleFiles { get; set; } = new();
 
    [XmlElement]
    public Graphs Graphs { get; set; } = new();

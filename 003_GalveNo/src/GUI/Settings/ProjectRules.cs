@@ -33,7 +33,7 @@ namespace GalveNo.GUI.Settings
     public class RuleFiles
     {
         [XmlElement("RuleFile")]
-        public List<RuleFile> Files { get; set; }
+        public List<RuleFile> Files { get; set; } = new();
     }
 
     public class RuleFile
