@@ -151,9 +151,10 @@ namespace XDepend.Tests
             // Bound headers: the columns open with the rows.
             Assert.Equal(names, matrix.HorizontalHeader.Where(h => matrix.ColumnsIds.Contains(h.Id)).Select(h => h.Name));
             int app = names.IndexOf("sample.app"), shapes = names.IndexOf("sample.shapes");
-            Assert.Equal(DependencyRelation.A_Uses_B, matrix.Data[app, shapes].Relation);
-            Assert.True(matrix.Data[app, shapes].Weight > 0);
-            Assert.Equal(DependencyRelation.B_Uses_A, matrix.Data[shapes, app].Relation);
+            // Cells are indexed [column, row].
+            Assert.Equal(DependencyRelation.A_Uses_B, matrix.Data[shapes, app].Relation);
+            Assert.True(matrix.Data[shapes, app].Weight > 0);
+            Assert.Equal(DependencyRelation.B_Uses_A, matrix.Data[app, shapes].Relation);
             Assert.True(m_Session.Matrix.IsUndoItemAvailable);
         }
 

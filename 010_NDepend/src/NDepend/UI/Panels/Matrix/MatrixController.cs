@@ -255,7 +255,7 @@ namespace NDepend.UI.Panels.Matrix
                 item.Changed = item.NodeBase.IsChanged;
                 if (node.Parent != null && byNode.TryGetValue(node.Parent, out var parentItem)) item.Parent = parentItem;
                 byNode[node] = item;
-                items.Add(item);
+                if (node.State == HeaderConfigNodeState.Child) items.Add(item);
             });
             return items;
         }
@@ -271,7 +271,7 @@ namespace NDepend.UI.Panels.Matrix
                 VerticalHeader = HeaderItems(m_Vertical),
                 ColumnsIds = columns.Select(n => n.m_Id).ToList(),
                 RowsIds = rows.Select(n => n.m_Id).ToList(),
-                Data = new CellData[rows.Count, columns.Count],
+                Data = new CellData[columns.Count, rows.Count],
                 ExtendedData = new ExtendedCellData[rows.Count, columns.Count],
                 IsHeadersEquivalent = HeaderConfig.AreEquivalent(m_Horizontal, m_Vertical),
                 IsUndoItemAvailable = m_Undo.Count > 0,
@@ -295,7 +295,7 @@ namespace NDepend.UI.Panels.Matrix
                         cell.Weight = Weight(rows[r], columns[c]);
                     else if (relation == DependencyRelation.B_Uses_A)
                         cell.Weight = Weight(columns[c], rows[r]);
-                    data.Data[r, c] = cell;
+                    data.Data[c, r] = cell;
                     data.ExtendedData[r, c] = new ExtendedCellData();
                 }
             }
