@@ -44,7 +44,7 @@ public partial class TreemapView : UserControl
     /// <summary>
     /// Holds the indexes of the selected nodes
     /// </summary>
-    private List<int> m_SelectedNodes;
+    private List<int> m_SelectedNodes = new List<int>();
     
     /// <summary>  
     /// TreemapControl is the main component of this screen. 
