@@ -1,0 +1,135 @@
+using System.IO;
+using System.Linq;
+using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.LogicalTree;
+using Avalonia.Threading;
+using GalveNo.API.CodeModel;
+using GalveNo.API.Matrix;
+using GalveNo.CodeModel;
+using GalveNo.GUI;
+using GalveNo.GUI.Components;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    // The dependency matrix (G13) and the code city (G14) of the desktop GUI on the Java sample,
+    // reached from the main menu and driven through their own buttons and menus.
+    public class GuiMatrixCityTests : IClassFixture<GuiSession>
+    {
+        readonly GuiSession m_Session;
+
+        public GuiMatrixCityTests(GuiSession session)
+        {
+            m_Session = session;
+        }
+
+        internal static void Click(Control control)
+        {
+            control.RaiseEvent(new RoutedEventArgs(control is MenuItem ? MenuItem.ClickEvent : Button.ClickEvent));
+            Drawn(control);
+        }
+
+        /// <summary>Runs the UI jobs and draws a frame, so the pages' Render runs on what they got.</summary>
+        internal static void Drawn(Control control)
+        {
+            Dispatcher.UIThread.RunJobs();
+            (TopLevel.GetTopLevel(control) as Window)?.UpdateLayout();
+            AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        static MenuItem Menu(Control page, string header) =>
+            page.GetLogicalDescendants().OfType<Button>().Select(b => b.Flyout).OfType<MenuFlyout>()
+                .SelectMany(f => f.Items.OfType<MenuItem>()).First(m => (m.Header as string) == header);
+
+        static string[] Rows(MatrixData matrix) => matrix.VerticalHeader.Select(h => h.Name).ToArray();
+
+        /// <summary>
+        /// G13: the matrix opens on the project, which opens into its namespaces (one header item
+        /// per row and column, cells indexed [column, row] as the panels draw them); then the weight
+        /// menu, triangularize, undo/redo, removing empty rows and columns, the views and swap.
+        /// </summary>
+        [AvaloniaFact]
+        public void TheDependencyMatrixRunsItsCommands()
+        {
+            var window = m_Session.Window;
+            Click(window.DSMMenu);
+            GuiSession.WaitUntil(() => m_Session.MainView.MainContentPanel.Child is MatrixView);
+            var view = Assert.IsType<MatrixView>(m_Session.MainView.MainContentPanel.Child);
+            Assert.Equal(new[] { "src" }, Rows(view.m_currentMatrix));
+
+            // What the row header's plus box calls.
+            CCApplication.GetInstance().PlatformProxy.OpenVerticalNode(view.m_currentMatrix.VerticalHeader[0].Id);
+            Drawn(view);
+            var matrix = view.m_currentMatrix;
+            var rows = Rows(matrix).ToList();
+            Assert.Equal(new[] { "__Violations", "sample.app", "sample.shapes" }, rows);
+            Assert.Equal(rows, matrix.HorizontalHeader.Select(h => h.Name));
+            Assert.Equal("src", matrix.VerticalHeader[1].Parent.Name);
+            int app = rows.IndexOf("sample.app"), shapes = rows.IndexOf("sample.shapes");
+            Assert.Equal(DependencyRelation.AUsesB, matrix.Data[shapes, app].Relation);
+            Assert.True(view.FindControl<Button>("UndoButton").IsEnabled);
+
+            Click(Menu(view, "Direct: # types"));
+            Assert.Equal(MatrixWeightMode.NbTypes, view.m_currentMatrix.MatrixWeightMode);
+            Assert.Equal(1u, view.m_currentMatrix.Data[shapes, app].Weight);
+
+            Click(view.FindControl<Button>("TriangularizeButton"));
+            Assert.Equal(new[] { "sample.app", "sample.shapes", "__Violations" }, Rows(view.m_currentMatrix));
+            Click(view.FindControl<Button>("UndoButton"));
+            Assert.Equal(rows, Rows(view.m_currentMatrix));
+            Click(view.FindControl<Button>("RedoButton"));
+            Assert.Equal("__Violations", Rows(view.m_currentMatrix).Last());
+
+            Click(Menu(view, "Remove empty rows"));
+            Assert.Equal(new[] { "sample.app", "sample.shapes" }, Rows(view.m_currentMatrix));
+            Assert.True(view.FindControl<Button>("SwapButton").IsEnabled);
+            Click(view.FindControl<Button>("SwapButton"));
+            Assert.Equal(3, view.m_currentMatrix.VerticalHeader.Count);
+
+            Click(Menu(view, "View all namespaces"));
+            Assert.Contains("java.lang", Rows(view.m_currentMatrix));
+            Click(Menu(view, "View application projects"));
+            Assert.Equal(new[] { "src" }, Rows(view.m_currentMatrix));
+        }
+
+        /// <summary>
+        /// G14: the code city is drawn, changes level, size and colour metric through its menus,
+        /// keeps a pin in the project file, and starts a guided tour.
+        /// </summary>
+        [AvaloniaFact]
+        public void TheCodeCityChangesLevelAndMetricsPinsAndTours()
+        {
+            var window = m_Session.Window;
+            Click(window.CodeCityMenu);
+            var city = Assert.IsType<TreemapView>(m_Session.MainView.MainContentPanel.Child);
+            var control = city.GetLogicalDescendants().OfType<TreemapControl>().Single();
+            GuiSession.WaitUntil(() => control.IsDrawn);
+
+            Click(Menu(city, "Type"));
+            Assert.Equal("TypeSensitive", city.FindControl<TextBlock>("LevelLabel").Text);
+            var sizes = ((MenuFlyout)city.FindControl<Button>("SizeDropDown").Flyout).Items.OfType<MenuItem>().ToList();
+            Click(sizes.Last());
+            Assert.Equal(sizes.Last().Header, city.FindControl<TextBlock>("SizeLabel").Text);
+            var colours = ((MenuFlyout)city.FindControl<Button>("ColorDropDown").Flyout).Items.OfType<MenuItem>().ToList();
+            Click(colours.First());
+            Assert.Equal(colours.First().Header, city.FindControl<TextBlock>("ColorLabel").Text);
+
+            // A pin on the element last clicked in the city, with its note, saved in the project.
+            CCApplication.GetInstance().PlatformProxy.GetCodeElementId("Code:T:sample.shapes.Circle", node => control.CurrentNodeBase = node);
+            Click(city.FindControl<Button>("PinCodeElement"));
+            city.FindControl<TextBox>("PinNoteText").Text = "round one";
+            Click(city.GetLogicalDescendants().OfType<Button>().First(b => (b.Content as string) == "Pin"));
+            GuiSession.WaitUntil(() => File.ReadAllText(m_Session.ProjectFile).Contains("round one"));
+
+            var tour = ((Flyout)city.FindControl<Button>("btnStartZenithTour").Flyout).Content as Control;
+            Click(tour.GetLogicalDescendants().OfType<Button>().First(b => (b.Tag as string) == "Biggest_10"));
+            Assert.True(city.FindControl<Control>("TourControlsPanel").IsVisible);
+            Assert.StartsWith("TOP 10 BIGGEST", city.FindControl<TextBlock>("txtActiveTourName").Text);
+        }
+    }
+}
