@@ -463,7 +463,7 @@ public partial class QueryDataGrid : UserControl
         if (m_MainWindow != null)
             pagesize = m_MainWindow.ConfigSettings.ProjectParserSettings.RowsPerPage;
 
-        CCApplication.GetInstance().PlatformProxy.ExecuteQuery(query, m_Scope, 1, -1, pagesize, true, GroupingMode.ByFileAndNamespace, result =>
+        CCApplication.GetInstance().PlatformProxy.ExecuteQuery(query, m_Scope, 1, -1, pagesize, true, GroupingMode.ByFileAndNamespace, result => Avalonia.Threading.Dispatcher.UIThread.Post(() =>
         {
             if (result.Errors == null)
             {
@@ -471,7 +471,7 @@ public partial class QueryDataGrid : UserControl
                 ExpandAll();
             }
             HideSpinner();
-        });
+        }));
     }
 
     public async void UpdateWithQuery(string query, Action<bool> action)
