@@ -4,6 +4,8 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.VisualTree;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
 using Avalonia.Threading;
@@ -130,6 +132,76 @@ namespace XDepend.Tests
             Click(tour.GetLogicalDescendants().OfType<Button>().First(b => (b.Tag as string) == "Biggest_10"));
             Assert.True(city.FindControl<Control>("TourControlsPanel").IsVisible);
             Assert.StartsWith("TOP 10 BIGGEST", city.FindControl<TextBlock>("txtActiveTourName").Text);
+        }
+
+        /// <summary>Answers the main view's naming box (an overlay of the window) with the name.</summary>
+        static void Name(Window window, string name)
+        {
+            Dispatcher.UIThread.RunJobs();
+            var box = window.GetVisualDescendants().OfType<IxlaVel.Windows.MessageBox>().Last();
+            box.FindControl<TextBox>("TxtName").Text = name;
+            var ok = box.GetVisualDescendants().OfType<Button>().First(b => b.Command != null);
+            ok.Command.Execute(ok.CommandParameter);
+            Drawn(window);
+        }
+
+        static void Press(Control control)
+        {
+            var pointer = new Pointer(Pointer.GetNextFreeId(), PointerType.Mouse, true);
+            var properties = new PointerPointProperties(RawInputModifiers.LeftMouseButton, PointerUpdateKind.LeftButtonPressed);
+            control.RaiseEvent(new PointerPressedEventArgs(control, pointer, control, default, 0, properties, KeyModifiers.None));
+            Drawn(control);
+        }
+
+        /// <summary>
+        /// G20: a custom board added from the Custom Boards page and a scope added from the Scopes
+        /// page, with a namespace picked in its code tree, are saved in the project file.
+        /// </summary>
+        [AvaloniaFact]
+        public void ACustomBoardAndAScopeAreSavedInTheProject()
+        {
+            var window = m_Session.Window;
+            var mainView = m_Session.MainView;
+            _ = mainView.SetChildContent(new CustomPages(mainView));
+            Drawn(window);
+            Click(((CustomPages)mainView.MainContentPanel.Child).FindControl<Button>("AddPageButton"));
+            Name(window, "Shapes board");
+            Assert.IsType<GalveNo.GUI.Extensions.PageCreator>(mainView.MainContentPanel.Child);
+            Assert.Contains("Shapes board", File.ReadAllText(m_Session.ProjectFile));
+
+            mainView.ShowScopes();
+            Drawn(window);
+            Click(mainView.MainContentPanel.Child.FindControl<Button>("AddScopeButton"));
+            Name(window, "Shapes scope");
+            var scopeView = Assert.IsType<ScopeView>(mainView.MainContentPanel.Child);
+            var tree = scopeView.GetLogicalDescendants().OfType<CodeTreeView>().Single().FindControl<TreeView>("CodeBaseTreeView");
+            tree.SelectedItem = tree.GetLogicalDescendants().OfType<TreeViewItem>().First(i => (i.Tag as NodeBaseProxy)?.Name == "sample.shapes");
+            Click(scopeView.FindControl<Button>("AddButton"));
+            Click(scopeView.FindControl<Button>("SaveScopeButton"));
+            Assert.Equal(new[] { "Code:N:sample.shapes:P:src" }, mainView.ConfigSettings.GetScopeByName("Shapes scope").Elements);
+            Assert.Contains("Code:N:sample.shapes:P:src", File.ReadAllText(m_Session.ProjectFile));
+        }
+
+        /// <summary>
+        /// G21: the coding skills page offers the MISRA rules when the project has none; its link
+        /// asks for the project to be loaded again, which its second link does.
+        /// </summary>
+        [AvaloniaFact]
+        public void TheCodingSkillsPageAddsMisraRulesAndReloads()
+        {
+            var window = m_Session.Window;
+            var mainView = m_Session.MainView;
+            Click(window.CodingSkillsMenu);
+            var skills = Assert.IsType<CodingSkills>(mainView.MainContentPanel.Child);
+            Assert.True(skills.FindControl<Control>("AddMisraLink").IsVisible);
+
+            Press(skills.FindControl<Control>("AddMisraLink"));
+            Assert.False(skills.FindControl<Control>("AddMisraLink").IsVisible);
+            var reload = skills.FindControl<Control>("LoadAfterAddingMisra");
+            Assert.True(reload.IsVisible);
+            var loaded = mainView.DashboardData;
+            Press(reload);
+            GuiSession.WaitUntil(() => mainView.IsProjectLoaded && mainView.DashboardData != loaded);
         }
     }
 }
