@@ -1,10 +1,17 @@
+using System.Linq;
+using Avalonia.Controls;
+using Avalonia.Controls.Documents;
 using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
 using GalveNo.GUI;
 using GalveNo.GUI.Components;
 using Xunit;
 
 namespace XDepend.Tests
 {
+    // The jobs of the project, the dashboard and the analysis pages on the Java sample (GuiSession):
+    // each page opened from the main menu, as a user opens it.
     public class GuiProjectTests : IClassFixture<GuiSession>
     {
         readonly GuiSession m_Session;
@@ -14,11 +21,74 @@ namespace XDepend.Tests
             m_Session = session;
         }
 
+        void Click(MenuItem item)
+        {
+            item.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        static System.Collections.Generic.IEnumerable<TreeViewItem> Items(ItemsControl tree) =>
+            tree.Items.OfType<TreeViewItem>().SelectMany(i => new[] { i }.Concat(Items(i)));
+
+        static string Text(TextBlock block) => block.Inlines?.Count > 0 ? string.Concat(block.Inlines.OfType<Run>().Select(r => r.Text)) : block.Text;
+
+        /// <summary>G3: opening the sample's .jdproj opens its session; the dashboard shows its code and issues, the tree is enabled.</summary>
         [AvaloniaFact]
         public void OpeningTheJavaSampleFillsTheDashboard()
         {
             var mainView = m_Session.MainView;
-            Assert.IsType<Dashboard>(mainView.MainContentPanel.Child);
+            mainView.ShowDashboard();
+            Dispatcher.UIThread.RunJobs();
+            var dashboard = Assert.IsType<Dashboard>(mainView.MainContentPanel.Child);
+            Assert.Equal("JavaSample", mainView.DashboardData.DashboardSummary.ProjectName);
+            Assert.StartsWith(mainView.DashboardData.DashboardSummary.NbTypes.ToString(), Text(dashboard.Types));
+            Assert.True(mainView.DashboardData.DashboardSummary.NbTypes >= 4);
+            // The sample's rule: its four types have fields.
+            Assert.Equal(("4", "4"), (dashboard.AllIssues.Text, dashboard.LowIssues.Text));
+            Assert.True(mainView.LorvoraTreeView.IsEnabled);
+        }
+
+        /// <summary>G5 and G7: the sample's gate (4 issues: warn) on the dashboard and on the Quality Gates page.</summary>
+        [AvaloniaFact]
+        public void TheQualityGatesPageShowsTheGateWarning()
+        {
+            var mainView = m_Session.MainView;
+            mainView.ShowDashboard();
+            Dispatcher.UIThread.RunJobs();
+            var dashboard = Assert.IsType<Dashboard>(mainView.MainContentPanel.Child);
+            Assert.Equal(("0", "1", "0"), (dashboard.QGFail.Text, dashboard.QGWarn.Text, dashboard.QGPass.Text));
+
+            Click(mainView.ParentWindow.GatesMenu);
+            var gates = Assert.IsType<Gates>(mainView.MainContentPanel.Child);
+            Assert.StartsWith("1", gates.WarnDesc.Text);
+            Assert.StartsWith("0", gates.FailedDesc.Text);
+            Assert.Equal("Warn", gates.GatesStatus.Text);
+        }
+
+        /// <summary>G6: the Issues page shows the issues by severity and, for the sample's rule group, its rule.</summary>
+        [AvaloniaFact]
+        public void TheIssuesPageShowsTheIssuesOfARule()
+        {
+            var mainView = m_Session.MainView;
+            Click(mainView.ParentWindow.IssuesMenu);
+            var issues = Assert.IsType<QueriesResult>(mainView.MainContentPanel.Child);
+            Assert.Equal("4", issues.LowIssues.Text);
+
+            var summary = issues.QueriesSummary;
+            summary.SettingTreeView.SelectedItem = Items(summary.SettingTreeView).First(i => (i.Tag as GalveNo.GUI.Settings.QueryGroup)?.Name == "Design");
+            Dispatcher.UIThread.RunJobs();
+            var rule = Items(summary.QueriesTreeView).Select(i => i.Tag).OfType<GalveNo.GUI.Settings.Query>().Single();
+            Assert.Equal("Types with fields", rule.Name);
+        }
+
+        /// <summary>G17: the Logs page shows the analysis log of the loaded result.</summary>
+        [AvaloniaFact]
+        public void TheLogsPageShowsTheAnalysisLog()
+        {
+            var mainView = m_Session.MainView;
+            Click(mainView.ParentWindow.LogsMenu);
+            var logs = Assert.IsType<Logs>(mainView.MainContentPanel.Child);
+            Assert.Contains(logs.LogsData.Inlines.OfType<Run>(), r => r.Text.Contains("PMD"));
         }
     }
 }

@@ -107,14 +107,17 @@ namespace GalveNo.GUI.Components
             gatenames.AddRange(qgates.PassGates);
 
             // Names that match no configured gate are dropped here.
-            var query_gates = gatenames.Select(g => m_MainWindow.ConfigSettings.GetGateByName(g)).Where(g => g != null);
+            var query_gates = gatenames.Select(g => m_MainWindow.ConfigSettings.GetGateByName(g)).Where(g => g != null).ToList();
+            // A gate's status is that of the list it comes in.
+            foreach (var gate in query_gates)
+                gate.Status = qgates.FailGates.Contains(gate.Name) ? QueryStatus.Failed : qgates.WarnGates.Contains(gate.Name) ? QueryStatus.Warn : QueryStatus.Passed;
 
-            // OrderBy is stable, so violated gates come first, then ManyIssues, then NoIssue, then
+            // OrderBy is stable, so failed gates come first, then warning, then passed, then
             // any other status. Gates with the same status keep the fail, warn, pass list order.
             var sortedGates = query_gates.OrderBy(g => GetStatusPriority(g.Status)).ToList();
 
-            FailedDesc.Text = sortedGates.Where(g=>g.Status == QueryStatus.Violated).Count().ToString() + " " + Localization.Loc("Fail");
-            WarnDesc.Text = sortedGates.Where(g=>g.Status == QueryStatus.ManyIssues).Count().ToString() + " " + Localization.Loc("Warn");
+            FailedDesc.Text = sortedGates.Where(g=>g.Status == QueryStatus.Failed).Count().ToString() + " " + Localization.Loc("Fail");
+            WarnDesc.Text = sortedGates.Where(g=>g.Status == QueryStatus.Warn).Count().ToString() + " " + Localization.Loc("Warn");
             // The pass count comes from the raw name lists, not from the resolved gates: 10 names
             // with 3 fail and 2 warn gives 5 even if some names matched no configured gate. The
             // fail and warn counts use only resolved gates and their current Status.
@@ -126,12 +129,12 @@ namespace GalveNo.GUI.Components
             // when something failed.
             foreach (var gate in sortedGates)
             {
-                if (gate.Status == QueryStatus.Violated)
+                if (gate.Status == QueryStatus.Failed)
                 {
                     finalStatus = QualityGateStatus.Failed;
                     break;
                 }
-                else if (gate.Status == QueryStatus.ManyIssues && finalStatus != QualityGateStatus.Failed)
+                else if (gate.Status == QueryStatus.Warn && finalStatus != QualityGateStatus.Failed)
                 {
                     finalStatus = QualityGateStatus.Warning;
                 }
@@ -194,9 +197,9 @@ namespace GalveNo.GUI.Components
 
         private int GetStatusPriority(QueryStatus status) => status switch
         {
-            QueryStatus.Violated => 0,
-            QueryStatus.ManyIssues => 1,
-            QueryStatus.NoIssue => 2,
+            QueryStatus.Failed => 0,
+            QueryStatus.Warn => 1,
+            QueryStatus.Passed => 2,
             _ => 3
         };
     }

@@ -41,6 +41,16 @@ namespace IxlaVel.Proxy
             get { return m_Programminglanguage.ToString(); }
         }
 
+        /// <summary>
+        /// The action, run on the GUI's thread when the call came from it: queries answer from the
+        /// engine's threads (the browser proxy likewise answers on the GUI's thread).
+        /// </summary>
+        static Action<T> OnCallerThread<T>(Action<T> action)
+        {
+            var context = System.Threading.SynchronizationContext.Current as Avalonia.Threading.AvaloniaSynchronizationContext;
+            return context == null || action == null ? action : result => context.Post(_ => action(result), null);
+        }
+
         public void Init(IProxyNotifications proxyNotifications, Action<LicenseData, string, Programminglanguage> action)
         {
             XDataProvider.GetInstance().Init(proxyNotifications, action);
@@ -53,7 +63,7 @@ namespace IxlaVel.Proxy
 
         public void ExecuteQuery(string query, string scope, int page, int sorted, int pagesize, bool ascending, GroupingMode groupingMode, Action<CCQueryResult> action)
         {
-            XDataProvider.GetInstance().ExecuteQuery(query, scope, page, sorted, pagesize, ascending, groupingMode, action);
+            XDataProvider.GetInstance().ExecuteQuery(query, scope, page, sorted, pagesize, ascending, groupingMode, OnCallerThread(action));
         }
 
         public void GenerateCompletionItems(string text, int caret, Action<List<string>> action)
@@ -433,7 +443,7 @@ namespace IxlaVel.Proxy
 
         public void ExportQuery(string query, ExportToWhat exportToWhat, string scope, GroupingMode groupingMode, Action<CCQueryResult> action = null)
         {
-            XDataProvider.GetInstance().ExportQuery(query, exportToWhat, scope, groupingMode, action);
+            XDataProvider.GetInstance().ExportQuery(query, exportToWhat, scope, groupingMode, OnCallerThread(action));
         }
 
         public void OpenSourceFileForNode(int node, Action<string> action)
