@@ -13,8 +13,8 @@ using static XDepend.Tests.GuiMatrixCityTests;
 namespace XDepend.Tests
 {
     // The trend pages (G15) and the comparison of two analyses (G16) of the desktop GUI, on the
-    // Java sample analysed twice: the second time with a trend metric and its chart in the
-    // project, and one class more.
+    // Java sample analysed twice: the second time with a trend metric in the project (its trend
+    // charts come with the sample), and one class more.
     public class GuiTrendDiffTests : IClassFixture<GuiTrendDiffTests.TwoAnalyses>
     {
         public sealed class TwoAnalyses : IDisposable
@@ -24,8 +24,7 @@ namespace XDepend.Tests
             public TwoAnalyses()
             {
                 var project = File.ReadAllText(Session.ProjectFile)
-                    .Replace("</Queries>", "<Group Name=\"Trend\"><Query Active=\"True\"><![CDATA[// <TrendMetric Name=\"# Lines of Code\" Unit=\"LoC\" />\ncodeBase.NbLinesOfCode]]></Query></Group></Queries>")
-                    .Replace("</NDepend>", "<TrendMetrics><Chart Name=\"Lines of Code\"><Serie MetricName=\"# Lines of Code\" Color=\"#324AF6\" /></Chart></TrendMetrics></NDepend>");
+                    .Replace("</Queries>", "<Group Name=\"Trend\"><Query Active=\"True\"><![CDATA[// <TrendMetric Name=\"# Lines of Code\" Unit=\"LoC\" />\ncodeBase.NbLinesOfCode]]></Query></Group></Queries>");
                 File.WriteAllText(Session.ProjectFile, project);
                 File.WriteAllText(Path.Combine(Session.Dir, "src/sample/shapes/Triangle.java"), "package sample.shapes;\npublic class Triangle {\n    public int sides() { return 3; }\n}\n");
                 Thread.Sleep(1100); // results are named after the second they are written
@@ -56,8 +55,10 @@ namespace XDepend.Tests
             Assert.True(double.Parse(metric.FindControl<TextBlock>("MetricValue").Text) > 0);
 
             Click(window.ChartsMenu);
-            var chart = Assert.IsType<Charts>(m_Session.MainView.MainContentPanel.Child).GetLogicalDescendants().OfType<CartesianChart>().Single();
-            var serie = Assert.Single(chart.Series);
+            var charts = Assert.IsType<Charts>(m_Session.MainView.MainContentPanel.Child).GetLogicalDescendants().OfType<ChartComponent>().ToList();
+            Assert.Equal(m_Session.MainView.ConfigSettings.GetCharts().Count, charts.Count);
+            // The first chart is "Lines of Code", its first serie the trend metric "# Lines of Code".
+            var serie = charts[0].GetLogicalDescendants().OfType<CartesianChart>().Single().Series.First();
             Assert.Equal(2, ((System.Collections.IEnumerable)serie.Values).Cast<double>().Count());
         }
 
