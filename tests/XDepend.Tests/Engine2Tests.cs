@@ -165,7 +165,7 @@ namespace XDepend.Tests
 
             Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
             Assert.Equal("total()", issues.AllIssues.Single().CodeElement.Name);
-            Assert.Equal(1, violations["Avoid big methods"]);
+            Assert.Equal(1, violations.Single(v => v.Key.Contains("<Name>Avoid big methods</Name>")).Value);
             Assert.Equal(AppStatus.Analysed, kernel.App.Status);
         }
 

@@ -4,6 +4,7 @@ using Avalonia.Controls.Documents;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using GalveNo.GUI;
 using GalveNo.GUI.Components;
 using Xunit;
@@ -65,7 +66,7 @@ namespace XDepend.Tests
             Assert.Equal("Warn", gates.GatesStatus.Text);
         }
 
-        /// <summary>G6: the Issues page shows the issues by severity and, for the sample's rule group, its rule.</summary>
+        /// <summary>G6: the Issues page shows the issues by severity and, for the sample's rule group, its rule with its four issues.</summary>
         [AvaloniaFact]
         public void TheIssuesPageShowsTheIssuesOfARule()
         {
@@ -78,7 +79,7 @@ namespace XDepend.Tests
             summary.SettingTreeView.SelectedItem = Items(summary.SettingTreeView).First(i => (i.Tag as GalveNo.GUI.Settings.QueryGroup)?.Name == "Design");
             Dispatcher.UIThread.RunJobs();
             var rule = Items(summary.QueriesTreeView).Select(i => i.Tag).OfType<GalveNo.GUI.Settings.Query>().Single();
-            Assert.Equal("Types with fields", rule.Name);
+            Assert.Equal(("Types with fields", 4), (rule.Name, rule.NbOccurences));
         }
 
         /// <summary>G17: the Logs page shows the analysis log of the loaded result.</summary>
@@ -89,6 +90,29 @@ namespace XDepend.Tests
             Click(mainView.ParentWindow.LogsMenu);
             var logs = Assert.IsType<Logs>(mainView.MainContentPanel.Child);
             Assert.Contains(logs.LogsData.Inlines.OfType<Run>(), r => r.Text.Contains("PMD"));
+        }
+    }
+
+    public class GuiAboutTests
+    {
+        /// <summary>G23: nothing is licensed: the About dialog's activation refuses a key and its message box says so.</summary>
+        [AvaloniaFact]
+        public void TheAboutDialogRefusesALicenceKey()
+        {
+            var window = new MainWindow();
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+            _ = window.mainView.ShowAboutProduct();
+            Dispatcher.UIThread.RunJobs();
+            var about = window.OwnedWindows.OfType<AboutProduct>().Single();
+
+            about.LicenseKeyBox.Text = "AAAA-BBBB-CCCC";
+            about.ActivateButton.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+
+            var box = about.GetVisualDescendants().OfType<IxlaVel.Windows.MessageBox>().Single();
+            Assert.Contains("could not be activated", ((IxlaVel.Windows.MessageBoxViewModel)box.DataContext).Message);
+            about.Close();
         }
     }
 }

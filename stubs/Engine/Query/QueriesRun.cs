@@ -59,7 +59,7 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI
             IQueryExecutionResult Execute(IQueryCompiled c, string name)
             {
                 var superficial = new QueryExecutionSuperficialResult { KindOfCodeQueryExpression = c.KindOfCodeQueryExpression };
-                result.Superficial.Add(new KeyValuePair<string, QueryExecutionSuperficialResult>(name, superficial));
+                result.Superficial.Add(new KeyValuePair<string, QueryExecutionSuperficialResult>(c.OriginalQueryString, superficial));
                 if (c.HasErrors)
                 {
                     superficial.CurrentStatus = QueryExecutionCurrentStatus.CannotExecuteBecauseParsingIssue;
