@@ -115,4 +115,37 @@ namespace XDepend.Tests
             about.Close();
         }
     }
+
+    public class GuiNewProjectTests
+    {
+        /// <summary>G2: the New project dialog writes a Java project file from the template and opens it (no analysis yet: the code to analyze page).</summary>
+        [AvaloniaFact]
+        public void TheNewProjectDialogCreatesAndOpensAJavaProject()
+        {
+            var window = new MainWindow();
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+            // In the dialog's default folder (Documents/IxlaVel Projects, which it creates).
+            var dialog = new NewProjectWindow(window);
+            var name = "Demo" + System.Guid.NewGuid().ToString("N");
+            var project = System.IO.Path.Combine(dialog.DefaultProjectPath, name + ".jdproj");
+            try
+            {
+                _ = dialog.ShowDialog(window);
+                dialog.ProjectNameTextBox.Text = name;
+                dialog.Language.SelectedIndex = 2;
+                dialog.GetVisualDescendants().OfType<Button>().First(b => b.Content is StackPanel && !b.IsCancel).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                Dispatcher.UIThread.RunJobs();
+
+                Assert.Contains("AppName=\"" + name + "\" Platform=\"Java\"", System.IO.File.ReadAllText(project));
+                Assert.Equal(project, window.mainView.m_LoadedProject);
+                Assert.IsType<GalveNo.GUI.Settings.CodeToAnalyze>(window.mainView.MainContentPanel.Child);
+            }
+            finally
+            {
+                window.mainView.IsProjectLoaded = false;
+                System.IO.File.Delete(project);
+            }
+        }
+    }
 }

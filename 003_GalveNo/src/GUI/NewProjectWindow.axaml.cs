@@ -17,7 +17,7 @@ namespace GalveNo.GUI;
 public partial class NewProjectWindow : Window
 {
     MainWindow m_mainWindow;
-    public string DefaultProjectPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "IxlaVel Projects");
+    public string DefaultProjectPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create), "IxlaVel Projects");
     private readonly char[] invalidFileNameChars = Path.GetInvalidFileNameChars();
 
     public NewProjectWindow(MainWindow parent)

@@ -139,7 +139,7 @@ namespace NDepend.Data.Providers
 
         public string GetFirstFreeNDependOutFolder()
         {
-            string documents = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            string documents = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             if (!Directory.Exists(documents))
                 throw new DirectoryNotFoundException("Documents folder not found.");
             // This returns the first numbered folder that doesn't exist yet, without creating it.
