@@ -132,6 +132,17 @@ namespace XDepend.Tests
             Click(tour.GetLogicalDescendants().OfType<Button>().First(b => (b.Tag as string) == "Biggest_10"));
             Assert.True(city.FindControl<Control>("TourControlsPanel").IsVisible);
             Assert.StartsWith("TOP 10 BIGGEST", city.FindControl<TextBlock>("txtActiveTourName").Text);
+
+            // The city field guide (what its button opens) starts a tour from its Zenith page.
+            Click(city.FindControl<Control>("TourControlsPanel").GetLogicalDescendants().OfType<Button>().Last());
+            Assert.False(city.FindControl<Control>("TourControlsPanel").IsVisible);
+            var guide = new CityFieldGuide(city);
+            guide.Show();
+            var pages = guide.FindControl<ListBox>("GuideNav");
+            pages.SelectedItem = pages.Items.OfType<ListBoxItem>().First(i => (string)i.Content == "02. Zenith Agent");
+            Drawn(guide);
+            Click(guide.GetVisualDescendants().OfType<Button>().First(b => (b.Content as string) == "Start Tour"));
+            Assert.True(city.FindControl<Control>("TourControlsPanel").IsVisible);
         }
 
         /// <summary>Answers the main view's naming box (an overlay of the window) with the name.</summary>
