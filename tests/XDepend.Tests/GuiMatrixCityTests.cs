@@ -165,8 +165,9 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// G20: a custom board added from the Custom Boards page and a scope added from the Scopes
-        /// page, with a namespace picked in its code tree, are saved in the project file.
+        /// G20: a custom board added from the Custom Boards page with a chart widget on it, and a
+        /// scope added from the Scopes page with a namespace picked in its code tree, are saved in
+        /// the project file.
         /// </summary>
         [AvaloniaFact]
         public void ACustomBoardAndAScopeAreSavedInTheProject()
@@ -177,8 +178,15 @@ namespace XDepend.Tests
             Drawn(window);
             Click(((CustomPages)mainView.MainContentPanel.Child).FindControl<Button>("AddPageButton"));
             Name(window, "Shapes board");
-            Assert.IsType<GalveNo.GUI.Extensions.PageCreator>(mainView.MainContentPanel.Child);
+            var board = Assert.IsType<GalveNo.GUI.Extensions.PageCreator>(mainView.MainContentPanel.Child);
             Assert.Contains("Shapes board", File.ReadAllText(m_Session.ProjectFile));
+            // A chart widget dropped from the board's toolbar, named in its form and saved.
+            Press(board.FindControl<Button>("ChartWidget"));
+            var widget = board.GetLogicalDescendants().OfType<GalveNo.GUI.Extensions.WidgetContainer>().Single();
+            widget.FindControl<TextBox>("TitleTextBox").Text = "Shapes trend";
+            Click(widget.GetLogicalDescendants().OfType<Button>().First(b => b.GetLogicalDescendants().OfType<TextBlock>().Any(t => t.Text == "Save")));
+            Assert.False(widget.FindControl<TextBlock>("ErrorText").IsVisible);
+            Assert.Contains("Shapes trend", File.ReadAllText(m_Session.ProjectFile));
 
             mainView.ShowScopes();
             Drawn(window);

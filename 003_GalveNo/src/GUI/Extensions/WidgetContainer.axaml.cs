@@ -56,6 +56,7 @@ public partial class WidgetContainer : UserControl
         m_MainWindow = mainView;
         m_IsNewwidget = isNewWidget;
         HeaderTitle.Text = widgetConfig.Title;
+        ColorComboBox.SelectedIndex = GetColorIndex(widgetConfig.HeaderColor);
     }
 
     private TreeViewItem CreateChartsItem()
