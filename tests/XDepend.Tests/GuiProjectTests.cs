@@ -148,4 +148,39 @@ namespace XDepend.Tests
             }
         }
     }
+
+    public class GuiAnalysisTests : IClassFixture<GuiSession>
+    {
+        readonly GuiSession m_Session;
+
+        public GuiAnalysisTests(GuiSession session)
+        {
+            m_Session = session;
+        }
+
+        /// <summary>
+        /// G4 and G17: Analysis > Run full analysis starts the console (NDependRunner), its log lines
+        /// reach the Logs page through the pipe, and when it ends the new result is loaded, with its
+        /// HTML report (what Analysis > HTML report opens).
+        /// </summary>
+        [AvaloniaFact]
+        public void RunningAFullAnalysisFromTheMenuLoadsTheNewResult()
+        {
+            var mainView = m_Session.MainView;
+            var before = mainView.DashboardData;
+            var output = System.IO.Path.Combine(m_Session.Dir, "IxlaVelOut");
+            System.Threading.Thread.Sleep(1100); // results are named after the second they are written
+
+            mainView.ParentWindow.RunFullAnalysisMenu.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+            var logs = Assert.IsType<Logs>(mainView.MainContentPanel.Child);
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded, 120);
+
+            var lines = logs.LogsData.Inlines.OfType<Run>().Select(r => r.Text).ToList();
+            Assert.True(2 == System.IO.Directory.GetFiles(output, "*.jdar").Length, string.Join("|", lines));
+            Assert.Equal("Begin Analysis", lines.First().Trim());
+            Assert.True(lines.Count > 2, string.Join("|", lines));
+            Assert.Equal(System.IO.Path.Combine(output, "IxlaVelReport.html"), GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy.GetReportPath());
+        }
+    }
 }
