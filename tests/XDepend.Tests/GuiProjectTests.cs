@@ -182,5 +182,31 @@ namespace XDepend.Tests
             Assert.True(lines.Count > 2, string.Join("|", lines));
             Assert.Equal(System.IO.Path.Combine(output, "IxlaVelReport.html"), GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy.GetReportPath());
         }
+    
+        /// <summary>
+        /// G5: with an older result, the dashboard lists it as a baseline; a click on it compares
+        /// the two analyses and the dashboard shows the comparison.
+        /// </summary>
+        [AvaloniaFact]
+        public void ABaselineOfTheDashboardComparesTheTwoAnalyses()
+        {
+            var mainView = m_Session.MainView;
+            System.Threading.Thread.Sleep(1100); // results are named after the second they are written
+            Assert.Equal(0, ConsoleTests.Run(m_Session.ProjectFile).ExitCode);
+            var before = mainView.DashboardData;
+            mainView.LoadCurrentProject();
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded);
+            var dashboard = Assert.IsType<Dashboard>(mainView.MainContentPanel.Child);
+
+            before = mainView.DashboardData;
+            var baseline = dashboard.BaselinePanel.Children.OfType<TextBlock>().First(t => t.Tag is GalveNo.API.CodeModel.BaselineInfo);
+            var pointer = new Avalonia.Input.Pointer(Avalonia.Input.Pointer.GetNextFreeId(), Avalonia.Input.PointerType.Mouse, true);
+            baseline.RaiseEvent(new Avalonia.Input.PointerPressedEventArgs(baseline, pointer, mainView.ParentWindow, default, 0,
+                new Avalonia.Input.PointerPointProperties(Avalonia.Input.RawInputModifiers.LeftMouseButton, Avalonia.Input.PointerUpdateKind.LeftButtonPressed), Avalonia.Input.KeyModifiers.None));
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded);
+
+            Assert.True(mainView.DashboardData.DashboardSummary.IsComparing);
+            Assert.Equal(mainView.DashboardData.DashboardSummary.NbTypes, mainView.DashboardData.DashboardSummary.OldNbTypes);
+        }
     }
 }
