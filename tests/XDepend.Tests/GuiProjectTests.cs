@@ -148,4 +148,65 @@ namespace XDepend.Tests
             }
         }
     }
+
+    public class GuiAnalysisTests : IClassFixture<GuiSession>
+    {
+        readonly GuiSession m_Session;
+
+        public GuiAnalysisTests(GuiSession session)
+        {
+            m_Session = session;
+        }
+
+        /// <summary>
+        /// G4 and G17: Analysis > Run full analysis starts the console (NDependRunner), its log lines
+        /// reach the Logs page through the pipe, and when it ends the new result is loaded, with its
+        /// HTML report (what Analysis > HTML report opens).
+        /// </summary>
+        [AvaloniaFact]
+        public void RunningAFullAnalysisFromTheMenuLoadsTheNewResult()
+        {
+            var mainView = m_Session.MainView;
+            var before = mainView.DashboardData;
+            var output = System.IO.Path.Combine(m_Session.Dir, "IxlaVelOut");
+            System.Threading.Thread.Sleep(1100); // results are named after the second they are written
+
+            mainView.ParentWindow.RunFullAnalysisMenu.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+            var logs = Assert.IsType<Logs>(mainView.MainContentPanel.Child);
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded, 120);
+
+            var lines = logs.LogsData.Inlines.OfType<Run>().Select(r => r.Text).ToList();
+            Assert.True(2 == System.IO.Directory.GetFiles(output, "*.jdar").Length, string.Join("|", lines));
+            Assert.Equal("Begin Analysis", lines.First().Trim());
+            Assert.True(lines.Count > 2, string.Join("|", lines));
+            Assert.Equal(System.IO.Path.Combine(output, "IxlaVelReport.html"), GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy.GetReportPath());
+        }
+    
+        /// <summary>
+        /// G5: with an older result, the dashboard lists it as a baseline; a click on it compares
+        /// the two analyses and the dashboard shows the comparison.
+        /// </summary>
+        [AvaloniaFact]
+        public void ABaselineOfTheDashboardComparesTheTwoAnalyses()
+        {
+            var mainView = m_Session.MainView;
+            System.Threading.Thread.Sleep(1100); // results are named after the second they are written
+            Assert.Equal(0, ConsoleTests.Run(m_Session.ProjectFile).ExitCode);
+            var before = mainView.DashboardData;
+            mainView.LoadCurrentProject();
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded);
+            var dashboard = Assert.IsType<Dashboard>(mainView.MainContentPanel.Child);
+
+            before = mainView.DashboardData;
+            var baseline = dashboard.BaselinePanel.Children.OfType<TextBlock>().First(t => t.Tag is GalveNo.API.CodeModel.BaselineInfo);
+            var pointer = new Avalonia.Input.Pointer(Avalonia.Input.Pointer.GetNextFreeId(), Avalonia.Input.PointerType.Mouse, true);
+            baseline.RaiseEvent(new Avalonia.Input.PointerPressedEventArgs(baseline, pointer, mainView.ParentWindow, default, 0,
+                new Avalonia.Input.PointerPointProperties(Avalonia.Input.RawInputModifiers.LeftMouseButton, Avalonia.Input.PointerUpdateKind.LeftButtonPressed), Avalonia.Input.KeyModifiers.None));
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded);
+
+            Assert.True(mainView.DashboardData.DashboardSummary.IsComparing);
+            Assert.Equal(mainView.DashboardData.DashboardSummary.NbTypes, mainView.DashboardData.DashboardSummary.OldNbTypes);
+        }
+    }
 }
