@@ -1,10 +1,18 @@
+using System.Linq;
+using Avalonia.Controls;
+using Avalonia.Controls.Documents;
 using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
 using GalveNo.GUI;
 using GalveNo.GUI.Components;
 using Xunit;
 
 namespace XDepend.Tests
 {
+    // The jobs of the project, the dashboard and the analysis pages on the Java sample (GuiSession):
+    // each page opened from the main menu, as a user opens it.
     public class GuiProjectTests : IClassFixture<GuiSession>
     {
         readonly GuiSession m_Session;
@@ -14,11 +22,191 @@ namespace XDepend.Tests
             m_Session = session;
         }
 
+        void Click(MenuItem item)
+        {
+            item.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        static System.Collections.Generic.IEnumerable<TreeViewItem> Items(ItemsControl tree) =>
+            tree.Items.OfType<TreeViewItem>().SelectMany(i => new[] { i }.Concat(Items(i)));
+
+        static string Text(TextBlock block) => block.Inlines?.Count > 0 ? string.Concat(block.Inlines.OfType<Run>().Select(r => r.Text)) : block.Text;
+
+        /// <summary>G3: opening the sample's .jdproj opens its session; the dashboard shows its code and issues, the tree is enabled.</summary>
         [AvaloniaFact]
         public void OpeningTheJavaSampleFillsTheDashboard()
         {
             var mainView = m_Session.MainView;
-            Assert.IsType<Dashboard>(mainView.MainContentPanel.Child);
+            mainView.ShowDashboard();
+            Dispatcher.UIThread.RunJobs();
+            var dashboard = Assert.IsType<Dashboard>(mainView.MainContentPanel.Child);
+            Assert.Equal("JavaSample", mainView.DashboardData.DashboardSummary.ProjectName);
+            Assert.StartsWith(mainView.DashboardData.DashboardSummary.NbTypes.ToString(), Text(dashboard.Types));
+            Assert.True(mainView.DashboardData.DashboardSummary.NbTypes >= 4);
+            // The sample's rule: its four types have fields.
+            Assert.Equal(("4", "4"), (dashboard.AllIssues.Text, dashboard.LowIssues.Text));
+            Assert.True(mainView.LorvoraTreeView.IsEnabled);
+        }
+
+        /// <summary>G5 and G7: the sample's gate (4 issues: warn) on the dashboard and on the Quality Gates page.</summary>
+        [AvaloniaFact]
+        public void TheQualityGatesPageShowsTheGateWarning()
+        {
+            var mainView = m_Session.MainView;
+            mainView.ShowDashboard();
+            Dispatcher.UIThread.RunJobs();
+            var dashboard = Assert.IsType<Dashboard>(mainView.MainContentPanel.Child);
+            Assert.Equal(("0", "1", "0"), (dashboard.QGFail.Text, dashboard.QGWarn.Text, dashboard.QGPass.Text));
+
+            Click(mainView.ParentWindow.GatesMenu);
+            var gates = Assert.IsType<Gates>(mainView.MainContentPanel.Child);
+            Assert.StartsWith("1", gates.WarnDesc.Text);
+            Assert.StartsWith("0", gates.FailedDesc.Text);
+            Assert.Equal("Warn", gates.GatesStatus.Text);
+        }
+
+        /// <summary>G6: the Issues page shows the issues by severity and, for the sample's rule group, its rule with its four issues.</summary>
+        [AvaloniaFact]
+        public void TheIssuesPageShowsTheIssuesOfARule()
+        {
+            var mainView = m_Session.MainView;
+            Click(mainView.ParentWindow.IssuesMenu);
+            var issues = Assert.IsType<QueriesResult>(mainView.MainContentPanel.Child);
+            Assert.Equal("4", issues.LowIssues.Text);
+
+            var summary = issues.QueriesSummary;
+            summary.SettingTreeView.SelectedItem = Items(summary.SettingTreeView).First(i => (i.Tag as GalveNo.GUI.Settings.QueryGroup)?.Name == "Design");
+            Dispatcher.UIThread.RunJobs();
+            var rule = Items(summary.QueriesTreeView).Select(i => i.Tag).OfType<GalveNo.GUI.Settings.Query>().Single();
+            Assert.Equal(("Types with fields", 4), (rule.Name, rule.NbOccurences));
+        }
+
+        /// <summary>G17: the Logs page shows the analysis log of the loaded result.</summary>
+        [AvaloniaFact]
+        public void TheLogsPageShowsTheAnalysisLog()
+        {
+            var mainView = m_Session.MainView;
+            Click(mainView.ParentWindow.LogsMenu);
+            var logs = Assert.IsType<Logs>(mainView.MainContentPanel.Child);
+            Assert.Contains(logs.LogsData.Inlines.OfType<Run>(), r => r.Text.Contains("PMD"));
+        }
+    }
+
+    public class GuiAboutTests
+    {
+        /// <summary>G23: nothing is licensed: the About dialog's activation refuses a key and its message box says so.</summary>
+        [AvaloniaFact]
+        public void TheAboutDialogRefusesALicenceKey()
+        {
+            var window = new MainWindow();
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+            _ = window.mainView.ShowAboutProduct();
+            Dispatcher.UIThread.RunJobs();
+            var about = window.OwnedWindows.OfType<AboutProduct>().Single();
+
+            about.LicenseKeyBox.Text = "AAAA-BBBB-CCCC";
+            about.ActivateButton.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+
+            var box = about.GetVisualDescendants().OfType<IxlaVel.Windows.MessageBox>().Single();
+            Assert.Contains("could not be activated", ((IxlaVel.Windows.MessageBoxViewModel)box.DataContext).Message);
+            about.Close();
+        }
+    }
+
+    public class GuiNewProjectTests
+    {
+        /// <summary>G2: the New project dialog writes a Java project file from the template and opens it (no analysis yet: the code to analyze page).</summary>
+        [AvaloniaFact]
+        public void TheNewProjectDialogCreatesAndOpensAJavaProject()
+        {
+            var window = new MainWindow();
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+            // In the dialog's default folder (Documents/IxlaVel Projects, which it creates).
+            var dialog = new NewProjectWindow(window);
+            var name = "Demo" + System.Guid.NewGuid().ToString("N");
+            var project = System.IO.Path.Combine(dialog.DefaultProjectPath, name + ".jdproj");
+            try
+            {
+                _ = dialog.ShowDialog(window);
+                dialog.ProjectNameTextBox.Text = name;
+                dialog.Language.SelectedIndex = 2;
+                dialog.GetVisualDescendants().OfType<Button>().First(b => b.Content is StackPanel && !b.IsCancel).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                Dispatcher.UIThread.RunJobs();
+
+                Assert.Contains("AppName=\"" + name + "\" Platform=\"Java\"", System.IO.File.ReadAllText(project));
+                Assert.Equal(project, window.mainView.m_LoadedProject);
+                Assert.IsType<GalveNo.GUI.Settings.CodeToAnalyze>(window.mainView.MainContentPanel.Child);
+            }
+            finally
+            {
+                window.mainView.IsProjectLoaded = false;
+                System.IO.File.Delete(project);
+            }
+        }
+    }
+
+    public class GuiAnalysisTests : IClassFixture<GuiSession>
+    {
+        readonly GuiSession m_Session;
+
+        public GuiAnalysisTests(GuiSession session)
+        {
+            m_Session = session;
+        }
+
+        /// <summary>
+        /// G4 and G17: Analysis > Run full analysis starts the console (NDependRunner), its log lines
+        /// reach the Logs page through the pipe, and when it ends the new result is loaded, with its
+        /// HTML report (what Analysis > HTML report opens).
+        /// </summary>
+        [AvaloniaFact]
+        public void RunningAFullAnalysisFromTheMenuLoadsTheNewResult()
+        {
+            var mainView = m_Session.MainView;
+            var before = mainView.DashboardData;
+            var output = System.IO.Path.Combine(m_Session.Dir, "IxlaVelOut");
+            System.Threading.Thread.Sleep(1100); // results are named after the second they are written
+
+            mainView.ParentWindow.RunFullAnalysisMenu.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+            var logs = Assert.IsType<Logs>(mainView.MainContentPanel.Child);
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded, 120);
+
+            var lines = logs.LogsData.Inlines.OfType<Run>().Select(r => r.Text).ToList();
+            Assert.True(2 == System.IO.Directory.GetFiles(output, "*.jdar").Length, string.Join("|", lines));
+            Assert.Equal("Begin Analysis", lines.First().Trim());
+            Assert.True(lines.Count > 2, string.Join("|", lines));
+            Assert.Equal(System.IO.Path.Combine(output, "IxlaVelReport.html"), GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy.GetReportPath());
+        }
+    
+        /// <summary>
+        /// G5: with an older result, the dashboard lists it as a baseline; a click on it compares
+        /// the two analyses and the dashboard shows the comparison.
+        /// </summary>
+        [AvaloniaFact]
+        public void ABaselineOfTheDashboardComparesTheTwoAnalyses()
+        {
+            var mainView = m_Session.MainView;
+            System.Threading.Thread.Sleep(1100); // results are named after the second they are written
+            Assert.Equal(0, ConsoleTests.Run(m_Session.ProjectFile).ExitCode);
+            var before = mainView.DashboardData;
+            mainView.LoadCurrentProject();
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded);
+            var dashboard = Assert.IsType<Dashboard>(mainView.MainContentPanel.Child);
+
+            before = mainView.DashboardData;
+            var baseline = dashboard.BaselinePanel.Children.OfType<TextBlock>().First(t => t.Tag is GalveNo.API.CodeModel.BaselineInfo);
+            var pointer = new Avalonia.Input.Pointer(Avalonia.Input.Pointer.GetNextFreeId(), Avalonia.Input.PointerType.Mouse, true);
+            baseline.RaiseEvent(new Avalonia.Input.PointerPressedEventArgs(baseline, pointer, mainView.ParentWindow, default, 0,
+                new Avalonia.Input.PointerPointProperties(Avalonia.Input.RawInputModifiers.LeftMouseButton, Avalonia.Input.PointerUpdateKind.LeftButtonPressed), Avalonia.Input.KeyModifiers.None));
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded);
+
+            Assert.True(mainView.DashboardData.DashboardSummary.IsComparing);
+            Assert.Equal(mainView.DashboardData.DashboardSummary.NbTypes, mainView.DashboardData.DashboardSummary.OldNbTypes);
         }
     }
 }
