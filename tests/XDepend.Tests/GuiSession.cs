@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using Avalonia.Threading;
+using GalveNo.API.Localization;
 using GalveNo.GUI;
 using Xunit;
 
@@ -68,7 +69,14 @@ namespace XDepend.Tests
             Dispatcher.UIThread.RunJobs();
         }
 
-        // The window stays open: closing the main window ends the process.
-        public void Dispose() => Directory.Delete(Dir, true);
+        // The window stays open: closing the main window ends the process. Its view no longer
+        // follows the language, which the next test class's MainView sets (it would reload the
+        // project deleted here).
+        public void Dispose()
+        {
+            if (m_Window != null)
+                LocalizationService.LanguageChanged -= (Action)Delegate.CreateDelegate(typeof(Action), m_Window.mainView, "LocalizationService_LanguageChanged");
+            Directory.Delete(Dir, true);
+        }
     }
 }

@@ -16,23 +16,13 @@ namespace XDepend.Tests
     /// G18: the settings pages of the navigation tree open on a project, and what a form saves goes
     /// into the project file.
     /// </summary>
-    public class GuiSettingsTests
+    public class GuiSettingsTests : IClassFixture<GuiSession>
     {
-        const string ProjectXml =
-            "<NDepend AppName=\"Sample\" Platform=\"Cpp\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
-            "<Projects /><Dirs /><Excludes /><CppStandard>C++17</CppStandard><Plugins /><Queries /><RuleFiles />" +
-            "<Report SectionsEnabled=\"110591\" Flags=\"261120\" /><BuildComparisonSetting /><BaselineInUISetting />" +
-            "<CoverageFiles /><TrendMetrics /><ProjectDebtSettings><DebtSettings /></ProjectDebtSettings>" +
-            "<HistoricAnalysisResult PersistRecurrence=\"1\" /><ProjectParserSettings ParserTimeOut=\"60\" ParserNbCores=\"2\" ParserNbErrors=\"1000\" /><SourceFileRebasing /><PathVariables /></NDepend>";
+        readonly GuiSession m_Session;
 
-        static MainView NewMainView(string file)
+        public GuiSettingsTests(GuiSession session)
         {
-            File.WriteAllText(file, ProjectXml);
-            var window = new MainWindow();
-            window.Show();
-            Dispatcher.UIThread.RunJobs();
-            window.mainView.m_LoadedProject = file;
-            return window.mainView;
+            m_Session = session;
         }
 
         static void LeftClick(TreeViewItem item)
@@ -46,10 +36,8 @@ namespace XDepend.Tests
         [AvaloniaFact]
         public void EachSettingsPageOpensAndGeneralSettingsSaveTheProjectName()
         {
-            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "sample.cdproj");
-            MainView view = NewMainView(file);
-            view.ProjectOpened(File.ReadAllText(file));
-            Dispatcher.UIThread.RunJobs();
+            MainView view = m_Session.MainView;
+            string file = m_Session.ProjectFile;
 
             var settingsItem = view.LorvoraTreeView.Items.OfType<TreeViewItem>().Last();
             foreach (TreeViewItem item in settingsItem.Items.OfType<TreeViewItem>())
@@ -66,15 +54,15 @@ namespace XDepend.Tests
             general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
 
             Assert.Equal("Renamed", SettingsManager.Load(file).AppName);
+            general.ProjectName.Text = "JavaSample";
+            general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         }
 
         [AvaloniaFact]
         public void SonarQubeTokenIsStoredEncryptedAndReadsBack()
         {
-            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "sample.cdproj");
-            MainView view = NewMainView(file);
-            view.ConfigSettings = SettingsManager.Load(file);
-
+            MainView view = m_Session.MainView;
+            string file = m_Session.ProjectFile;
             var form = new SonarQubeSettingsForm(view);
             form.TokenBox.Text = "squ_secret_token";
             form.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
