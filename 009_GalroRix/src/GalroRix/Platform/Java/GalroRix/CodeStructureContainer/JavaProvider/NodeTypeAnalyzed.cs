@@ -288,6 +288,7 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
             // optionally followed by generic parameters.
             if (method.SimpleName == m_SimpleName || method.SimpleName.StartsWith(m_SimpleName + "<")) method.SetBooleanAttribute(BooleanAttributes1.Method_IsConstructor);
             method.m_Parent = this;
+            method.m_Id = (int)JavaProviderImpl.s_pIn.IdGenerator.GetNew();
             // The method is registered under both signature forms, so lookups by either key find
             // the same node.
             methods[name] = method;
