@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -78,7 +79,60 @@ namespace IxlaVel.Proxy.SonarQube
                 log?.Invoke("SonarQube quality gate " + gate.GateName + ": " + gate.Status);
                 foreach (var condition in gate.Conditions)
                     log?.Invoke("  " + condition.Metric + " " + condition.Operator + " " + condition.Threshold + ": " + condition.ActualValue + " (" + condition.Status + ")");
+
+                // The server's coverage and issues, as the files the project imports afterwards
+                // (MainView adds them to its coverage files and plugins).
+                Directory.CreateDirectory(outputFolder);
+                var coverage = await new SonarCoverageFetcher(http).GetProjectCoverageAsync(m_ProjectPropertiesPath);
+                CoberturaExporter.Export(coverage, Path.Combine(outputFolder, "sonarqube-coverage.xml"));
+                var issues = await GetIssuesAsync(http);
+                WriteSarif(issues, Path.Combine(outputFolder, "sonarqube-results.sarif"));
+                log?.Invoke("SonarQube: coverage of " + coverage.Count + " files and " + issues.Count + " issues exported");
             }
+        }
+
+        async Task<List<SonarIssue>> GetIssuesAsync(HttpClient http)
+        {
+            var projectKey = GetProjectKey();
+            using (var doc = System.Text.Json.JsonDocument.Parse(await http.GetStringAsync("/api/issues/search?componentKeys=" + Uri.EscapeDataString(projectKey) + "&ps=500")))
+            {
+                return doc.RootElement.GetProperty("issues").EnumerateArray().Select(i => new SonarIssue
+                {
+                    Key = i.GetProperty("key").GetString(),
+                    Rule = i.GetProperty("rule").GetString(),
+                    Severity = i.GetProperty("severity").GetString(),
+                    Message = i.GetProperty("message").GetString(),
+                    File = i.GetProperty("component").GetString().Substring(projectKey.Length + 1),
+                    Line = i.TryGetProperty("line", out var line) ? line.GetInt32() : 0,
+                    Project = projectKey,
+                    Type = i.GetProperty("type").GetString(),
+                    Status = i.GetProperty("status").GetString(),
+                }).ToList();
+            }
+        }
+
+        /// <summary>The issues as a SARIF log of the tool "SonarQube", file paths made absolute from the properties file's folder.</summary>
+        void WriteSarif(List<SonarIssue> issues, string path)
+        {
+            var baseDir = Path.GetDirectoryName(m_ProjectPropertiesPath);
+            var rules = new System.Text.Json.Nodes.JsonArray(issues.Select(i => i.Rule).Distinct()
+                .Select(r => (System.Text.Json.Nodes.JsonNode)new System.Text.Json.Nodes.JsonObject { ["id"] = r, ["name"] = r }).ToArray());
+            var results = new System.Text.Json.Nodes.JsonArray(issues.Select(i => (System.Text.Json.Nodes.JsonNode)new System.Text.Json.Nodes.JsonObject
+            {
+                ["ruleId"] = i.Rule,
+                ["level"] = i.Severity == "BLOCKER" || i.Severity == "CRITICAL" ? "error" : i.Severity == "INFO" ? "note" : "warning",
+                ["message"] = new System.Text.Json.Nodes.JsonObject { ["text"] = i.Message },
+                ["locations"] = new System.Text.Json.Nodes.JsonArray(new System.Text.Json.Nodes.JsonObject
+                {
+                    ["physicalLocation"] = new System.Text.Json.Nodes.JsonObject
+                    {
+                        ["artifactLocation"] = new System.Text.Json.Nodes.JsonObject { ["uri"] = Path.GetFullPath(Path.Combine(baseDir, i.File)) },
+                        ["region"] = new System.Text.Json.Nodes.JsonObject { ["startLine"] = i.Line },
+                    },
+                }),
+            }).ToArray());
+            var run = new System.Text.Json.Nodes.JsonObject { ["tool"] = new System.Text.Json.Nodes.JsonObject { ["driver"] = new System.Text.Json.Nodes.JsonObject { ["name"] = "SonarQube", ["rules"] = rules } }, ["results"] = results };
+            File.WriteAllText(path, new System.Text.Json.Nodes.JsonObject { ["version"] = "2.1.0", ["runs"] = new System.Text.Json.Nodes.JsonArray(run) }.ToJsonString());
         }
     }
 

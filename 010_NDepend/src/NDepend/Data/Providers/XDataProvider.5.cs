@@ -553,7 +553,7 @@ namespace NDepend.Data.Providers
                 try
                 {
                     SonarQubeController sonarQubeController = new SonarQubeController(sonarConfig.SonarQubeServer, sonarConfig.Token, sonarConfig.ProjectPropertiesPath);
-                    await sonarQubeController.TreatSonarQubeExecution(sonarConfig, outputFolder, (logs) =>
+                    await sonarQubeController.TreatSonarQubeExecution(sonarConfig, System.IO.Path.Combine(System.IO.Path.GetDirectoryName(projectPath), outputFolder), (logs) =>
                     {
                         Dispatcher.UIThread.Post(() =>
                        m_ProxyNotifications.AnalysisLog("Info", logs));
