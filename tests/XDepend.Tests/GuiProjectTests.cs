@@ -66,7 +66,7 @@ namespace XDepend.Tests
             Assert.Equal("Warn", gates.GatesStatus.Text);
         }
 
-        /// <summary>G6: the Issues page shows the issues by severity and, for the sample's rule group, its rule with its four issues.</summary>
+        /// <summary>G6: the Issues page shows the issues by severity and, for the sample's rule group, its rule with its four issues; selecting it lists them, its settings button opens the rule's settings.</summary>
         [AvaloniaFact]
         public void TheIssuesPageShowsTheIssuesOfARule()
         {
@@ -78,8 +78,19 @@ namespace XDepend.Tests
             var summary = issues.QueriesSummary;
             summary.SettingTreeView.SelectedItem = Items(summary.SettingTreeView).First(i => (i.Tag as GalveNo.GUI.Settings.QueryGroup)?.Name == "Design");
             Dispatcher.UIThread.RunJobs();
-            var rule = Items(summary.QueriesTreeView).Select(i => i.Tag).OfType<GalveNo.GUI.Settings.Query>().Single();
-            Assert.Equal(("Types with fields", 4), (rule.Name, rule.NbOccurences));
+            var rule = Items(summary.QueriesTreeView).Single(i => i.Tag is GalveNo.GUI.Settings.Query);
+            Assert.Equal(("Types with fields", 4), (((GalveNo.GUI.Settings.Query)rule.Tag).Name, ((GalveNo.GUI.Settings.Query)rule.Tag).NbOccurences));
+
+            // Selecting the rule runs it: its summary and its four types in the grid.
+            summary.QueriesTreeView.SelectedItem = rule;
+            GuiSession.WaitUntil(() => !Text(issues.ResultSummary).StartsWith("Choose"));
+            Assert.StartsWith("Name: Types with fields", Text(issues.ResultSummary));
+            Assert.Equal(4, issues.dataGrid.treeDataGrid.Source.Rows.Count);
+
+            // Its settings button opens the rule in the rules settings.
+            issues.RuleSetting.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+            Assert.IsType<GalveNo.GUI.Settings.RulesForm>(mainView.MainContentPanel.Child);
         }
 
         /// <summary>G17: the Logs page shows the analysis log of the loaded result.</summary>

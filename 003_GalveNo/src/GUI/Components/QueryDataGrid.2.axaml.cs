@@ -1158,6 +1158,8 @@ public partial class QueryDataGrid : UserControl
                             break;
                     }
 
+                    // The first column expands a row into its children (the hierarchical source needs one).
+                    if (columnIndex == 0) columnDef = new HierarchicalExpanderColumn<CCQueryRowResult>(columnDef, row => row.Children);
                     columnDefinitions.Add(columnDef);
                 }
 
