@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using Avalonia.Threading;
-using GalveNo.API.Localization;
 using GalveNo.GUI;
 using Xunit;
 
@@ -69,13 +68,12 @@ namespace XDepend.Tests
             Dispatcher.UIThread.RunJobs();
         }
 
-        // The window stays open: closing the main window ends the process. Its view no longer
-        // follows the language, which the next test class's MainView sets (it would reload the
-        // project deleted here).
+        // The window stays open (closing the main window ends the process), but no longer counts
+        // its project as loaded, so it does not reload it when the next main view sets the language.
         public void Dispose()
         {
             if (m_Window != null)
-                LocalizationService.LanguageChanged -= (Action)Delegate.CreateDelegate(typeof(Action), m_Window.mainView, "LocalizationService_LanguageChanged");
+                m_Window.mainView.IsProjectLoaded = false;
             Directory.Delete(Dir, true);
         }
     }
