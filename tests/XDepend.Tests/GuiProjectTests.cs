@@ -180,6 +180,7 @@ namespace XDepend.Tests
             var mainView = m_Session.MainView;
             var before = mainView.DashboardData;
             var output = System.IO.Path.Combine(m_Session.Dir, "IxlaVelOut");
+            var results = System.IO.Directory.GetFiles(output, "*.jdar").Length;
             System.Threading.Thread.Sleep(1100); // results are named after the second they are written
 
             mainView.ParentWindow.RunFullAnalysisMenu.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
@@ -188,7 +189,7 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded, 120);
 
             var lines = logs.LogsData.Inlines.OfType<Run>().Select(r => r.Text).ToList();
-            Assert.True(2 == System.IO.Directory.GetFiles(output, "*.jdar").Length, string.Join("|", lines));
+            Assert.True(results + 1 == System.IO.Directory.GetFiles(output, "*.jdar").Length, string.Join("|", lines));
             Assert.Equal("Begin Analysis", lines.First().Trim());
             Assert.True(lines.Count > 2, string.Join("|", lines));
             Assert.Equal(System.IO.Path.Combine(output, "IxlaVelReport.html"), GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy.GetReportPath());
@@ -218,6 +219,30 @@ namespace XDepend.Tests
 
             Assert.True(mainView.DashboardData.DashboardSummary.IsComparing);
             Assert.Equal(mainView.DashboardData.DashboardSummary.NbTypes, mainView.DashboardData.DashboardSummary.OldNbTypes);
+        }
+    
+        /// <summary>
+        /// G4: the status bar's play button starts an analysis; clicked again while the console
+        /// runs, it stops it: no result is written and the project is loaded again.
+        /// </summary>
+        [AvaloniaFact]
+        public void ThePlayButtonStopsARunningAnalysis()
+        {
+            var mainView = m_Session.MainView;
+            var output = System.IO.Path.Combine(m_Session.Dir, "IxlaVelOut");
+            var results = System.IO.Directory.GetFiles(output, "*.jdar").Length;
+            var play = mainView.LorvoraStatusBar.PlayButton;
+
+            play.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+            var logs = Assert.IsType<Logs>(mainView.MainContentPanel.Child);
+            GuiSession.WaitUntil(() => logs.LogsData.Inlines.OfType<Run>().Count() > 1); // the console's first log line
+            var before = mainView.DashboardData;
+            play.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded);
+
+            System.Threading.Thread.Sleep(3000);
+            Assert.Equal(results, System.IO.Directory.GetFiles(output, "*.jdar").Length);
         }
     }
 }

@@ -11,7 +11,8 @@ namespace XDepend.Tests
     {
         /// <summary>
         /// G1: the main window opens on the start page; nothing is licensed (the activation
-        /// refuses), so TreatLicenData leaves the start page's project actions disabled.
+        /// refuses), so TreatLicenData leaves the start page's project actions disabled and shows the
+        /// activation's message.
         /// </summary>
         [AvaloniaFact]
         public void MainWindowOpensOnTheStartPage()
@@ -22,6 +23,8 @@ namespace XDepend.Tests
 
             var startup = Assert.IsType<Startup>(window.mainView.MainContentPanel.Child);
             Assert.False(startup.OpenProject.IsEnabled);
+            Assert.True(startup.ProLicenseExpiredGrid.IsVisible);
+            Assert.StartsWith("This copy is not activated", startup.ExpiredLicenseMessage.Text);
         }
     }
 }
