@@ -66,7 +66,7 @@ namespace XDepend.Tests
             Assert.Equal("Warn", gates.GatesStatus.Text);
         }
 
-        /// <summary>G6: the Issues page shows the issues by severity and, for the sample's rule group, its rule with its four issues.</summary>
+        /// <summary>G6: the Issues page shows the issues by severity and, for the sample's rule group, its rule with its four issues; selecting it lists them, its settings button opens the rule's settings.</summary>
         [AvaloniaFact]
         public void TheIssuesPageShowsTheIssuesOfARule()
         {
@@ -78,8 +78,19 @@ namespace XDepend.Tests
             var summary = issues.QueriesSummary;
             summary.SettingTreeView.SelectedItem = Items(summary.SettingTreeView).First(i => (i.Tag as GalveNo.GUI.Settings.QueryGroup)?.Name == "Design");
             Dispatcher.UIThread.RunJobs();
-            var rule = Items(summary.QueriesTreeView).Select(i => i.Tag).OfType<GalveNo.GUI.Settings.Query>().Single();
-            Assert.Equal(("Types with fields", 4), (rule.Name, rule.NbOccurences));
+            var rule = Items(summary.QueriesTreeView).Single(i => i.Tag is GalveNo.GUI.Settings.Query);
+            Assert.Equal(("Types with fields", 4), (((GalveNo.GUI.Settings.Query)rule.Tag).Name, ((GalveNo.GUI.Settings.Query)rule.Tag).NbOccurences));
+
+            // Selecting the rule runs it: its summary and its four types in the grid.
+            summary.QueriesTreeView.SelectedItem = rule;
+            GuiSession.WaitUntil(() => !Text(issues.ResultSummary).StartsWith("Choose"));
+            Assert.StartsWith("Name: Types with fields", Text(issues.ResultSummary));
+            Assert.Equal(4, issues.dataGrid.treeDataGrid.Source.Rows.Count);
+
+            // Its settings button opens the rule in the rules settings.
+            issues.RuleSetting.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+            Assert.IsType<GalveNo.GUI.Settings.RulesForm>(mainView.MainContentPanel.Child);
         }
 
         /// <summary>G17: the Logs page shows the analysis log of the loaded result.</summary>
@@ -169,6 +180,7 @@ namespace XDepend.Tests
             var mainView = m_Session.MainView;
             var before = mainView.DashboardData;
             var output = System.IO.Path.Combine(m_Session.Dir, "IxlaVelOut");
+            var results = System.IO.Directory.GetFiles(output, "*.jdar").Length;
             System.Threading.Thread.Sleep(1100); // results are named after the second they are written
 
             mainView.ParentWindow.RunFullAnalysisMenu.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
@@ -177,7 +189,7 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded, 120);
 
             var lines = logs.LogsData.Inlines.OfType<Run>().Select(r => r.Text).ToList();
-            Assert.True(2 == System.IO.Directory.GetFiles(output, "*.jdar").Length, string.Join("|", lines));
+            Assert.True(results + 1 == System.IO.Directory.GetFiles(output, "*.jdar").Length, string.Join("|", lines));
             Assert.Equal("Begin Analysis", lines.First().Trim());
             Assert.True(lines.Count > 2, string.Join("|", lines));
             Assert.Equal(System.IO.Path.Combine(output, "IxlaVelReport.html"), GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy.GetReportPath());
@@ -207,6 +219,30 @@ namespace XDepend.Tests
 
             Assert.True(mainView.DashboardData.DashboardSummary.IsComparing);
             Assert.Equal(mainView.DashboardData.DashboardSummary.NbTypes, mainView.DashboardData.DashboardSummary.OldNbTypes);
+        }
+    
+        /// <summary>
+        /// G4: the status bar's play button starts an analysis; clicked again while the console
+        /// runs, it stops it: no result is written and the project is loaded again.
+        /// </summary>
+        [AvaloniaFact]
+        public void ThePlayButtonStopsARunningAnalysis()
+        {
+            var mainView = m_Session.MainView;
+            var output = System.IO.Path.Combine(m_Session.Dir, "IxlaVelOut");
+            var results = System.IO.Directory.GetFiles(output, "*.jdar").Length;
+            var play = mainView.LorvoraStatusBar.PlayButton;
+
+            play.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+            var logs = Assert.IsType<Logs>(mainView.MainContentPanel.Child);
+            GuiSession.WaitUntil(() => logs.LogsData.Inlines.OfType<Run>().Count() > 1); // the console's first log line
+            var before = mainView.DashboardData;
+            play.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded);
+
+            System.Threading.Thread.Sleep(3000);
+            Assert.Equal(results, System.IO.Directory.GetFiles(output, "*.jdar").Length);
         }
     }
 }
