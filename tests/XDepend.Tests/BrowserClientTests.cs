@@ -20,23 +20,7 @@ namespace XDepend.Tests
         [AvaloniaFact]
         public async Task ExecuteQueryHandsTheServersRowsToItsCallback()
         {
-            var testDir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            var root = testDir.Parent.Parent.Parent.Parent.Parent.FullName;
-            var server = Path.Combine(root, "build", "XDependServer", "bin", testDir.Parent.Name, "net10.0", "XDependServer.dll");
-            string dir = Directory.CreateTempSubdirectory().FullName;
-            string project = Path.Combine(dir, "JavaSample.jdproj");
-            File.WriteAllText(project, "<NDepend AppName=\"JavaSample\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
-                "<Projects><Name>Directory:" + Path.Combine(root, "tests/Samples/JavaSample") + "</Name></Projects></NDepend>");
-
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
-            start.ArgumentList.Add(server);
-            start.ArgumentList.Add(port.ToString());
-            using var process = Process.Start(start);
-            process.BeginOutputReadLine();
+            using var process = ServerTests.StartServer(out int port, out string dir, out string project);
             try
             {
                 // Init registers the query router; the screens' notifications are not needed here.

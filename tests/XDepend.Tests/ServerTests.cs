@@ -19,29 +19,37 @@ namespace XDepend.Tests
     // loaded, and queried, as the browser client does it.
     public class ServerTests
     {
-        [Fact]
-        public async Task ServerAnalysesLoadsAndQueriesTheJavaSampleOverTheWebSocket()
+        /// <summary>
+        /// The server started as its own process on a free port, and the Java sample's project
+        /// written in a folder of its own (LoadProject rewrites the project file).
+        /// </summary>
+        internal static Process StartServer(out int port, out string dir, out string project)
         {
             var testDir = new DirectoryInfo(System.AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             var root = testDir.Parent.Parent.Parent.Parent.Parent.FullName;
             var server = Path.Combine(root, "build", "XDependServer", "bin", testDir.Parent.Name, "net10.0", "XDependServer.dll");
-
-            // LoadProject rewrites the project file, so the project is written in a folder of its own.
-            string dir = Directory.CreateTempSubdirectory().FullName;
-            string project = Path.Combine(dir, "JavaSample.jdproj");
+            dir = Directory.CreateTempSubdirectory().FullName;
+            project = Path.Combine(dir, "JavaSample.jdproj");
             File.WriteAllText(project, "<NDepend AppName=\"JavaSample\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
                 "<Projects><Name>Directory:" + Path.Combine(root, "tests/Samples/JavaSample") + "</Name></Projects></NDepend>");
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
             var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
             start.ArgumentList.Add(server);
             start.ArgumentList.Add(port.ToString());
-            using var process = Process.Start(start);
+            var process = Process.Start(start);
             process.BeginOutputReadLine();
+            return process;
+        }
+
+        [Fact]
+        public async Task ServerAnalysesLoadsAndQueriesTheJavaSampleOverTheWebSocket()
+        {
+            using var process = StartServer(out int port, out string dir, out string project);
             try
             {
                 using var http = new HttpClient();
