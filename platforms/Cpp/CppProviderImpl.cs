@@ -46,6 +46,10 @@ namespace IxlaVel.Platform.Cpp
             pIn.AnalysisLogger.LogAnalysisProgress.SetNbApplicationProjectsToAnalyze(entries.Count);
             using (var index = CXIndex.Create(false, false))
             {
+                // Creating an index turns on libclang's crash recovery, whose signal handlers
+                // replace the ones .NET turns faults into exceptions with; later faults anywhere in
+                // the process then kill it ("Illegal instruction").
+                clang.toggleCrashRecovery(0);
                 foreach (var entry in entries)
                 {
                     // "Directory:" is 10 characters. A CMake compilation database gives the files and
