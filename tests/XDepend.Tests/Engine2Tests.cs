@@ -61,7 +61,7 @@ namespace XDepend.Tests
                 throw new NotSupportedException();
         }
 
-        static NodeApplication Model(bool withNegate = false)
+        internal static NodeApplication Model(bool withNegate = false)
         {
             var input = new PlatformAnalysisInput(new string[0], new List<IAbsoluteDirectoryPath>(), Directory.CreateTempSubdirectory().FullName.ToAbsoluteDirectoryPath(), new AnalysisLogger());
             return new NodeApplication(new HandBuiltPlatform { WithNegate = withNegate }.Go(input), input.IdGenerator);

@@ -31,6 +31,7 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
             JustMyCode = justMyCode;
             Application = codeBase.Application;
             ThirdParty = codeBase.ThirdParty;
+            NDepend.Reserved.CQLinq.ExtensionMethodsCQLinqEngine.Register(this);
         }
 
         // Read when a query uses them: the context falls back to the code base's defaults otherwise.
