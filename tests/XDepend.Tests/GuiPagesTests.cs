@@ -52,6 +52,8 @@ namespace XDepend.Tests
             Assert.Contains("Dashboard", opened);
             Assert.Contains("CodingSkills", opened);
             Assert.Contains("AdvancedSearch", opened);
+            foreach (var page in new[] { "Startup", "QualityInsightSummary", "QueriesResult", "Gates", "Metrics", "MatrixView", "TreemapView", "Logs" })
+                Assert.Contains(page, opened);
         }
 
         /// <summary>
