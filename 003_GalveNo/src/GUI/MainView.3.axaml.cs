@@ -404,6 +404,7 @@ public partial class MainView : UserControl, ITranslate
         application.LoadProject(projectFile);
         m_LoadedQueries = 0;
         IsProjectLoaded = false;
+        IsAllQueriesComputed = false;
         application.ProjectSettings = m_projectSettings;
     }
 

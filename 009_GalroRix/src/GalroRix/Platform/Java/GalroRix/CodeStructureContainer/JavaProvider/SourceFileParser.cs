@@ -378,6 +378,7 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
 
             NodeFieldAnalyzed field = (NodeFieldAnalyzed)Repository.BuildField(name, type, (NodeTypeAnalyzed)Repository.ResolveType(ftype, false, false, ""), 0, 0);
             field.SetArtificial(false);
+            SetModifier(modifier, field);
             if (isFinal == "true")
                 field.SetBooleanAttribute(BooleanAttributes1.IsFinal);
             if (isStatic == "true")
