@@ -10,7 +10,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    // The Coding Skills page's MISRA rules, on the Java sample (GuiSession).
+    // The Coding Skills page's MISRA rules and the start page's recent projects, on the Java sample (GuiSession).
     public class GuiSkillsTests : IClassFixture<GuiSession>
     {
         readonly GuiSession m_Session;
@@ -57,5 +57,16 @@ namespace XDepend.Tests
             Assert.Contains(rules.QueriesSummary.QueriesTreeView.GetLogicalDescendants().OfType<TreeViewItem>(), i => (i.Tag as Query)?.NbOccurences == 2);
         }
 
+        /// <summary>G1: once the sample was opened, the start page lists it among the recent projects.</summary>
+        [AvaloniaFact]
+        public void TheStartPageListsTheOpenedProject()
+        {
+            var mainView = m_Session.MainView;
+            Press(mainView.LorvoraTreeView.Items.OfType<TreeViewItem>().First());
+            var startup = Assert.IsType<Startup>(mainView.MainContentPanel.Child);
+
+            var sample = Assert.Single(startup._recentProjects, p => p.FilePath == m_Session.ProjectFile);
+            Assert.Equal(("JavaSample", 4), (sample.Name, sample.Issues));
+        }
     }
 }

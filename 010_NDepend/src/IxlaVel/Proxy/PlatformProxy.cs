@@ -298,7 +298,8 @@ namespace IxlaVel.Proxy
 
         public void GetMostRecentProjects(bool includeMetrics, Action<List<ProjectDescriptor>> action)
         {
-            XDataProvider.GetInstance().GetMostRecentProjects(includeMetrics, action);
+            // The one provider keeps the recent projects of both languages: each proxy gives its own.
+            XDataProvider.GetInstance().GetMostRecentProjects(includeMetrics, projects => action(projects.Where(p => p.FilePath.EndsWith(".jdproj") == (m_Programminglanguage == Programminglanguage.Java)).ToList()));
         }
 
         public void GetAllAnalysis(string path, Action<List<string>, string> action)

@@ -205,13 +205,14 @@ namespace NDepend.Data.Providers
 
             XDocument doc = XDocument.Load(projectFilePath);
             // This takes the first OutputDir element anywhere in the file. A relative value is
-            // checked by Directory.Exists against the current working directory.
+            // taken from the project file's folder.
             string outputDir = doc.Descendants("OutputDir")
                 .FirstOrDefault()?.Value;
             // On these early returns dateTime and metrics keep the caller's values, and metrics
             // are not read.
             if (string.IsNullOrWhiteSpace(outputDir))
                 return;
+            outputDir = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(projectFilePath), outputDir);
             if (!Directory.Exists(outputDir))
                 return;
 
@@ -785,6 +786,7 @@ namespace NDepend.Data.Providers
                                             System.DateTime.Now);
             m_currentProjectFile = projectFile;
             var project = GetProject(projectRef);
+            MostRecentProjectsHelper.AddMostRecentProject(project.GetProjectRef(System.DateTime.Now));
 
             var list = new LoadingActionCollection();
 
