@@ -57,6 +57,20 @@ public partial class WidgetContainer : UserControl
         m_IsNewwidget = isNewWidget;
         HeaderTitle.Text = widgetConfig.Title;
         ColorComboBox.SelectedIndex = GetColorIndex(widgetConfig.HeaderColor);
+        // A chart widget picks its chart in the trend charts tree of its form.
+        ChartsContainer.IsVisible = widgetConfig.Kind == WidgetKind.Chart;
+        ChartsTreeView.AddHandler(PointerPressedEvent, TreeView_PointerPressed, RoutingStrategies.Tunnel);
+        InitCharts();
+        if (!isNewWidget)
+        {
+            // A saved widget shows its content again, built as its Save built it (without saving).
+            TitleTextBox.Text = widgetConfig.Title;
+            currentQuery = widgetConfig.SpecificConfig;
+            if (widgetConfig.Kind == WidgetKind.Graph || widgetConfig.Kind == WidgetKind.Summary)
+                SetCodeElement(widgetConfig.SpecificConfig, node => { currentCodelement = node; OnSaveClick(this, null); });
+            else
+                OnSaveClick(this, null);
+        }
     }
 
     private TreeViewItem CreateChartsItem()
@@ -488,7 +502,7 @@ public partial class WidgetContainer : UserControl
         }
         // The project is saved only after the config has been updated. Config mode is cleared
         // last.
-        m_MainWindow.SaveProject(true);
+        if (sender != this) m_MainWindow.SaveProject(true);
         _isConfigMode = false;
     }
 

@@ -349,9 +349,6 @@ namespace NDepend.UI.Panels.Matrix.Header
         private HeaderConfigNode BuildHeaderConfigNodeTreeFromListOfCodeNode(List<NodeBase> listOfCodeNode)
         {
             NodeApplication application = (NodeApplication)listOfCodeNode[0].GetParentOfKind(KindOfNode.Application);
-            // Namespaces are dropped because they have no place in this header tree; their members
-            // are reached through files or folders instead.
-            listOfCodeNode.RemoveAll(node => node.m_KindOfNode == KindOfNode.NameSpace);
             HeaderConfigNode headerConfigRootNode = new HeaderConfigNode(application, null);
 
             foreach (NodeBase codeNode in listOfCodeNode)
@@ -378,6 +375,7 @@ namespace NDepend.UI.Panels.Matrix.Header
                     break;
                 case KindOfNode.Directory:
                 case KindOfNode.FileCodeBase:
+                case KindOfNode.NameSpace:
                     NodeBase parentNodeCode = null;
                     switch (m_Kernel.App.Options.PackageHierarchyMode)
                     {
@@ -400,7 +398,7 @@ namespace NDepend.UI.Panels.Matrix.Header
                     break;
                 case KindOfNode.Type:
                 case KindOfNode.Method:
-                    nodeParent = RecursiveInsert(nodeRoot, codeNode.GetParentOfKind(KindOfNode.File));
+                    nodeParent = RecursiveInsert(nodeRoot, codeNode.GetParentOfKind(KindOfNode.NameSpace));
                     break;
             }
 
