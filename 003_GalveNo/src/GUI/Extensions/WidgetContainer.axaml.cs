@@ -58,9 +58,12 @@ public partial class WidgetContainer : UserControl
         HeaderTitle.Text = widgetConfig.Title;
         ColorComboBox.SelectedIndex = GetColorIndex(widgetConfig.HeaderColor);
         // A chart widget picks its chart in the trend charts tree of its form.
-        ChartsContainer.IsVisible = widgetConfig.Kind == WidgetKind.Chart;
-        ChartsTreeView.AddHandler(PointerPressedEvent, TreeView_PointerPressed, RoutingStrategies.Tunnel);
-        InitCharts();
+        if (widgetConfig.Kind == WidgetKind.Chart)
+        {
+            ChartsContainer.IsVisible = true;
+            ChartsTreeView.AddHandler(PointerPressedEvent, TreeView_PointerPressed, RoutingStrategies.Tunnel);
+            InitCharts();
+        }
         if (!isNewWidget)
         {
             // A saved widget shows its content again, built as its Save built it (without saving).
