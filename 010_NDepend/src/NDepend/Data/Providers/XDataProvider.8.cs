@@ -66,7 +66,12 @@ namespace NDepend.Data.Providers
                 return;
             }
             if (!IxlaVel.Proxy.PlatformProxy.IsBrowser && !string.IsNullOrEmpty(m_EditorPath))
+            {
+                // The desktop callers read what they are handed as an error: none once the editor runs.
                 StartTool(m_EditorPath, m_EditorArgs.Replace("$(FilePath)", info.FilePath).Replace("$(Line)", info.Line.ToString()));
+                action?.Invoke(null);
+                return;
+            }
             action?.Invoke(info.FilePath);
         }
 
