@@ -1,0 +1,28 @@
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using GalveNo.GUI;
+using GalveNo.GUI.Components;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    public class LocalizationTests
+    {
+        /// <summary>
+        /// The keys that are names get their English text from the embedded table when the main
+        /// window translates its menu and the start page its columns; the other keys are their text.
+        /// </summary>
+        [AvaloniaFact]
+        public void TheMenuAndTheStartPageShowTheTextsOfTheirKeys()
+        {
+            var window = new MainWindow();
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+
+            Assert.Equal("Project", window.ProjectMenuLabel.Text);
+            var startup = Assert.IsType<Startup>(window.mainView.MainContentPanel.Child);
+            Assert.Equal("Recent Projects", startup.RecentProjectsHeader.Text);
+            Assert.Equal("Issues", startup.RecentProjectsList.Columns[1].Header);
+        }
+    }
+}
