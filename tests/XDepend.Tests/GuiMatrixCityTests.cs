@@ -113,7 +113,7 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => control.IsDrawn);
 
             Click(Menu(city, "Type"));
-            Assert.Equal("TypeSensitive", city.FindControl<TextBlock>("LevelLabel").Text);
+            Assert.Equal("Type", city.FindControl<TextBlock>("LevelLabel").Text);
             var sizes = ((MenuFlyout)city.FindControl<Button>("SizeDropDown").Flyout).Items.OfType<MenuItem>().ToList();
             Click(sizes.Last());
             Assert.Equal(sizes.Last().Header, city.FindControl<TextBlock>("SizeLabel").Text);
