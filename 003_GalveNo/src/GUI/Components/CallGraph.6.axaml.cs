@@ -37,6 +37,7 @@ public partial class CallGraph : UserControl
             codeNodeBorder.BorderThickness = new Thickness(2);
         }
         LevelButton.Content = $"Level {1}";
+        m_CurrentElementInDependenciesGrid = codeNode.ID;
         // Both flags are forced true on every call, so the request always includes metrics and
         // third-party elements.
         IsMetricsVisible = isThirdPartyVisible = true;

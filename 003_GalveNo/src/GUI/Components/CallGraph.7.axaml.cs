@@ -26,9 +26,9 @@ public partial class CallGraph : UserControl
             // IsVisible false collapses the entire card.
             var root = new Border
             {
-                [!Border.BackgroundProperty] = new Binding("Background"),
+                [!Border.BackgroundProperty] = new Binding("Color"),
                 BorderThickness = new Thickness(1),
-                [!Border.BorderBrushProperty] = new Binding("BorderBrush"),
+                [!Border.BorderBrushProperty] = new Binding("BorderColorBrush"),
                 CornerRadius = new CornerRadius(10),
                 Padding = new Thickness(10),
                 HorizontalAlignment = HorizontalAlignment.Center,
@@ -42,7 +42,7 @@ public partial class CallGraph : UserControl
             // resolve ShadowColor against. Offsets of zero spread the glow evenly on all sides.
             root.Effect = new DropShadowEffect
             {
-                [!DropShadowEffectBase.ColorProperty] = new Binding("ShadowColor") { DefaultAnchor = new WeakReference(root) },
+                [!DropShadowEffectBase.ColorProperty] = new Binding("BorderColor") { DefaultAnchor = new WeakReference(root) },
                 BlurRadius = 12,
                 Opacity = 0.8,
                 OffsetX = 0,
@@ -50,31 +50,31 @@ public partial class CallGraph : UserControl
             };
 
             // Hierarchical view: assembly, namespace and class rows followed by the members.
-            var namespaceRow = GroupRow(new Binding("NamespaceIcon"), "NamespaceName");
+            var namespaceRow = GroupRow(new Binding("NamespaceBitmap"), "NamespaceName");
             // Namespace and class rows hide themselves through HasNamespace and HasClass, so a
             // node without those levels shows only the rows it has, and the assembly row is always
             // shown.
-            namespaceRow.Bind(Visual.IsVisibleProperty, new Binding("HasNamespace"));
+            namespaceRow.Bind(Visual.IsVisibleProperty, new Binding("IsNamespaceVisible"));
 
             // The class icon comes from a dynamic resource rather than the model, so a theme
             // change updates it in place, while the namespace icon is taken from the item.
-            var classRow = GroupRow(new DynamicResourceExtension("IconClass"), "ClassName");
-            classRow.Bind(Visual.IsVisibleProperty, new Binding("HasClass"));
+            var classRow = GroupRow(new DynamicResourceExtension("IconClass"), "TypeName");
+            classRow.Bind(Visual.IsVisibleProperty, new Binding("IsTypeVisible"));
 
             // Hierarchical panel, shown only when ShowHierarchy is true. Its Tag carries Model
             // rather than the wrapper, so handlers reading Tag get the underlying node.
             var groupedPanel = new StackPanel
             {
                 [!Control.TagProperty] = new Binding("Model"),
-                [!Visual.IsVisibleProperty] = new Binding("ShowHierarchy"),
+                [!Visual.IsVisibleProperty] = new Binding("IsGroupNode"),
                 Children =
                 {
-                    GroupRow(new DynamicResourceExtension("IconAssembly"), "AssemblyName"),
+                    GroupRow(new DynamicResourceExtension("IconAssembly"), "ProjectName"),
                     namespaceRow,
                     classRow,
                     new ItemsControl
                     {
-                        [!ItemsControl.ItemsSourceProperty] = new Binding("Members"),
+                        [!ItemsControl.ItemsSourceProperty] = new Binding("CompactChildren"),
                         ItemsPanel = new FuncTemplate<Panel?>(() => (Panel)Build_3(serviceProvider)),
                         ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_4(serviceProvider)),
                     },
@@ -94,7 +94,7 @@ public partial class CallGraph : UserControl
                         // line visually smaller than the title.
                         Width = 12,
                         Height = 12,
-                        [!Image.SourceProperty] = new Binding("ParentIcon"),
+                        [!Image.SourceProperty] = new Binding("ParentBitmap"),
                         VerticalAlignment = VerticalAlignment.Center,
                     },
                     new TextBlock
@@ -108,13 +108,13 @@ public partial class CallGraph : UserControl
                     {
                         Text = "/",
                         Margin = new Thickness(4, 0, 4, 0),
-                        [!Visual.IsVisibleProperty] = new Binding("HasParentClass"),
+                        [!Visual.IsVisibleProperty] = new Binding("ParentClassName") { Converter = Avalonia.Data.Converters.StringConverters.IsNotNullOrEmpty },
                         Opacity = 0.4,
                     },
                     new StackPanel
                     {
                         Orientation = Orientation.Horizontal,
-                        [!Visual.IsVisibleProperty] = new Binding("HasParentClass"),
+                        [!Visual.IsVisibleProperty] = new Binding("ParentClassName") { Converter = Avalonia.Data.Converters.StringConverters.IsNotNullOrEmpty },
                         Children =
                         {
                             new Image
@@ -150,7 +150,7 @@ public partial class CallGraph : UserControl
                     {
                         Width = 18,
                         Height = 18,
-                        [!Image.SourceProperty] = new Binding("Icon"),
+                        [!Image.SourceProperty] = new Binding("Bitmap"),
                         VerticalAlignment = VerticalAlignment.Center,
                     },
                     new TextBlock
@@ -171,7 +171,7 @@ public partial class CallGraph : UserControl
             var metricsGrid = new Grid
             {
                 ColumnDefinitions = new ColumnDefinitions("*,*"),
-                [!Visual.IsVisibleProperty] = new Binding("ShowDetails"),
+                [!Visual.IsVisibleProperty] = new Binding("IsMetricsVisible"),
                 Margin = new Thickness(0, 4, 0, 0),
                 Children =
                 {
@@ -188,7 +188,7 @@ public partial class CallGraph : UserControl
                                 // Line count and complexity are bound to preformatted text
                                 // properties, so any formatting lives in the item, not in this
                                 // view.
-                                [!TextBlock.TextProperty] = new Binding("LinesOfCodeText"),
+                                [!TextBlock.TextProperty] = new Binding("LOC"),
                                 FontSize = 11,
                                 Opacity = 0.8,
                             },
@@ -211,12 +211,12 @@ public partial class CallGraph : UserControl
                                     },
                                     new Border
                                     {
-                                        [!Border.BackgroundProperty] = new Binding("MaintainabilityBrush"),
+                                        [!Border.BackgroundProperty] = new Binding("MaintainabilityColor"),
                                         CornerRadius = new CornerRadius(2),
                                         Padding = new Thickness(4, 1, 4, 1),
                                         Child = new TextBlock
                                         {
-                                            [!TextBlock.TextProperty] = new Binding("MaintainabilityIndex"),
+                                            [!TextBlock.TextProperty] = new Binding("Maintainability"),
                                             FontSize = 10,
                                             Foreground = new ImmutableSolidColorBrush(0xFFFFFFFF),
                                             FontWeight = FontWeight.Bold,
@@ -237,7 +237,7 @@ public partial class CallGraph : UserControl
                             {
                                 // The rating block hides through HasRating, so a node with no
                                 // rating shows only the complexity line.
-                                [!TextBlock.TextProperty] = new Binding("ComplexityText"),
+                                [!TextBlock.TextProperty] = new Binding("CC"),
                                 FontSize = 11,
                                 Opacity = 0.8,
                                 HorizontalAlignment = HorizontalAlignment.Right,
@@ -246,7 +246,7 @@ public partial class CallGraph : UserControl
                             {
                                 Orientation = Orientation.Horizontal,
                                 Spacing = 4,
-                                [!Visual.IsVisibleProperty] = new Binding("HasRating"),
+                                [!Visual.IsVisibleProperty] = new Binding("IsDebtRatioVisible"),
                                 Children =
                                 {
                                     new TextBlock
@@ -261,13 +261,13 @@ public partial class CallGraph : UserControl
                                     },
                                     new Border
                                     {
-                                        [!Border.BackgroundProperty] = new Binding("RatingBackground"),
+                                        [!Border.BackgroundProperty] = new Binding("DebtRatioBackColor"),
                                         CornerRadius = new CornerRadius(2),
                                         Padding = new Thickness(4, 1, 4, 1),
                                         Child = new TextBlock
                                         {
-                                            [!TextBlock.TextProperty] = new Binding("Rating"),
-                                            [!TextBlock.ForegroundProperty] = new Binding("RatingForeground"),
+                                            [!TextBlock.TextProperty] = new Binding("DebtRatio"),
+                                            [!TextBlock.ForegroundProperty] = new Binding("DebtRatioForeColor"),
                                             FontSize = 10,
                                             FontWeight = FontWeight.Bold,
                                         },
@@ -287,7 +287,7 @@ public partial class CallGraph : UserControl
                 Padding = new Thickness(0, 4, 0, 0),
                 BorderBrush = new ImmutableSolidColorBrush(0x1AFFFFFF),
                 BorderThickness = new Thickness(0, 1, 0, 0),
-                [!Visual.IsVisibleProperty] = new Binding("ShowDetails"),
+                [!Visual.IsVisibleProperty] = new Binding("IsMetricsVisible"),
                 Child = new StackPanel
                 {
                     Orientation = Orientation.Horizontal,
@@ -315,7 +315,7 @@ public partial class CallGraph : UserControl
                 Padding = new Thickness(8),
                 BorderBrush = new ImmutableSolidColorBrush(0x33FFFFFF),
                 BorderThickness = new Thickness(1),
-                [!Visual.IsVisibleProperty] = new Binding("!ShowHierarchy"),
+                [!Visual.IsVisibleProperty] = new Binding("!IsGroupNode"),
                 [!Control.TagProperty] = new Binding("Model"),
                 Child = new StackPanel
                 {

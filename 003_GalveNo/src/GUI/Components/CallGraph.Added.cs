@@ -62,7 +62,7 @@ public partial class CallGraph : UserControl
                     {
                         Width = 16,
                         Height = 16,
-                        [!Image.SourceProperty] = new Binding("Icon"),
+                        [!Image.SourceProperty] = new Binding("Bitmap"),
                         Margin = new Thickness(5, 1, 5, 1),
                     },
                     new TextBlock

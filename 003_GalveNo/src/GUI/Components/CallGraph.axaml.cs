@@ -148,6 +148,8 @@ namespace GalveNo.GUI.Components
             // Registered through AddHandler so the wheel handler runs in the bubbling phase on the
             // scroll viewer.
             ScrollViewer1.AddHandler(InputElement.PointerWheelChangedEvent, OnScrollViewerWheelChanged, RoutingStrategies.Bubble);
+            // Presses on a node card's buttons come here too (the buttons mark them handled).
+            graph.AddHandler(InputElement.PointerPressedEvent, Control_OnPointerPressed, RoutingStrategies.Bubble, handledEventsToo: true);
 
 
             UsedListdataGrid.RowDoubleClicked += UsedListdataGrid_RowDoubleClicked;

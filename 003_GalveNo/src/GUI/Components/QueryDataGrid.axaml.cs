@@ -217,6 +217,7 @@ public partial class QueryDataGrid : UserControl
                         // metrics response arrives last.
                         CCApplication.GetInstance().PlatformProxy.GetMetrics(codeElement.Id, (data) =>
                         {
+                            if (data == null) return; // third-party elements have no metrics
                             // Make sure property grid is visible if metrics can be displayed
                             propertyGridContainer.IsVisible = data.MetricDescriptions.Count > 0;
                             splitter.IsVisible = data.MetricDescriptions.Count > 0;

@@ -17,7 +17,17 @@ namespace NDepend.Proxy.Graph
         public GraphData BuildGraphFromNodes(List<NodeBase> nodes, GraphDep graphDep, HashSet<int> addedNodes, List<NodeBase> appendedNodes, bool isMetricsVisible, bool isThirdPartyVisible, int maxNodes)
         {
             var graphData = new GraphData { GraphDep = graphDep, AddedNodes = addedNodes ?? new HashSet<int>(), AppendedNodes = appendedNodes.Select(n => n.m_Id).ToList() };
-            var shown = nodes.Concat(appendedNodes).Where(n => n != null && (isThirdPartyVisible || !n.IsThirdParty)).Distinct().ToList();
+            // The asked elements bring the elements they use and/or that use them, as graphDep
+            // says (a path shows only its own elements); an expanded element (addedNodes) shown
+            // brings both.
+            bool uses = graphDep is not (GraphDep.UsingMe or GraphDep.Path or GraphDep.Shortest);
+            bool usingMe = graphDep is not (GraphDep.Used or GraphDep.Outgoing or GraphDep.Path or GraphDep.Shortest);
+            var all = nodes.Where(n => n != null).SelectMany(n => new[] { n }.Concat(uses ? n.NodesThatIUse : Enumerable.Empty<NodeBase>()).Concat(usingMe ? n.NodesWhichUseMe : Enumerable.Empty<NodeBase>()))
+                .Concat(appendedNodes).Distinct().ToList();
+            for (int i = 0; i < all.Count; i++)
+                if (graphData.AddedNodes.Contains(all[i].m_Id))
+                    all.AddRange(all[i].NodesThatIUse.Concat(all[i].NodesWhichUseMe).Where(n => !all.Contains(n)).Distinct().ToList());
+            var shown = all.Where(n => n != null && (isThirdPartyVisible || !n.IsThirdParty)).Distinct().ToList();
             if (maxNodes > 0 && shown.Count > maxNodes)
             {
                 graphData.Warning = shown.Count + " elements: only the first " + maxNodes + " are shown.";
