@@ -48,6 +48,9 @@ namespace NDepend.Proxy.Graph
                     LOC = node.NbLinesOfCode?.ToString() ?? "",
                     NbUsed = node.NodesThatIUse.Count(),
                     NbUsingMe = node.NodesWhichUseMe.Count(),
+                    // Cohesive unless its LCOM passes the 0.80 the call graph's issue names.
+                    LCOM = (node as NodeType)?.LCOM ?? 0,
+                    IsCohesive = !((node as NodeType)?.LCOM > 0.8f),
                 });
                 foreach (var used in node.NodesThatIUse)
                 {
