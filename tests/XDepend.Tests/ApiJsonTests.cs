@@ -24,7 +24,7 @@ namespace XDepend.Tests
             result.Columns.Add("methods");
             result.Rows.Add(row);
             result.Parents[3] = new NodeBaseProxy { Id = 3, Name = "Parser", KindOfNode = KindOfElement.TypePublicClass };
-            result.Errors.Add(new QueryCompilationError("; expected", 2));
+            result.Errors = new List<QueryCompilationError> { new QueryCompilationError("; expected", 2) };
 
             string json = JsonSerializer.Serialize(result, AppJsonContext.Default.CCQueryResult);
             var back = JsonSerializer.Deserialize(json, AppJsonContext.Default.CCQueryResult);

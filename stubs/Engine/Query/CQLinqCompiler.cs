@@ -240,7 +240,10 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
         {
             var text = new CQLinqQueryText(queryString);
             var script = s_Cache.GetOrAdd(text.Script, s => CSharpScript.Create<object>(s, Options, typeof(CQLinqContext)));
-            var errors = script.Compile()
+            // The same cached script compiled on two threads at once would load its assembly twice.
+            System.Collections.Immutable.ImmutableArray<Diagnostic> diagnostics;
+            lock (script) diagnostics = script.Compile();
+            var errors = diagnostics
                 .Where(d => d.Severity == DiagnosticSeverity.Error)
                 .Select(d => (IQueryCompilationError)new CQLinqCompilationError(d.GetMessage(), text.ToQueryPosition(d.Location.SourceSpan.Start), d.Location.SourceSpan.Length))
                 .ToList();

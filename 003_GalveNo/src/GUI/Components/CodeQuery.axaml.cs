@@ -28,7 +28,7 @@ namespace GalveNo.GUI.Components
         {
             InitializeComponent();
             m_mainView = parentWindow;
-            CodeEditor.Text = Localization.Loc("HighCyclomaticMethodsDescription") + "\r\n" +
+            CodeEditor.Text = "// " + Localization.Loc("HighCyclomaticMethodsDescription") + "\r\n" +
                     "from m in Methods\r\n" +
                     "where m.CyclomaticComplexity > 20\r\n" +
                     "select new { m, m.CyclomaticComplexity }";

@@ -1162,10 +1162,12 @@ public partial class QueryDataGrid : UserControl
                 }
 
                 var treeGridSource = new HierarchicalTreeDataGridSource<CCQueryRowResult>(queryResult.Rows);
-                foreach (var column in columnDefinitions)
-                    treeGridSource.Columns.Add(column);
+                // The first column expands a row into its children, as a hierarchical source needs.
+                for (int i = 0; i < columnDefinitions.Count; i++)
+                    treeGridSource.Columns.Add(i == 0 ? new HierarchicalExpanderColumn<CCQueryRowResult>(columnDefinitions[i], row => row.Children) : columnDefinitions[i]);
 
-                treeDataGrid.Source = treeGridSource;
+                // A result without columns (no row matched) leaves the grid empty.
+                treeDataGrid.Source = columnDefinitions.Count > 0 ? treeGridSource : null;
                 // currentResult is assigned only after the source is set. Regrouping clicks use
                 // this result, and GetParent reads parents from it.
                 currentResult = queryResult;

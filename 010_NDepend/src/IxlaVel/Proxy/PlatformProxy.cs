@@ -53,7 +53,18 @@ namespace IxlaVel.Proxy
 
         public void ExecuteQuery(string query, string scope, int page, int sorted, int pagesize, bool ascending, GroupingMode groupingMode, Action<CCQueryResult> action)
         {
-            XDataProvider.GetInstance().ExecuteQuery(query, scope, page, sorted, pagesize, ascending, groupingMode, action);
+            XDataProvider.GetInstance().ExecuteQuery(query, scope, page, sorted, pagesize, ascending, groupingMode, OnCallerThread(action));
+        }
+
+        /// <summary>
+        /// The provider answers a query from its worker thread; a caller on the GUI's UI thread gets
+        /// the answer back on it, as the browser proxy gives its answers.
+        /// </summary>
+        static Action<T> OnCallerThread<T>(Action<T> action)
+        {
+            if (action == null || Avalonia.Application.Current == null || !Avalonia.Threading.Dispatcher.UIThread.CheckAccess())
+                return action;
+            return result => Avalonia.Threading.Dispatcher.UIThread.Post(() => action(result));
         }
 
         public void GenerateCompletionItems(string text, int caret, Action<List<string>> action)

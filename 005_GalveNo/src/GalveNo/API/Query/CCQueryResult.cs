@@ -13,7 +13,7 @@ namespace GalveNo.API.Query
     {
         public string Query { get; set; }
         public QueryStatus QueryStatus { get; set; }
-        public List<QueryCompilationError> Errors { get; set; } = new List<QueryCompilationError>();
+        public List<QueryCompilationError> Errors { get; set; }
         public List<string> Columns { get; set; } = new List<string>();
         public List<CCQueryRowResult> Rows { get; set; } = new List<CCQueryRowResult>();
         public Dictionary<int, NodeBaseProxy> Parents { get; set; } = new Dictionary<int, NodeBaseProxy>();
