@@ -36,6 +36,39 @@ namespace XDepend.Tests
             Assert.All(rows, r => Assert.True(r.NumberColumns[1] > 0));
         }
 
+        /// <summary>G10: Search ▸ code search by name, then by each metric of each level: every query the search builds runs.</summary>
+        [AvaloniaFact]
+        public void CodeSearchFindsByNameAndBuildsARunnableQueryForEveryMetric()
+        {
+            OpenCodeQuest(); // a page without charts behind the dialog (the headless renderer draws no chart)
+            var window = new GalveNo.GUI.CodeSearchWindow(m_Session.MainView);
+            window.Show();
+            var search = window.FindControl<CodeSearch>("codeSearch");
+            search.PerformSearch("Circle");
+            Assert.Contains("Circle(double)", WaitForRows(search).Select(r => r.NodeProxy.Name));
+
+            var levels = search.FindControl<ComboBox>("LevelCombo");
+            var metrics = search.FindControl<ComboBox>("MetricCombo");
+            var queryBox = search.FindControl<CodeEditor>("QueryBox");
+            var failed = new List<string>();
+            for (int level = 0; level < levels.ItemCount; level++)
+            {
+                levels.SelectedIndex = level;
+                for (int metric = 0; metric < metrics.ItemCount; metric++)
+                {
+                    metrics.SelectedIndex = metric;
+                    Dispatcher.UIThread.RunJobs();
+                    CCQueryResult result = null;
+                    GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy.ExecuteQuery(queryBox.Text, "Solution", 1, -1, 100, true, GroupingMode.Default, r => result = r);
+                    GuiSession.WaitUntil(() => result != null, 30);
+                    if (result.Errors != null)
+                        failed.Add(level + "/" + ((ComboBoxItem)metrics.SelectedItem).Tag + ": " + result.Errors[0].Message + " in " + queryBox.Text);
+                }
+            }
+            window.Close();
+            Assert.Empty(failed);
+        }
+
         CodeQuery OpenCodeQuest()
         {
             m_Session.MainView.ShowCodeQuest();

@@ -142,6 +142,7 @@ namespace NDepend.CodeModel
         public abstract float? LCOMHS { get; }
         public abstract bool IsGeneric { get; }
         public abstract bool IsAbstract { get; }
+        public abstract bool IsGlobal { get; }
         public abstract bool IsClass { get; }
         public abstract bool IsStructure { get; }
         public abstract bool IsEnumeration { get; }

@@ -195,6 +195,11 @@ namespace NDepend.CodeModel
 		bool IsAbstract { get; }
 
 		/// <summary>
+		/// Indicates whether this type is the pseudo-type "__Globals" that holds the global functions and variables.
+		/// </summary>
+		bool IsGlobal { get; }
+
+		/// <summary>
 		/// Indicates whether this C# class like structure is a class.
 		/// </summary>
 		bool IsClass { get; }

@@ -121,6 +121,7 @@ namespace NDepend.Core.CodeModelImpl
         #region flags
         public bool IsGeneric => HasBooleanAttribute(BooleanAttributes1.IsGeneric);
         public bool IsAbstract => HasBooleanAttribute(BooleanAttributes1.IsAbstract);
+        public bool IsGlobal => Name == "__Globals";
         public bool IsClass => !IsInterface && !IsEnumeration && !IsStructure && !IsAnnotationClass;
         public bool IsAnnotationClass => HasBooleanAttribute(BooleanAttributes1.IsAnnotation);
         public bool IsExceptionClass => HasBooleanAttribute(BooleanAttributes1.CouldBeExceptionClass);

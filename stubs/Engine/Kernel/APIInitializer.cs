@@ -66,7 +66,9 @@ namespace NDepend.Core
             {
                 try
                 {
-                    var regex = new Regex(regexString);
+                    // A CQLinq regex ending with \i ignores case.
+                    var ignoreCase = regexString.EndsWith("\\i");
+                    var regex = new Regex(ignoreCase ? regexString[..^2] : regexString, ignoreCase ? RegexOptions.IgnoreCase : RegexOptions.None);
                     predicate = regex.IsMatch;
                     failureReason = null;
                     return true;
