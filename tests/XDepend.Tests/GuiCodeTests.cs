@@ -1,0 +1,52 @@
+using System.Linq;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using GalveNo.API.CodeModel;
+using GalveNo.CodeModel;
+using GalveNo.GUI.Components;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    /// <summary>
+    /// The code jobs of the desktop GUI (code insight, call graph) on the Java sample.
+    /// </summary>
+    public class GuiCodeTests : IClassFixture<GuiSession>
+    {
+        readonly GuiSession m_Session;
+
+        public GuiCodeTests(GuiSession session)
+        {
+            m_Session = session;
+        }
+
+        /// <summary>G11: a type shown in code insight; each tab (summary, source, dependencies, cohesion, metrics, issues) fills for it.</summary>
+        [AvaloniaFact]
+        public void CodeInsightShowsATypeInEveryTab()
+        {
+            var mainView = m_Session.MainView;
+            NodeBaseProxy square = null;
+            CCApplication.GetInstance().PlatformProxy.GetCodeElementId("Code:T:sample.shapes.Square", p => square = p);
+            mainView.ShowInCodeInsight(square.Id);
+            Dispatcher.UIThread.RunJobs();
+            var insight = Assert.IsType<CodeInsight>(mainView.MainContentPanel.Child);
+            var tree = insight.GetVisualDescendants().OfType<CodeTreeView>().First().FindControl<TreeView>("CodeBaseTreeView");
+            GuiSession.WaitUntil(() => tree is { SelectedItem: TreeViewItem { Tag: NodeBaseProxy { Name: "Square" } } }, 30);
+            foreach (var tab in new[] { "SyntheseTab", "InsightTab", "SourceTab", "IssuesTab", "DependenciesTab", "CohesionTab", "MaintainabilityTab" })
+            {
+                var border = insight.FindControl<Border>(tab);
+                var pointer = new Pointer(Pointer.GetNextFreeId(), PointerType.Mouse, true);
+                border.RaiseEvent(new PointerPressedEventArgs(border, pointer, m_Session.Window, default, 0, new PointerPointProperties(RawInputModifiers.LeftMouseButton, PointerUpdateKind.LeftButtonPressed), KeyModifiers.None));
+                Dispatcher.UIThread.RunJobs();
+            }
+            var dependencies = insight.GetVisualDescendants().OfType<DependenciesSummary>().Single();
+            var grids = dependencies.GetVisualDescendants().OfType<TreeDataGrid>().ToList();
+            GuiSession.WaitUntil(() => grids.All(g => g.Source != null), 30);
+            Assert.Equal(new[] { "Shape", "Drawing" }, grids.Select(g => g.Source.Items.Cast<GalveNo.API.Query.CCQueryRowResult>().Single().NodeProxy.Name));
+            Assert.Contains("public class Square extends Shape", insight.GetVisualDescendants().OfType<AvaloniaEdit.TextEditor>().Single().Text);
+        }
+    }
+}
