@@ -54,12 +54,11 @@ namespace GalveNo.GUI.Components
 
         /// <summary>
         /// On a language change only the project description is rebuilt, not the labels set in
-        /// Translate. It runs with whatever data is stored, which may still be null if no data has
-        /// arrived yet.
+        /// Translate; a dashboard no data has arrived for yet has none to rebuild.
         /// </summary>
         private void LocalizationService_LanguageChanged()
         {
-            PopulateProjectDescription(m_DashboardData);
+            if (m_DashboardData != null) PopulateProjectDescription(m_DashboardData);
         }
 
         /// <summary>

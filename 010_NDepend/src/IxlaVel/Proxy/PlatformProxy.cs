@@ -47,8 +47,10 @@ namespace IxlaVel.Proxy
         /// </summary>
         static Action<T> OnCallerThread<T>(Action<T> action)
         {
-            var context = System.Threading.SynchronizationContext.Current as Avalonia.Threading.AvaloniaSynchronizationContext;
-            return context == null || action == null ? action : result => context.Post(_ => action(result), null);
+            // Asked on the UI thread (also from a headless test, whose synchronization context is its own).
+            if (action == null || Avalonia.Application.Current == null || !Avalonia.Threading.Dispatcher.UIThread.CheckAccess())
+                return action;
+            return result => Avalonia.Threading.Dispatcher.UIThread.Post(() => action(result));
         }
 
         public void Init(IProxyNotifications proxyNotifications, Action<LicenseData, string, Programminglanguage> action)

@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using System.Linq;
+using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using GalveNo.API.Query;
+using GalveNo.GUI.Components;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    /// <summary>
+    /// The query jobs of the desktop GUI (Code Quest, the query result grid) on the Java sample.
+    /// </summary>
+    public class GuiQueryTests : IClassFixture<GuiSession>
+    {
+        readonly GuiSession m_Session;
+
+        public GuiQueryTests(GuiSession session)
+        {
+            m_Session = session;
+        }
+
+        /// <summary>G8: Views ▸ Code Quest, a CQLinq query typed in the editor, Execute: the grid shows the types matched.</summary>
+        [AvaloniaFact]
+        public void CodeQuestRunsTheQueryIntoTheGrid()
+        {
+            var query = OpenCodeQuest();
+            query.SetQuery("from t in Types where t.NbFields > 0 select new { t, t.NbFields }");
+            query.FindControl<Button>("ExecuteButton").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+            var rows = WaitForRows(query);
+            Assert.Contains("Circle", rows.Select(r => r.NodeProxy.Name));
+            Assert.All(rows, r => Assert.True(r.NumberColumns[1] > 0));
+        }
+
+        /// <summary>G10: Search ▸ code search by name, then by each metric of each level: every query the search builds runs.</summary>
+        [AvaloniaFact]
+        public void CodeSearchFindsByNameAndBuildsARunnableQueryForEveryMetric()
+        {
+            OpenCodeQuest(); // a page without charts behind the dialog (the headless renderer draws no chart)
+            var window = new GalveNo.GUI.CodeSearchWindow(m_Session.MainView);
+            window.Show();
+            var search = window.FindControl<CodeSearch>("codeSearch");
+            search.PerformSearch("Circle");
+            Assert.Contains("Circle(double)", WaitForRows(search).Select(r => r.NodeProxy.Name));
+
+            var levels = search.FindControl<ComboBox>("LevelCombo");
+            var metrics = search.FindControl<ComboBox>("MetricCombo");
+            var queryBox = search.FindControl<CodeEditor>("QueryBox");
+            var failed = new List<string>();
+            for (int level = 0; level < levels.ItemCount; level++)
+            {
+                levels.SelectedIndex = level;
+                for (int metric = 0; metric < metrics.ItemCount; metric++)
+                {
+                    metrics.SelectedIndex = metric;
+                    Dispatcher.UIThread.RunJobs();
+                    CCQueryResult result = null;
+                    GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy.ExecuteQuery(queryBox.Text, "Solution", 1, -1, 100, true, GroupingMode.Default, r => result = r);
+                    GuiSession.WaitUntil(() => result != null, 30);
+                    if (result.Errors != null)
+                        failed.Add(level + "/" + ((ComboBoxItem)metrics.SelectedItem).Tag + ": " + result.Errors[0].Message + " in " + queryBox.Text);
+                }
+            }
+            window.Close();
+            Assert.Empty(failed);
+        }
+
+        /// <summary>G9: the result grid of a query pages, sorts a page by a column, groups by file and folder, and exports the result.</summary>
+        [AvaloniaFact]
+        public void TheResultGridPagesSortsGroupsAndExports()
+        {
+            var settings = m_Session.MainView.ConfigSettings.ProjectParserSettings;
+            settings.RowsPerPage = 3;
+            try
+            {
+                var query = OpenCodeQuest();
+                query.SetQuery("from t in Application.Types select new { t, t.NbLinesOfCode }");
+                var grid = query.GetVisualDescendants().OfType<QueryDataGrid>().First();
+                var tree = grid.GetVisualDescendants().OfType<TreeDataGrid>().First();
+                var pageText = grid.FindControl<TextBlock>("PaginationText");
+                query.FindControl<Button>("ExecuteButton").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                GuiSession.WaitUntil(() => pageText.Text == "1/2", 30);
+                ((Button)grid.FindControl<StackPanel>("Pagination").Children[2]).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                GuiSession.WaitUntil(() => pageText.Text == "2/2", 30);
+
+                double[] SortPage()
+                {
+                    var source = tree.Source;
+                    var header = (Control)source.Columns[1].Header;
+                    header.RaiseEvent(new PointerPressedEventArgs(header, new Pointer(Pointer.GetNextFreeId(), PointerType.Mouse, true), m_Session.Window, default, 0, new PointerPointProperties(RawInputModifiers.LeftMouseButton, PointerUpdateKind.LeftButtonPressed), KeyModifiers.None));
+                    GuiSession.WaitUntil(() => tree.Source != source, 30);
+                    return tree.Source.Items.Cast<CCQueryRowResult>().Select(r => r.NumberColumns[1]).ToArray();
+                }
+                var largest = SortPage();
+                var smallest = SortPage();
+                Assert.True(largest.Min() >= smallest.Max());
+
+                grid.FindControl<ToggleButton>("FileCheck").IsChecked = true;
+                grid.FindControl<ToggleButton>("FileCheck").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                Dispatcher.UIThread.RunJobs();
+                Assert.True(grid.FindControl<ToggleButton>("FolderCheck").IsChecked == true && grid.FindControl<ToggleButton>("NamespaceCheck").IsChecked == false);
+                Assert.Equal(largest.Length, tree.Source.Rows.Count);
+
+                foreach (var item in ((MenuFlyout)grid.FindControl<Button>("CustomDropDown").Flyout).Items.OfType<MenuItem>())
+                    item.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+                foreach (var ext in new[] { "csv", "html", "xml", "txt" })
+                {
+                    var file = System.IO.Path.Combine(m_Session.Dir, "QueryResult." + ext);
+                    GuiSession.WaitUntil(() => System.IO.File.Exists(file), 30);
+                    Assert.Contains("sample.shapes.Circle", System.IO.File.ReadAllText(file));
+                }
+            }
+            finally
+            {
+                settings.RowsPerPage = 100;
+            }
+        }
+
+        CodeQuery OpenCodeQuest()
+        {
+            m_Session.MainView.ShowCodeQuest();
+            Dispatcher.UIThread.RunJobs();
+            return m_Session.MainView.MainContentPanel.Child.GetVisualDescendants().OfType<CodeQuery>().First();
+        }
+
+        static List<CCQueryRowResult> WaitForRows(Control page)
+        {
+            var grid = page.GetVisualDescendants().OfType<TreeDataGrid>().First();
+            GuiSession.WaitUntil(() => grid.Source != null && grid.Source.Rows.Count > 0, 30);
+            return grid.Source.Items.Cast<CCQueryRowResult>().ToList();
+        }
+    }
+}
