@@ -917,6 +917,14 @@ public partial class QueryDataGrid : UserControl
                 _rowGroups.Clear();
                 _groupLabels.Clear();
 
+                // The query and its page are kept for paging, sorting and exporting (pagination shows
+                // for more than one page, as "2/5").
+                m_currentQuery = queryResult.Query;
+                m_NbPages = queryResult.PageCount;
+                m_CurrentPage = queryResult.CurrentPage;
+                Pagination.IsVisible = m_NbPages > 1;
+                PaginationText.Text = m_CurrentPage + "/" + m_NbPages;
+
                 m_currentDescription = description;
                 // The virtual folder and file caches are rebuilt from scratch for every result.
                 // This keeps a grouping object from one result out of the next.
@@ -1167,7 +1175,8 @@ public partial class QueryDataGrid : UserControl
                 foreach (var column in columnDefinitions)
                     treeGridSource.Columns.Add(column);
 
-                treeDataGrid.Source = treeGridSource;
+                // A result without columns (no row matched) leaves the grid empty.
+                treeDataGrid.Source = columnDefinitions.Count > 0 ? treeGridSource : null;
                 // currentResult is assigned only after the source is set. Regrouping clicks use
                 // this result, and GetParent reads parents from it.
                 currentResult = queryResult;
