@@ -11,7 +11,7 @@ namespace NDepend.TechnicalDebt {
     /// the range check below, so m_Ticks always lies within MIN_TICKS..MAX_TICKS. default(Debt)
     /// holds 0 ticks, the same as Zero.
     /// </summary>
-    public struct Debt {
+    public struct Debt : IComparable<Debt> {
         
         // Stores the time in terms of 100ns (a tick).
         internal readonly long m_Ticks;
@@ -31,6 +31,8 @@ namespace NDepend.TechnicalDebt {
                 return new TimeSpan(m_Ticks);
             }
         }
+
+        public int CompareTo(Debt other) => m_Ticks.CompareTo(other.m_Ticks);
         
         /// <summary>
         /// The range is checked only after the caller has finished its arithmetic. The message is

@@ -144,8 +144,10 @@ namespace NDepend.Core.CodeModelComparison
             return newer is ICodeElementParent parent && parent.RecursiveChildren.Any(c => !IsPresentInBothBuilds(c) || Signature(c) != Signature(Older(c)));
         }
 
-        public bool IsUsedRecently(ICodeElement codeElement) => false;
-        public bool IsNotUsedAnymore(ICodeElement codeElement) => false;
+        static bool IsUsed(ICodeElement e) => e is NodeBase n && n.m_NodesWhichUseMe.Count > 0;
+        /// <summary>Used in the newer build, and absent or not used in the older one (and the reverse).</summary>
+        public bool IsUsedRecently(ICodeElement codeElement) => IsUsed(Newer(codeElement)) && !IsUsed(Older(codeElement));
+        public bool IsNotUsedAnymore(ICodeElement codeElement) => IsUsed(Older(codeElement)) && !IsUsed(Newer(codeElement));
         public bool CodeWasChanged(ICodeContainer codeContainer) => WasChanged(codeContainer);
         public bool CommentsWereChanged(ICodeContainer codeContainer) => IsPresentInBothBuilds(codeContainer) && ((NodeBase)Newer(codeContainer)).NbLinesOfComment != ((NodeBase)Older(codeContainer)).NbLinesOfComment;
         public bool VisibilityWasChanged(IMember member) => IsPresentInBothBuilds(member) && ((IMember)Newer(member)).Visibility != ((IMember)Older(member)).Visibility;

@@ -68,7 +68,7 @@ public partial class IssuesSummary : UserControl
             {
                 // Fixed issues are gone from the current element, so they are read from its older
                 // version; the null check skips elements that have no earlier analysis.
-                string Fixedquery = "from codeElement in CodeElements where codeElement.UniqueID==" + nodeBase.Id + "&& codeElement.olderVersion()!=null from issue in codeElement.olderVersion().AllIssues() where issue.WasFixed()" +
+                string Fixedquery = "from codeElement in CodeElements where codeElement.UniqueID==" + nodeBase.Id + "&& codeElement.OlderVersion()!=null from issue in codeElement.OlderVersion().AllIssues() where issue.WasFixed()" +
                 "\r\n        select new{issue,issue.Severity}";
                 fixeddataGrid.FirstColumnWidth = 500;
                 fixeddataGrid.ResetGrouping(false, false, false);

@@ -95,7 +95,7 @@ namespace BrinoVel.Controler
       chat.Messages.Add(GetBotMessage(q));
 
       chat.Messages.Add(GeUserMessage("top 10 buggy methods"));
-      q = "(from m in Methods orderby m.AllIssues().Count() descending select new {m,m.AllIssues().Count()}).Take(10)";
+      q = "(from m in Methods orderby m.AllIssues().Count() descending select new {m,Issues=m.AllIssues().Count()}).Take(10)";
       chat.Messages.Add(GetBotMessage(q));
       return chat;
     }
