@@ -103,7 +103,7 @@ namespace XDepend.Tests
         /// G14: the code city is drawn, changes level, size and colour metric through its menus,
         /// keeps a pin in the project file, and starts a guided tour.
         /// </summary>
-        [AvaloniaFact(Skip = "hangs about one full run in three (seen after other GUI classes ran); passes alone: to be found")]
+        [AvaloniaFact]
         public void TheCodeCityChangesLevelAndMetricsPinsAndTours()
         {
             var window = m_Session.Window;

@@ -74,11 +74,12 @@ internal class DesktopNotifications : IProxyNotifications
 
     /// <summary>
     /// Progress values currentStep, totalSteps and nodeId are forwarded as given, unlike the
-    /// browser host.
+    /// browser host. Not waited for on the UI thread: MainView posts it there itself, and a tour
+    /// step draws under the treemap's lock, which the UI thread's own treemap calls take.
     /// </summary>
     public void TreemapCalculated(int id, byte[] treemapData, int currentStep, int totalSteps, int nodeId, int x, int y)
     {
-        Dispatcher.UIThread.Invoke(() => m_MainView.TreemapCalculated(id, treemapData, currentStep, totalSteps, nodeId, x, y));
+        m_MainView.TreemapCalculated(id, treemapData, currentStep, totalSteps, nodeId, x, y);
     }
 
     public void UpdateGraphDependencies(GraphDependenciesData graphData)
