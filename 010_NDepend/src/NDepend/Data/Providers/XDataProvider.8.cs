@@ -365,6 +365,7 @@ namespace NDepend.Data.Providers
                 var debt = IssuesSet == null ? TimeSpan.Zero : list.Aggregate(TimeSpan.Zero, (d, e) => d + IssuesSet.AllDebtIn(e).Value);
                 return new InsightAction { Count = list.Count, Debt = DebtFormatter.ToString(debt), Query = query };
             };
+            Func<NDepend.TechnicalDebt.Severity, IEnumerable<ICodeElement>> withIssues = severity => IssuesSet == null ? Enumerable.Empty<ICodeElement>() : IssuesSet.AllIssues.Where(i => i.Severity == severity && inScope(i.CodeElement)).Select(i => i.CodeElement).Distinct();
             var data = new InsightsData
             {
                 BigClasses = insight(types.Where(t => t.NbLinesOfCode > 200), "from t in JustMyCode.Types where t.NbLinesOfCode > 200 select t"),
@@ -376,6 +377,8 @@ namespace NDepend.Data.Providers
                 ClassesWithVeryPoorCohesion = insight(types.Where(t => t.LCOM > 0.95), "from t in JustMyCode.Types where t.LCOM > 0.95 select t"),
                 ComplexMethods = insight(methods.Where(m => m.CyclomaticComplexity > 15), "from m in JustMyCode.Methods where m.CyclomaticComplexity > 15 select m"),
                 CriticalIssues = insight(IssuesSet == null ? Enumerable.Empty<ICodeElement>() : IssuesSet.AllIssues.Where(i => i.Severity >= NDepend.TechnicalDebt.Severity.Critical && inScope(i.CodeElement)).Select(i => i.CodeElement).Distinct(), "from i in Issues where i.Severity >= Severity.Critical select i"),
+                MediumIssues = insight(withIssues(NDepend.TechnicalDebt.Severity.Medium), "from i in Issues where i.Severity == Severity.Medium select i"),
+                LowIssues = insight(withIssues(NDepend.TechnicalDebt.Severity.Low), "from i in Issues where i.Severity == Severity.Low select i"),
             };
             action?.Invoke(data);
         }
