@@ -21,7 +21,7 @@ namespace XDepend.Tests
     {
         /// <summary>
         /// The server started as its own process on a free port, and the Java sample's project
-        /// written in a folder of its own (LoadProject rewrites the project file).
+        /// copied into a folder of its own (LoadProject rewrites the project file).
         /// </summary>
         internal static Process StartServer(out int port, out string dir, out string project)
         {
@@ -30,8 +30,9 @@ namespace XDepend.Tests
             var server = Path.Combine(root, "build", "XDependServer", "bin", testDir.Parent.Name, "net10.0", "XDependServer.dll");
             dir = Directory.CreateTempSubdirectory().FullName;
             project = Path.Combine(dir, "JavaSample.jdproj");
-            File.WriteAllText(project, "<NDepend AppName=\"JavaSample\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
-                "<Projects><Name>Directory:" + Path.Combine(root, "tests/Samples/JavaSample") + "</Name></Projects></NDepend>");
+            // The sample's own project (its rule and quality gate), its output and sources named from here.
+            File.WriteAllText(project, File.ReadAllText(Path.Combine(root, "tests/Samples/JavaSample/JavaSample.jdproj"))
+                .Replace("./IxlaVelOut", "./out").Replace("Directory:src", "Directory:" + Path.Combine(root, "tests/Samples/JavaSample/src")));
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -78,6 +78,7 @@ namespace GalveNo.GUI
             InitializeComponent();
             m_treemapView = treemapView;
             m_currentNodeId = nodeId;
+            _zoom = 1; // the view's zoom (m_zoom) starts at 100%; at 0 the city is drawn at no size
             PointerPressed += TreemapControl_PointerPressed;
             PointerExited += TreemapControl_PointerExited;
         }
