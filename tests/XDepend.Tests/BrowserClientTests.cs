@@ -73,6 +73,8 @@ namespace XDepend.Tests
             finally
             {
                 process.Kill(true);
+                process.WaitForExit();
+                Directory.Delete(dir, true);
             }
         }
 
@@ -126,6 +128,8 @@ namespace XDepend.Tests
             finally
             {
                 process.Kill(true);
+                process.WaitForExit();
+                Directory.Delete(dir, true);
             }
         }
     }

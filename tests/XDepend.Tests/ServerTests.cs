@@ -93,6 +93,8 @@ namespace XDepend.Tests
             finally
             {
                 process.Kill(true);
+                process.WaitForExit();
+                Directory.Delete(dir, true);
             }
         }
 
