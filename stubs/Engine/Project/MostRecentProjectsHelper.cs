@@ -26,7 +26,9 @@ namespace NDepend.Core.ProjectImpl
             var refs = Read().Where(r => !r.ProjectFilePath.Equals(projectRef.ProjectFilePath)).Prepend(projectRef).Take(MAX_NB_PROJECTS);
             System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(FilePath));
             new XElement("MostRecentProjects", refs.Select(r => new XElement("Project",
-                new XAttribute("Name", r.ProjectName), new XAttribute("Path", r.ProjectFilePath.ToString()), new XAttribute("Date", r.DateLastTouched.ToString("o"))))).Save(FilePath);
+                new XAttribute("Name", r.ProjectName), new XAttribute("Path", r.ProjectFilePath.ToString()), new XAttribute("Date", r.DateLastTouched.ToString("o"))))).Save(FilePath + ".tmp" + Environment.ProcessId);
+            // The GUI, the server and the console share the file: a reader never sees it half written.
+            System.IO.File.Move(FilePath + ".tmp" + Environment.ProcessId, FilePath, true);
         }
 
         static List<IProjectRef> Read()
