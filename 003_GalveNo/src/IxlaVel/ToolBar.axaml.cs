@@ -275,14 +275,12 @@ namespace IxlaVel
 
         public async void RunProjectAnalysis(bool isFullAnalysis)
         {
-            // Clicking while a run is active stops it and reloads the project; isFullAnalysis is
-            // not used on this path.
+            // Clicking while a run is active stops it; the stopped console's AnalysisReady reloads
+            // the project. isFullAnalysis is not used on this path.
             if (isRunning)
             {
                 m_mainWindow.StopAnalysisOnCurrentProject();
                 PlayImage.Source = Play;
-                // then reload the project
-                m_mainWindow.LoadCurrentProject();
             }
             else 
             {

@@ -63,7 +63,7 @@ namespace NDepend.Data.Providers
     }
 
     /// <summary>
-    /// The lines the analysis writes to the process that started it: "Progress$&lt;0-255&gt;$&lt;text&gt;"
+    /// The lines the analysis writes to the process that started it: "Progress$&lt;0-100&gt;$&lt;text&gt;"
     /// and "Log$&lt;category&gt;$&lt;message&gt;", one a line, into the named pipe NamedPipe (the
     /// pipe XDataProvider.AnalyzeProject reads). With no pipe the lines go to the console only.
     /// </summary>
@@ -84,7 +84,7 @@ namespace NDepend.Data.Providers
         public static void Progress(byte percent, string text)
         {
             Console.WriteLine(percent * 100 / 255 + "% " + text);
-            Write("Progress$" + percent + "$" + text);
+            Write("Progress$" + percent * 100 / 255 + "$" + text);
         }
 
         /// <summary>

@@ -216,10 +216,10 @@ namespace NDepend.Data.Providers
             if (!Directory.Exists(outputDir))
                 return;
 
-            // This picks the newest .jdar by last write time. dateTime becomes null when the
-            // folder holds none.
+            // This picks the newest .jdar (Java) or .cdar (C/C++) by last write time. dateTime
+            // becomes null when the folder holds none.
             var latestJdar = Directory
-                .EnumerateFiles(outputDir, "*.jdar")
+                .EnumerateFiles(outputDir, "*.?dar")
                 .OrderByDescending(f => File.GetLastWriteTime(f))
                 .FirstOrDefault();
             if (latestJdar == null)

@@ -1,0 +1,92 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Avalonia.Controls;
+using Avalonia.Controls.Documents;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using GalveNo.GUI;
+using GalveNo.GUI.Components;
+using NDepend.Path;
+using Xunit;
+
+namespace XDepend.Tests
+{
+    // G4 on the Java sample (GuiSession): the incremental run of the Analysis menu, stopped from the status bar.
+    public class GuiAnalysisRunTests : IClassFixture<GuiSession>
+    {
+        readonly GuiSession m_Session;
+
+        public GuiAnalysisRunTests(GuiSession session)
+        {
+            m_Session = session;
+        }
+
+        /// <summary>
+        /// G4: Analysis > Run incremental analysis starts the console; the play button stops it and
+        /// the project is reloaded once (by the stopped console's AnalysisReady), with no error and
+        /// no new result.
+        /// </summary>
+        [AvaloniaFact]
+        public void AStoppedIncrementalRunReloadsTheProjectOnce()
+        {
+            var mainView = m_Session.MainView;
+            var output = Path.Combine(m_Session.Dir, "IxlaVelOut");
+            var results = Directory.GetFiles(output, "*.jdar").Length;
+            mainView.ParentWindow.AnalysisMenu.Open();
+            Dispatcher.UIThread.RunJobs();
+            mainView.ParentWindow.RunAnalysisItem.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+            var logs = Assert.IsType<Logs>(mainView.MainContentPanel.Child);
+            GuiSession.WaitUntil(() => logs.LogsData.Inlines.OfType<Run>().Count() > 1); // the console's first log line
+
+            var before = mainView.DashboardData;
+            mainView.LorvoraStatusBar.PlayButton.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            Assert.True(mainView.IsProjectLoaded); // no reload before the console has ended: it would race that one
+            GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded);
+            var reloaded = mainView.DashboardData;
+            var watch = Stopwatch.StartNew();
+            GuiSession.WaitUntil(() => watch.Elapsed.TotalSeconds > 2);
+
+            Assert.Same(reloaded, mainView.DashboardData);
+            Assert.Empty(mainView.ParentWindow.GetVisualDescendants().OfType<IxlaVel.Windows.MessageBox>());
+            Assert.Equal(results, Directory.GetFiles(output, "*.jdar").Length);
+        }
+    }
+
+    public class GuiCppStartPageTests
+    {
+        /// <summary>The start page lists an analysed C/C++ project (.cdproj, results .cdar) with its analysis date.</summary>
+        [AvaloniaFact]
+        public void TheStartPageShowsTheAnalysisDateOfACppProject()
+        {
+            string sample = Path.Combine(ConsoleTests.Root, "tests/Samples/CppSample"), dir = Directory.CreateTempSubdirectory().FullName;
+            foreach (var file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, Path.GetRelativePath(sample, file))));
+                File.Copy(file, Path.Combine(dir, Path.GetRelativePath(sample, file)));
+            }
+            string project = Path.Combine(dir, "CppSample.cdproj");
+            try
+            {
+                Assert.Equal(0, ConsoleTests.Run(project).ExitCode);
+                // As opening the project records it.
+                NDepend.Core.ProjectImpl.MostRecentProjectsHelper.AddMostRecentProject(new NDepend.Core.ProjectImpl.ProjectRef("CppSample", project.ToAbsoluteFilePath(), DateTime.Now));
+
+                var window = new MainWindow();
+                window.Show();
+                Dispatcher.UIThread.RunJobs();
+                var startup = Assert.IsType<Startup>(window.mainView.MainContentPanel.Child);
+                GuiSession.WaitUntil(() => startup._recentProjects.Any(p => p.FilePath == project));
+                Assert.NotEqual("No Analysis Result", startup._recentProjects.Single(p => p.FilePath == project).AnalysisDate);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
