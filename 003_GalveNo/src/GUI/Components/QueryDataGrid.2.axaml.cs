@@ -676,6 +676,7 @@ public partial class QueryDataGrid : UserControl
             return row.NumberColumns[index];
         if (row.ListColumns.ContainsKey(index))
             return row.ListColumns[index];
+        if (index == 0) return GetElementLabel(row); // column 0 is the row's element, not a cell
         return "";
     }
 
