@@ -54,6 +54,26 @@ namespace XDepend.Tests
             }
         }
 
+        /// <summary>G22/G8: the query items of a type's context menu ("Types using me directly", "Types I use directly") run and give its users and what it uses.</summary>
+        [AvaloniaFact]
+        public void TheQueryItemsOfATypeGiveItsDependencies()
+        {
+            _ = m_Session.MainView;
+            var proxy = CCApplication.GetInstance().PlatformProxy;
+            NodeBaseProxy circle = null;
+            ExtendedNodeBase extended = null;
+            proxy.GetCodeElementId("Code:T:sample.shapes.Circle", n => circle = n);
+            proxy.GetExtendedNodeBase(circle.Id, e => extended = e);
+            var items = GlobalMenus.GetMenu(circle, extended).Items.OfType<MenuItem>().SelectMany(i => i.Items.OfType<MenuItem>()).ToList();
+            foreach (var (header, rows) in new[] { ("Types using me directly", "Circle Drawing"), ("Types I use directly", "Circle Shape") })
+            {
+                GalveNo.API.Query.CCQueryResult result = null;
+                proxy.ExecuteQuery(((CodeQueryMenu)items.First(i => (string)i.Header == header).Tag).Query, "", 0, 0, 100, true, GalveNo.API.Query.GroupingMode.Default, r => result = r);
+                GuiSession.WaitUntil(() => result != null);
+                Assert.Equal(rows, string.Join(" ", result.Rows.Select(r => r.NodeProxy.Name).OrderBy(n => n)));
+            }
+        }
+
         /// <summary>G20: a chart widget of a custom board shows its trend chart again once the project is reloaded.</summary>
         [AvaloniaFact]
         public void ABoardWidgetShowsItsChartAfterAReload()

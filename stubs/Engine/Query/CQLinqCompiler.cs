@@ -6,6 +6,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using Microsoft.CodeAnalysis;
@@ -96,7 +97,7 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
                 Kind = KindOfCodeQueryExpression.NotMyCode;
                 Blank(text, notMyCode.Index, notMyCode.Index + notMyCode.Length);
             }
-            Script = TranslateTopLevelLets(new string(text));
+            Script = TranslateForms(TranslateTopLevelLets(new string(text)));
         }
 
         static void Blank(char[] text, int start, int end)
@@ -136,6 +137,90 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
                 }
             }
             return sb.ToString();
+        }
+
+        /// <summary>Members the query texts name as the code model named them before: ParentAssembly is ParentProject, IL metrics are bytecode (BC) ones, m.IsDirectlyWritingField("f") is m.AssignField("f").</summary>
+        static readonly Dictionary<string, string> s_OtherNames = new Dictionary<string, string>
+        {
+            { "ParentAssembly", "ParentProject" }, { "ParentNamespace", "ParentPackage" },
+            { "IsDirectlyWritingField", "AssignField" }, { "DepthOfIsWritingField", "DepthOfAssignField" },
+            { "NbILInstructions", "NbBCInstructions" }, { "ILCyclomaticComplexity", "BCCyclomaticComplexity" }, { "ILNestingDepth", "BCNestingDepth" },
+            { "MethodRank", "Rank" }, { "TypeRank", "Rank" }, { "MethodCa", "NbMethodsCallingMe" }, { "TypeCa", "NbTypesUsingMe" }, { "TypeCe", "NbTypesUsed" },
+            { "TypeLevel", "Level" }, { "NamespaceLevel", "Level" }, { "AssemblyLevel", "Level" },
+        };
+
+        /// <summary>The dependency forms whose argument names a code element (a.IsUsing("N.T")).</summary>
+        static readonly HashSet<string> s_NameForms = new HashSet<string>(typeof(NDepend.Reserved.CQLinq.ExtensionMethodsCQLinqDependencyEngine).GetMethods(BindingFlags.Public | BindingFlags.Static).Select(m => m.Name));
+
+        /// <summary>
+        /// The engine's tests of one element (m.CodeWasChanged(), t.WasAdded(), IsUsedRecently()), which
+        /// query texts also write as properties; a name that is a property of the code model stays as written.
+        /// </summary>
+        static readonly HashSet<string> s_CallForms = new HashSet<string>(typeof(NDepend.Reserved.CQLinq.ExtensionMethodsCQLinqEngine).GetMethods(BindingFlags.Public | BindingFlags.Static)
+            .Where(m => m.GetParameters().Length == 1 && m.ReturnType == typeof(bool)).Select(m => m.Name)
+            .Except(typeof(ICodeBase).Assembly.GetTypes().Where(t => t.IsInterface && t.Namespace != null && t.Namespace.StartsWith("NDepend")).SelectMany(t => t.GetProperties()).Select(p => p.Name)));
+
+        /// <summary>
+        /// The forms of the query language that C# reads otherwise: "m.CodeWasChanged" and a bare
+        /// "IsUsedRecently" (on the last range variable) are calls, old member names are the code model's,
+        /// the name argument of a dependency form is the elements of that name (Named("N.T")), and a
+        /// query ending with "take 50" takes its first 50 rows.
+        /// </summary>
+        string TranslateForms(string script)
+        {
+            var masked = MaskCommentsAndStrings(script);
+            var edits = new List<(int Position, int Removed, string Inserted)>();
+            string rangeVariable = null;
+            foreach (Match word in Regex.Matches(masked, @"(?<![\w.])(?:from\s+(\w+)|take\s+(\d+)[\s\0]*$)|\b[A-Za-z_]\w*"))
+            {
+                int end = word.Index + word.Length;
+                int next = end;
+                while (next < masked.Length && char.IsWhiteSpace(masked[next])) next++;
+                bool call = next < masked.Length && masked[next] == '(';
+                int previous = word.Index - 1;
+                while (previous >= 0 && char.IsWhiteSpace(masked[previous])) previous--;
+                bool member = previous >= 0 && masked[previous] == '.';
+                if (word.Groups[1].Success) rangeVariable = word.Groups[1].Value;
+                else if (word.Groups[2].Success)
+                {
+                    int from = TopLevelKeywords(masked).FirstOrDefault(kv => kv.Value == "from").Key;
+                    edits.Add((from, 0, "("));
+                    edits.Add((word.Index, word.Length, ").Take(" + word.Groups[2].Value + ")"));
+                }
+                else if (member && s_OtherNames.TryGetValue(word.Value, out var otherName)) edits.Add((word.Index, word.Length, otherName));
+                if (member && call && s_NameForms.Contains(s_OtherNames.TryGetValue(word.Value, out var name) ? name : word.Value) && (script[NextCode(script, next + 1)] == '"' || script[NextCode(script, next + 1)] == '@'))
+                {
+                    int depth = 0, close = next;
+                    do { depth += masked[close] == '(' ? 1 : masked[close] == ')' ? -1 : 0; close++; } while (depth > 0 && close < masked.Length);
+                    edits.Add((next + 1, 0, "Named("));
+                    edits.Add((close - 1, 0, ")"));
+                }
+                else if (!call && !word.Groups[1].Success && s_CallForms.Contains(word.Value) && (member || rangeVariable != null && !(masked[next] == '=' && masked[next + 1] != '=')))
+                {
+                    if (!member) edits.Add((word.Index, 0, rangeVariable + "."));
+                    edits.Add((end, 0, "()"));
+                }
+            }
+            var sb = new StringBuilder(script);
+            foreach (var edit in edits.OrderByDescending(e => e.Position))
+            {
+                sb.Remove(edit.Position, edit.Removed).Insert(edit.Position, edit.Inserted);
+            }
+            // Positions inserted by the earlier steps move by the edits before them; then the edits' own.
+            var shifted = m_Insertions.Select(kv => new KeyValuePair<int, int>(kv.Key + edits.Where(e => e.Position < kv.Key).Sum(e => e.Inserted.Length - e.Removed), kv.Value)).ToList();
+            m_Insertions.Clear();
+            m_Insertions.AddRange(shifted);
+            foreach (var edit in edits)
+            {
+                m_Insertions.Add(new KeyValuePair<int, int>(edit.Position + edits.Where(e => e.Position < edit.Position).Sum(e => e.Inserted.Length - e.Removed), edit.Inserted.Length - edit.Removed));
+            }
+            return sb.ToString();
+        }
+
+        static int NextCode(string text, int position)
+        {
+            while (position < text.Length - 1 && char.IsWhiteSpace(text[position])) position++;
+            return position;
         }
 
         /// <summary>The let / from / select keywords outside brackets, comments and strings.</summary>
@@ -234,7 +319,23 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
             .WithReferences(typeof(ICodeBase).Assembly, typeof(Enumerable).Assembly, typeof(object).Assembly)
             .WithImports("System", "System.Linq", "System.Collections.Generic", "NDepend.CodeModel", "NDepend.CodeQuery",
                          "NDepend.Issue", "NDepend.TechnicalDebt", "NDepend.Helpers", "NDepend.Reserved.CQLinq", "NDepend.Trend")
-            .WithOptimizationLevel(OptimizationLevel.Release);
+            .WithOptimizationLevel(OptimizationLevel.Release)
+            .WithMetadataResolver(new KeptReferencesResolver(ScriptOptions.Default.MetadataResolver));
+
+        /// <summary>The scripts' resolver, keeping what it resolves: each compile read again every assembly the references need (~100 MB of memory per query).</summary>
+        sealed class KeptReferencesResolver : MetadataReferenceResolver
+        {
+            readonly MetadataReferenceResolver m_Resolver;
+            readonly ConcurrentDictionary<AssemblyIdentity, PortableExecutableReference> m_Missing = new ConcurrentDictionary<AssemblyIdentity, PortableExecutableReference>();
+
+            internal KeptReferencesResolver(MetadataReferenceResolver resolver) { m_Resolver = resolver; }
+
+            public override bool ResolveMissingAssemblies => m_Resolver.ResolveMissingAssemblies;
+            public override PortableExecutableReference ResolveMissingAssembly(MetadataReference definition, AssemblyIdentity referenceIdentity) => m_Missing.GetOrAdd(referenceIdentity, _ => m_Resolver.ResolveMissingAssembly(definition, referenceIdentity));
+            public override System.Collections.Immutable.ImmutableArray<PortableExecutableReference> ResolveReference(string reference, string baseFilePath, MetadataReferenceProperties properties) => m_Resolver.ResolveReference(reference, baseFilePath, properties);
+            public override bool Equals(object other) => ReferenceEquals(this, other);
+            public override int GetHashCode() => m_Resolver.GetHashCode();
+        }
 
         public static IQueryCompiled Compile(string queryString, ICodeBase codeBase, ICompareContext compareContext)
         {

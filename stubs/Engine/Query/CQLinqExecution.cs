@@ -63,6 +63,18 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
         public IEnumerable<IIssue> IssuesInBaseline => m_IssuesSetDiff?.OlderIssuesSet?.AllIssues ?? Enumerable.Empty<IIssue>();
         public IEnumerable<IRule> RulesInBaseline => m_IssuesSetDiff?.OlderIssuesSet?.AllRules ?? Enumerable.Empty<IRule>();
         public IEnumerable<IQualityGate> QualityGatesInBaseline => m_IssuesSetDiff?.OlderIssuesSet?.AllQualityGates ?? Enumerable.Empty<IQualityGate>();
+
+        readonly Dictionary<string, NDepend.Reserved.CQLinq.CQLinqNamedElements> m_Named = new Dictionary<string, NDepend.Reserved.CQLinq.CQLinqNamedElements>();
+
+        /// <summary>The code elements of this full name, which the compiler passes to a dependency form written with a name (a.IsUsing("N.T")).</summary>
+        public NDepend.Reserved.CQLinq.CQLinqNamedElements Named(string fullName)
+        {
+            lock (m_Named)
+            {
+                if (!m_Named.TryGetValue(fullName, out var named)) m_Named[fullName] = named = new NDepend.Reserved.CQLinq.CQLinqNamedElements(codeBase.CodeElements.Where(e => e.FullName == fullName).ToList());
+                return named;
+            }
+        }
     }
 
     /// <summary>Runs compiled queries.</summary>

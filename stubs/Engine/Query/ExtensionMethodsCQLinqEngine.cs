@@ -1,6 +1,6 @@
 // Stand-in for the engine's CQLinq extension methods on code elements (m.Issues(), t.AllIssues(),
 // t.Debt(), t.DebtDiff(), t.EffortToDevelop(), t.WasAdded(), t.WasRemoved(), m.CodeWasChanged(),
-// t.IsInNewerBuild(), t.OlderVersion(), codeBase.OlderVersion(), t.IsGlobal), on issues
+// t.IsInNewerBuild(), n.IsUsedDifferently(), t.OlderVersion(), codeBase.OlderVersion(), t.IsGlobal), on issues
 // (i.WasAdded(), i.WasFixed(), i.DebtDiff()), rules (r.IsViolated(), r.Debt(), r.OlderVersion()),
 // quality gates (qg.OlderVersion(), qg.ValueDiff()), debts (ToManDay()) and the query's context
 // (context.CompareContext, context.DebtFormatter) that query texts use. They read the issues set and
@@ -111,6 +111,7 @@ namespace NDepend.Reserved.CQLinq
         public static bool IsPresentInBothBuilds(this ICodeElement codeElement) => Compare(codeElement)?.IsPresentInBothBuilds(codeElement) ?? false;
         public static bool IsUsedRecently(this ICodeElement codeElement) => Compare(codeElement)?.IsUsedRecently(codeElement) ?? false;
         public static bool IsNotUsedAnymore(this ICodeElement codeElement) => Compare(codeElement)?.IsNotUsedAnymore(codeElement) ?? false;
+        public static bool IsUsedDifferently(this ICodeElementParent codeElementParent) => Compare(codeElementParent)?.IsUsedDifferently(codeElementParent) ?? false;
         public static T OlderVersion<T>(this T codeElement) where T : class, ICodeElement => Compare(codeElement)?.OlderVersion(codeElement);
         public static T NewerVersion<T>(this T codeElement) where T : class, ICodeElement => Compare(codeElement)?.NewerVersion(codeElement);
         public static ICodeBase OlderVersion(this ICodeBase codeBase) => Compare(codeBase)?.OlderCodeBase;
