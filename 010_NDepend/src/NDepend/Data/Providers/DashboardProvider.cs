@@ -46,6 +46,8 @@ namespace NDepend.Data.Providers
             summary.AvgCC = methods.Count == 0 ? 0 : methods.Average(m => (double)(m.CyclomaticComplexity ?? 0));
             summary.ProjectName = provider.AnalysisResultRef.Project.Properties.Name;
             summary.AnalysisDateDesc = provider.AnalysisResultRef.Date.ToString("g");
+            summary.Product = "IxlaVel";
+            summary.Version = typeof(DashboardProvider).Assembly.GetName().Version.ToString();
             summary.IsComparing = provider.IsComparing;
             if (provider.IsComparing)
             {
