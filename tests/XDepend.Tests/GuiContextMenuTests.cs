@@ -74,6 +74,25 @@ namespace XDepend.Tests
             }
         }
 
+        /// <summary>G22: the issue item of a project's context menu compiles and gives the sample's issues (the project's kind carries the Assembly flag too).</summary>
+        [AvaloniaFact]
+        public void TheIssuesItemOfAProjectGivesItsIssues()
+        {
+            _ = m_Session.MainView;
+            var proxy = CCApplication.GetInstance().PlatformProxy;
+            NodeBaseProxy src = null;
+            ExtendedNodeBase extended = null;
+            proxy.GetCodeElementId("Code:P:src", n => src = n);
+            proxy.GetExtendedNodeBase(src.Id, e => extended = e);
+            var issues = GlobalMenus.GetMenu(src, extended).Items.OfType<MenuItem>().Single(i => (string)i.Header == "Select Issues …").Items.OfType<MenuItem>().First();
+            GalveNo.API.Query.CCQueryResult mine = null, all = null;
+            proxy.ExecuteQuery(((CodeQueryMenu)issues.Tag).Query, "", 0, 0, 1000, true, GalveNo.API.Query.GroupingMode.Default, r => mine = r);
+            proxy.ExecuteQuery("from i in Issues select i", "", 0, 0, 1000, true, GalveNo.API.Query.GroupingMode.Default, r => all = r);
+            GuiSession.WaitUntil(() => mine != null && all != null);
+            Assert.NotEmpty(all.Rows);
+            Assert.Equal(all.Rows.Count, mine.Rows.Count);
+        }
+
         /// <summary>G20: a chart widget of a custom board shows its trend chart again once the project is reloaded.</summary>
         [AvaloniaFact]
         public void ABoardWidgetShowsItsChartAfterAReload()

@@ -162,7 +162,7 @@ namespace NDepend.Core.IssuesImpl
         static AnnualInterest SumInterest(IEnumerable<IIssue> issues) => new AnnualInterest(issues.Aggregate(TimeSpan.Zero, (s, i) => s + i.AnnualInterest.Value));
         static bool IsIn(IIssue issue, ICodeElement element)
         {
-            for (var e = issue.CodeElement; e != null; e = e.Parent) if (e == element) return true;
+            if (issue.CodeElement != null && issue.CodeElement.Parents.Contains(element as ICodeElementParent)) return true;
             return issue.CodeElement != null && issue.CodeElement == element;
         }
 

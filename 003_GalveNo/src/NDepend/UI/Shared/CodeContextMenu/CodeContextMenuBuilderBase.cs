@@ -301,7 +301,7 @@ namespace NDepend.UI.Shared.CodeContextMenu {
          if (kindOfCodeElement == KindOfElement.GlobalSource) {
             GetItemsForApplication(listA, listN, listFiles, listT, listM, listWhatWasChanged);
          }
-         else if (kindOfCodeElement == KindOfElement.Project) {
+         else if ((kindOfCodeElement & KindOfElement.Project) != 0) {
 
             GetItemsForAssembly(listA, listModules, listN, listT, listM, listF, listFiles, listWhatWasChanged);
          }
@@ -727,7 +727,7 @@ select new {
          // Projects, namespaces and types use AllIssues() so that child elements are included.
          // Methods and fields leave the tag empty and use Issues() on the element only, and they
          // get no query comment.
-         if (kindOfCodeElement == KindOfElement.Project) {
+         if ((kindOfCodeElement & KindOfElement.Project) != 0) {
             codeElement_varName = "a";
             listName = "Projects";
             codeElement_FullName = "Name";
