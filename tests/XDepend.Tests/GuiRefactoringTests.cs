@@ -2,6 +2,9 @@ using System.Linq;
 using Avalonia.Controls.Documents;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
+using GalveNo.API.Dashboard;
+using GalveNo.API.Query;
+using GalveNo.CodeModel;
 using GalveNo.GUI;
 using GalveNo.GUI.Components;
 using Xunit;
@@ -32,6 +35,13 @@ namespace XDepend.Tests
             var page = Assert.IsType<QualityInsightSummary>(view.MainContentPanel.Child);
             Assert.True(page.LowIssuesSection.IsVisible);
             Assert.Equal("Fix 4 low severity issues", page.LowIssuesCount.Inlines.OfType<Run>().First().Text);
+            Assert.False(page.MediumIssuesSection.IsVisible);
+
+            // The line's query (what its "Code Quest" action opens) lists the same four issues.
+            CCQueryResult result = null;
+            CCApplication.GetInstance().PlatformProxy.ExecuteQuery(((InsightAction)page.LowIssuesCount.Tag).Query, "", 0, 0, 100, true, GroupingMode.Default, r => result = r);
+            GuiSession.WaitUntil(() => result != null);
+            Assert.Equal(4, result.Rows.Count);
         }
     }
 }

@@ -350,7 +350,7 @@ namespace NDepend.Data.Providers
 
         /// <summary>
         /// What the quality insights page shows for the application (or the elements of the
-        /// named scope): for each insight, how many elements it finds and their debt.
+        /// named scope): for each insight, how many elements or issues its query finds and their debt.
         /// </summary>
         public void GetQualityInsights(string scope, Action<InsightsData> action)
         {
@@ -365,21 +365,90 @@ namespace NDepend.Data.Providers
                 var debt = IssuesSet == null ? TimeSpan.Zero : list.Aggregate(TimeSpan.Zero, (d, e) => d + IssuesSet.AllDebtIn(e).Value);
                 return new InsightAction { Count = list.Count, Debt = DebtFormatter.ToString(debt), Query = query };
             };
-            Func<NDepend.TechnicalDebt.Severity, IEnumerable<ICodeElement>> withIssues = severity => IssuesSet == null ? Enumerable.Empty<ICodeElement>() : IssuesSet.AllIssues.Where(i => i.Severity == severity && inScope(i.CodeElement)).Select(i => i.CodeElement).Distinct();
-            var data = new InsightsData
+            var compare = CompareContext;
+            var added = new HashSet<IIssue>(compare == null ? Enumerable.Empty<IIssue>() : IssuesSetDiff?.AllIssuesAdded ?? Enumerable.Empty<IIssue>());
+            var issues = IssuesSet == null ? new List<IIssue>() : IssuesSet.AllIssues.Where(i => inScope(i.CodeElement)).ToList();
+            Func<ICodeElement, bool> isNew = e => compare != null && compare.WasAdded(e);
+            Func<IMethod, bool> mostUsed = m => m.NbMethodsCallingMe > 5;
+            Func<IType, bool> notCohesive = t => t.LCOM > 0.8 && t.NbMethods > 10 && t.NbFields > 10;
+            var coverage = IsCoverageAvailable;
+            // The insights on code elements: the property, the elements, and the query that selects them.
+            var onElements = new (string Name, IEnumerable<ICodeElement> Elements, string Query)[]
             {
-                BigClasses = insight(types.Where(t => t.NbLinesOfCode > 200), "from t in JustMyCode.Types where t.NbLinesOfCode > 200 select t"),
-                ClassesWithManyMethods = insight(types.Where(t => t.NbMethods > 20), "from t in JustMyCode.Types where t.NbMethods > 20 select t"),
-                ClassesWithTooManyMethods = insight(types.Where(t => t.NbMethods > 40), "from t in JustMyCode.Types where t.NbMethods > 40 select t"),
-                ClassesWithManyFields = insight(types.Where(t => t.NbFields > 10), "from t in JustMyCode.Types where t.NbFields > 10 select t"),
-                ClassesWithTooManyFields = insight(types.Where(t => t.NbFields > 20), "from t in JustMyCode.Types where t.NbFields > 20 select t"),
-                ClassesWithPoorCohesion = insight(types.Where(t => t.LCOM > 0.8), "from t in JustMyCode.Types where t.LCOM > 0.8 select t"),
-                ClassesWithVeryPoorCohesion = insight(types.Where(t => t.LCOM > 0.95), "from t in JustMyCode.Types where t.LCOM > 0.95 select t"),
-                ComplexMethods = insight(methods.Where(m => m.CyclomaticComplexity > 15), "from m in JustMyCode.Methods where m.CyclomaticComplexity > 15 select m"),
-                CriticalIssues = insight(IssuesSet == null ? Enumerable.Empty<ICodeElement>() : IssuesSet.AllIssues.Where(i => i.Severity >= NDepend.TechnicalDebt.Severity.Critical && inScope(i.CodeElement)).Select(i => i.CodeElement).Distinct(), "from i in Issues where i.Severity >= Severity.Critical select i"),
-                MediumIssues = insight(withIssues(NDepend.TechnicalDebt.Severity.Medium), "from i in Issues where i.Severity == Severity.Medium select i"),
-                LowIssues = insight(withIssues(NDepend.TechnicalDebt.Severity.Low), "from i in Issues where i.Severity == Severity.Low select i"),
+                ("BigClasses", types.Where(t => t.NbLinesOfCode > 200), "from t in JustMyCode.Types where t.NbLinesOfCode > 200 select t"),
+                ("MostBigClasses", types.Where(t => t.NbLinesOfCode > 500), "from t in JustMyCode.Types where t.NbLinesOfCode > 500 select t"),
+                ("ClassesWithManyMethods", types.Where(t => t.NbMethods > 20), "from t in JustMyCode.Types where t.NbMethods > 20 select t"),
+                ("ClassesWithTooManyMethods", types.Where(t => t.NbMethods > 40), "from t in JustMyCode.Types where t.NbMethods > 40 select t"),
+                ("ClassesWithManyFields", types.Where(t => t.NbFields > 10), "from t in JustMyCode.Types where t.NbFields > 10 select t"),
+                ("ClassesWithTooManyFields", types.Where(t => t.NbFields > 20), "from t in JustMyCode.Types where t.NbFields > 20 select t"),
+                ("ClassesWithManyBases", types.Where(t => t.DepthOfInheritance > 5), "from t in JustMyCode.Types where t.DepthOfInheritance > 5 select t"),
+                ("ClassesWithTooManyBases", types.Where(t => t.DepthOfInheritance > 8), "from t in JustMyCode.Types where t.DepthOfInheritance > 8 select t"),
+                ("ClassesWithPoorCohesion", types.Where(t => t.LCOM > 0.8), "from t in JustMyCode.Types where t.LCOM > 0.8 select t"),
+                ("ClassesWithVeryPoorCohesion", types.Where(t => t.LCOM > 0.95), "from t in JustMyCode.Types where t.LCOM > 0.95 select t"),
+                ("NewClassesWithPoorCohesion", types.Where(t => t.LCOM > 0.8 && isNew(t)), "from t in JustMyCode.Types where t.LCOM > 0.8 && t.WasAdded() select t"),
+                ("NewClassesWithVeryPoorCohesion", types.Where(t => t.LCOM > 0.95 && isNew(t)), "from t in JustMyCode.Types where t.LCOM > 0.95 && t.WasAdded() select t"),
+                ("SRPClasses", types.Where(notCohesive), "from t in JustMyCode.Types where t.LCOM > 0.8 && t.NbMethods > 10 && t.NbFields > 10 select t"),
+                ("ManySRPClasses", types.Where(t => notCohesive(t) && t.NbTypesUsed > 15), "from t in JustMyCode.Types where t.LCOM > 0.8 && t.NbMethods > 10 && t.NbFields > 10 && t.NbTypesUsed > 15 select t"),
+                ("NewSRPClasses", types.Where(t => notCohesive(t) && isNew(t)), "from t in JustMyCode.Types where t.LCOM > 0.8 && t.NbMethods > 10 && t.NbFields > 10 && t.WasAdded() select t"),
+                ("NewManySRPClasses", types.Where(t => notCohesive(t) && t.NbTypesUsed > 15 && isNew(t)), "from t in JustMyCode.Types where t.LCOM > 0.8 && t.NbMethods > 10 && t.NbFields > 10 && t.NbTypesUsed > 15 && t.WasAdded() select t"),
+                ("ComplexMethods", methods.Where(m => m.CyclomaticComplexity > 15), "from m in JustMyCode.Methods where m.CyclomaticComplexity > 15 select m"),
+                ("MostComplexMethods", methods.Where(m => m.CyclomaticComplexity > 15 && mostUsed(m)), "from m in JustMyCode.Methods where m.CyclomaticComplexity > 15 && m.NbMethodsCallingMe > 5 select m"),
+                ("HighlyCoupledMethods", methods.Where(m => m.NbMethodsCalled > 20), "from m in JustMyCode.Methods where m.NbMethodsCalled > 20 select m"),
+                ("TooHighlyCoupledMethods", methods.Where(m => m.NbMethodsCalled > 25), "from m in JustMyCode.Methods where m.NbMethodsCalled > 25 select m"),
+                ("NewHighlyCoupledMethods", methods.Where(m => m.NbMethodsCalled > 20 && isNew(m)), "from m in JustMyCode.Methods where m.NbMethodsCalled > 20 && m.WasAdded() select m"),
+                ("NewTooHighlyCoupledMethods", methods.Where(m => m.NbMethodsCalled > 25 && isNew(m)), "from m in JustMyCode.Methods where m.NbMethodsCalled > 25 && m.WasAdded() select m"),
+                ("MethodsWithManyParams", methods.Where(m => m.NbParameters > 6), "from m in JustMyCode.Methods where m.NbParameters > 6 select m"),
+                ("MethodsWithTooManyParams", methods.Where(m => m.NbParameters > 10), "from m in JustMyCode.Methods where m.NbParameters > 10 select m"),
+                ("MethodsWithManyVars", methods.Where(m => m.NbVariables > 6), "from m in JustMyCode.Methods where m.NbVariables > 6 select m"),
+                ("MethodsWithTooManyVars", methods.Where(m => m.NbVariables > 10), "from m in JustMyCode.Methods where m.NbVariables > 10 select m"),
+                ("NotWellCoveredMethods", methods.Where(m => coverage && m.PercentageCoverage < 30), "from m in JustMyCode.Methods where m.PercentageCoverage < 30 select m"),
+                ("NotCoveredMostUsed", methods.Where(m => coverage && mostUsed(m) && m.PercentageCoverage == 0), "from m in JustMyCode.Methods where m.NbMethodsCallingMe > 5 && m.PercentageCoverage == 0 select m"),
+                ("ClassesNaming", types.Where(t => !char.IsUpper(t.SimpleName[0])), "from t in JustMyCode.Types where !char.IsUpper(t.SimpleName[0]) select t"),
+                ("MethodsNaming", methods.Where(m => !m.IsConstructor && !m.IsClassConstructor && !char.IsLower(m.SimpleName[0])), "from m in JustMyCode.Methods where !m.IsConstructor && !m.IsClassConstructor && !char.IsLower(m.SimpleName[0]) select m"),
+                ("FieldsNaming", fields.Where(f => !(f.IsStatic && f.IsInitOnly) && !char.IsLower(f.SimpleName[0])), "from f in JustMyCode.Fields where !(f.IsStatic && f.IsInitOnly) && !char.IsLower(f.SimpleName[0]) select f"),
+                ("NotCommentedBigMethods", methods.Where(m => m.NbLinesOfCode > 50 && m.NbLinesOfComment == 0), "from m in JustMyCode.Methods where m.NbLinesOfCode > 50 && m.NbLinesOfComment == 0 select m"),
+                ("PartiallyCommentedBigMethods", methods.Where(m => m.NbLinesOfCode > 50 && m.NbLinesOfComment > 0 && m.PercentageComment < 20), "from m in JustMyCode.Methods where m.NbLinesOfCode > 50 && m.NbLinesOfComment > 0 && m.PercentageComment < 20 select m"),
+                ("NotCommentedComplexMethods", methods.Where(m => m.CyclomaticComplexity > 15 && m.NbLinesOfComment == 0), "from m in JustMyCode.Methods where m.CyclomaticComplexity > 15 && m.NbLinesOfComment == 0 select m"),
+                ("PartiallyCommentedComplexMethods", methods.Where(m => m.CyclomaticComplexity > 15 && m.NbLinesOfComment > 0 && m.PercentageComment < 20), "from m in JustMyCode.Methods where m.CyclomaticComplexity > 15 && m.NbLinesOfComment > 0 && m.PercentageComment < 20 select m"),
+                ("NotCommentedBigTypes", types.Where(t => t.NbLinesOfCode > 200 && t.NbLinesOfComment == 0), "from t in JustMyCode.Types where t.NbLinesOfCode > 200 && t.NbLinesOfComment == 0 select t"),
+                ("PartiallyCommentedBigTypes", types.Where(t => t.NbLinesOfCode > 200 && t.NbLinesOfComment > 0 && t.PercentageComment < 20), "from t in JustMyCode.Types where t.NbLinesOfCode > 200 && t.NbLinesOfComment > 0 && t.PercentageComment < 20 select t"),
+                ("NotCommentedAbstractTypes", types.Where(t => t.IsAbstract && t.NbLinesOfComment == 0), "from t in JustMyCode.Types where t.IsAbstract && t.NbLinesOfComment == 0 select t"),
+                ("PartiallyCommentedAbstractTypes", types.Where(t => t.IsAbstract && t.NbLinesOfComment > 0 && t.PercentageComment < 20), "from t in JustMyCode.Types where t.IsAbstract && t.NbLinesOfComment > 0 && t.PercentageComment < 20 select t"),
             };
+            // The insights on issues: the property, the issues, and the query that selects them.
+            Func<IIssue, bool> inMostUsed = i => i.CodeElement.IsMethod && mostUsed(i.CodeElement.AsMethod);
+            const string mostUsedIssue = " && i.CodeElement.IsMethod && i.CodeElement.AsMethod.NbMethodsCallingMe > 5";
+            var onIssues = new List<(string Name, IEnumerable<IIssue> Issues, string Query)>
+            {
+                ("CriticalIssues", issues.Where(i => i.Severity >= NDepend.TechnicalDebt.Severity.Critical), "from i in Issues where i.Severity >= Severity.Critical select i"),
+                // No issue is marked tolerated, so every high issue is an untolerated one.
+                ("NotTolaretedHighIssues", issues.Where(i => i.Severity == NDepend.TechnicalDebt.Severity.High), "from i in Issues where i.Severity == Severity.High select i"),
+                ("HighIssuesInMostUsed", issues.Where(i => i.Severity == NDepend.TechnicalDebt.Severity.High && inMostUsed(i)), "from i in Issues where i.Severity == Severity.High" + mostUsedIssue + " select i"),
+                ("MediumIssuesInMostUsed", issues.Where(i => i.Severity == NDepend.TechnicalDebt.Severity.Medium && inMostUsed(i)), "from i in Issues where i.Severity == Severity.Medium" + mostUsedIssue + " select i"),
+                ("NewHighIssuesInMostUsed", issues.Where(i => i.Severity == NDepend.TechnicalDebt.Severity.High && inMostUsed(i) && added.Contains(i)), "from i in Issues where i.Severity == Severity.High" + mostUsedIssue + " && i.WasAdded() select i"),
+                ("NewMediumIssuesInMostUsed", issues.Where(i => i.Severity == NDepend.TechnicalDebt.Severity.Medium && inMostUsed(i) && added.Contains(i)), "from i in Issues where i.Severity == Severity.Medium" + mostUsedIssue + " && i.WasAdded() select i"),
+            };
+            foreach (var severity in new[] { "Critical", "High", "Medium", "Low" })
+            {
+                var level = Enum.Parse<NDepend.TechnicalDebt.Severity>(severity);
+                Func<IIssue, bool> ofLevel = i => severity == "Critical" ? i.Severity >= level : i.Severity == level;
+                var test = "i.Severity " + (severity == "Critical" ? ">=" : "==") + " Severity." + severity;
+                if (severity == "Medium" || severity == "Low")
+                    onIssues.Add((severity + "Issues", issues.Where(ofLevel), "from i in Issues where " + test + " select i"));
+                onIssues.Add(("New" + severity + "Issues", issues.Where(i => ofLevel(i) && added.Contains(i)), "from i in Issues where " + test + " && i.WasAdded() select i"));
+                // One issue per rule and source file the new issues of the level break.
+                onIssues.Add(("New" + severity + "RulesIssues", issues.Where(i => ofLevel(i) && added.Contains(i)).GroupBy(i => i.Rule.Name + "|" + (i.SourceFileDeclAvailable ? i.SourceDecl.SourceFile.FilePath.ToString() : "")).Select(g => g.First()),
+                    "from i in Issues where " + test + " && i.WasAdded() group i by i.Rule.Name + \"|\" + (i.SourceFileDeclAvailable ? i.SourceDecl.SourceFile.FilePath.ToString() : \"\") into g select g.First()"));
+            }
+            var data = new InsightsData();
+            foreach (var (name, elements, query) in onElements)
+                typeof(InsightsData).GetProperty(name).SetValue(data, insight(elements, query));
+            foreach (var (name, found, query) in onIssues)
+            {
+                var list = found.ToList();
+                var debt = list.Aggregate(TimeSpan.Zero, (d, i) => d + i.Debt.Value);
+                typeof(InsightsData).GetProperty(name).SetValue(data, new InsightAction { Count = list.Count, Debt = DebtFormatter.ToString(debt), Query = query });
+            }
             action?.Invoke(data);
         }
     }
