@@ -1,10 +1,11 @@
 using System.Linq;
+using Avalonia.Controls;
 using Avalonia.Controls.Documents;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using GalveNo.API.Dashboard;
-using GalveNo.API.Query;
-using GalveNo.CodeModel;
 using GalveNo.GUI;
 using GalveNo.GUI.Components;
 using Xunit;
@@ -37,11 +38,16 @@ namespace XDepend.Tests
             Assert.Equal("Fix 4 low severity issues", page.LowIssuesCount.Inlines.OfType<Run>().First().Text);
             Assert.False(page.MediumIssuesSection.IsVisible);
 
-            // The line's query (what its "Code Quest" action opens) lists the same four issues.
-            CCQueryResult result = null;
-            CCApplication.GetInstance().PlatformProxy.ExecuteQuery(((InsightAction)page.LowIssuesCount.Tag).Query, "", 0, 0, 100, true, GroupingMode.Default, r => result = r);
-            GuiSession.WaitUntil(() => result != null);
-            Assert.Equal(4, result.Rows.Count);
+            // Its "the result grid" link opens the line's query in Code Quest, which lists the four issues.
+            var link = page.LowIssuesAdvice.Inlines.OfType<InlineUIContainer>().Select(c => c.Child).First(c => c.Tag is InsightAction);
+            var pointer = new Pointer(Pointer.GetNextFreeId(), PointerType.Mouse, true);
+            link.RaiseEvent(new PointerPressedEventArgs(link, pointer, link, default, 0, new PointerPointProperties(RawInputModifiers.LeftMouseButton, PointerUpdateKind.LeftButtonPressed), KeyModifiers.None));
+            GuiMatrixCityTests.Drawn(m_Session.Window);
+            var query = view.MainContentPanel.Child.GetVisualDescendants().OfType<CodeQuery>().First();
+            Assert.Equal(((InsightAction)link.Tag).Query, query.GetQuery());
+            var grid = query.GetVisualDescendants().OfType<TreeDataGrid>().First();
+            GuiSession.WaitUntil(() => grid.Source != null && grid.Source.Rows.Count > 0, 30);
+            Assert.Equal(4, grid.Source.Rows.Count);
         }
     }
 }
