@@ -373,6 +373,9 @@ namespace NDepend.Data.Providers
             Func<IType, bool> notCohesive = t => t.LCOM > 0.8 && t.NbMethods > 10 && t.NbFields > 10;
             var coverage = IsCoverageAvailable;
             // The insights on code elements: the property, the elements, and the query that selects them.
+            // Limits as the code insights use them (big methods > 50 lines, most big types > 500, complex > 15,
+            // coupled > 20 and > 25 methods called, most used > 5 callers, not cohesive), the refactoring
+            // prompt (> 10 parameters or variables) and the MISRA rules (> 6 parameters).
             var onElements = new (string Name, IEnumerable<ICodeElement> Elements, string Query)[]
             {
                 ("BigClasses", types.Where(t => t.NbLinesOfCode > 200), "from t in JustMyCode.Types where t.NbLinesOfCode > 200 select t"),
