@@ -66,7 +66,7 @@ namespace GalveNo.GUI.Settings
             stopAnalysis.IsVisible = false;
             projectsHeader.Children.Add(stopAnalysis);
 
-            var projectsList = CreateItemsControl(nameScope, "ProjectsToAnalyze", "ProjectsToScan", CreateProjectRow);
+            var projectsList = CreateItemsControl(nameScope, "ProjectsToAnalyze", "SelectedProjects", CreateProjectRow);
             projectsList.VerticalAlignment = VerticalAlignment.Stretch;
             projectsList.HorizontalAlignment = HorizontalAlignment.Stretch;
             var projectsScroller = new ScrollViewer
@@ -87,7 +87,7 @@ namespace GalveNo.GUI.Settings
             // by name apart from the button, which is left unnamed.
             includeButtons.Children.Add(CreateSourceButton(nameScope, null, "IconFolderClosed", "Add additional include paths", AddAdditionalInclude_Click, "IncludePaths"));
 
-            var additionalList = CreateItemsControl(nameScope, "AdditionalControl", "AdditionalIncludes", CreateAdditionalRow);
+            var additionalList = CreateItemsControl(nameScope, "AdditionalControl", "SelectedAdditionalIncludes", CreateAdditionalRow);
             additionalList.MinHeight = 100;
             mainGrid.Children.Add(CreateSection(1, includeButtons, CreateHeaderText(nameScope, "IncludePathsList", "Include Paths"), additionalList));
 

@@ -64,7 +64,7 @@ public partial class CodeToAnalyze : UserControl
 
         var pathText = new TextBlock();
         panel.Children.Add(pathText);
-        pathText.Bind(TextBlock.TextProperty, new Binding("Path"));
+        pathText.Bind(TextBlock.TextProperty, new Binding("Name"));
         pathText.Width = 600;
         pathText.VerticalAlignment = VerticalAlignment.Center;
         // Long paths are cut at a character and end with an ellipsis, keeping the fixed 600 width.

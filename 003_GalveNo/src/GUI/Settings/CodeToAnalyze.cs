@@ -171,7 +171,7 @@ namespace GalveNo.GUI.Settings
                 rawPath = rp;
                 configPart = cp;
                 //------------------------------------------------------------
-                string projectPath = Path.IsPathRooted(rawPath) ? Path.GetFullPath(rawPath) : Path.GetFullPath(Path.Combine(m_mainView.m_LoadedProject, rawPath)); ;
+                string projectPath = Path.IsPathRooted(rawPath) ? Path.GetFullPath(rawPath) : Path.GetFullPath(Path.Combine(Path.GetDirectoryName(m_mainView.m_LoadedProject), rawPath)); ;
                 // Java and Rust entries are folders, while C/C++ entries are project or solution
                 // files. An entry that is already shown, or that no longer exists on disk, gets no
                 // row.
@@ -356,7 +356,7 @@ namespace GalveNo.GUI.Settings
             foreach (string prj in projects)
             {
                 string currentpath = Path.GetFullPath(prj);
-                string relativepath = Path.GetRelativePath(m_mainView.m_LoadedProject, currentpath);
+                string relativepath = Path.GetRelativePath(Path.GetDirectoryName(m_mainView.m_LoadedProject), currentpath);
 
                 if (CCApplication.GetInstance().Programminglanguage == Programminglanguage.JAVA)
                 {
