@@ -1,7 +1,9 @@
 using System.Linq;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.LogicalTree;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using GalveNo.API.CodeModel;
@@ -47,6 +49,14 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => grids.All(g => g.Source != null), 30);
             Assert.Equal(new[] { "Shape", "Drawing" }, grids.Select(g => g.Source.Items.Cast<GalveNo.API.Query.CCQueryRowResult>().Single().NodeProxy.Name));
             Assert.Contains("public class Square extends Shape", insight.GetVisualDescendants().OfType<AvaloniaEdit.TextEditor>().Single().Text);
+            // The project node: its insight details show each section header on screen, the next one on the first page.
+            tree.SelectedItem = tree.GetLogicalDescendants().OfType<TreeViewItem>().First(i => i.Tag is NodeBaseProxy { Name: "src" });
+            var details = insight.FindControl<TextBlock>("DetailsTextBlock");
+            GuiSession.WaitUntil(() => insight.FindControl<TextBlock>("NameTextBlock").Text == "src" && details.Inlines.Count > 0, 30);
+            insight.ActivateInsight();
+            Dispatcher.UIThread.RunJobs();
+            Assert.Equal(0, insight.DebtSection.Bounds.X);
+            Assert.InRange(insight.ImplementationSection.TranslatePoint(default, details).Value.Y, 1, insight.FindControl<ScrollViewer>("CodeInsightScroll").Viewport.Height);
         }
     }
 }

@@ -1117,6 +1117,7 @@ internal class CodeSummary
       Background = dark ? new SolidColorBrush(Color.Parse("#3D3D42")) : new SolidColorBrush(Color.Parse("#f8f8fa")),
       BorderBrush = dark ? new SolidColorBrush(Color.Parse("#5A5A5E")) : new SolidColorBrush(Colors.LightGray),
       Width = 2000,
+      HorizontalAlignment = HorizontalAlignment.Left,
       Name = label.Replace(" ", ""),
       Padding = new Thickness(3)
     };
@@ -1360,7 +1361,7 @@ internal class CodeSummary
   {
     var content = new List<Inline>();
 
-    var image = new Image { Margin = new Thickness(5, 4, 0, 0) };
+    var image = new Image { Width = 16, Height = 16, Margin = new Thickness(5, 4, 0, 0) };
     image.Source = BitmapManager.GreenFlag;
     var inlineUIContainer = new InlineUIContainer { Child = image };
     content.Add(inlineUIContainer);
@@ -1372,7 +1373,7 @@ internal class CodeSummary
   {
     var content = new List<Inline>();
 
-    var image = new Image { Margin = new Thickness(5, 4, 0, 0) };
+    var image = new Image { Width = 16, Height = 16, Margin = new Thickness(5, 4, 0, 0) };
     image.Source = BitmapManager.RedFlag;
     var inlineUIContainer = new InlineUIContainer { Child = image };
     content.Add(inlineUIContainer);
