@@ -1,4 +1,7 @@
 using System.IO;
+using Avalonia.Controls.Documents;
+using Avalonia.Threading;
+using GalveNo.GUI.Components;
 using Avalonia.Headless.XUnit;
 using GalveNo.GUI.Settings;
 using Xunit;
@@ -25,6 +28,20 @@ namespace XDepend.Tests
 
             var row = Assert.Single(form.SelectedProjects);
             Assert.Equal(Path.Combine(m_Session.Dir, "src"), row.Name);
+        }
+
+        /// <summary>
+        /// Dashboard, with no baseline to compare with: each complexity value is shown once, with
+        /// no delta after it (the other Code metrics likewise).
+        /// </summary>
+        [AvaloniaFact]
+        public void DashboardShowsComplexityOnceWithoutBaseline()
+        {
+            m_Session.MainView.ShowDashboard();
+            Dispatcher.UIThread.RunJobs();
+            var dashboard = Assert.IsType<Dashboard>(m_Session.MainView.MainContentPanel.Child);
+
+            Assert.All(dashboard.AverageComplexity.Inlines, inline => Assert.IsType<Run>(inline));
         }
     }
 }

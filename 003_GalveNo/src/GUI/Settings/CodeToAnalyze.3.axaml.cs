@@ -50,7 +50,7 @@ public partial class CodeToAnalyze : UserControl
         editLink.Margin = new Thickness(10, 0, 10, 0);
         editLink.VerticalAlignment = VerticalAlignment.Center;
         editLink.PointerPressed += EditProject_Click;
-        editLink.Bind(Visual.IsVisibleProperty, new Binding("IsEditable"));
+        editLink.Bind(Visual.IsVisibleProperty, new Binding("IsSolution"));
         editLink.Bind(Control.TagProperty, new Binding());
         DockPanel.SetDock(editLink, Dock.Right);
 
@@ -79,7 +79,7 @@ public partial class CodeToAnalyze : UserControl
         panel.Children.Add(configComboBox);
         configComboBox.Bind(ItemsControl.ItemsSourceProperty, new Binding("Configurations"));
         configComboBox.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedConfiguration"));
-        configComboBox.Bind(Visual.IsVisibleProperty, new Binding("HasConfigurations"));
+        configComboBox.Bind(Visual.IsVisibleProperty, new Binding("IsVSProject"));
         configComboBox.Width = 150;
         configComboBox.Margin = new Thickness(10, 0, 0, 0);
         configComboBox.VerticalAlignment = VerticalAlignment.Center;

@@ -18,7 +18,7 @@ namespace GalveNo.CodeModel
 		BadNegativeChange = 7,
 		DisplayArrowAndCompareValueToPrevSnapshot = 8,
 		OldOrNew = 9,
-		NoDiff = 10,
+		NoDiff = None,
 		NormalDiff = 11,
 		PassNotBetterDiff = 12,
 		FailWorseDiff = 13
