@@ -13,7 +13,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    // Issue 16: the C/C++ sample's project file (tests/Samples/CppSample/CppSample.cdproj, a copy)
+    // The C/C++ sample's project file (tests/Samples/CppSample/CppSample.cdproj, a copy)
     // analysed by the console, then opened in the GUI as the Load project menu opens it, over the
     // C++ proxy: its types, methods, a dependency between its two projects and a metric as the
     // GUI's proxy gives them, and the dashboard.

@@ -17,8 +17,8 @@ using Xunit;
 namespace XDepend.Tests
 {
     /// <summary>
-    /// G19 (AI pages), G22 (code-element context menu, back/forward, language) and G24 (compilation
-    /// options dialog) on the GUI with the Java sample loaded.
+    /// The AI pages, the toolbar's back/forward and language menu, and the compilation options
+    /// dialog on the GUI with the Java sample loaded.
     /// </summary>
     public class GuiAiMenuTests : IClassFixture<GuiSession>
     {
@@ -61,7 +61,7 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => (view.MainContentPanel.Child as PromptAssistantPage)?.PromptTextBlock.Text.Contains("Refactor the Method:** area()") == true);
         }
 
-        /// <summary>G19: the AI companion menu opens the chat page on the provider's chats.</summary>
+        /// <summary>The AI companion menu opens the chat page on the provider's chats.</summary>
         [AvaloniaFact]
         public void AICompanionOpensWithAChatTab()
         {
@@ -71,7 +71,7 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => (view.MainContentPanel.Child as AIControl)?.FindControl<TabControl>("MyTabControl").Items.Count > 0);
         }
 
-        /// <summary>G19: the Fix Plan item shows the quality insights of the analysed project.</summary>
+        /// <summary>The Fix Plan item shows the quality insights of the analysed project.</summary>
         [AvaloniaFact]
         public void FixPlanShowsTheProjectsInsights()
         {
@@ -82,7 +82,7 @@ namespace XDepend.Tests
             Assert.Contains(page.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "JavaSample");
         }
 
-        /// <summary>G22: the toolbar's back and forward buttons walk the pages opened.</summary>
+        /// <summary>The toolbar's back and forward buttons walk the pages opened.</summary>
         [AvaloniaFact]
         public void BackAndForwardWalkThePagesOpened()
         {
@@ -97,7 +97,7 @@ namespace XDepend.Tests
             Assert.IsType<QualityInsightSummary>(view.MainContentPanel.Child);
         }
 
-        /// <summary>G22: choosing DE in the toolbar's language menu switches the language and reloads the project.</summary>
+        /// <summary>Choosing DE in the toolbar's language menu switches the language and reloads the project.</summary>
         [AvaloniaFact]
         public void LanguageMenuSwitchesTheLanguageAndReloadsTheProject()
         {
@@ -113,7 +113,7 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => view.IsProjectLoaded);
         }
 
-        /// <summary>G24: OK writes the edited compilation options back into the project node's info.</summary>
+        /// <summary>OK writes the edited compilation options back into the project node's info.</summary>
         [AvaloniaFact]
         public async System.Threading.Tasks.Task CompilationOptionsOkWritesTheEditedOptions()
         {

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    // G4 on the Java sample (GuiSession): the incremental run of the Analysis menu, stopped from the status bar.
+    // The analysis run on the Java sample (GuiSession): the incremental run of the Analysis menu, stopped from the status bar.
     public class GuiAnalysisRunTests : IClassFixture<GuiSession>
     {
         readonly GuiSession m_Session;
@@ -26,7 +26,7 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// G4: Analysis > Run incremental analysis starts the console; the play button stops it and
+        /// Analysis > Run incremental analysis starts the console; the play button stops it and
         /// the project is reloaded once (by the stopped console's AnalysisReady), with no error and
         /// no new result.
         /// </summary>

@@ -24,7 +24,7 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// G12: a type sent to the call graph (as the code element menu does) shows a card for it
+        /// A type sent to the call graph (as the code element menu does) shows a card for it
         /// and for each type it uses or that uses it, joined by edges; adding a type with its
         /// dependencies brings its users in; a card's "Use" button shows what it uses; the
         /// shortest path to an element picked in the dependencies grid shows only the path.

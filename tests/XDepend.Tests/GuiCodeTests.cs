@@ -25,7 +25,7 @@ namespace XDepend.Tests
             m_Session = session;
         }
 
-        /// <summary>G11: a type shown in code insight; each tab (summary, source, dependencies, cohesion, metrics, issues) fills for it.</summary>
+        /// <summary>A type shown in code insight; each tab (summary, source, dependencies, cohesion, metrics, issues) fills for it.</summary>
         [AvaloniaFact]
         public void CodeInsightShowsATypeInEveryTab()
         {

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    // The code-element context menu (G22) and the custom boards (G20) of the desktop GUI on the
+    // The code-element context menu and the custom boards of the desktop GUI on the
     // Java sample.
     public class GuiContextMenuTests : IClassFixture<GuiSession>
     {
@@ -35,7 +35,7 @@ namespace XDepend.Tests
             GuiMatrixCityTests.Drawn(control);
         }
 
-        /// <summary>G22: Show on Dependency Matrix of a type and of a namespace puts the element on the matrix.</summary>
+        /// <summary>Show on Dependency Matrix of a type and of a namespace puts the element on the matrix.</summary>
         [AvaloniaFact]
         public void ShowOnDependencyMatrixShowsTheTypeAndTheNamespace()
         {
@@ -54,7 +54,7 @@ namespace XDepend.Tests
             }
         }
 
-        /// <summary>G22/G8: the query items of a type's context menu ("Types using me directly", "Types I use directly") run and give its users and what it uses.</summary>
+        /// <summary>The query items of a type's context menu ("Types using me directly", "Types I use directly") run and give its users and what it uses.</summary>
         [AvaloniaFact]
         public void TheQueryItemsOfATypeGiveItsDependencies()
         {
@@ -74,7 +74,7 @@ namespace XDepend.Tests
             }
         }
 
-        /// <summary>G22: the issue item of a project's context menu compiles and gives the sample's issues (the project's kind carries the Assembly flag too).</summary>
+        /// <summary>The issue item of a project's context menu compiles and gives the sample's issues (the project's kind carries the Assembly flag too).</summary>
         [AvaloniaFact]
         public void TheIssuesItemOfAProjectGivesItsIssues()
         {
@@ -93,7 +93,7 @@ namespace XDepend.Tests
             Assert.Equal(all.Rows.Count, mine.Rows.Count);
         }
 
-        /// <summary>G20: a chart widget of a custom board shows its trend chart again once the project is reloaded.</summary>
+        /// <summary>A chart widget of a custom board shows its trend chart again once the project is reloaded.</summary>
         [AvaloniaFact]
         public void ABoardWidgetShowsItsChartAfterAReload()
         {

@@ -23,7 +23,7 @@ namespace XDepend.Tests
         static System.Collections.Generic.IEnumerable<TreeViewItem> Items(ItemsControl tree) =>
             tree.Items.OfType<TreeViewItem>().SelectMany(i => new[] { i }.Concat(Items(i)));
 
-        /// <summary>G6/G9: the Issues page's grid lays out the rule's four issues, each row showing its type's name.</summary>
+        /// <summary>The Issues page's grid lays out the rule's four issues, each row showing its type's name.</summary>
         [AvaloniaFact]
         public void TheIssuesGridShowsTheIssueRows()
         {

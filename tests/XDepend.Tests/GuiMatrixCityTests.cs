@@ -18,7 +18,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    // The dependency matrix (G13) and the code city (G14) of the desktop GUI on the Java sample,
+    // The dependency matrix and the code city of the desktop GUI on the Java sample,
     // reached from the main menu and driven through their own buttons and menus.
     public class GuiMatrixCityTests : IClassFixture<GuiSession>
     {
@@ -51,7 +51,7 @@ namespace XDepend.Tests
         static string[] Rows(MatrixData matrix) => matrix.VerticalHeader.Select(h => h.Name).ToArray();
 
         /// <summary>
-        /// G13: the matrix opens on the project, which opens into its namespaces (one header item
+        /// The matrix opens on the project, which opens into its namespaces (one header item
         /// per row and column, cells indexed [column, row] as the panels draw them); then the weight
         /// menu, triangularize, undo/redo, removing empty rows and columns, the views and swap.
         /// </summary>
@@ -100,7 +100,7 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// G14: the code city is drawn, changes level, size and colour metric through its menus,
+        /// The code city is drawn, changes level, size and colour metric through its menus,
         /// keeps a pin in the project file, and starts a guided tour.
         /// </summary>
         [AvaloniaFact]
@@ -165,7 +165,7 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// G20: a custom board added from the Custom Boards page with a chart widget on it, and a
+        /// A custom board added from the Custom Boards page with a chart widget on it, and a
         /// scope added from the Scopes page with a namespace picked in its code tree, are saved in
         /// the project file.
         /// </summary>
@@ -202,7 +202,7 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// G21: the coding skills page offers the MISRA rules when the project has none; its link
+        /// The coding skills page offers the MISRA rules when the project has none; its link
         /// asks for the project to be loaded again, which its second link does.
         /// </summary>
         [AvaloniaFact]

@@ -27,7 +27,7 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// Issue 9: with the Java sample open, a click on each item of the main view's navigation
+        /// With the Java sample open, a click on each item of the main view's navigation
         /// tree that a user can click (shown and enabled) opens its page (the page becomes the main
         /// content) without an exception.
         /// </summary>
@@ -58,7 +58,7 @@ namespace XDepend.Tests
 
         /// <summary>
         /// The call graph shows each node of the graph data as a card of its node template (the
-        /// template the first commit kept only as compiled code), tagged with its GraphNode.
+        /// template, CallGraph.NodeTemplate), tagged with its GraphNode.
         /// </summary>
         [AvaloniaFact]
         public void CallGraphShowsACardPerNode()

@@ -33,7 +33,7 @@ namespace XDepend.Tests
 
         static string Text(TextBlock block) => block.Inlines?.Count > 0 ? string.Concat(block.Inlines.OfType<Run>().Select(r => r.Text)) : block.Text;
 
-        /// <summary>G3: opening the sample's .jdproj opens its session; the dashboard shows its code and issues, the tree is enabled.</summary>
+        /// <summary>Opening the sample's .jdproj opens its session; the dashboard shows its code and issues, the tree is enabled.</summary>
         [AvaloniaFact]
         public void OpeningTheJavaSampleFillsTheDashboard()
         {
@@ -49,7 +49,7 @@ namespace XDepend.Tests
             Assert.True(mainView.LorvoraTreeView.IsEnabled);
         }
 
-        /// <summary>G5 and G7: the sample's gate (4 issues: warn) on the dashboard and on the Quality Gates page.</summary>
+        /// <summary>The sample's gate (4 issues: warn) on the dashboard and on the Quality Gates page.</summary>
         [AvaloniaFact]
         public void TheQualityGatesPageShowsTheGateWarning()
         {
@@ -66,7 +66,7 @@ namespace XDepend.Tests
             Assert.Equal("Warn", gates.GatesStatus.Text);
         }
 
-        /// <summary>G6: the Issues page shows the issues by severity and, for the sample's rule group, its rule with its four issues; selecting it lists them, its settings button opens the rule's settings.</summary>
+        /// <summary>The Issues page shows the issues by severity and, for the sample's rule group, its rule with its four issues; selecting it lists them, its settings button opens the rule's settings.</summary>
         [AvaloniaFact]
         public void TheIssuesPageShowsTheIssuesOfARule()
         {
@@ -93,7 +93,7 @@ namespace XDepend.Tests
             Assert.IsType<GalveNo.GUI.Settings.RulesForm>(mainView.MainContentPanel.Child);
         }
 
-        /// <summary>G17: the Logs page shows the analysis log of the loaded result.</summary>
+        /// <summary>The Logs page shows the analysis log of the loaded result.</summary>
         [AvaloniaFact]
         public void TheLogsPageShowsTheAnalysisLog()
         {
@@ -106,7 +106,7 @@ namespace XDepend.Tests
 
     public class GuiAboutTests
     {
-        /// <summary>G23: nothing is licensed: the About dialog's activation refuses a key and its message box says so.</summary>
+        /// <summary>Nothing is licensed: the About dialog's activation refuses a key and its message box says so.</summary>
         [AvaloniaFact]
         public void TheAboutDialogRefusesALicenceKey()
         {
@@ -129,7 +129,7 @@ namespace XDepend.Tests
 
     public class GuiNewProjectTests
     {
-        /// <summary>G2: the New project dialog writes a Java project file from the template and opens it (no analysis yet: the code to analyze page).</summary>
+        /// <summary>The New project dialog writes a Java project file from the template and opens it (no analysis yet: the code to analyze page).</summary>
         [AvaloniaFact]
         public void TheNewProjectDialogCreatesAndOpensAJavaProject()
         {
@@ -170,7 +170,7 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// G4 and G17: Analysis > Run full analysis starts the console (NDependRunner), its log lines
+        /// Analysis > Run full analysis starts the console (NDependRunner), its log lines
         /// reach the Logs page through the pipe, and when it ends the new result is loaded, with its
         /// HTML report (what Analysis > HTML report opens).
         /// </summary>
@@ -196,7 +196,7 @@ namespace XDepend.Tests
         }
     
         /// <summary>
-        /// G5: with an older result, the dashboard lists it as a baseline; a click on it compares
+        /// With an older result, the dashboard lists it as a baseline; a click on it compares
         /// the two analyses and the dashboard shows the comparison.
         /// </summary>
         [AvaloniaFact]
@@ -222,7 +222,7 @@ namespace XDepend.Tests
         }
     
         /// <summary>
-        /// G4: the status bar's play button starts an analysis; clicked again while the console
+        /// The status bar's play button starts an analysis; clicked again while the console
         /// runs, it stops it: no result is written and the project is loaded again.
         /// </summary>
         [AvaloniaFact]

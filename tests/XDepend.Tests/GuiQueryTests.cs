@@ -25,7 +25,7 @@ namespace XDepend.Tests
             m_Session = session;
         }
 
-        /// <summary>G8: Views ▸ Code Quest, a CQLinq query typed in the editor, Execute: the grid shows the types matched.</summary>
+        /// <summary>Views ▸ Code Quest, a CQLinq query typed in the editor, Execute: the grid shows the types matched.</summary>
         [AvaloniaFact]
         public void CodeQuestRunsTheQueryIntoTheGrid()
         {
@@ -38,7 +38,7 @@ namespace XDepend.Tests
             Assert.All(rows, r => Assert.True(r.NumberColumns[1] > 0));
         }
 
-        /// <summary>G10: Search ▸ code search by name, then by each metric of each level: every query the search builds runs.</summary>
+        /// <summary>Search ▸ code search by name, then by each metric of each level: every query the search builds runs.</summary>
         [AvaloniaFact]
         public void CodeSearchFindsByNameAndBuildsARunnableQueryForEveryMetric()
         {
@@ -71,7 +71,7 @@ namespace XDepend.Tests
             Assert.Empty(failed);
         }
 
-        /// <summary>G9: the result grid of a query pages, sorts a page by a column, groups by file and folder, and exports the result.</summary>
+        /// <summary>The result grid of a query pages, sorts a page by a column, groups by file and folder, and exports the result.</summary>
         [AvaloniaFact]
         public void TheResultGridPagesSortsGroupsAndExports()
         {

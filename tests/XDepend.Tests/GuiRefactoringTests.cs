@@ -12,7 +12,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    /// <summary>G19: the fix plan (quality insights) on the GUI with the Java sample loaded.</summary>
+    /// <summary>The fix plan (quality insights) on the GUI with the Java sample loaded.</summary>
     public class GuiRefactoringTests : IClassFixture<GuiSession>
     {
         readonly GuiSession m_Session;

@@ -9,7 +9,7 @@ using Xunit;
 namespace XDepend.Tests
 {
     /// <summary>
-    /// The desktop GUI with the Java sample loaded, for the GUI job tests (an xunit class fixture):
+    /// The desktop GUI with the Java sample loaded, for the GUI tests (an xunit class fixture):
     /// a copy of tests/Samples/JavaSample analysed once by the console, then a MainWindow (hosting
     /// MainView) under the headless app that opens it through MainView.LoadProject, as the Load
     /// project menu does with the file picked, over the desktop proxy. MainView is ready once the

@@ -13,7 +13,7 @@ using Xunit;
 namespace XDepend.Tests
 {
     /// <summary>
-    /// G18: the settings pages of the navigation tree open on a project, and what a form saves goes
+    /// The settings pages of the navigation tree open on a project, and what a form saves goes
     /// into the project file.
     /// </summary>
     public class GuiSettingsTests : IClassFixture<GuiSession>

@@ -29,7 +29,7 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// G21: "Add the MISRA rules" then "Load the project again": the safety section counts the
+        /// "Add the MISRA rules" then "Load the project again": the safety section counts the
         /// MISRA groups' issues (the sample's two fields set only by constructors), and a click on
         /// a group lists its rules.
         /// </summary>
@@ -57,7 +57,7 @@ namespace XDepend.Tests
             Assert.Contains(rules.QueriesSummary.QueriesTreeView.GetLogicalDescendants().OfType<TreeViewItem>(), i => (i.Tag as Query)?.NbOccurences == 2);
         }
 
-        /// <summary>G1: once the sample was opened, the start page lists it among the recent projects.</summary>
+        /// <summary>Once the sample was opened, the start page lists it among the recent projects.</summary>
         [AvaloniaFact]
         public void TheStartPageListsTheOpenedProject()
         {

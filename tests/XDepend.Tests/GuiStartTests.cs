@@ -10,7 +10,7 @@ namespace XDepend.Tests
     public class GuiStartTests
     {
         /// <summary>
-        /// G1: the main window opens on the start page; nothing is licensed (the activation
+        /// The main window opens on the start page; nothing is licensed (the activation
         /// refuses), so TreatLicenData leaves the start page's project actions disabled and shows the
         /// activation's message.
         /// </summary>

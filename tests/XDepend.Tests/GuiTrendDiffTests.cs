@@ -12,7 +12,7 @@ using static XDepend.Tests.GuiMatrixCityTests;
 
 namespace XDepend.Tests
 {
-    // The trend pages (G15) and the comparison of two analyses (G16) of the desktop GUI, on the
+    // The trend pages and the comparison of two analyses of the desktop GUI, on the
     // Java sample analysed twice: the second time with a trend metric in the project (its trend
     // charts come with the sample), and one class more.
     public class GuiTrendDiffTests : IClassFixture<GuiTrendDiffTests.TwoAnalyses>
@@ -42,7 +42,7 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// G15: the metrics page shows the project's trend metric with its value, and the charts
+        /// The metrics page shows the project's trend metric with its value, and the charts
         /// page draws its chart with one point per analysis.
         /// </summary>
         [AvaloniaFact]
@@ -63,7 +63,7 @@ namespace XDepend.Tests
         }
 
         /// <summary>
-        /// G16: the previous analyses are listed; comparing the older with the newer opens the
+        /// The previous analyses are listed; comparing the older with the newer opens the
         /// code diff with the class added (its leaf runs its query); loading the older one opens it without that class.
         /// </summary>
         [AvaloniaFact]

@@ -11,7 +11,7 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI
 {
     public static class DefaultQueriesHelper
     {
-        /// <summary>The default queries and rules: the first commit ships none, so the group is empty.</summary>
+        /// <summary>The default queries and rules: an empty group, as no default query comes with the code.</summary>
         public static IGroup GetDefaultCQLinqCodeQueries() =>
             new Controller().CreateGroup("Default queries", true, true, new List<IQuery>(), new List<IGroup>());
     }
