@@ -1,3 +1,5 @@
+// Stand-in for the product's activation inside Visual Studio (AppDomainHelpersImpl, which starts
+// the product in the Visual Studio process): it refuses every licence key and trial.
 using System;
 
 namespace IxlaVel.VisualStudioExtension.Base {

@@ -1,3 +1,6 @@
+// Stand-in for the product's kernel inside Visual Studio (VsApiWrapping.PackageKernel: menus,
+// panels, solution persistence), never reached: the package builds it only once the activation,
+// which refuses, has passed.
 using System;
 using System.Collections.Generic;
 using EnvDTE80;

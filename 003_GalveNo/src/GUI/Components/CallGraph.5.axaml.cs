@@ -239,7 +239,7 @@ namespace GalveNo.GUI.Components
         }
 
 
-#if false
+#if false // generated from CallGraph.axaml
         [System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public void InitializeComponent(bool loadXaml = true)

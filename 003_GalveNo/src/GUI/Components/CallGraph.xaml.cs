@@ -11,7 +11,7 @@ namespace GalveNo.GUI.Components
 {
     public partial class CallGraph : UserControl
     {
-#if false
+#if false // the parameterless constructor is the one in CallGraph.axaml.cs
         public CallGraph()
         {
             InitializeComponent();

@@ -8,7 +8,7 @@ namespace GalveNo.GUI.Components
 {
     public partial class CodeSearch : UserControl
     {
-#if false
+#if false // the parameterless constructor is the one in CodeSearch.axaml.cs
         /// <summary>
         /// Builds the controls declared in the paired XAML; without this call the panel stays
         /// empty.

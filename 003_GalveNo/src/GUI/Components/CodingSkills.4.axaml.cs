@@ -11,11 +11,11 @@ namespace GalveNo.GUI.Components
 {
     public partial class CodingSkills : UserControl
     {
-#if false
+#if false // declared in CodingSkills.axaml.cs
         MainView m_MainWindow;
 #endif
 
-#if false
+#if false // a second CodingSkills(MainView); the one in CodingSkills.axaml.cs is built
         /// <summary>
         /// Builds the tables once, when the control is created. Later changes to CheckCodeQuery
         /// show only in a newly created control.

@@ -6,7 +6,7 @@ namespace GalveNo.GUI.Components
     using Avalonia.Markup.Xaml;
     public partial class Dashboard : UserControl
     {
-#if false
+#if false // generated from Dashboard.axaml
         [GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public void InitializeComponent(bool loadXaml = true)

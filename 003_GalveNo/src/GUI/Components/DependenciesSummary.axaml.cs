@@ -14,7 +14,7 @@ namespace GalveNo.GUI.Components
     public partial class DependenciesSummary : UserControl
     {
 
-#if false
+#if false // generated from DependenciesSummary.axaml
         [GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         internal Grid DependenciesContainer;
 
@@ -76,7 +76,7 @@ namespace GalveNo.GUI.Components
                 });
         }
 
-#if false
+#if false // generated from DependenciesSummary.axaml
         [GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.0.0")]
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public void InitializeComponent(bool loadXaml = true)
