@@ -56,10 +56,12 @@ namespace IxlaVel.Platform.Cpp
                     // their compile options; another file (a solution, a build file) stands for its folder.
                     var path = entry.StartsWith("Directory:") ? entry.Substring(10) : entry;
                     var commands = new Dictionary<string, List<string>>();
+                    var folders = new List<string>();
                     if (File.Exists(path) && path.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
                     {
-                        commands = ReadCompilationDatabase(path);
+                        commands = ReadCompilationDatabase(path, folders);
                         path = CommonDirectory(commands.Keys);
+                        if ((path + "/").StartsWith(folders[0] + "/")) path = folders[0]; // the database's folder holds the files
                     }
                     else if (File.Exists(path)) path = Path.GetDirectoryName(Path.GetFullPath(path));
                     if (path == null || !Directory.Exists(path))
@@ -70,7 +72,7 @@ namespace IxlaVel.Platform.Cpp
                     path = Path.GetFullPath(path).TrimEnd('/', '\\');
                     pIn.AnalysisLogger.LogAnalysisProgress.AnalyzeApplicationProject(path, 1);
                     var project = new NodeCppProjectAnalyzed(path, pIn.IdGenerator);
-                    AnalyzeProject(index, project, pIn, commands);
+                    AnalyzeProject(index, project, pIn, commands, folders);
                     projects.Add(project);
                 }
             }
@@ -99,17 +101,18 @@ namespace IxlaVel.Platform.Cpp
         /// <summary>
         /// Parses the project's files, the sources before the headers, so a function's definition
         /// decides where it goes. A file of the compilation database gets its own options, a header
-        /// those of the database's first file.
+        /// those of the database's first file. The database's folder and include paths are read with
+        /// the project's folder.
         /// </summary>
-        void AnalyzeProject(CXIndex index, NodeCppProjectAnalyzed project, PlatformAnalysisInput pIn, Dictionary<string, List<string>> commands)
+        void AnalyzeProject(CXIndex index, NodeCppProjectAnalyzed project, PlatformAnalysisInput pIn, Dictionary<string, List<string>> commands, List<string> folders)
         {
-            var files = Directory.EnumerateFiles(project.DirectoryPath, "*", SearchOption.AllDirectories)
+            var files = folders.Prepend(project.DirectoryPath).Distinct().Where(Directory.Exists).SelectMany(d => Directory.EnumerateFiles(d, "*", SearchOption.AllDirectories)).Select(Path.GetFullPath).Distinct()
                 .Where(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
                 .Where(f => !IsExcluded(pIn, null, f))
                 .OrderBy(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) ? 0 : 1).ThenBy(f => f, StringComparer.Ordinal)
                 .ToList();
-            // A folder with C sources only is a C project: its headers are read as C.
-            bool isC = !files.Any(f => Path.GetExtension(f).ToLowerInvariant() is ".cc" or ".cpp" or ".cxx" or ".c++" or ".hpp" or ".hh" or ".hxx" or ".h++");
+            // A folder with C sources and no C++ ones is a C project: its headers are read as C.
+            bool isC = files.Any(f => Path.GetExtension(f).ToLowerInvariant() == ".c") && !files.Any(f => Path.GetExtension(f).ToLowerInvariant() is ".cc" or ".cpp" or ".cxx" or ".c++" or ".hpp" or ".hh" or ".hxx" or ".h++");
             var args = new List<string>();
             foreach (var dir in pIn.DirsWhereToFindProjects ?? new List<NDepend.Path.IAbsoluteDirectoryPath>()) args.Add("-I" + dir);
             args.Add("-I" + project.DirectoryPath);
@@ -134,16 +137,18 @@ namespace IxlaVel.Platform.Cpp
         /// <summary>
         /// Reads a CMake compilation database (compile_commands.json): for each file, the options
         /// that tell how to preprocess it (-I, -D, -U, -std, -isystem, -iquote, -include), run in the
-        /// entry's directory.
+        /// entry's directory (relative to the database's folder); and the folders of the project beside
+        /// its files: the database's folder and the include paths (-I).
         /// </summary>
-        static Dictionary<string, List<string>> ReadCompilationDatabase(string path)
+        static Dictionary<string, List<string>> ReadCompilationDatabase(string path, List<string> folders)
         {
+            folders.Add(Path.GetDirectoryName(Path.GetFullPath(path)));
             var commands = new Dictionary<string, List<string>>();
             using (var document = JsonDocument.Parse(File.ReadAllText(path)))
             {
                 foreach (var entry in document.RootElement.EnumerateArray())
                 {
-                    string directory = entry.GetProperty("directory").GetString();
+                    string directory = Path.Combine(folders[0], entry.GetProperty("directory").GetString());
                     var arguments = entry.TryGetProperty("arguments", out var list) ? list.EnumerateArray().Select(a => a.GetString()).ToList()
                         : Regex.Matches(entry.GetProperty("command").GetString(), "\"((?:\\\\.|[^\"])*)\"|(\\S+)").Select(m => (m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).Replace("\\\"", "\"")).ToList();
                     var options = new List<string> { "-working-directory", directory };
@@ -153,6 +158,7 @@ namespace IxlaVel.Platform.Cpp
                         if (a is "-isystem" or "-iquote" or "-include" or "-I" or "-D" or "-U" && i + 1 < arguments.Count) options.AddRange(new[] { a, arguments[++i] });
                         else if (a.StartsWith("-I") || a.StartsWith("-D") || a.StartsWith("-U") || a.StartsWith("-std=")) options.Add(a);
                     }
+                    folders.AddRange(options.Select((o, k) => o == "-I" ? options[k + 1] : o.StartsWith("-I") ? o.Substring(2) : null).Where(d => d != null).Select(d => Path.GetFullPath(Path.Combine(directory, d))));
                     commands[Path.GetFullPath(Path.Combine(directory, entry.GetProperty("file").GetString()))] = options;
                 }
             }

@@ -9,14 +9,15 @@ using GalveNo.API.Query;
 using GalveNo.CodeModel;
 using GalveNo.GUI;
 using GalveNo.GUI.Components;
+using GalveNo.GUI.Settings;
 using Xunit;
 
 namespace XDepend.Tests
 {
     // Issue 16: the C/C++ sample's project file (tests/Samples/CppSample/CppSample.cdproj, a copy)
     // analysed by the console, then opened in the GUI as the Load project menu opens it, over the
-    // C++ proxy: its types, methods, a dependency between its two projects and a metric as the
-    // GUI's proxy gives them, and the dashboard.
+    // C++ proxy: its compilation database listed in Code to analyze, its types, methods, a
+    // dependency between its two namespaces and a metric as the GUI's proxy gives them, and the dashboard.
     public class CppGuiTests
     {
         [AvaloniaFact]
@@ -42,6 +43,7 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => mainView.IsProjectLoaded && mainView.IsAllQueriesComputed);
             var proxy = CCApplication.GetInstance().PlatformProxy;
             Assert.Same(CCApplication.GetInstance().CppPlatformProxy, proxy);
+            Assert.Equal(Path.Combine(dir, "compile_commands.json"), Assert.Single(new CodeToAnalyze(mainView).SelectedProjects).Name);
 
             NodeBaseProxy drawing = null;
             List<NodeBaseProxy> used = null;

@@ -69,6 +69,43 @@ namespace XDepend.Tests
             Assert.True(run.CreateA(Type("geo.Circle")));
         }
 
+        // A project in src/ and include/, its compilation database in build/ (include path ../include)
+        // with a generated header.
+        static (NodeApplication, List<string>) Analyze(Func<string, string> entry)
+        {
+            string root = Directory.CreateTempSubdirectory().FullName;
+            foreach (var dir in new[] { "src", "include", "build" }) Directory.CreateDirectory(Path.Combine(root, dir));
+            File.WriteAllText(root + "/include/Animal.h", "namespace zoo { class Animal { public: virtual int legs() const = 0; };\nclass Dog : public Animal { public: int legs() const override { return 4; } }; }");
+            File.WriteAllText(root + "/src/main.cpp", "#include \"Animal.h\"\nint main() { zoo::Dog dog; return dog.legs(); }");
+            File.WriteAllText(root + "/build/Version.h", "struct Version { int major; };");
+            File.WriteAllText(root + "/build/compile_commands.json", "[{\"directory\": \"" + root + "/build\", \"file\": \"../src/main.cpp\", \"command\": \"c++ -I ../include -c ../src/main.cpp\"}]");
+            var input = new PlatformAnalysisInput(new[] { entry(root) }, new List<IAbsoluteDirectoryPath>(), root.ToAbsoluteDirectoryPath(), new AnalysisLogger());
+            var log = new List<string>();
+            input.AnalysisLogger.OnLog += (category, message) => log.Add(message);
+            return (new NodeApplication(new CppProviderImpl().Go(input), input.IdGenerator), log);
+        }
+
+        [Fact]
+        public void CompilationDatabaseProjectHoldsTheHeadersOfItsFolderAndIncludePaths()
+        {
+            var (app, log) = Analyze(root => root + "/build/compile_commands.json");
+
+            Assert.Empty(log);
+            var dog = app.Types.Single(t => t.FullName == "zoo.Dog");
+            Assert.Equal("zoo.Animal", dog.BaseClass.FullName);
+            Assert.Contains(dog.Methods.Single(m => m.Name == "legs()"), app.Methods.Single(m => m.Name == "main()").MethodsCalled);
+            Assert.Contains(app.Types, t => t.FullName == "Version");
+        }
+
+        [Fact]
+        public void AFolderOfHeadersAloneIsCpp()
+        {
+            var (app, log) = Analyze(root => "Directory:" + root + "/include");
+
+            Assert.Empty(log);
+            Assert.Equal(new[] { "zoo.Animal", "zoo.Dog" }, app.Types.Select(t => t.FullName).OrderBy(n => n));
+        }
+
         [Fact]
         public void CdprojIsAnalysedByThePlatformInitCppRegisters()
         {
