@@ -95,6 +95,13 @@ namespace XDepend.Tests
 
             Click(Menu(view, "View all namespaces"));
             Assert.Contains("java.lang", Rows(view.m_currentMatrix));
+            // With the depth, indirect uses count: Drawing reaches Math through Circle.
+            Click(Menu(view, "Direct & indirect depth of use"));
+            foreach (var name in new[] { "sample.app", "java.lang" })
+                CCApplication.GetInstance().PlatformProxy.OpenVerticalNode(view.m_currentMatrix.VerticalHeader.First(h => h.Name == name).Id);
+            Drawn(view);
+            var types = Rows(view.m_currentMatrix).ToList();
+            Assert.Equal(2u, view.m_currentMatrix.Data[types.IndexOf("Math"), types.IndexOf("Drawing")].Weight);
             Click(Menu(view, "View application projects"));
             Assert.Equal(new[] { "src" }, Rows(view.m_currentMatrix));
         }

@@ -50,11 +50,14 @@ namespace XDepend.Tests
             LeftClick(settingsItem.Items.OfType<TreeViewItem>().ElementAt(1));
             var general = Assert.IsType<GeneralSettings>(view.MainContentPanel.Child);
             general.ProjectName.Text = "Renamed";
+            general.CodeQueryTimeout.Text = "7";
             Dispatcher.UIThread.RunJobs();
             general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
 
             Assert.Equal("Renamed", SettingsManager.Load(file).AppName);
+            Assert.Contains("CodeQueryTimeout=\"7\"", File.ReadAllText(file));
             general.ProjectName.Text = "JavaSample";
+            general.CodeQueryTimeout.Text = "30";
             general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         }
 

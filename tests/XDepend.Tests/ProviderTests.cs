@@ -180,17 +180,28 @@ namespace XDepend.Tests
         }
 
         [Fact]
+        public void GetMetricsDescribesEachMetricItSends()
+        {
+            CCMetricData data = null;
+            m_Session.Proxy.GetMetrics(m_Session.Type("sample.shapes.Circle").Id, d => data = d);
+            var sent = data.ImplementationData.Concat(data.DesignData).Concat(data.IssuesData).Concat(data.CoverageData).Select(m => m.Key);
+            Assert.Equal(sent.OrderBy(k => k), data.MetricDescriptions.Keys.OrderBy(k => k));
+        }
+
+        [Fact]
         public void CompareAnalysesOpensTheNewerWithTheOlderAsBaseline()
         {
             var results = Directory.GetFiles(Path.Combine(m_Session.Dir, "out"), "*.jdar").OrderBy(f => f).ToList();
             Assert.Equal(2, results.Count);
             m_Session.Opened.Reset();
             m_Session.IssuesReady.Reset();
-            m_Session.Proxy.CompareAnalyses(m_Session.ProjectFile, results[0], m_Session.ProjectFile, results[1]);
+            // In the dashboard's order: the current one, then the baseline clicked.
+            m_Session.Proxy.CompareAnalyses(m_Session.ProjectFile, results[1], m_Session.ProjectFile, results[0]);
             Assert.True(m_Session.IssuesReady.Wait(TimeSpan.FromSeconds(60)));
             var summary = m_Session.Dashboard.DashboardSummary;
             Assert.True(summary.IsComparing);
             Assert.Equal(summary.NbTypes, summary.OldNbTypes);
+            Assert.Equal(summary.NbThirdParty, summary.OldNbThirdParty);
             Assert.Equal(0, summary.AddedTypes + summary.RemovedTypes);
         }
     }

@@ -82,10 +82,10 @@ public partial class GeneralSettings : UserControl, IXDependForm
             m_MainView.ConfigSettings.BuildComparisonSetting.NDaysAgo = m_ModifiedBaseline.NDaysAgo;
         }
 
-        // The query timeout goes through the platform proxy, not into the project. It is saved
-        // only when the text parses as an integer; otherwise the stored value is left unchanged.
+        // The query timeout goes through the platform proxy into the project, beside the rows per
+        // page. It is saved only when the text parses as an integer; otherwise it is left unchanged.
         if (int.TryParse(CodeQueryTimeout.Text, out int timeout))
-            CCApplication.GetInstance().PlatformProxy.SaveCodeQueryTimeout(timeout);
+            CCApplication.GetInstance().PlatformProxy.SaveCodeQueryTimeout(m_MainView.ConfigSettings.ProjectParserSettings.CodeQueryTimeout = timeout);
 
         // Unlike the other fields, rows per page has no null guard and is compared directly.
         if (m_ModifiedRowsPerPage != m_MainView.ConfigSettings.ProjectParserSettings.RowsPerPage)

@@ -124,6 +124,8 @@ public class ProjectParserSettings
    /// </summary>
    [XmlAttribute]
    public int RowsPerPage { get; set; } = 100;
+   [XmlAttribute]
+   public int CodeQueryTimeout { get; set; } = 30;
 }
 
 public class TrendMetrics

@@ -60,6 +60,7 @@ namespace NDepend.Data.Providers
                 summary.OldNbTypes = older.Types.Count();
                 summary.OldNbMethods = olderMethods.Count;
                 summary.OldNbFields = older.Fields.Count();
+                summary.OldNbThirdParty = provider.CompareContext.OlderCodeBase.ThirdParty.Types.Count();
                 summary.OldMaxCC = olderMethods.Count == 0 ? 0 : olderMethods.Max(m => (double)(m.CyclomaticComplexity ?? 0));
                 summary.OldAvgCC = olderMethods.Count == 0 ? 0 : olderMethods.Average(m => (double)(m.CyclomaticComplexity ?? 0));
                 summary.BaseProjectName = provider.OlderAnalysisResultRef.Project.Properties.Name;

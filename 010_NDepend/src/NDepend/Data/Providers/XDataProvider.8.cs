@@ -235,8 +235,8 @@ namespace NDepend.Data.Providers
         }
 
         /// <summary>
-        /// Opens the session on the second analysis result with the first as its baseline: the
-        /// older of the two becomes the baseline of the project in the screens.
+        /// Opens the session on the newer of the two analysis results with the older as its
+        /// baseline: the older of the two becomes the baseline of the project in the screens.
         /// </summary>
         public void CompareAnalyses(string firstproject, string firstanalysis, string secondproject, string secondanalysis)
         {
@@ -247,6 +247,12 @@ namespace NDepend.Data.Providers
             {
                 m_ProxyNotifications.ProjectError("The analysis result {" + secondanalysis + "} is not one of the project's.");
                 return;
+            }
+            var first = refs.FirstOrDefault(r => SamePath(r.AnalysisResultFilePath.ToString(), firstanalysis));
+            if (first != null && first.Date > newer.Date)
+            {
+                firstanalysis = newer.AnalysisResultFilePath.ToString();
+                newer = first;
             }
             project.BaselineInUI.ProjectMode = NDepend.Project.BaselineProjectMode.CurrentProject;
             project.BaselineInUI.AnalysisResultMode = NDepend.Project.BaselineAnalysisResultMode.ParticularAnalysisResult;
@@ -313,17 +319,32 @@ namespace NDepend.Data.Providers
             action?.Invoke(result);
         }
 
-        int m_CodeQueryTimeout = 30;
-
-        /// <summary>The timeout of a query, in seconds.</summary>
+        /// <summary>
+        /// The timeout of a query, in seconds: the CodeQueryTimeout of the project file's
+        /// ProjectParserSettings, beside its RowsPerPage (30 when it has none).
+        /// </summary>
         public void GetCodeQueryTimeout(Action<int> action)
         {
-            action?.Invoke(m_CodeQueryTimeout);
+            action?.Invoke(CodeQueryTimeout);
+        }
+
+        internal int CodeQueryTimeout
+        {
+            get
+            {
+                var settings = File.Exists(m_currentProjectFile) ? System.Xml.Linq.XDocument.Load(m_currentProjectFile).Root?.Element("ProjectParserSettings") : null;
+                return int.TryParse((string)settings?.Attribute("CodeQueryTimeout"), out int timeout) ? timeout : 30;
+            }
         }
 
         public void SaveCodeQueryTimeout(int codeQueryTimeout)
         {
-            m_CodeQueryTimeout = codeQueryTimeout;
+            var document = System.Xml.Linq.XDocument.Load(m_currentProjectFile);
+            var settings = document.Root.Element("ProjectParserSettings");
+            if (settings == null)
+                document.Root.Add(settings = new System.Xml.Linq.XElement("ProjectParserSettings"));
+            settings.SetAttributeValue("CodeQueryTimeout", codeQueryTimeout);
+            document.Save(m_currentProjectFile);
         }
 
         public void SetCurrentLanguage(string language)

@@ -246,6 +246,7 @@ namespace NDepend.Proxy.CodeQuery
             {
                 var queryCompiledSuccess = queryCompiled.QueryCompiledSuccess;
                 var queryExecutionContext = m_Kernel.GetQueryExecutionContext(queryCompiledSuccess);
+                queryExecutionContext.CQLinqQueryExecTimeOut = TimeSpan.FromSeconds(XDataProvider.GetInstance().CodeQueryTimeout);
                 // The executor itself is the type argument and the last input of the runner,
                 // together with the compiled query and its execution context.
                 var inputs =

@@ -208,18 +208,41 @@ namespace NDepend.UI.Panels.Matrix
 
         static IEnumerable<NodeBase> MeAndDescendants(NodeBase node) => new[] { node }.Concat(node.Children.SelectMany(MeAndDescendants));
 
-        /// <summary>How the row element stands to the column element.</summary>
-        static DependencyRelation Relation(NodeBase a, NodeBase b)
+        /// <summary>How the row element stands to the column element (with depth, indirect uses count).</summary>
+        static DependencyRelation Relation(NodeBase a, NodeBase b, Func<NodeBase, NodeBase, uint> depth = null)
         {
             if (a == b) return DependencyRelation.A_Equals_B;
             if (b.GetParentOfKind(a.m_KindOfNode) == a) return DependencyRelation.A_IsParentOf_B;
             if (a.GetParentOfKind(b.m_KindOfNode) == b) return DependencyRelation.B_IsParentOf_A;
-            bool aUsesB = a.IsUsing(b), bUsesA = b.IsUsing(a);
+            bool aUsesB = depth != null ? depth(a, b) > 0 : a.IsUsing(b), bUsesA = depth != null ? depth(b, a) > 0 : b.IsUsing(a);
             return aUsesB && bUsesA ? DependencyRelation.Both : aUsesB ? DependencyRelation.A_Uses_B : bUsesA ? DependencyRelation.B_Uses_A : DependencyRelation.None;
         }
 
-        /// <summary>The elements of a that use b, counted by the weight mode.</summary>
-        uint Weight(NodeBase a, NodeBase b)
+        /// <summary>
+        /// The elements a uses, directly or through elements of its kind, with the length of the
+        /// shortest chain of uses that reaches each (1: used directly).
+        /// </summary>
+        static Dictionary<NodeBase, uint> Depths(NodeBase a)
+        {
+            var depths = new Dictionary<NodeBase, uint>();
+            var seen = new HashSet<NodeBase> { a };
+            var level = new List<NodeBase> { a };
+            for (uint depth = 1; level.Count > 0; depth++)
+            {
+                var next = new List<NodeBase>();
+                foreach (var used in level.SelectMany(MeAndDescendants).SelectMany(n => n.NodesThatIUse))
+                {
+                    depths.TryAdd(used, depth);
+                    var unit = used.m_KindOfNode == a.m_KindOfNode ? used : used.GetParentOfKind(a.m_KindOfNode) ?? used;
+                    if (seen.Add(unit)) next.Add(unit);
+                }
+                level = next;
+            }
+            return depths;
+        }
+
+        /// <summary>The elements of a that use b, counted by the weight mode (with depth: the depth of use of b by a).</summary>
+        uint Weight(NodeBase a, NodeBase b, Func<NodeBase, NodeBase, uint> depth)
         {
             var used = new HashSet<NodeBase>(MeAndDescendants(b));
             var users = MeAndDescendants(a).Where(n => n.NodesThatIUse.Any(used.Contains));
@@ -229,7 +252,7 @@ namespace NDepend.UI.Panels.Matrix
                 case MatrixWeightMode.NbTypes: return (uint)users.Count(n => n is NodeType);
                 case MatrixWeightMode.NbMethods: return (uint)users.Count(n => n is NodeMethod);
                 case MatrixWeightMode.NbFields: return (uint)users.Count(n => n is NodeField);
-                case MatrixWeightMode.DepthOfUse: return 1;
+                case MatrixWeightMode.DepthOfUse: return depth(a, b);
                 default: return (uint)users.Count(n => n is NodeMethod || n is NodeField);
             }
         }
@@ -279,11 +302,18 @@ namespace NDepend.UI.Panels.Matrix
                 MatrixWeightMode = m_WeightMode,
                 MatrixBindingMode = m_BindingMode,
             };
+            var depths = new Dictionary<NodeBase, Dictionary<NodeBase, uint>>();
+            Func<NodeBase, NodeBase, uint> depth = (a, b) =>
+            {
+                if (!depths.TryGetValue(a, out var reached)) depths[a] = reached = Depths(a);
+                var min = MeAndDescendants(b).Min(n => reached.TryGetValue(n, out var d) ? d : uint.MaxValue);
+                return min == uint.MaxValue ? 0 : min;
+            };
             for (int r = 0; r < rows.Count; r++)
             {
                 for (int c = 0; c < columns.Count; c++)
                 {
-                    var relation = Relation(rows[r], columns[c]);
+                    var relation = Relation(rows[r], columns[c], m_WeightMode == MatrixWeightMode.DepthOfUse ? depth : null);
                     var cell = new CellData
                     {
                         NodeA = provider.GetNodeBaseProxyFromNodeBase(rows[r]),
@@ -292,9 +322,9 @@ namespace NDepend.UI.Panels.Matrix
                         Cycle = relation == DependencyRelation.Both,
                     };
                     if (relation == DependencyRelation.A_Uses_B || relation == DependencyRelation.Both)
-                        cell.Weight = Weight(rows[r], columns[c]);
+                        cell.Weight = Weight(rows[r], columns[c], depth);
                     else if (relation == DependencyRelation.B_Uses_A)
-                        cell.Weight = Weight(columns[c], rows[r]);
+                        cell.Weight = Weight(columns[c], rows[r], depth);
                     data.Data[c, r] = cell;
                     data.ExtendedData[r, c] = new ExtendedCellData();
                 }

@@ -267,6 +267,7 @@ namespace NDepend.UI.Panels.Treemap
                         canvas.DrawRect(r, fill);
                         canvas.DrawRect(r, border);
                     }
+                    DrawName(canvas, child.m_Name, r);
                 }
                 else
                 {
@@ -277,6 +278,17 @@ namespace NDepend.UI.Panels.Treemap
                     if (inner.Width > 2 && inner.Height > 2)
                         Layout(canvas, child, inner, kind, depth + 1);
                 }
+            }
+        }
+
+        /// <summary>The element's name in the middle of its rectangle, when it fits there.</summary>
+        static void DrawName(SKCanvas canvas, string name, SKRect r)
+        {
+            using (var text = new SKPaint { Color = SKColors.Black, TextSize = 11, IsAntialias = true })
+            {
+                float width = string.IsNullOrEmpty(name) ? 0 : text.MeasureText(name);
+                if (width == 0 || width > r.Width - 4 || text.TextSize > r.Height - 4) return;
+                canvas.DrawText(name, r.MidX - width / 2, r.MidY + text.TextSize / 3, text);
             }
         }
 
