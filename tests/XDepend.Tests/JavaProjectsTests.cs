@@ -1,6 +1,9 @@
 using System.IO;
 using System.Linq;
 using GalroRix.CodeStructureContainer.JavaProvider;
+using GalroRix.Platform.Java.ComponentFile;
+using NDepend.Core.Results;
+using NDepend.Path;
 using Xunit;
 
 namespace XDepend.Tests
@@ -26,6 +29,37 @@ namespace XDepend.Tests
             Assert.Equal(dir + "/m/src/main/java/a", projects[dir + "/m"]);
             Assert.Equal(dir + "/e/src/b", projects[dir + "/e"]);
             Assert.Equal(dir + "/loose/c", projects[dir]);
+            Directory.Delete(dir, true);
+        }
+
+        // A project file naming an Eclipse project's .project is analysed into the project's types.
+        [Fact]
+        public void EclipseProjectIsAnalysedIntoItsTypes()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            Directory.CreateDirectory(dir + "/e/src/a");
+            File.WriteAllText(dir + "/e/.project", "<projectDescription><name>e</name></projectDescription>");
+            File.WriteAllText(dir + "/e/.classpath", "<classpath><classpathentry kind=\"src\" path=\"src\"/></classpath>");
+            File.WriteAllText(dir + "/e/src/a/A.java", "package a; public class A {}");
+            File.WriteAllText(dir + "/e.jdproj", "<NDepend AppName=\"e\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
+                "<Projects><Name>e/.project</Name></Projects><Dirs /><Excludes /></NDepend>");
+
+            Assert.Equal(0, ConsoleTests.Run(dir + "/e.jdproj").ExitCode);
+            var codeBase = AnalysisResultStore.Load(Directory.GetFiles(dir + "/out", "*.jdar").Single().ToAbsoluteFilePath());
+            Assert.Contains(codeBase.Types, t => t.FullName == "a.A");
+            Directory.Delete(dir, true);
+        }
+
+        // A NetBeans project's src.dir (nbproject/project.properties) is a folder of its sources.
+        [Fact]
+        public void NetBeansSrcDirIsASourceFolder()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            Directory.CreateDirectory(dir + "/nbproject");
+            Directory.CreateDirectory(dir + "/src");
+            File.WriteAllText(dir + "/nbproject/project.properties", "src.dir=src\n");
+
+            Assert.Equal(dir + "/src", NetBeansInfo.GetProjectDescription(dir + "/nbproject/project.properties").Sources.Single());
             Directory.Delete(dir, true);
         }
     }

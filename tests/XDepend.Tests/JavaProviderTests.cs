@@ -130,6 +130,29 @@ namespace XDepend.Tests
         }
 
         [Fact]
+        public void GoImportsThePmdFindings()
+        {
+            // Drawing's count is written and never read.
+            Assert.Equal("UnusedPrivateField Avoid unused private fields such as 'count'. 12",
+                string.Join("|", SampleIssues().Where(i => i[2] == "Pmd").Select(i => i[0] + " " + i[1] + " " + i[i.Length - 1])));
+        }
+
+        // The External Tools settings write <Plugins CheckStyle="true"> into the project file; the
+        // console's analysis of that project runs CheckStyle.
+        [Fact]
+        public void AnalysisRunsCheckStyleWhereTheProjectSwitchesItOn()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(dir + "/p.jdproj", "<NDepend AppName=\"p\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir><Projects><Name>Directory:" +
+                ConsoleTests.Root + "/tests/Samples/JavaSample/src</Name></Projects><Dirs /><Excludes /><Plugins CheckStyle=\"true\" /></NDepend>");
+
+            Assert.Equal(0, ConsoleTests.Run(dir + "/p.jdproj").ExitCode);
+            var codeBase = NDepend.Core.Results.AnalysisResultStore.Load(Directory.GetFiles(dir + "/out", "*.jdar").Single().ToAbsoluteFilePath());
+            Assert.Contains(codeBase.ImportedIssues, i => i.ToolName == "CheckStyle");
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void GoChecksTheDesignAgainstTheUMLModel()
         {
             // The model has Shape with getName, area and perimeter, and Circle deriving from Shape.

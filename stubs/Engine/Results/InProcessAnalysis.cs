@@ -93,6 +93,8 @@ namespace NDepend.AnalysisImpl
                     ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => e.Value).ToList() ?? new List<string>(),
                     UMLSettings = new ProjectDesignValidation(((NDepend.Core.ProjectImpl.Project)project).Root.Element("UMLFiles")),
                     CppStandard = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("CppStandard")?.Value,
+                    // The external tools the project switches on: <Plugins CheckStyle="true" FindBugs="true">.
+                    Options = (((NDepend.Core.ProjectImpl.Project)project).Attribute("Plugins", "CheckStyle") == "true" ? AnalysisOptimizationOptions.EnableCheckStyle : 0) | (((NDepend.Core.ProjectImpl.Project)project).Attribute("Plugins", "FindBugs") == "true" ? AnalysisOptimizationOptions.EnableFindBugs : 0),
                 };
                 logger.LogAnalysisProgress.Begin();
                 var output = platform.Go(input);

@@ -95,8 +95,8 @@ namespace GalroRix.Platform.Java.ComponentFile
                   source = parentDirectory + "/" + source;
                   dir = new DirectoryInfo(source);
                 }
-                if (dir.Exists && !libs.Contains(source))
-                  libs.Add(source);
+                if (dir.Exists && !sources.Contains(source))
+                  sources.Add(source);
               }
             }
             else if (line.Contains("file.reference"))

@@ -52,7 +52,7 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
             DirectoryInfo p = new DirectoryInfo(k);
   
             kind = AssemblyKind.isDirectory;
-            m_Name = p.Name;
+            m_Name = p.Name == ".project" ? p.Parent.Name : p.Name;
 
             IAbsoluteDirectoryPath directoryOfPotentialJarFile = PathHelpers.ToAbsoluteDirectoryPath(k);
             IAbsoluteFilePath pact = directoryOfPotentialJarFile.GetChildFileWithName("desc.xml");
