@@ -44,7 +44,7 @@ namespace NDepend.Core.CodeModelImpl
         public IEnumerable<IMember> ChildTypesAndMembers => RecursiveNodes().OfType<IMember>();
         public IEnumerable<IMember> ChildMembers => RecursiveNodes().Where(n => n is IMethod || n is IField).OfType<IMember>();
         public IEnumerable<IMethod> ChildMethods => RecursiveNodes().OfType<IMethod>();
-        public IEnumerable<IField> ChildFields => RecursiveNodes().OfType<IField>();
+        public IEnumerable<IField> ChildFields => RecursiveNodes().OfType<IField>().Where(f => !(f is IImportedIssue));
         public uint? NbMethods => (uint)ChildMethods.Count();
         public uint? NbFields => (uint)ChildFields.Count();
         public uint? NbTypes => (uint)ChildTypes.Count();

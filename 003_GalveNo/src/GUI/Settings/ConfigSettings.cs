@@ -89,6 +89,10 @@ public class Plugins
    public string? CLangArgs { get; set; }
    [XmlAttribute]
    public string? Modernize { get; set; }
+   [XmlAttribute]
+   public string? CheckStyle { get; set; }
+   [XmlAttribute]
+   public string? FindBugs { get; set; }
    [XmlElement("Plugin")]
    public List<string>? Plugin { get; set; }
    public LoadedPlugins? LoadedPlugins { get; set; }

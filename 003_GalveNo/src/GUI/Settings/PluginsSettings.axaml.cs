@@ -34,6 +34,13 @@ namespace GalveNo.GUI.Settings
             extensionBitmap = new Bitmap(Avalonia.Platform.AssetLoader.Open(new Uri("avares://XDepend.GUI/Assets/connector.png")));
 
             RefreshData();
+
+            // CheckStyle and FindBugs run in the Java platform's analysis when switched on here.
+            EnableCheckStyle.IsVisible = EnableFindBugs.IsVisible = CCApplication.GetInstance().Programminglanguage == GalveNo.API.Analysis.Programminglanguage.JAVA;
+            EnableCheckStyle.IsChecked = m_mainView.ConfigSettings.Plugins.CheckStyle == "true";
+            EnableFindBugs.IsChecked = m_mainView.ConfigSettings.Plugins.FindBugs == "true";
+            EnableCheckStyle.IsCheckedChanged += (s, e) => { m_mainView.ConfigSettings.Plugins.CheckStyle = EnableCheckStyle.IsChecked == true ? "true" : "false"; m_mainView.SaveProject(true); };
+            EnableFindBugs.IsCheckedChanged += (s, e) => { m_mainView.ConfigSettings.Plugins.FindBugs = EnableFindBugs.IsChecked == true ? "true" : "false"; m_mainView.SaveProject(true); };
         }
 
         void SettingsLink_Click(object sender, RoutedEventArgs e)
