@@ -167,7 +167,7 @@ namespace GalroRix.Platform.Java.ComponentFile
                                 // fullPath now names the .classpath, so src paths are resolved
                                 // relative to the project folder.
                                 FileInfo info = new FileInfo(fullPath);
-                                dep = info.DirectoryName + "\\" + dep;
+                                dep = Path.Combine(info.DirectoryName, dep);
                                 
                                 DirectoryInfo dinfo = new DirectoryInfo(dep);
                                 if (dinfo.Exists && !libs.Contains(dinfo.FullName))
