@@ -76,6 +76,9 @@ namespace NDepend.Core.CodeModelImpl
 
         public override string FullName => m_Name;
 
+        /// <summary>Set when coverage files were read into the model (CodeCoverage).</summary>
+        public bool m_CoverageDataAvailable;
+
         /// <summary>The scopes of the project (name, element ids), as ProjectHelper.GetScopes reads them; NodeBase.IsInScope uses them.</summary>
         public Dictionary<string, List<string>> Scopes { get; } = new Dictionary<string, List<string>>();
 

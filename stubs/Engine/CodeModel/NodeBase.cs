@@ -212,9 +212,10 @@ namespace NDepend.Core.CodeModelImpl
         public bool IsUsedByType(IType typeUser) => IsUsedBy(typeUser);
         public bool IsUsedByMethod(IMethod methodUser) => IsUsedBy(methodUser);
 
-        /// <summary>Direct use, or use by this node's members of <paramref name="used"/> or of its members.</summary>
+        /// <summary>Direct use, or use by this node's members of <paramref name="used"/> or of its members; a node does not use itself.</summary>
         bool IsUsingNode(NodeBase used)
         {
+            if (used == this) return false;
             var mine = MeAndRecursiveNodes().ToList();
             var theirs = used.MeAndRecursiveNodes().ToHashSet();
             return mine.Any(m => m.m_NodesThatIUse.Any(theirs.Contains));
@@ -245,10 +246,12 @@ namespace NDepend.Core.CodeModelImpl
         }
         public int MaintainabilityIndex => m_MaintainabilityIndex;
         public uint? NbBCInstructions => null;
-        public bool CoverageDataAvailable => false;
-        public float? PercentageCoverage => null;
-        public uint? NbLinesOfCodeCovered => null;
-        public uint? NbLinesOfCodeNotCovered => null;
+        /// <summary>The lines of this node's own code (a method's body) that the coverage files hit and did not hit; CodeCoverage sets them.</summary>
+        public uint m_NbLinesOfCodeCovered, m_NbLinesOfCodeNotCovered;
+        public bool CoverageDataAvailable => ParentCodeBase is NodeApplication codeBase && codeBase.m_CoverageDataAvailable;
+        public float? PercentageCoverage => NbLinesOfCodeCovered + NbLinesOfCodeNotCovered is uint total && total > 0 ? 100f * NbLinesOfCodeCovered / total : null;
+        public uint? NbLinesOfCodeCovered => CoverageDataAvailable ? m_NbLinesOfCodeCovered + (uint)Children.Sum(c => (long)(c.NbLinesOfCodeCovered ?? 0)) : null;
+        public uint? NbLinesOfCodeNotCovered => CoverageDataAvailable ? m_NbLinesOfCodeNotCovered + (uint)Children.Sum(c => (long)(c.NbLinesOfCodeNotCovered ?? 0)) : null;
         public bool IsExcludedFromCoverage => false;
         public ushort? Level => null;
         #endregion

@@ -28,6 +28,9 @@ namespace NDepend.Core.CodeModelImpl
 
         internal IEnumerable<NodeBase> RecursiveNodes() => MeAndRecursiveNodes().Skip(1);
 
+        /// <summary>The nodes below this one but the platform's issues holder (its type and package) and what it holds (the imported issues): they are not code.</summary>
+        IEnumerable<NodeBase> CodeNodes() => RecursiveNodes().Where(n => !NDepend.Core.IssuesImpl.ImportedIssueNode.IsHolder(n) && !NDepend.Core.IssuesImpl.ImportedIssueNode.IsHolder(n.m_Parent));
+
         /// <summary>Afferent coupling: the types outside this element that use a type inside it (set by the linking).</summary>
         public uint TypeCa { get; internal set; }
 
@@ -39,12 +42,12 @@ namespace NDepend.Core.CodeModelImpl
         public IEnumerable<ICodeElement> MeAndDirectChildren => new ICodeElement[] { this }.Concat(DirectChildren);
         public IEnumerable<ICodeElement> RecursiveChildren => RecursiveNodes().OfType<ICodeElement>();
         public IEnumerable<ICodeElement> MeAndRecursiveChildren => MeAndRecursiveNodes().OfType<ICodeElement>();
-        public IEnumerable<IPackage> ChildPackages => RecursiveNodes().OfType<IPackage>();
-        public IEnumerable<IType> ChildTypes => RecursiveNodes().OfType<IType>();
-        public IEnumerable<IMember> ChildTypesAndMembers => RecursiveNodes().OfType<IMember>();
-        public IEnumerable<IMember> ChildMembers => RecursiveNodes().Where(n => n is IMethod || n is IField).OfType<IMember>();
+        public IEnumerable<IPackage> ChildPackages => CodeNodes().OfType<IPackage>();
+        public IEnumerable<IType> ChildTypes => CodeNodes().OfType<IType>();
+        public IEnumerable<IMember> ChildTypesAndMembers => CodeNodes().OfType<IMember>();
+        public IEnumerable<IMember> ChildMembers => CodeNodes().Where(n => n is IMethod || n is IField).OfType<IMember>();
         public IEnumerable<IMethod> ChildMethods => RecursiveNodes().OfType<IMethod>();
-        public IEnumerable<IField> ChildFields => RecursiveNodes().OfType<IField>();
+        public IEnumerable<IField> ChildFields => CodeNodes().OfType<IField>();
         public uint? NbMethods => (uint)ChildMethods.Count();
         public uint? NbFields => (uint)ChildFields.Count();
         public uint? NbTypes => (uint)ChildTypes.Count();

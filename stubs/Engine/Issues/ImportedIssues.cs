@@ -7,6 +7,9 @@ using System;
 using System.Linq;
 using NDepend.CodeModel;
 using NDepend.Core.CodeModelImpl;
+using NDepend.Helpers.SourceCode;
+using NDepend.Helpers.SourceCode.Hash;
+using NDepend.Path;
 
 namespace NDepend.Core.IssuesImpl
 {
@@ -15,7 +18,7 @@ namespace NDepend.Core.IssuesImpl
         internal const string Separator = "$$__$$";
         readonly string[] m_Parts;
 
-        ImportedIssueNode(NodeField field, string[] parts)
+        ImportedIssueNode(NodeField field, string[] parts, System.Collections.Generic.Dictionary<string, SourceFile> files)
         {
             m_Parts = parts;
             m_Id = field.m_Id;
@@ -25,7 +28,13 @@ namespace NDepend.Core.IssuesImpl
             m_Parent = field.m_Parent;
             m_ProjectParent = field.m_ProjectParent;
             SetBooleanAttribute(BooleanAttributes1.IsPublic);
-            if (field.SourceFileDeclAvailable) AddSourceFileDecl(field.ListOfSourceFileDecl[0]);
+            // Declared at the file and line the finding names (the code base's own source file of that path when it has one).
+            if (System.IO.Path.IsPathRooted(parts[8]))
+            {
+                if (!files.TryGetValue(parts[8], out var file)) files[parts[8]] = file = new SourceFile(parts[8].ToAbsoluteFilePath(), Mono.Cecil.Cil.DocumentLanguage.Cpp, FileHash.Empty);
+                AddSourceFileDecl(new PositionInSourceFile(file, (uint)Math.Max(0, BeginLine), (uint)Math.Max(0, EndLine)));
+            }
+            else if (field.SourceFileDeclAvailable) AddSourceFileDecl(field.ListOfSourceFileDecl[0]);
         }
 
         int Int(int index) => int.TryParse(m_Parts[index], out var v) ? v : 0;
@@ -49,15 +58,20 @@ namespace NDepend.Core.IssuesImpl
         public int NbDuplicationCopies => 0;
         public int NbLinesCopied => 0;
 
+        /// <summary>The stub type __Violations.__ExternalIssues a platform puts the findings in, or a package that holds only it.</summary>
+        internal static bool IsHolder(NodeBase node) => node is NodeType ? node.m_Name == "__ExternalIssues" : node is NodePackage && node.Children.Length > 0 && node.Children.All(IsHolder);
+
         /// <summary>Replaces the findings under every __ExternalIssues type of the code base by imported issues.</summary>
         public static void ImportAll(NodeApplication codeBase)
         {
-            foreach (var stub in codeBase.RecursiveNodes().OfType<NodeType>().Where(t => t.m_Name == "__ExternalIssues" || t.FullName == "__Violations.__ExternalIssues").ToList())
+            var files = codeBase.RecursiveNodes().Where(n => n.SourceFileDeclAvailable).SelectMany(n => n.ListOfSourceFileDecl).Select(d => d.SourceFileImpl)
+                .GroupBy(f => f.FilePathString).ToDictionary(g => g.Key, g => g.First());
+            foreach (var stub in codeBase.RecursiveNodes().OfType<NodeType>().Where(IsHolder).ToList())
             {
                 stub.SetChildren(stub.Children.Select(c =>
                 {
                     var parts = c is NodeField f && !(c is ImportedIssueNode) ? c.m_Name.Split(new[] { Separator }, StringSplitOptions.None) : null;
-                    return parts != null && parts.Length == 10 ? new ImportedIssueNode((NodeField)c, parts) : c;
+                    return parts != null && parts.Length == 10 ? new ImportedIssueNode((NodeField)c, parts, files) : c;
                 }).ToArray());
             }
         }

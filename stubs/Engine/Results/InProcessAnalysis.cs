@@ -90,7 +90,7 @@ namespace NDepend.AnalysisImpl
                 var input = new PlatformAnalysisInput(codeToAnalyze.ApplicationProjectsNames.Select(n => AbsoluteProjectName(n, projectFilePath.ParentDirectoryPath.ToString())).ToList(), ((NDepend.Core.ProjectImpl.Project)project).DirectoriesAbsolute.ToList(), outputDir, logger)
                 {
                     Excludedes = codeToAnalyze.Excludes,
-                    ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => e.Value).ToList() ?? new List<string>(),
+                    ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => System.IO.Path.GetFullPath(System.IO.Path.Combine(projectFilePath.ParentDirectoryPath.ToString(), e.Value))).ToList() ?? new List<string>(),
                     UMLSettings = new ProjectDesignValidation(((NDepend.Core.ProjectImpl.Project)project).Root.Element("UMLFiles")),
                     CppStandard = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("CppStandard")?.Value,
                 };
@@ -98,6 +98,7 @@ namespace NDepend.AnalysisImpl
                 var output = platform.Go(input);
                 var codeBase = new NodeApplication(output, input.IdGenerator);
                 NDepend.Core.IssuesImpl.ImportedIssueNode.ImportAll(codeBase);
+                CodeCoverage.Import(codeBase, ((NDepend.Core.ProjectImpl.Project)project).Root.Element("CoverageFiles")?.Elements("CoverageFile").Select(e => System.IO.Path.GetFullPath(System.IO.Path.Combine(projectFilePath.ParentDirectoryPath.ToString(), e.Value))) ?? Enumerable.Empty<string>());
                 return Store(project, codeBase, DateTime.Now, out analysisResultRef);
             }
             catch (Exception e)
@@ -160,10 +161,82 @@ namespace NDepend.AnalysisImpl
                 new KeyValuePair<string, double>("# Quality Gates Warn", gates.Count(g => g.Warn)),
                 new KeyValuePair<string, double>("Debt (man-hours)", issues.AllIssues.Sum(i => i.Debt.Value.TotalHours)),
             };
+            // The other metrics the default trend charts and the Metrics page name, from the model (JustMyCode for the Max / Average ones) and the issues.
+            var application = codeBase.Application;
+            var justMyCode = newer.JustMyCode;
+            var myMethods = justMyCode.Methods.ToList();
+            var myTypes = justMyCode.Types.ToList();
+            var diff = older == null ? null : new NDepend.Core.IssuesImpl.IssuesSetDiffImpl(issues, older.IssuesSet, compareContext);
+            var sources = new Dictionary<string, string[]>();
+            var nestingDepths = myMethods.Select(m => (double)NestingDepth((NodeBase)m, sources)).ToList();
+            double Max(IEnumerable<double> values) => values.DefaultIfEmpty().Max();
+            double Average(IEnumerable<double> values) => values.DefaultIfEmpty().Average();
+            double comments = application.Types.Sum(t => (double)(t.NbLinesOfComment ?? 0)), loc = metrics[0].Value;
+            metrics.AddRange(new Dictionary<string, double>
+            {
+                { "# Lines of Code (NotMyCode)", application.Types.Where(t => !justMyCode.Contains(t)).Sum(t => (double)(t.NbLinesOfCode ?? 0)) },
+                { "# Lines of Comments", comments },
+                { "Percentage of Comments", loc + comments == 0 ? 0 : 100 * comments / (loc + comments) },
+                { "# Projects", application.Projects.Count() },
+                { "# Packages", application.Packages.Count() },
+                { "# Fields", application.Fields.Count() },
+                { "# Source Files", application.Types.SelectMany(t => t.SourceDecls).Select(d => d.SourceFile.FilePath.ToString()).Distinct().Count() },
+                { "# New Issues since Baseline", diff?.AllIssuesAdded.Count() ?? 0 },
+                { "# Issues Fixed since Baseline", diff?.AllIssuesFixed.Count() ?? 0 },
+                { "# Blocker/Critical/High Issues", issues.AllIssues.Count(i => i.Severity >= Severity.High) },
+                { "Debt (Metric)", issues.DebtFormatter.ToManDay(issues.AllDebt) },
+                { "Annual Interest (Metric)", issues.DebtFormatter.ToManDay(issues.AllAnnualInterest) },
+                { "# Rules", issues.AllRules.Count() },
+                { "# Critical Rules Violated", issues.AllRules.Count(r => r.IsCritical && issues.IsViolated(r)) },
+                { "# Rules Violations", issues.AllIssuesCount },
+                { "# Critical Rules Violations", issues.AllIssues.Count(i => i.Rule.IsCritical) },
+                { "Max Cyclomatic Complexity for Methods", Max(myMethods.Select(m => (double)(m.CyclomaticComplexity ?? 0))) },
+                { "Max Cyclomatic Complexity for Types", Max(myTypes.Select(t => (double)(t.CyclomaticComplexity ?? 0))) },
+                { "Max # Lines of Code for Methods (JustMyCode)", Max(myMethods.Select(m => (double)(m.NbLinesOfCode ?? 0))) },
+                { "Max # of Methods for Types", Max(myTypes.Select(t => (double)(t.NbMethods ?? 0))) },
+                { "Max Nesting Depth for Methods", Max(nestingDepths) },
+                { "Average Cyclomatic Complexity for Methods", Average(myMethods.Select(m => (double)(m.CyclomaticComplexity ?? 0))) },
+                { "Average Cyclomatic Complexity for Types", Average(myTypes.Select(t => (double)(t.CyclomaticComplexity ?? 0))) },
+                { "Average # Lines of Code for Methods", Average(myMethods.Select(m => (double)(m.NbLinesOfCode ?? 0))) },
+                { "Average # Methods for Types", Average(myTypes.Select(t => (double)(t.NbMethods ?? 0))) },
+                { "Average Nesting Depth for Methods", Average(nestingDepths) },
+                { "# Third-Party Types Used", codeBase.ThirdParty.Types.Count() },
+                { "# Third-Party Methods Used", codeBase.ThirdParty.Methods.Count() },
+                { "# Third-Party Projects Used", codeBase.ThirdParty.Projects.Count() },
+                { "# Third-Party Namespaces Used", codeBase.ThirdParty.Namespaces.Count() },
+                { "# Third-Party Packages Used", codeBase.ThirdParty.Packages.Count() },
+                { "# Third-Party Fields Used", codeBase.ThirdParty.Fields.Count() },
+            });
+            if (codeBase.CoverageDataAvailable)
+            {
+                metrics.Add(new KeyValuePair<string, double>("Percentage Code Coverage", codeBase.PercentageCoverage ?? 0));
+                metrics.Add(new KeyValuePair<string, double>("# Lines of Code Covered", codeBase.NbLinesOfCodeCovered ?? 0));
+                metrics.Add(new KeyValuePair<string, double>("# Lines of Code Not Covered", codeBase.NbLinesOfCodeNotCovered ?? 0));
+            }
             metrics.AddRange(newer.TrendMetrics.Where(m => metrics.All(x => x.Key != m.Key)));
             TrendMetricsStore.Append(outputDir, date, null, metrics);
             HtmlReport.Write(outputDir.GetChildFileWithName("IxlaVelReport.html"), project.Properties.Name, date, metrics, issues);
             return gates.Any(g => g.Fail) ? ExitQualityGateFailed : ExitSuccess;
+        }
+
+        /// <summary>The deepest nesting of braces in the body of a method, read from its source lines (0 when it has none or no source).</summary>
+        static int NestingDepth(NodeBase method, Dictionary<string, string[]> sources)
+        {
+            var decl = method.ListOfSourceFileDecl?.FirstOrDefault();
+            if (decl == null || decl.EndLine < decl.Line) return 0;
+            var path = decl.SourceFileImpl.FilePathString;
+            if (!sources.TryGetValue(path, out var lines)) sources[path] = lines = File.Exists(path) ? File.ReadAllLines(path) : new string[0];
+            int depth = 0, max = 0;
+            for (int i = (int)Math.Max(decl.Line, 1) - 1; i < Math.Min(lines.Length, decl.EndLine); i++)
+            {
+                foreach (char c in lines[i].Split("//")[0])
+                {
+                    if (c == '{') max = Math.Max(max, ++depth);
+                    else if (c == '}') depth--;
+                }
+            }
+            // The body's own braces are not a nesting.
+            return Math.Max(0, max - 1);
         }
     }
 }

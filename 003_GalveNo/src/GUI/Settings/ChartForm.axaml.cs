@@ -524,8 +524,8 @@ namespace GalveNo.GUI.Settings
             {
                 if (cc.AllmetricsData.Count > 0)
                 {
-                    // Metric choices come only from the first analysis entry. If a series' metric
-                    // is not among them, the loop below leaves the selection unchanged.
+                    // Metric choices come from the first analysis entry; a series' metric not
+                    // among them is added below.
                     List<string> metricNames = cc.AllmetricsData[0].MetricsValues.Keys.ToList();
                     foreach (string metricName in metricNames)
                     {
@@ -553,6 +553,13 @@ namespace GalveNo.GUI.Settings
                         metricsCombobox.SelectedIndex = i;
                         break;
                     }
+                }
+                // A metric the first analysis did not record is offered too, so that saving the
+                // chart keeps the series' metric.
+                if ((metricsCombobox.SelectedItem as ComboBoxItem)?.Tag?.ToString() != serie.MetricName && !string.IsNullOrEmpty(serie.MetricName))
+                {
+                    metricsCombobox.Items.Add(new ComboBoxItem { Content = Localization.Loc(serie.MetricName), Tag = serie.MetricName });
+                    metricsCombobox.SelectedIndex = metricsCombobox.Items.Count - 1;
                 }
             }
             ComboBox serieTypeCombobox = null;

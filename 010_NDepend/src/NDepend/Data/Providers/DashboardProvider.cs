@@ -44,6 +44,7 @@ namespace NDepend.Data.Providers
             summary.NbThirdParty = provider.CodeBase.ThirdParty.Types.Count();
             summary.MaxCC = methods.Count == 0 ? 0 : methods.Max(m => (double)(m.CyclomaticComplexity ?? 0));
             summary.AvgCC = methods.Count == 0 ? 0 : methods.Average(m => (double)(m.CyclomaticComplexity ?? 0));
+            summary.PercentageCoverage = (summary.IsCoverageDataAvailable = provider.CodeBase.CoverageDataAvailable) ? provider.CodeBase.PercentageCoverage ?? 0 : 0;
             summary.ProjectName = provider.AnalysisResultRef.Project.Properties.Name;
             summary.AnalysisDateDesc = provider.AnalysisResultRef.Date.ToString("g");
             summary.Product = "IxlaVel";
