@@ -51,6 +51,8 @@ namespace XDepend.Tests
             Assert.Equal(new[] { "Circle" }, Names("from t in Types where t.DeriveFrom(\"geo.Shape\") select new { t, Depth = t.DepthOfDeriveFrom(\"geo.Shape\") }", app));
             Assert.Equal(new[] { "make()" }, Names("from m in Methods where m.CreateA(\"geo.Circle\") select m", app));
             Assert.Equal(new[] { "Drawing" }, Names("from t in Types where t.IsUsing(\"geo.Circle\") select t", app));
+            // The editor asks for completions while such a call is being typed.
+            Assert.NotNull(new NDepend.Core.CodeQueryImpl.TopLevelImpl.QueryManagerImpl().GenerateCompletionItems("from t in Types where t.DeriveFrom(", 35));
         }
     }
 }

@@ -220,7 +220,8 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
         static int NextCode(string text, int position)
         {
             while (position < text.Length - 1 && char.IsWhiteSpace(text[position])) position++;
-            return position;
+            // A text being typed may end with the call's "(": its last character then.
+            return Math.Min(position, text.Length - 1);
         }
 
         /// <summary>The let / from / select keywords outside brackets, comments and strings.</summary>
