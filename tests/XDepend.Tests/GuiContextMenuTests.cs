@@ -65,7 +65,7 @@ namespace XDepend.Tests
             proxy.GetCodeElementId("Code:T:sample.shapes.Circle", n => circle = n);
             proxy.GetExtendedNodeBase(circle.Id, e => extended = e);
             var items = GlobalMenus.GetMenu(circle, extended).Items.OfType<MenuItem>().SelectMany(i => i.Items.OfType<MenuItem>()).ToList();
-            foreach (var (header, rows) in new[] { ("Types using me directly", "Circle Drawing"), ("Types I use directly", "Circle Shape") })
+            foreach (var (header, rows) in new[] { ("Types using me directly", "Drawing"), ("Types I use directly", "Shape") })
             {
                 GalveNo.API.Query.CCQueryResult result = null;
                 proxy.ExecuteQuery(((CodeQueryMenu)items.First(i => (string)i.Header == header).Tag).Query, "", 0, 0, 100, true, GalveNo.API.Query.GroupingMode.Default, r => result = r);

@@ -28,7 +28,7 @@ namespace NDepend.Core.CodeModelImpl
 
         internal IEnumerable<NodeBase> RecursiveNodes() => MeAndRecursiveNodes().Skip(1);
 
-        /// <summary>The nodes below this one but the platform's issues holder (its type and package) and what it holds (the imported issues): they are not code.</summary>
+        /// <summary>The nodes below this one but the platform's issues holder type and what it holds (the imported issues): they are not code.</summary>
         IEnumerable<NodeBase> CodeNodes() => RecursiveNodes().Where(n => !NDepend.Core.IssuesImpl.ImportedIssueNode.IsHolder(n) && !NDepend.Core.IssuesImpl.ImportedIssueNode.IsHolder(n.m_Parent));
 
         /// <summary>Afferent coupling: the types outside this element that use a type inside it (set by the linking).</summary>
@@ -42,7 +42,7 @@ namespace NDepend.Core.CodeModelImpl
         public IEnumerable<ICodeElement> MeAndDirectChildren => new ICodeElement[] { this }.Concat(DirectChildren);
         public IEnumerable<ICodeElement> RecursiveChildren => RecursiveNodes().OfType<ICodeElement>();
         public IEnumerable<ICodeElement> MeAndRecursiveChildren => MeAndRecursiveNodes().OfType<ICodeElement>();
-        public IEnumerable<IPackage> ChildPackages => CodeNodes().OfType<IPackage>();
+        public IEnumerable<IPackage> ChildPackages => RecursiveNodes().OfType<IPackage>();
         public IEnumerable<IType> ChildTypes => CodeNodes().OfType<IType>();
         public IEnumerable<IMember> ChildTypesAndMembers => CodeNodes().OfType<IMember>();
         public IEnumerable<IMember> ChildMembers => CodeNodes().Where(n => n is IMethod || n is IField).OfType<IMember>();

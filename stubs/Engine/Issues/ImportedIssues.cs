@@ -58,8 +58,8 @@ namespace NDepend.Core.IssuesImpl
         public int NbDuplicationCopies => 0;
         public int NbLinesCopied => 0;
 
-        /// <summary>The stub type __Violations.__ExternalIssues a platform puts the findings in, or a package that holds only it.</summary>
-        internal static bool IsHolder(NodeBase node) => node is NodeType ? node.m_Name == "__ExternalIssues" : node is NodePackage && node.Children.Length > 0 && node.Children.All(IsHolder);
+        /// <summary>The stub type __Violations.__ExternalIssues a platform puts the findings in.</summary>
+        internal static bool IsHolder(NodeBase node) => node is NodeType && node.m_Name == "__ExternalIssues";
 
         /// <summary>Replaces the findings under every __ExternalIssues type of the code base by imported issues.</summary>
         public static void ImportAll(NodeApplication codeBase)
