@@ -178,7 +178,7 @@ namespace NDepend.AnalysisImpl
                 { "# Lines of Comments", comments },
                 { "Percentage of Comments", loc + comments == 0 ? 0 : 100 * comments / (loc + comments) },
                 { "# Projects", application.Projects.Count() },
-                { "# Packages", application.Packages.Count() },
+                { "# Packages", application.Packages.Count(p => p.ChildTypes.Any()) },
                 { "# Fields", application.Fields.Count() },
                 { "# Source Files", application.Types.SelectMany(t => t.SourceDecls).Select(d => d.SourceFile.FilePath.ToString()).Distinct().Count() },
                 { "# New Issues since Baseline", diff?.AllIssuesAdded.Count() ?? 0 },
