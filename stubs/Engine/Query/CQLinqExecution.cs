@@ -90,7 +90,7 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
             {
                 var globals = new CQLinqContext(context, compiled.CompareContextOnWhichToExecute);
                 var timeOut = context.CQLinqQueryExecTimeOut ?? s_DefaultTimeOut;
-                var task = compiled.Script.RunAsync(globals);
+                var task = Task.Run(() => compiled.Script.RunAsync(globals));
                 if (!task.Wait(timeOut))
                 {
                     return new QueryExecutionResult(compiled.OriginalQueryString, QueryExecutionStatus.TimeOut, null, null, watch.Elapsed);
