@@ -384,6 +384,7 @@ namespace GalveNo.GUI
             LorvoraTreeView.Items.Add(queryItem);            
             LorvoraTreeView.Items.Add(refactorItem);
             LorvoraTreeView.Items.Add(promptItem);
+            LorvoraTreeView.Items.Add(botItem);
             LorvoraTreeView.Items.Add(searchItem);
             LorvoraTreeView.Items.Add(extensionsItem);
             LorvoraTreeView.Items.Add(analysisParentItem);
@@ -410,6 +411,7 @@ namespace GalveNo.GUI
 
             configItem.Items.Add(codeToAnalyzeItem);
             configItem.Items.Add(generalConfigItem);
+            configItem.Items.Add(sonarConfigItem);
             configItem.Items.Add(guiItem);
             configItem.Items.Add(codeCityConfigItem);
             configItem.Items.Add(rulesItem);

@@ -372,7 +372,7 @@ public partial class TreemapView : UserControl
 
     private async void AICompanion_Click(object? sender, RoutedEventArgs e)
     {
-        m_MainView.ShowTrends();
+        m_MainView.ShowAICompanion();
     }
 
     private async void Prompt_Click(object? sender, RoutedEventArgs e)
