@@ -80,6 +80,9 @@ namespace GalveNo.GUI
             m_currentNodeId = nodeId;
             _zoom = 1; // the view's zoom (m_zoom) starts at 100%; at 0 the city is drawn at no size
             PointerPressed += TreemapControl_PointerPressed;
+            PointerPressed += OnPointerPressed;
+            PointerReleased += OnPointerReleased;
+            PointerMoved += OnPointerMoved;
             PointerExited += TreemapControl_PointerExited;
         }
 
@@ -159,6 +162,8 @@ namespace GalveNo.GUI
                     TreemapManager.RegisterTreemapControl(id, this);
                     m_treemapView.m_MainView.ConfigSettings.CityData.Is3D = m_treemapView.Is3D;
                     CCApplication.GetInstance().PlatformProxy.InitTreemap(id, m_currentNodeId, (int)this.Bounds.Width, (int)this.Bounds.Height, m_treemapView.m_MainView.ConfigSettings.CityData);
+                    // The platform's map starts at another level than the view's (method level).
+                    CCApplication.GetInstance().PlatformProxy.DoUpdateTreemapLevel(id, m_treemapView.m_CurrentDetailLevel, (int)this.Bounds.Width, (int)this.Bounds.Height, m_treemapView.m_MainView.ConfigSettings.CityData);
                     m_IsInitialized = true;
                     
                     // process the highlight is there is

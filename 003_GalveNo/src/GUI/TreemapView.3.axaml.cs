@@ -389,6 +389,14 @@ namespace GalveNo.GUI
 			// metrics for this detail level share a description. Menu order follows dictionary
 			// enumeration.
 			Dictionary<string, MetricApplied> metricDictSize = appliedMetricsSize.ToDictionary(m => MetricAppliedHelper.GetMetricDescFromEnum(m), m => m);
+			// A size metric the new level does not offer (e.g. NbTypes at method level) would size
+			// every element at 0 and blank the map, so the level's first metric takes its place.
+			if (treemap != null && !appliedMetricsSize.Contains(m_CurrentSizeDetail))
+			{
+				m_CurrentSizeDetail = appliedMetricsSize[0];
+				SizeLabel.Text = GalveNo.API.Localization.Localization.Loc(MetricAppliedHelper.GetMetricDescFromEnum(m_CurrentSizeDetail));
+				CCApplication.GetInstance().PlatformProxy.DoUpdateTreemapSize(treemap.TreemapId, m_CurrentSizeDetail, (int)treemap.Bounds.Width, (int)treemap.Bounds.Height, CityData, m_SelectedNodes);
+			}
 			foreach (KeyValuePair<string, MetricApplied> kv in metricDictSize)
 			{
 				// DiffOverview, Coverage and CoverageAvailable never appear as size choices, even

@@ -28,7 +28,7 @@ public partial class TreemapView : UserControl
     /// <summary>
     /// Current detail level of the treemap.
     /// </summary>
-    private DetailLevel m_CurrentDetailLevel;
+    internal DetailLevel m_CurrentDetailLevel;
     
     /// <summary>
     /// Timer used to debounce resize events, so the layout is redone once the resizing settles
