@@ -295,28 +295,29 @@ public partial class MainView : UserControl, ITranslate
         SetChildContent(m_FormsManager.GetRulesForm());
     }
 
-    public void ShowPrompt(NodeBaseProxy nodeBaseProxy)
+    public async void ShowPrompt(NodeBaseProxy nodeBaseProxy)
     {
-        SetChildContent(m_ComponentsManager.GetPromptWizard());
+        // Awaited: the page must be shown before it can show its alerts.
+        await SetChildContent(m_ComponentsManager.GetPromptWizard());
         m_ComponentsManager.GetPromptWizard()
             .SetData(nodeBaseProxy, NDepend.UI.Shared.CodeContextMenu.MenuAction.Refactor);
     }
 
-    public void ShowIssuePrompt(CCQueryRowResult rowResult)
+    public async void ShowIssuePrompt(CCQueryRowResult rowResult)
     {
-        SetChildContent(m_ComponentsManager.GetPromptWizard());
+        await SetChildContent(m_ComponentsManager.GetPromptWizard());
         m_ComponentsManager.GetPromptWizard().ShowIssuePrompt(rowResult);
     }
 
-    public void ShowDocumentPrompt(CCQueryRowResult rowResult)
+    public async void ShowDocumentPrompt(CCQueryRowResult rowResult)
     {
-        SetChildContent(m_ComponentsManager.GetPromptWizard());
+        await SetChildContent(m_ComponentsManager.GetPromptWizard());
         m_ComponentsManager.GetPromptWizard().ShowDocumentPrompt(rowResult);
     }
 
-    public void ShowIssuePrompt(int issueId)
+    public async void ShowIssuePrompt(int issueId)
     {
-        SetChildContent(m_ComponentsManager.GetPromptWizard());
+        await SetChildContent(m_ComponentsManager.GetPromptWizard());
         m_ComponentsManager.GetPromptWizard().ShowIssuePrompt(issueId);
     }
 

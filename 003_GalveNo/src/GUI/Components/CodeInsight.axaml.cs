@@ -316,8 +316,8 @@ public partial class CodeInsight : UserControl
             if (maintainabilityChart == null)
             {
                  maintainabilityChart = new CartesianChart();
-                 maintainabilityChart.VerticalAlignment = VerticalAlignment.Top;
-                 maintainabilityChart.HorizontalAlignment = HorizontalAlignment.Left;
+                 maintainabilityChart.VerticalAlignment = VerticalAlignment.Stretch;
+                 maintainabilityChart.HorizontalAlignment = HorizontalAlignment.Stretch;
                  maintainabilityChart.LegendPosition = LegendPosition.Right;
                  MaintainabilityContainer.Child = maintainabilityChart;
             }
