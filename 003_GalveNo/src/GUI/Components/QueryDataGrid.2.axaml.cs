@@ -50,10 +50,10 @@ public partial class QueryDataGrid : UserControl
             ShowSpinner();
             m_CurrentPage--;
             var ascending = true;
-            var sorted = 1;
+            var sorted = -1;
 
             // Keeps the last sorted column and direction when changing page. With no sort yet, the
-            // query sorts by column 1, ascending.
+            // page keeps the query's own order (-1), as Execute asked for the first page.
             if (_lastSortedColumnIndex.HasValue)
                 sorted = _lastSortedColumnIndex.Value;
 
@@ -287,6 +287,8 @@ public partial class QueryDataGrid : UserControl
             }
         }
 
+        // The paths were compared in backslash form; Unix paths get their slashes back.
+        if (files.First().StartsWith("/")) CommonPath = CommonPath.Replace(Separator, "/");
         return CommonPath;
     }
 
@@ -364,7 +366,7 @@ public partial class QueryDataGrid : UserControl
                 }
 
                 var filePath = node.FilePath;
-                if (filePath == null) return null;
+                if (string.IsNullOrEmpty(filePath)) return null;
 
                 // VirtualFileElement instances are cached by path, so all nodes in one file share
                 // the same parent object. The cache is cleared on every rebuild of the grid.
@@ -378,7 +380,7 @@ public partial class QueryDataGrid : UserControl
             }
             // Used only when folder grouping is off or no common root was found. The node goes
             // directly under a per-file VirtualFileElement.
-            if (m_IsFileChecked && node.FilePath != null)
+            if (m_IsFileChecked && !string.IsNullOrEmpty(node.FilePath))
             {
                 if (child is VirtualFileElement) return null;
 
@@ -392,9 +394,9 @@ public partial class QueryDataGrid : UserControl
                 return vf;
             }
 
-            // Parents are looked up in currentResult, not in the queryResult argument. Until
-            // currentResult is assigned, the lookup uses the previous result.
-            var dftmp2 = GetParentFromResult(currentResult,node.ParentId);
+            // Parents are looked up in the result being shown, which becomes currentResult only
+            // once its grid is built.
+            var dftmp2 = GetParentFromResult(queryResult,node.ParentId);
 
             while (dftmp2 != null)
             {
@@ -402,11 +404,12 @@ public partial class QueryDataGrid : UserControl
                 // grouping level. Namespaces and modules are kept only when namespace grouping is
                 // on, type definitions only when type grouping is on, and projects only when
                 // project grouping is on. Solutions are always skipped and issue kinds are always
-                // kept. An ancestor that matches none of these kinds is returned as is.
-                if (!((dftmp2.KindOfNode != NodeKind.Namespace || m_IsNamespaceChecked == false)
+                // kept. Kinds are tested by their bits, as the provider sends combined kinds
+                // (TypePublicClass, ProjectAssembly); an ancestor of no such kind is skipped.
+                if (!(((dftmp2.KindOfNode & NodeKind.Namespace) == 0 || m_IsNamespaceChecked == false)
                     && ((dftmp2.KindOfNode & NodeKind.Module) == 0 || m_IsNamespaceChecked == false)
-                    && ((dftmp2.KindOfNode != NodeKind.ClassDefinition && dftmp2.KindOfNode != NodeKind.StructDefinition && dftmp2.KindOfNode != NodeKind.InterfaceDefinition && dftmp2.KindOfNode != NodeKind.EnumDefinition) || m_IsTypeChecked == false)
-                    && (dftmp2.KindOfNode != NodeKind.Project || m_IsProjectChecked == false)
+                    && ((dftmp2.KindOfNode & NodeKind.Type) == 0 || m_IsTypeChecked == false)
+                    && ((dftmp2.KindOfNode & NodeKind.Project) == 0 || m_IsProjectChecked == false)
                     && (dftmp2.KindOfNode & NodeKind.Solution) == 0)
                     || (dftmp2.KindOfNode & NodeKind.IssueKinds) != 0)
                 {
@@ -414,7 +417,7 @@ public partial class QueryDataGrid : UserControl
                     return dftmp2;
                 }
 
-                dftmp2 = GetParentFromResult(currentResult, dftmp2.ParentId);
+                dftmp2 = GetParentFromResult(queryResult, dftmp2.ParentId);
                 if (dftmp2 == null) return null;
             }
         }
@@ -481,7 +484,7 @@ public partial class QueryDataGrid : UserControl
         ShowSpinner();
 
         var xDataProvider = CCApplication.GetInstance().PlatformProxy;
-        xDataProvider.ExecuteQuery(query, m_Scope, 1, 1, m_MainWindow.ConfigSettings.ProjectParserSettings.RowsPerPage, true, GroupingMode.ByFileAndNamespace, result =>
+        xDataProvider.ExecuteQuery(query, m_Scope, 1, -1, m_MainWindow.ConfigSettings.ProjectParserSettings.RowsPerPage, true, GroupingMode.ByFileAndNamespace, result =>
         {
             if (result.Errors == null)
             {
@@ -911,7 +914,7 @@ public partial class QueryDataGrid : UserControl
                     // A new result resets the sort arrows and the sort column. Page and sort
                     // reloads keep them.
                     _columnArrows.Clear();
-                    _currentSortColumn = null;
+                    _lastSortedColumnIndex = null;
 
                 }
 
@@ -940,78 +943,6 @@ public partial class QueryDataGrid : UserControl
                     // A copy of the loop variable for each column, so the getters and comparers
                     // created below don't all end up reading the final value of i.
                     int columnIndex = i; // Closure fix
-                    if (m_IsFolderChecked && columns[i] == "Elements")
-                    {
-
-
-                        foreach (var row in queryResult.Rows)
-                        {
-                            if (row.NodeProxy != null)
-                            {
-                                // FindCommonPath runs once per row here, which costs O(rows²) on
-                                // large pages.
-                                var folder = GetParent(queryResult, row.NodeProxy, FindCommonPath("\\", queryResult.Rows));
-                                if (folder != null)
-                                {
-                                    m_rowParents[row] = folder;
-                                }
-                            }
-                        }
-                        
-                        foreach (var row in queryResult.Rows)
-                        {
-                            if (virtualFolders.Count() > 0)
-                            {
-                                if (virtualFolders.ContainsKey(row.CommonPath))
-                                {
-                                    var f = virtualFolders[row.CommonPath];
-                                    if (f != null)
-                                    {
-
-                                        _rowGroups[row] = f; // On regroupe toutes ces fonctions en une
-                                        // A file group's count is its number of children. A
-                                        // folder's count adds up how many rows are grouped under
-                                        // each of its children, and falls back to the plain child
-                                        // count when it has none.
-                                        int el = (row.NodeProxy.KindOfNode & NodeKind.File).Equals(NodeKind.File) ?
-                                        virtualFiles[row.CommonPath].Children.Count() :
-                                        (((row.NodeProxy as VirtualFolderElement).Children.Count() > 0) ? (row.NodeProxy as VirtualFolderElement).Children.Sum(c => _rowGroups.Values.Count(v => v == c)) : (row.NodeProxy as VirtualFolderElement).Children.Count());
-
-
-                                        _groupLabels[row] = $"{f.FilePath} ({el})";
-
-                                    }
-                                }
-                            }
-                            else
-                            {
-                                // Without virtual folders, rows group under their result parent.
-                                // Rows whose parent isn't in the result go under "others".
-                                if (row.ParentId > -1)
-                                {
-
-                                    if (row.ParentNode != null)
-                                    {
-
-
-                                        _rowGroups[row] = row.ParentNode;
-
-
-                                        _groupLabels[row] = $"{row.ParentNode.Name} ({queryResult.Rows.Count(r => r.ParentId == row.ParentId)})";
-                                    }
-                                    else
-                                    {
-                                        _rowGroups[row] = null;
-                                        _groupLabels[row] = "others";
-                                    }
-                                }
-
-                            }
-
-                        }
-
-                    }
-                    
 
                     string columnName = columns[columnIndex];
 
@@ -1172,7 +1103,30 @@ public partial class QueryDataGrid : UserControl
                     columnDefinitions.Add(columnDef);
                 }
 
-                var treeGridSource = new HierarchicalTreeDataGridSource<CCQueryRowResult>(queryResult.Rows);
+                // Each row goes under its grouping row (GetParent: its project, namespace or type,
+                // or its file and folder), made once per parent and nested in turn under its own.
+                var rootRows = new List<CCQueryRowResult>();
+                var parentRows = new Dictionary<NodeBaseProxy, CCQueryRowResult>(ReferenceEqualityComparer.Instance); // file and folder rows all have id 0
+                var commonRoot = m_IsFolderChecked ? FindCommonPath("\\", queryResult.Rows) : "";
+                foreach (var row in queryResult.Rows)
+                {
+                    var child = row;
+                    var parent = queryResult.IsSingleScalar || row.GetRootNode() == null ? null : GetParent(queryResult, row.GetRootNode(), commonRoot);
+                    while (parent != null)
+                    {
+                        _rowGroups[child] = parent;
+                        bool known = parentRows.TryGetValue(parent, out var parentRow);
+                        if (!known)
+                            parentRows[parent] = parentRow = new CCQueryRowResult { NodeProxy = parent, IsParent = true };
+                        parentRow.Children.Add(child);
+                        if (known) break;
+                        child = parentRow;
+                        parent = GetParent(queryResult, parent, commonRoot);
+                    }
+                    if (parent == null) rootRows.Add(child);
+                }
+
+                var treeGridSource = new HierarchicalTreeDataGridSource<CCQueryRowResult>(rootRows);
                 foreach (var column in columnDefinitions)
                     treeGridSource.Columns.Add(column);
 

@@ -486,9 +486,10 @@ public partial class QueryDataGrid : UserControl
             // counter has still moved on.
             m_CurrentPage++;
             var ascending = true;
-            // Without an earlier sort the query is sorted ascending on column index 1. Otherwise
-            // it repeats the last column and direction, so the new page keeps the same order.
-            var sorted = 1;
+            // Without an earlier sort the page keeps the query's own order (-1), as Execute asked
+            // for the first page. Otherwise it repeats the last column and direction, so the new
+            // page keeps the same order.
+            var sorted = -1;
             if (_lastSortedColumnIndex != null) sorted = _lastSortedColumnIndex.Value;
             if (_lastSortedColumnIndex != null && _columnSortDirections.TryGetValue(_lastSortedColumnIndex.Value, out bool previousDirection))
             {
