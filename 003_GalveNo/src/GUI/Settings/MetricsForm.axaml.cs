@@ -156,7 +156,8 @@ namespace GalveNo.GUI.Settings
 
 
             // 更新 QueryString（修改 XML 中的 Name 标签）
-            m_CurrentRule.QueryString = ReplaceFirstNameTag(m_CurrentRule.QueryString, NameTextBox.Text);
+            isQueryChanged = CodeQuery.GetQuery() != m_CurrentRule.QueryString;
+            m_CurrentRule.QueryString = ReplaceFirstNameTag(CodeQuery.GetQuery(), NameTextBox.Text);
 
             QueriesTreeView.UpdateRuleName(m_CurrentRule);
 
