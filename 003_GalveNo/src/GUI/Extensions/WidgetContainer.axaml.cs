@@ -64,10 +64,25 @@ public partial class WidgetContainer : UserControl
             ChartsTreeView.AddHandler(PointerPressedEvent, TreeView_PointerPressed, RoutingStrategies.Tunnel);
             InitCharts();
         }
+        // Query, rule and gate widgets pick their query in the project's tree of that kind.
+        if (widgetConfig.Kind == WidgetKind.Query || widgetConfig.Kind == WidgetKind.Rule || widgetConfig.Kind == WidgetKind.Gate)
+        {
+            var queriesTree = new SettingTree();
+            queriesTree.InitMainView(mainView);
+            queriesTree.PopulateSettings(mainView.ConfigSettings, widgetConfig.Kind == WidgetKind.Rule ? GalveNo.GUI.Settings.QueryType.Rule
+                : widgetConfig.Kind == WidgetKind.Gate ? GalveNo.GUI.Settings.QueryType.QualityGate : GalveNo.GUI.Settings.QueryType.Query);
+            queriesTree.QueryClicked += OnQueryClicked;
+            QueriesContainer.Child = queriesTree;
+            QueriesContainer.IsVisible = true;
+            CodeNameContainer.IsVisible = false;
+        }
         if (!isNewWidget)
         {
             // A saved widget shows its content again, built as its Save built it (without saving).
+            // Its header colour is set again once shown: the theme's header brush, resolved when
+            // the widget joins the page, replaced the colour set here.
             TitleTextBox.Text = widgetConfig.Title;
+            WidgetHeader.AttachedToVisualTree += (_, _) => WidgetHeader.Background = new SolidColorBrush(Color.Parse(m_widgetConfig.HeaderColor));
             currentQuery = widgetConfig.SpecificConfig;
             if (widgetConfig.Kind == WidgetKind.Graph || widgetConfig.Kind == WidgetKind.Summary)
                 SetCodeElement(widgetConfig.SpecificConfig, node => { currentCodelement = node; OnSaveClick(this, null); });
@@ -353,9 +368,9 @@ public partial class WidgetContainer : UserControl
             ErrorText.IsVisible = true;
             return;
         }
-        // Only the Query and Rule kinds require a query. Gate, Metric and Chart can be saved with
+        // The Query, Rule and Gate kinds require a query. Metric and Chart can be saved with
         // currentQuery still null.
-        if (string.IsNullOrEmpty(currentQuery) && (m_widgetConfig.Kind == WidgetKind.Query || m_widgetConfig.Kind == WidgetKind.Rule))
+        if (string.IsNullOrEmpty(currentQuery) && (m_widgetConfig.Kind == WidgetKind.Query || m_widgetConfig.Kind == WidgetKind.Rule || m_widgetConfig.Kind == WidgetKind.Gate))
         {
             ErrorText.Text = Localization.Loc("A query must be chosen");
             ErrorText.IsVisible = true;
