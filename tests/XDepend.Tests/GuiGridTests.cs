@@ -5,6 +5,7 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using GalveNo.API.Query;
 using GalveNo.GUI.Components;
 using Xunit;
 
@@ -23,7 +24,7 @@ namespace XDepend.Tests
         static System.Collections.Generic.IEnumerable<TreeViewItem> Items(ItemsControl tree) =>
             tree.Items.OfType<TreeViewItem>().SelectMany(i => new[] { i }.Concat(Items(i)));
 
-        /// <summary>G6/G9: the Issues page's grid lays out the rule's four issues, each row showing its type's name.</summary>
+        /// <summary>G6/G9: the Issues page's grid lays out the rule's four issues under their namespaces, each row showing its type's name.</summary>
         [AvaloniaFact]
         public void TheIssuesGridShowsTheIssueRows()
         {
@@ -36,10 +37,35 @@ namespace XDepend.Tests
             Dispatcher.UIThread.RunJobs();
             summary.QueriesTreeView.SelectedItem = Items(summary.QueriesTreeView).Single(i => i.Tag is GalveNo.GUI.Settings.Query);
             var grid = issues.dataGrid.treeDataGrid;
-            GuiSession.WaitUntil(() => grid.Source?.Rows.Count == 4);
+            GuiSession.WaitUntil(() => grid.Source?.Rows.Count == 6);
             grid.UpdateLayout();
             var cells = grid.GetVisualDescendants().OfType<TreeDataGridRow>().SelectMany(r => r.GetVisualDescendants().OfType<TextBlock>()).Select(t => t.Text);
-            Assert.Equal(new[] { "Circle", "Drawing", "Shape", "Square" }, cells.Where(t => t?.Length > 0).OrderBy(t => t));
+            Assert.Equal(new[] { "Circle", "Drawing", "Shape", "Square", "sample.app", "sample.shapes" }, cells.Where(t => t?.Length > 0).OrderBy(t => t, System.StringComparer.Ordinal));
+        }
+
+        /// <summary>G9: Group by nests a query's rows under their namespace and type, under their type alone, then under their folder and file.</summary>
+        [AvaloniaFact]
+        public void GroupByNestsTheRowsUnderTheirParents()
+        {
+            m_Session.MainView.ShowCodeQuest();
+            Dispatcher.UIThread.RunJobs();
+            var query = m_Session.MainView.MainContentPanel.Child.GetVisualDescendants().OfType<CodeQuery>().First();
+            query.SetQuery("from m in Application.Methods where m.Name == \"area()\" select m");
+            query.FindControl<Button>("ExecuteButton").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            var grid = query.GetVisualDescendants().OfType<QueryDataGrid>().First();
+            GuiSession.WaitUntil(() => grid.treeDataGrid.Source?.Items.Any() == true, 30);
+            string Shape(CCQueryRowResult row) => row.NodeProxy.Name + (row.Children.Count > 0 ? "(" + string.Join(" ", row.Children.Select(Shape)) + ")" : "");
+            string Rows(string toggle)
+            {
+                var button = grid.FindControl<ToggleButton>(toggle);
+                button.IsChecked = !button.IsChecked;
+                button.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                Dispatcher.UIThread.RunJobs();
+                return string.Join(" ", grid.treeDataGrid.Source.Items.Cast<CCQueryRowResult>().Select(Shape));
+            }
+            Assert.Equal("sample.shapes(Circle(area()) Shape(area()) Square(area()))", Rows("AssemblyCheck"));
+            Assert.Equal("Circle(area()) Shape(area()) Square(area())", Rows("NamespaceCheck"));
+            Assert.Equal(m_Session.Dir + "/src/sample/shapes(Circle.java(area()) Shape.java(area()) Square.java(area()))", Rows("FolderCheck"));
         }
     }
 }

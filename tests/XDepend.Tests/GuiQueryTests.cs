@@ -6,6 +6,7 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
+using Avalonia.LogicalTree;
 using Avalonia.VisualTree;
 using GalveNo.API.Query;
 using GalveNo.GUI.Components;
@@ -86,8 +87,14 @@ namespace XDepend.Tests
                 var pageText = grid.FindControl<TextBlock>("PaginationText");
                 query.FindControl<Button>("ExecuteButton").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                 GuiSession.WaitUntil(() => pageText.Text == "1/2", 30);
+                var firstPage = Leaves(tree).Select(r => r.NodeProxy.Name).ToList();
                 ((Button)grid.FindControl<StackPanel>("Pagination").Children[2]).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                 GuiSession.WaitUntil(() => pageText.Text == "2/2", 30);
+                // The two pages come from one order: each of the five types (the sample's four and
+                // the one that holds imported issues) shows once.
+                var types = firstPage.Concat(Leaves(tree).Select(r => r.NodeProxy.Name)).ToList();
+                Assert.Equal(5, types.Distinct().Count());
+                Assert.Equal(5, types.Count);
 
                 double[] SortPage()
                 {
@@ -95,7 +102,7 @@ namespace XDepend.Tests
                     var header = (Control)source.Columns[1].Header;
                     header.RaiseEvent(new PointerPressedEventArgs(header, new Pointer(Pointer.GetNextFreeId(), PointerType.Mouse, true), m_Session.Window, default, 0, new PointerPointProperties(RawInputModifiers.LeftMouseButton, PointerUpdateKind.LeftButtonPressed), KeyModifiers.None));
                     GuiSession.WaitUntil(() => tree.Source != source, 30);
-                    return tree.Source.Items.Cast<CCQueryRowResult>().Select(r => r.NumberColumns[1]).ToArray();
+                    return Leaves(tree).Select(r => r.NumberColumns[1]).ToArray();
                 }
                 var largest = SortPage();
                 var smallest = SortPage();
@@ -105,7 +112,7 @@ namespace XDepend.Tests
                 grid.FindControl<ToggleButton>("FileCheck").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                 Dispatcher.UIThread.RunJobs();
                 Assert.True(grid.FindControl<ToggleButton>("FolderCheck").IsChecked == true && grid.FindControl<ToggleButton>("NamespaceCheck").IsChecked == false);
-                Assert.Equal(largest.Length, tree.Source.Rows.Count);
+                Assert.Equal(largest.Length, Leaves(tree).Count());
 
                 foreach (var item in ((MenuFlyout)grid.FindControl<Button>("CustomDropDown").Flyout).Items.OfType<MenuItem>())
                     item.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
@@ -122,6 +129,24 @@ namespace XDepend.Tests
             }
         }
 
+        /// <summary>Settings ▸ Metrics: Save writes the query as edited into the project file (here the sample's quality gate, a one-value query as a trend metric is).</summary>
+        [AvaloniaFact]
+        public void SavingAMetricWritesTheEditedQuery()
+        {
+            var form = new GalveNo.GUI.Settings.MetricsForm(m_Session.MainView);
+            var metric = m_Session.MainView.ConfigSettings.GetGateByName("Few issues");
+            form.UpdateRule(metric, null);
+            form.CodeQuery.SetQuery(metric.QueryString + "\n// edited");
+            form.RuleSettings.GetLogicalDescendants().OfType<Button>().First(b => b.GetLogicalDescendants().OfType<TextBlock>().Any(t => t.Text == "Save")).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            Assert.Contains("// edited", System.IO.File.ReadAllText(m_Session.ProjectFile));
+        }
+
+        static IEnumerable<CCQueryRowResult> Leaves(TreeDataGrid tree) =>
+            tree.Source.Items.Cast<CCQueryRowResult>().SelectMany(Flatten);
+
+        static IEnumerable<CCQueryRowResult> Flatten(CCQueryRowResult row) =>
+            row.IsParent ? row.Children.SelectMany(Flatten) : new[] { row };
+
         CodeQuery OpenCodeQuest()
         {
             m_Session.MainView.ShowCodeQuest();
@@ -133,7 +158,7 @@ namespace XDepend.Tests
         {
             var grid = page.GetVisualDescendants().OfType<TreeDataGrid>().First();
             GuiSession.WaitUntil(() => grid.Source != null && grid.Source.Rows.Count > 0, 30);
-            return grid.Source.Items.Cast<CCQueryRowResult>().ToList();
+            return Leaves(grid).ToList();
         }
     }
 }

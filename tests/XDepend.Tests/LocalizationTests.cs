@@ -1,4 +1,8 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.LogicalTree;
 using Avalonia.Threading;
 using GalveNo.GUI;
 using GalveNo.GUI.Components;
@@ -23,6 +27,16 @@ namespace XDepend.Tests
             var startup = Assert.IsType<Startup>(window.mainView.MainContentPanel.Child);
             Assert.Equal("Recent Projects", startup.RecentProjectsHeader.Text);
             Assert.Equal("Issues", startup.RecentProjectsList.Columns[1].Header);
+        }
+
+        /// <summary>The new project and source folder windows and the cohesion page show texts, not their keys.</summary>
+        [AvaloniaFact]
+        public void TheWindowsAndPagesShowNoKeys()
+        {
+            var newProject = new NewProjectWindow(new MainWindow());
+            Assert.Equal("New Project", newProject.Title);
+            foreach (Control page in new Control[] { newProject, new SourceFolderSelector(), new CohesionControl() })
+                Assert.DoesNotContain(page.GetLogicalDescendants().OfType<TextBlock>(), t => t.Text != null && !t.Text.Contains(' ') && Regex.IsMatch(t.Text, "[a-z][A-Z]"));
         }
     }
 }
