@@ -7,7 +7,7 @@ using Xunit;
 namespace XDepend.Tests
 {
     /// <summary>
-    /// G18: the charts settings form renames a chart and keeps its series, also a series whose
+    /// The charts settings form renames a chart and keeps its series, also a series whose
     /// metric the analyses did not record (the form offers the metrics of the first analysis).
     /// </summary>
     public class GuiChartFormTests : IClassFixture<GuiSession>

@@ -47,7 +47,7 @@ namespace XDepend.Tests
             var dependencies = insight.GetVisualDescendants().OfType<DependenciesSummary>().Single();
             var grids = dependencies.GetVisualDescendants().OfType<TreeDataGrid>().ToList();
             GuiSession.WaitUntil(() => grids.All(g => g.Source != null), 30);
-            Assert.Equal(new[] { "Shape", "Drawing" }, grids.Select(g => g.Source.Items.Cast<GalveNo.API.Query.CCQueryRowResult>().Single().NodeProxy.Name));
+            Assert.Equal(new[] { "Shape", "Drawing" }, grids.Select(g => g.Source.Items.Cast<GalveNo.API.Query.CCQueryRowResult>().Single().Children.Single().NodeProxy.Name));
             Assert.Contains("public class Square extends Shape", insight.GetVisualDescendants().OfType<AvaloniaEdit.TextEditor>().Single().Text);
             // The project node: its insight details show each section header on screen, the next one on the first page.
             tree.SelectedItem = tree.GetLogicalDescendants().OfType<TreeViewItem>().First(i => i.Tag is NodeBaseProxy { Name: "src" });

@@ -85,7 +85,7 @@ namespace XDepend.Tests
             summary.QueriesTreeView.SelectedItem = rule;
             GuiSession.WaitUntil(() => !Text(issues.ResultSummary).StartsWith("Choose"));
             Assert.StartsWith("Name: Types with fields", Text(issues.ResultSummary));
-            Assert.Equal(4, issues.dataGrid.treeDataGrid.Source.Rows.Count);
+            Assert.Equal(6, issues.dataGrid.treeDataGrid.Source.Rows.Count);
 
             // Its settings button opens the rule in the rules settings.
             issues.RuleSetting.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
