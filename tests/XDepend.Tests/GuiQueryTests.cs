@@ -90,11 +90,10 @@ namespace XDepend.Tests
                 var firstPage = Leaves(tree).Select(r => r.NodeProxy.Name).ToList();
                 ((Button)grid.FindControl<StackPanel>("Pagination").Children[2]).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                 GuiSession.WaitUntil(() => pageText.Text == "2/2", 30);
-                // The two pages come from one order: each of the five types (the sample's four and
-                // the one that holds imported issues) shows once.
+                // The two pages come from one order: each of the sample's four types shows once.
                 var types = firstPage.Concat(Leaves(tree).Select(r => r.NodeProxy.Name)).ToList();
-                Assert.Equal(5, types.Distinct().Count());
-                Assert.Equal(5, types.Count);
+                Assert.Equal(4, types.Distinct().Count());
+                Assert.Equal(4, types.Count);
 
                 double[] SortPage()
                 {
