@@ -24,7 +24,7 @@ namespace XDepend.Tests
         static System.Collections.Generic.IEnumerable<TreeViewItem> Items(ItemsControl tree) =>
             tree.Items.OfType<TreeViewItem>().SelectMany(i => new[] { i }.Concat(Items(i)));
 
-        /// <summary>The Issues page's grid lays out the rule's four issues under their namespaces, each row showing its type's name.</summary>
+        /// <summary>The Issues page's grid lays out the rule's four issues under their project and namespaces, each row showing its type's name.</summary>
         [AvaloniaFact]
         public void TheIssuesGridShowsTheIssueRows()
         {
@@ -37,13 +37,13 @@ namespace XDepend.Tests
             Dispatcher.UIThread.RunJobs();
             summary.QueriesTreeView.SelectedItem = Items(summary.QueriesTreeView).Single(i => i.Tag is GalveNo.GUI.Settings.Query);
             var grid = issues.dataGrid.treeDataGrid;
-            GuiSession.WaitUntil(() => grid.Source?.Rows.Count == 6);
+            GuiSession.WaitUntil(() => grid.Source?.Rows.Count == 8);
             grid.UpdateLayout();
             var cells = grid.GetVisualDescendants().OfType<TreeDataGridRow>().SelectMany(r => r.GetVisualDescendants().OfType<TextBlock>()).Select(t => t.Text);
-            Assert.Equal(new[] { "Circle", "Drawing", "Shape", "Square", "sample.app", "sample.shapes" }, cells.Where(t => t?.Length > 0).OrderBy(t => t, System.StringComparer.Ordinal));
+            Assert.Equal(new[] { "Circle", "Drawing", "Shape", "Square", "sample", "sample.app", "sample.shapes", "src" }, cells.Where(t => t?.Length > 0).OrderBy(t => t, System.StringComparer.Ordinal));
         }
 
-        /// <summary>Group by nests a query's rows under their namespace and type, under their type alone, then under their folder and file.</summary>
+        /// <summary>Group by nests a query's rows under their project, namespaces and type, under their type alone, then under their folder and file.</summary>
         [AvaloniaFact]
         public void GroupByNestsTheRowsUnderTheirParents()
         {
@@ -63,7 +63,8 @@ namespace XDepend.Tests
                 Dispatcher.UIThread.RunJobs();
                 return string.Join(" ", grid.treeDataGrid.Source.Items.Cast<CCQueryRowResult>().Select(Shape));
             }
-            Assert.Equal("sample.shapes(Circle(area()) Shape(area()) Square(area()))", Rows("AssemblyCheck"));
+            Assert.Equal("src(sample(sample.shapes(Circle(area()) Shape(area()) Square(area()))))", string.Join(" ", grid.treeDataGrid.Source.Items.Cast<CCQueryRowResult>().Select(Shape)));
+            Assert.Equal("sample(sample.shapes(Circle(area()) Shape(area()) Square(area())))", Rows("AssemblyCheck"));
             Assert.Equal("Circle(area()) Shape(area()) Square(area())", Rows("NamespaceCheck"));
             Assert.Equal(m_Session.Dir + "/src/sample/shapes(Circle.java(area()) Shape.java(area()) Square.java(area()))", Rows("FolderCheck"));
         }

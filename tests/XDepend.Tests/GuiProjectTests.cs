@@ -81,11 +81,11 @@ namespace XDepend.Tests
             var rule = Items(summary.QueriesTreeView).Single(i => i.Tag is GalveNo.GUI.Settings.Query);
             Assert.Equal(("Types with fields", 4), (((GalveNo.GUI.Settings.Query)rule.Tag).Name, ((GalveNo.GUI.Settings.Query)rule.Tag).NbOccurences));
 
-            // Selecting the rule runs it: its summary and its four types in the grid.
+            // Selecting the rule runs it: its summary and its four types in the grid, under their project and namespaces.
             summary.QueriesTreeView.SelectedItem = rule;
             GuiSession.WaitUntil(() => !Text(issues.ResultSummary).StartsWith("Choose"));
             Assert.StartsWith("Name: Types with fields", Text(issues.ResultSummary));
-            Assert.Equal(6, issues.dataGrid.treeDataGrid.Source.Rows.Count);
+            Assert.Equal(8, issues.dataGrid.treeDataGrid.Source.Rows.Count);
 
             // Its settings button opens the rule in the rules settings.
             issues.RuleSetting.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));

@@ -93,7 +93,7 @@ namespace NDepend.Core.CodeModelImpl
     }
 
     /// <summary>A root-level namespace of a project: the packages sharing the first segment of their name.</summary>
-    public class NodePackageContainer : NodeComposite
+    public class NodePackageContainer : NodeComposite, ICodeElementParent
     {
         public NodePackageContainer()
         {
