@@ -108,7 +108,7 @@ public partial class PropertyGrid : UserControl
         FileGroup.IsVisible = false;
         // Projects and namespaces show no file. Anything that is not a project, namespace or type
         // falls through to the method group and shows a file.
-        if (metrics.NodeBaseProxy.KindOfNode == KindOfElement.Project)
+        if ((metrics.NodeBaseProxy.KindOfNode & KindOfElement.Project) != 0)
         {
             ProjectGroup.IsVisible = true;
             ProjectInfo.Text = metrics.NodeBaseProxy.Name;
@@ -233,9 +233,9 @@ public partial class PropertyGrid : UserControl
 
                 // These are independent ifs on Kind. An element whose kind bits match more than
                 // one mask gets rows from each block.
-                if (metrics.Kind == KindOfElement.Project)
+                if ((metrics.Kind & KindOfElement.Project) != 0)
                 {
-                    CCQueryRowResult nbnamespaces = GetRow(Localization.Loc("Nb Namespaces"), GetImplMetric(metrics, "NbNamespaces"));
+                    CCQueryRowResult nbnamespaces = GetRow(Localization.Loc("Nb Namespaces"), GetImplMetric(metrics, "NbPackages"));
                     CCQueryRowResult nbtypes = GetRow(Localization.Loc("Nb Types"), GetImplMetric(metrics, "NbTypes"));
                     CCQueryRowResult nbmethods = GetRow(Localization.Loc("Nb Methods"), GetImplMetric(metrics, "NbMethods"));
                     CCQueryRowResult mi = GetRow(Localization.Loc("Maintainability"), GetImplMetric(metrics, "Maintainability"));
