@@ -149,12 +149,13 @@ namespace NDepend.UI.Panels.Matrix
         {
             var rowNodes = m_Vertical.GetListOfChildrenHeaderConfigNode();
             var columnNodes = m_Horizontal.GetListOfChildrenHeaderConfigNode();
+            var depth = m_WeightMode == MatrixWeightMode.DepthOfUse ? DepthOfUse() : null;
             Change(() =>
             {
                 if (rows)
-                    Remove(m_Vertical, rowNodes.Where(r => columnNodes.All(c => Relation(r.CodeNode, c.CodeNode) < DependencyRelation.A_Uses_B)));
+                    Remove(m_Vertical, rowNodes.Where(r => columnNodes.All(c => Relation(r.CodeNode, c.CodeNode, depth) < DependencyRelation.A_Uses_B)));
                 if (columns)
-                    Remove(m_Horizontal, columnNodes.Where(c => rowNodes.All(r => Relation(r.CodeNode, c.CodeNode) < DependencyRelation.A_Uses_B)));
+                    Remove(m_Horizontal, columnNodes.Where(c => rowNodes.All(r => Relation(r.CodeNode, c.CodeNode, depth) < DependencyRelation.A_Uses_B)));
             });
         }
 
@@ -241,6 +242,18 @@ namespace NDepend.UI.Panels.Matrix
             return depths;
         }
 
+        /// <summary>The depth of use of b by a (0: a does not reach b), each a's depths kept for the next calls.</summary>
+        static Func<NodeBase, NodeBase, uint> DepthOfUse()
+        {
+            var depths = new Dictionary<NodeBase, Dictionary<NodeBase, uint>>();
+            return (a, b) =>
+            {
+                if (!depths.TryGetValue(a, out var reached)) depths[a] = reached = Depths(a);
+                var min = MeAndDescendants(b).Min(n => reached.TryGetValue(n, out var d) ? d : uint.MaxValue);
+                return min == uint.MaxValue ? 0 : min;
+            };
+        }
+
         /// <summary>The elements of a that use b, counted by the weight mode (with depth: the depth of use of b by a).</summary>
         uint Weight(NodeBase a, NodeBase b, Func<NodeBase, NodeBase, uint> depth)
         {
@@ -271,7 +284,7 @@ namespace NDepend.UI.Panels.Matrix
                     Name = node.CodeNode.m_Name,
                     KindOfNode = XDataProvider.GetKindOfElement(node.CodeNode),
                     NodeBase = provider.GetNodeBaseProxyFromNodeBase(node.CodeNode),
-                    IsParent = node.IsParent,
+                    IsParent = node.CodeNode.Children.Length > 0,
                     IsExpanded = node.Children.Count > 0,
                 };
                 item.Added = item.NodeBase.IsAdded;
@@ -302,13 +315,7 @@ namespace NDepend.UI.Panels.Matrix
                 MatrixWeightMode = m_WeightMode,
                 MatrixBindingMode = m_BindingMode,
             };
-            var depths = new Dictionary<NodeBase, Dictionary<NodeBase, uint>>();
-            Func<NodeBase, NodeBase, uint> depth = (a, b) =>
-            {
-                if (!depths.TryGetValue(a, out var reached)) depths[a] = reached = Depths(a);
-                var min = MeAndDescendants(b).Min(n => reached.TryGetValue(n, out var d) ? d : uint.MaxValue);
-                return min == uint.MaxValue ? 0 : min;
-            };
+            var depth = DepthOfUse();
             for (int r = 0; r < rows.Count; r++)
             {
                 for (int c = 0; c < columns.Count; c++)
