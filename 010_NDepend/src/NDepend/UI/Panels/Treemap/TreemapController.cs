@@ -255,7 +255,8 @@ namespace NDepend.UI.Panels.Treemap
             {
                 var child = placed.Key;
                 var r = placed.Value;
-                if (child.m_KindOfNode == kind || !(child is NodeComposite))
+                // A root-level namespace holds the packages: it is a group, they are the elements.
+                if ((child.m_KindOfNode == kind && !(child is NodePackageContainer)) || !(child is NodeComposite))
                 {
                     m_Rectangles.Add(new KeyValuePair<SKRect, NodeBase>(r, child));
                     var color = m_Selected.Contains(child) ? SKColors.Orange
