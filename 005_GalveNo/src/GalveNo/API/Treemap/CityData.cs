@@ -9,7 +9,7 @@ namespace GalveNo.API.Treemap
     public class CityData
     {
         public string CityZone { get; set; }
-        public int MaxNodes { get; set; }
+        public int MaxNodes { get; set; } = 500;
         public bool Is3D { get; set; }
         public float Zoom { get; set; }
         public float PanX { get; set; }
@@ -18,20 +18,20 @@ namespace GalveNo.API.Treemap
         public int Yaw { get; set; }
         public DiffMetricType DiffMetricType { get; set; }
 
-        public int ClassCouplingLimit { get; set; }
-        public int ClassLocLimit { get; set; }
-        public int ClassPopularityLimit { get; set; }
-        public int MethodCouplingLimit { get; set; }
-        public int MethodLocLimit { get; set; }
-        public int MethodPopularityLimit { get; set; }
-        public int MethodFireCCLimit { get; set; }
+        public int ClassCouplingLimit { get; set; } = 15;
+        public int ClassLocLimit { get; set; } = 500;
+        public int ClassPopularityLimit { get; set; } = 10;
+        public int MethodCouplingLimit { get; set; } = 15;
+        public int MethodLocLimit { get; set; } = 50;
+        public int MethodPopularityLimit { get; set; } = 10;
+        public int MethodFireCCLimit { get; set; } = 20;
         public int MethodFireIssuesLimit { get; set; }
-        public int MethodFireLocLimit { get; set; }
+        public int MethodFireLocLimit { get; set; } = 50;
         public int TypeFireIssuesLimit { get; set; }
-        public int TypeFireLocLimit { get; set; }
-        public int HotIssuesThreshold { get; set; }
-        public int MediumIssuesThreshold { get; set; }
-        public int TopIssuesThreshold { get; set; }
+        public int TypeFireLocLimit { get; set; } = 500;
+        public int HotIssuesThreshold { get; set; } = 10;
+        public int MediumIssuesThreshold { get; set; } = 1;
+        public int TopIssuesThreshold { get; set; } = 5;
 
         public bool ShowClouds { get; set; }
         public bool ShowLowLevelCode { get; set; }
