@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless;
@@ -50,10 +52,20 @@ namespace XDepend.Tests
 
         static string[] Rows(MatrixData matrix) => matrix.VerticalHeader.Select(h => h.Name).ToArray();
 
+        /// <summary>A left click at the point of the control.</summary>
+        static void ClickAt(Control control, Point point, KeyModifiers modifiers = KeyModifiers.None)
+        {
+            var pointer = new Pointer(Pointer.GetNextFreeId(), PointerType.Mouse, true);
+            control.RaiseEvent(new PointerPressedEventArgs(control, pointer, control, point, 0, new PointerPointProperties(RawInputModifiers.LeftMouseButton, PointerUpdateKind.LeftButtonPressed), modifiers));
+            control.RaiseEvent(new PointerReleasedEventArgs(control, pointer, control, point, 0, new PointerPointProperties(RawInputModifiers.None, PointerUpdateKind.LeftButtonReleased), modifiers, MouseButton.Left));
+            Drawn(control);
+        }
+
         /// <summary>
-        /// The matrix opens on the project, which opens into its namespaces (one header item
-        /// per row and column, cells indexed [column, row] as the panels draw them); then the weight
-        /// menu, triangularize, undo/redo, removing empty rows and columns, the views and swap.
+        /// The matrix opens on the project, which its row header's plus box opens into its namespaces
+        /// (one header item per row and column, cells indexed [column, row] as the panels draw them);
+        /// then the weight menu, triangularize, undo/redo, removing empty rows and columns (with the
+        /// depth, the indirect uses count), the views and swap.
         /// </summary>
         [AvaloniaFact]
         public void TheDependencyMatrixRunsItsCommands()
@@ -64,7 +76,8 @@ namespace XDepend.Tests
             var view = Assert.IsType<MatrixView>(m_Session.MainView.MainContentPanel.Child);
             Assert.Equal(new[] { "src" }, Rows(view.m_currentMatrix));
 
-            // What the row header's plus box calls.
+            // The project has code children: its row header draws the plus box, which calls this.
+            Assert.True(view.m_currentMatrix.VerticalHeader[0].IsParent);
             CCApplication.GetInstance().PlatformProxy.OpenVerticalNode(view.m_currentMatrix.VerticalHeader[0].Id);
             Drawn(view);
             var matrix = view.m_currentMatrix;
@@ -102,13 +115,19 @@ namespace XDepend.Tests
             Drawn(view);
             var types = Rows(view.m_currentMatrix).ToList();
             Assert.Equal(2u, view.m_currentMatrix.Data[types.IndexOf("Math"), types.IndexOf("Drawing")].Weight);
+            // Exported alone, Drawing and Math only reach each other through Circle.
+            m_Session.MainView.ExportToMatrix(new[] { "Drawing", "Math" }.Select(n => view.m_currentMatrix.VerticalHeader.First(h => h.Name == n).Id).ToList());
+            Click(Menu(view, "Remove empty rows and columns"));
+            Assert.Equal(new[] { "Drawing", "Math" }, Rows(view.m_currentMatrix));
             Click(Menu(view, "View application projects"));
             Assert.Equal(new[] { "src" }, Rows(view.m_currentMatrix));
         }
 
         /// <summary>
-        /// The code city is drawn, changes level, size and colour metric through its menus,
-        /// keeps a pin in the project file, and starts a guided tour.
+        /// The code city is drawn (at the Method level of a new project, with no banner), changes level (the Namespace
+        /// level draws the packages inside their root namespace), size and colour metric through its
+        /// menus, clears a shift-click's banner by its reset link, keeps a pin in the project file,
+        /// and starts a guided tour.
         /// </summary>
         [AvaloniaFact]
         public void TheCodeCityChangesLevelAndMetricsPinsAndTours()
@@ -118,6 +137,20 @@ namespace XDepend.Tests
             var city = Assert.IsType<TreemapView>(m_Session.MainView.MainContentPanel.Child);
             var control = city.GetLogicalDescendants().OfType<TreemapControl>().Single();
             GuiSession.WaitUntil(() => control.IsDrawn);
+            Click(Menu(city, "Method"));
+            var banner = city.FindControl<Border>("StatusBorder");
+            Assert.False(banner.IsVisible);
+
+            Click(Menu(city, "Namespace"));
+            var drawn = new HashSet<string>();
+            for (int x = 1; x < 10; x++)
+                for (int y = 1; y < 10; y++)
+                    CCApplication.GetInstance().PlatformProxy.GetMovedPointIntreemap(control.TreemapId, (int)control.Bounds.Width * x / 10, (int)control.Bounds.Height * y / 10, m => drawn.Add(m.NodeBaseProxy.Name));
+            Assert.Equal(new[] { "sample.app", "sample.shapes" }, drawn.Order());
+            ClickAt(control, new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), KeyModifiers.Shift);
+            GuiSession.WaitUntil(() => banner.IsVisible);
+            Press(city.FindControl<TextBlock>("ResetCityLabel"));
+            GuiSession.WaitUntil(() => !banner.IsVisible);
 
             Click(Menu(city, "Type"));
             Assert.Equal("Type", city.FindControl<TextBlock>("LevelLabel").Text);
