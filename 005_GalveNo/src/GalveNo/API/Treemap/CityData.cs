@@ -20,18 +20,18 @@ namespace GalveNo.API.Treemap
 
         public int ClassCouplingLimit { get; set; } = 15;
         public int ClassLocLimit { get; set; } = 500;
-        public int ClassPopularityLimit { get; set; } = 10;
+        public int ClassPopularityLimit { get; set; }
         public int MethodCouplingLimit { get; set; } = 15;
         public int MethodLocLimit { get; set; } = 50;
-        public int MethodPopularityLimit { get; set; } = 10;
+        public int MethodPopularityLimit { get; set; }
         public int MethodFireCCLimit { get; set; } = 20;
         public int MethodFireIssuesLimit { get; set; }
         public int MethodFireLocLimit { get; set; } = 50;
         public int TypeFireIssuesLimit { get; set; }
         public int TypeFireLocLimit { get; set; } = 500;
-        public int HotIssuesThreshold { get; set; } = 10;
-        public int MediumIssuesThreshold { get; set; } = 1;
-        public int TopIssuesThreshold { get; set; } = 5;
+        public int HotIssuesThreshold { get; set; }
+        public int MediumIssuesThreshold { get; set; }
+        public int TopIssuesThreshold { get; set; }
 
         public bool ShowClouds { get; set; }
         public bool ShowLowLevelCode { get; set; }
