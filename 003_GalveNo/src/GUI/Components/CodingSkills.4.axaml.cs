@@ -15,7 +15,7 @@ namespace GalveNo.GUI.Components
         MainView m_MainWindow;
 #endif
 
-#if false // a second CodingSkills(MainView); the one in CodingSkills.axaml.cs is built
+#if false // a second CodingSkills(MainView); it reads MainView.CodeModel, DataGrid1-5 and TotalNbViolated, which nothing declares
         /// <summary>
         /// Builds the tables once, when the control is created. Later changes to CheckCodeQuery
         /// show only in a newly created control.
