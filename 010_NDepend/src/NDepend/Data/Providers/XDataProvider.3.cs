@@ -39,35 +39,6 @@ namespace NDepend.Data.Providers
 {
     public partial class XDataProvider 
     {
-        /// <summary>What each metric GetMetrics sends stands for, by its name.</summary>
-        static readonly Dictionary<string, string> s_MetricDescriptions = new Dictionary<string, string>
-        {
-            ["LOC"] = "Lines of code",
-            ["Comments"] = "Percentage of comment lines",
-            ["EC"] = "Efferent coupling: the elements this element uses",
-            ["AC"] = "Afferent coupling: the elements that use this element",
-            ["debt"] = "Technical debt: the estimated effort to fix the element's issues",
-            ["rating"] = "Debt rating, from A (best) to E",
-            ["issues"] = "Number of issues",
-            ["critical"] = "Number of critical issues",
-            ["high"] = "Number of high issues",
-            ["medium"] = "Number of medium issues",
-            ["low"] = "Number of low issues",
-            ["NbPackages"] = "Number of packages",
-            ["NbTypes"] = "Number of types",
-            ["NbMethods"] = "Number of methods",
-            ["NbFields"] = "Number of fields",
-            ["NbParams"] = "Number of parameters",
-            ["NbLocalVars"] = "Number of local variables",
-            ["CC"] = "Cyclomatic complexity",
-            ["Maintainability"] = "Maintainability index",
-            ["Abstractness"] = "Abstractness: the share of abstract types",
-            ["Instability"] = "Instability: efferent coupling over total coupling",
-            ["cohesion"] = "Lack of cohesion of methods (LCOM HS)",
-            ["Covered"] = "Lines of code covered by tests",
-            ["CoveragePercent"] = "Percentage of code covered by tests",
-        };
-
         public void GetMetrics(int nodeBase, Action<CCMetricData> action)
         {
             CCMetricData tempData = new CCMetricData();
@@ -165,7 +136,7 @@ namespace NDepend.Data.Providers
                 }
 
                 foreach (var metric in tempData.ImplementationData.Concat(tempData.DesignData).Concat(tempData.IssuesData).Concat(tempData.CoverageData))
-                    tempData.MetricDescriptions[metric.Key] = s_MetricDescriptions.GetValueOrDefault(metric.Key, metric.Key);
+                    tempData.MetricDescriptions[metric.Key] = metric.Key;
                 action?.Invoke(tempData);
             }
             else {
