@@ -1114,7 +1114,6 @@ public partial class QueryDataGrid : UserControl
                     var parent = queryResult.IsSingleScalar || row.GetRootNode() == null ? null : GetParent(queryResult, row.GetRootNode(), commonRoot);
                     while (parent != null)
                     {
-                        _rowGroups[child] = parent;
                         bool known = parentRows.TryGetValue(parent, out var parentRow);
                         if (!known)
                             parentRows[parent] = parentRow = new CCQueryRowResult { NodeProxy = parent, IsParent = true };
