@@ -21,28 +21,6 @@ namespace XDepend.Tests
             m_Session = session;
         }
 
-        static System.Collections.Generic.IEnumerable<TreeViewItem> Items(ItemsControl tree) =>
-            tree.Items.OfType<TreeViewItem>().SelectMany(i => new[] { i }.Concat(Items(i)));
-
-        /// <summary>The Issues page's grid lays out the rule's four issues under their project and namespaces, each row showing its type's name.</summary>
-        [AvaloniaFact]
-        public void TheIssuesGridShowsTheIssueRows()
-        {
-            var mainView = m_Session.MainView;
-            mainView.ParentWindow.IssuesMenu.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
-            Dispatcher.UIThread.RunJobs();
-            var issues = Assert.IsType<QueriesResult>(mainView.MainContentPanel.Child);
-            var summary = issues.QueriesSummary;
-            summary.SettingTreeView.SelectedItem = Items(summary.SettingTreeView).First(i => (i.Tag as GalveNo.GUI.Settings.QueryGroup)?.Name == "Design");
-            Dispatcher.UIThread.RunJobs();
-            summary.QueriesTreeView.SelectedItem = Items(summary.QueriesTreeView).Single(i => i.Tag is GalveNo.GUI.Settings.Query);
-            var grid = issues.dataGrid.treeDataGrid;
-            GuiSession.WaitUntil(() => grid.Source?.Rows.Count == 8);
-            grid.UpdateLayout();
-            var cells = grid.GetVisualDescendants().OfType<TreeDataGridRow>().SelectMany(r => r.GetVisualDescendants().OfType<TextBlock>()).Select(t => t.Text);
-            Assert.Equal(new[] { "Circle", "Drawing", "Shape", "Square", "sample", "sample.app", "sample.shapes", "src" }, cells.Where(t => t?.Length > 0).OrderBy(t => t, System.StringComparer.Ordinal));
-        }
-
         /// <summary>Group by nests a query's rows under their project, namespaces and type, under their type alone, then under their folder and file.</summary>
         [AvaloniaFact]
         public void GroupByNestsTheRowsUnderTheirParents()

@@ -66,7 +66,7 @@ namespace XDepend.Tests
             Assert.Equal("Warn", gates.GatesStatus.Text);
         }
 
-        /// <summary>The Issues page shows the issues by severity and, for the sample's rule group, its rule with its four issues; selecting it lists them, its settings button opens the rule's settings.</summary>
+        /// <summary>The Issues page shows the issues by severity and, for the sample's rule group, its rule with its four issues; selecting it lays them out in the grid, its settings button opens the rule's settings.</summary>
         [AvaloniaFact]
         public void TheIssuesPageShowsTheIssuesOfARule()
         {
@@ -85,7 +85,10 @@ namespace XDepend.Tests
             summary.QueriesTreeView.SelectedItem = rule;
             GuiSession.WaitUntil(() => !Text(issues.ResultSummary).StartsWith("Choose"));
             Assert.StartsWith("Name: Types with fields", Text(issues.ResultSummary));
-            Assert.Equal(8, issues.dataGrid.treeDataGrid.Source.Rows.Count);
+            var grid = issues.dataGrid.treeDataGrid;
+            grid.UpdateLayout();
+            var cells = grid.GetVisualDescendants().OfType<Avalonia.Controls.Primitives.TreeDataGridRow>().SelectMany(r => r.GetVisualDescendants().OfType<TextBlock>()).Select(t => t.Text);
+            Assert.Equal(new[] { "Circle", "Drawing", "Shape", "Square", "sample", "sample.app", "sample.shapes", "src" }, cells.Where(t => t?.Length > 0).OrderBy(t => t, System.StringComparer.Ordinal));
 
             // Its settings button opens the rule in the rules settings.
             issues.RuleSetting.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));

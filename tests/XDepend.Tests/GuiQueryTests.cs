@@ -39,6 +39,28 @@ namespace XDepend.Tests
             Assert.All(rows, r => Assert.True(r.NumberColumns[1] > 0));
         }
 
+        /// <summary>Queries that name a code element by its full name (derives from and how deep, creates one, uses it: a type does not use itself) run on the sample; completion while such a call is typed answers.</summary>
+        [AvaloniaFact]
+        public void QueriesFindCodeByTheFullNameTheyGive()
+        {
+            _ = m_Session.MainView; // the sample opened
+            var proxy = GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy;
+            IEnumerable<string> Names(string text)
+            {
+                CCQueryResult result = null;
+                proxy.ExecuteQuery(text, "Solution", 1, -1, 100, true, GroupingMode.Default, r => result = r);
+                GuiSession.WaitUntil(() => result != null, 30);
+                Assert.Null(result.Errors);
+                return result.Rows.Select(r => r.NodeProxy.Name).OrderBy(n => n);
+            }
+            Assert.Equal(new[] { "Circle", "Square" }, Names("from t in Types where t.DeriveFrom(\"sample.shapes.Shape\") select new { t, Depth = t.DepthOfDeriveFrom(\"sample.shapes.Shape\") }"));
+            Assert.Equal(new[] { "main(String[])" }, Names("from m in Methods where m.CreateA(\"sample.shapes.Circle\") select m"));
+            Assert.Equal(new[] { "Drawing" }, Names("from t in Types where t.IsUsing(\"sample.shapes.Circle\") select t"));
+            List<string> items = null;
+            proxy.GenerateCompletionItems("from t in Types where t.DeriveFrom(", 35, i => items = i);
+            Assert.NotNull(items);
+        }
+
         /// <summary>Search ▸ code search by name, then by each metric of each level: every query the search builds runs.</summary>
         [AvaloniaFact]
         public void CodeSearchFindsByNameAndBuildsARunnableQueryForEveryMetric()
