@@ -730,7 +730,7 @@ public class JavaProviderImpl : IPlatformAnalysis
                 {
                     ProjectDescription pd = projectDescriptions[s];
                     // A source project is checked once as a whole; other projects are checked per
-                    // source folder, but treatedPaths stops after the first folder.
+                    // source folder.
                     if (pd.IsSource && mapProjects.ContainsKey(s) && !treatedPaths.Contains(s))
                     {
                         String errorfile = RunPMDForDirectory(pd.FullPath);
@@ -741,12 +741,10 @@ public class JavaProviderImpl : IPlatformAnalysis
                     {
                         foreach (String t in pd.Sources)
                         {
-                            // treatedPaths is keyed on the project, so only the first source
-                            // folder of a project is run through PMD.
-                            if (!treatedPaths.Contains(s)) { 
+                            if (!treatedPaths.Contains(t)) { 
                                 String errorfile = RunPMDForDirectory(t);
                                 ParsePmdDirectory(mapProjects[s], errorfile);
-                                treatedPaths.Add(s);
+                                treatedPaths.Add(t);
                             }
                         }
                     }
@@ -757,10 +755,10 @@ public class JavaProviderImpl : IPlatformAnalysis
                     {
                         foreach (String dir in dirsByProject[mapProjects[s]])
                         {
-                            if (!treatedPaths.Contains(s)) {
+                            if (!treatedPaths.Contains(dir)) {
                                 String errorfile = RunPMDForDirectory(dir);
                                 ParsePmdDirectory(mapProjects[s], errorfile);
-                                treatedPaths.Add(s);
+                                treatedPaths.Add(dir);
                             }
                         }
                     }
@@ -884,6 +882,7 @@ public class JavaProviderImpl : IPlatformAnalysis
                     }
                     if (reader.Name == "violation")
                     {
+                        lineStart = 0; priority = 0; rule = ruleset = string.Empty;
                         if (reader.GetAttribute("beginline") != null) lineStart = int.Parse(reader.GetAttribute("beginline"));
                         if (reader.GetAttribute("endline") != null) lineEnd = int.Parse(reader.GetAttribute("endline"));
                         if (reader.GetAttribute("begincolumn") != null) colStart = int.Parse(reader.GetAttribute("begincolumn"));
@@ -891,9 +890,7 @@ public class JavaProviderImpl : IPlatformAnalysis
                         if (reader.GetAttribute("rule") != null) rule = (reader.GetAttribute("rule"));
                         if (reader.GetAttribute("ruleset") != null) ruleset = (reader.GetAttribute("ruleset"));
                         if (reader.GetAttribute("priority") != null) priority = int.Parse(reader.GetAttribute("priority"));
-                        // ReadElementContentAsString moves the reader past the violation, and
-                        // attributes absent on a violation keep the previous violation's values.
-                        message = reader.ReadElementContentAsString().Replace("\r", "").Replace("\n", "");
+                        message = reader.ReadString().Replace("\r", "").Replace("\n", "");
                         if (File.Exists(fullname))
                         {
                             if (filesByProject.ContainsKey(formatFile(fullname)))
@@ -1122,6 +1119,7 @@ public class JavaProviderImpl : IPlatformAnalysis
                 }
                 else if (reader.NodeType == XmlNodeType.Element && reader.Name == "violation")
                 {
+                    pkg = cl = method = string.Empty;
                     if (reader.GetAttribute("beginline") != null) lineStart = Int32.Parse(reader.GetAttribute("beginline"));
                     if (reader.GetAttribute("endline") != null) lineEnd = Int32.Parse(reader.GetAttribute("endline"));
                     if (reader.GetAttribute("begincolumn") != null) colStart = Int32.Parse(reader.GetAttribute("begincolumn"));
