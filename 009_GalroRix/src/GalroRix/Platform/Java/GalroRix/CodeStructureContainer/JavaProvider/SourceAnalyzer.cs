@@ -387,12 +387,12 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
                             // The source root is found by stripping the package path from the
                             // file's folder. For example, ".../proj/src/com/x" with package
                             // "com.x" gives the root ".../proj/src". The "ind - 1" also drops the
-                            // separator before the package path.
+                            // separator before the package path; a file of the default package
+                            // has its own folder as root.
                             if (srcdirname.Replace('\\', '/').EndsWith(namespacename.Replace('.', '/')))
                             {
-                                int ind = srcdirname.Replace('\\', '/').LastIndexOf(namespacename.Replace('.', '/'));
-                                // If ind is 0, or the package is empty so that ind equals the
-                                // length, the root is not derived and orsrcdir stays empty.
+                                int ind = namespacename == "" ? srcdirname.Length + 1 : srcdirname.Replace('\\', '/').LastIndexOf(namespacename.Replace('.', '/'));
+                                // If ind is 0, the root is not derived and orsrcdir stays empty.
                                 if (ind > 0)
                                 {
                                     orsrcdir = srcdirname.Substring(0, ind - 1);
@@ -421,7 +421,7 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
                             {
                                 var directorytocopy = packagetosource[orsrcdir];
 
-                                var targetfolder = CreateFolders(directorytocopy, namespacename);
+                                var targetfolder = namespacename == "" ? directorytocopy : CreateFolders(directorytocopy, namespacename);
 
                                 var targetfile = targetfolder + "/" + Path.GetFileName(srcfile);
                                 if (!IsFileToExclude(srcfile))
