@@ -40,7 +40,7 @@ namespace UMLChecker.Parser
 
             Package rootPackage = ReadPackage(root, nsmgr, "");
 
-            Model.Associations = ReadAssociations(root, nsmgr);
+            Model.Associations.AddRange(ReadAssociations(root, nsmgr));
         }
 
         private Package ReadPackage(XmlNode root, XmlNamespaceManager nsmgr, string fullnamespace)
