@@ -162,7 +162,7 @@ namespace SarifRuleGenerator
 
         /// <summary>
         /// Merge rule: one tool group by Name, category groups inside it by Name, and queries
-        /// inside a category deduplicated by their full text.
+        /// inside a category deduplicated by their rule id.
         /// </summary>
         private void MergeToolGroup(
     string toolName,
@@ -220,19 +220,17 @@ namespace SarifRuleGenerator
                     continue;
                 }
 
-                // Keyed by the whole query text; ToDictionary throws if the existing group already
-                // holds two identical queries.
+                // Keyed by the rule id, so a rule already there (edited, re-levelled or renamed
+                // since) is kept as it is and not added a second time.
+                string RuleId(string query) => System.Text.RegularExpressions.Regex.Match(query, "<RuleID>(.*?)</RuleID>").Groups[1].Value;
                 var existingQueries = existing
                     .Elements("Query")
-                    .ToDictionary(
-                        q => q.Value,
-                        q => q);
+                    .Select(q => RuleId(q.Value))
+                    .ToHashSet();
 
                 foreach (var query in newGroup.Elements("Query"))
                 {
-                    // A rule whose generated text changed is added alongside the old query instead
-                    // of replacing it.
-                    if (!existingQueries.ContainsKey(query.Value))
+                    if (!existingQueries.Contains(RuleId(query.Value)))
                     {
                         existing.Add(query);
                     }
