@@ -81,8 +81,7 @@ namespace GalroRix.Platform.Java.ComponentFile
     }
 
     /// <summary>
-    /// Entry point for the module walk. It records the root path that later sets ${basedir} for
-    /// every module.
+    /// Entry point for the module walk.
     /// </summary>
     public static bool GetAllMavenProjects(
       string fullPath,
@@ -121,8 +120,7 @@ namespace GalroRix.Platform.Java.ComponentFile
         XmlNodeList xmlNodeList = !flag1 ? xmlDocument.DocumentElement.SelectNodes("properties") : xmlDocument.DocumentElement.SelectNodes("//ab:properties", nsmgr);
         // These are set before the properties are read, so a properties element with the same name
         // overrides them.
-        dictionary1["project.basedir"] = MavenInfo.projectbasedir;
-        dictionary1["basedir"] = MavenInfo.globalbasedir;
+        dictionary1["project.basedir"] = dictionary1["basedir"] = Path.GetDirectoryName(fullPath);
         foreach (XmlNode xmlNode in xmlNodeList)
         {
           if (xmlNode != null)
@@ -209,8 +207,7 @@ namespace GalroRix.Platform.Java.ComponentFile
           flag = true;
         }
         XmlNodeList xmlNodeList = !flag ? xmlDocument.DocumentElement.SelectNodes("properties") : xmlDocument.DocumentElement.SelectNodes("//ab:properties", nsmgr);
-        variables["project.basedir"] = MavenInfo.projectbasedir;
-        variables["basedir"] = MavenInfo.globalbasedir;
+        variables["project.basedir"] = variables["basedir"] = Path.GetDirectoryName(fullPath);
         foreach (XmlNode xmlNode in xmlNodeList)
         {
           if (xmlNode != null)
