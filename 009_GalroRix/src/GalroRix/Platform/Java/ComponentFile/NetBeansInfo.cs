@@ -104,10 +104,11 @@ namespace GalroRix.Platform.Java.ComponentFile
               string reference = GetValueFromLine(line);
               if (reference != null)
               {
+                // A folder is added as it is, a jar by its folder; a relative reference is under
+                // the project's folder.
+                reference = Path.Combine(parentDirectory, reference);
                 DirectoryInfo dir = new DirectoryInfo(reference);
-                // This checks the given project file, not the reference, so when that file exists
-                // every reference is added as written.
-                if (AbsoluteFilePath.Exists)
+                if (dir.Exists)
                 {
                   if (!libs.Contains(reference))
                     libs.Add(reference);
