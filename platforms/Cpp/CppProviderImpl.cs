@@ -60,6 +60,8 @@ namespace IxlaVel.Platform.Cpp
                     if (File.Exists(path) && path.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
                     {
                         commands = ReadCompilationDatabase(path, folders);
+                        string root = CommonDirectory(commands.Keys.Append(Path.GetFullPath(path))).TrimEnd('/') + "/";
+                        folders.RemoveAll(d => !(d + "/").StartsWith(root)); // include paths outside the project's root are not its code
                         path = CommonDirectory(commands.Keys);
                         if ((path + "/").StartsWith(folders[0] + "/")) path = folders[0]; // the database's folder holds the files
                     }
@@ -101,14 +103,14 @@ namespace IxlaVel.Platform.Cpp
         /// <summary>
         /// Parses the project's files, the sources before the headers, so a function's definition
         /// decides where it goes. A file of the compilation database gets its own options, a header
-        /// those of the database's first file. The database's folder and include paths are read with
-        /// the project's folder.
+        /// those of the database's first file. The headers of the database's folder and include paths
+        /// are read with the project's folder; of the sources, only the database's files.
         /// </summary>
         void AnalyzeProject(CXIndex index, NodeCppProjectAnalyzed project, PlatformAnalysisInput pIn, Dictionary<string, List<string>> commands, List<string> folders)
         {
             var files = folders.Prepend(project.DirectoryPath).Distinct().Where(Directory.Exists).SelectMany(d => Directory.EnumerateFiles(d, "*", SearchOption.AllDirectories)).Select(Path.GetFullPath).Distinct()
                 .Where(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
-                .Where(f => !IsExcluded(pIn, null, f))
+                .Where(f => !IsExcluded(pIn, null, f) && (commands.Count == 0 || commands.ContainsKey(f) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())))
                 .OrderBy(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) ? 0 : 1).ThenBy(f => f, StringComparer.Ordinal)
                 .ToList();
             // A folder with C sources and no C++ ones is a C project: its headers are read as C.
