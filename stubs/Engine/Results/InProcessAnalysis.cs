@@ -34,9 +34,9 @@ namespace NDepend.AnalysisImpl
     {
         readonly List<IFilePath> m_Files;
 
-        internal ProjectDesignValidation(System.Xml.Linq.XElement umlFiles)
+        internal ProjectDesignValidation(System.Xml.Linq.XElement umlFiles, string projectFolder = "")
         {
-            m_Files = umlFiles?.Elements().Select(e => (IFilePath)e.Value.ToAbsoluteFilePath()).ToList() ?? new List<IFilePath>();
+            m_Files = umlFiles?.Elements().Select(e => (IFilePath)System.IO.Path.GetFullPath(System.IO.Path.Combine(projectFolder, e.Value)).ToAbsoluteFilePath()).ToList() ?? new List<IFilePath>();
             UMLSectionsEnabled = Enum.TryParse((string)umlFiles?.Attribute("UMLSections"), out NDepend.Project.UMLSections s) ? s : default;
         }
 
@@ -91,7 +91,7 @@ namespace NDepend.AnalysisImpl
                 {
                     Excludedes = codeToAnalyze.Excludes,
                     ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => System.IO.Path.GetFullPath(System.IO.Path.Combine(projectFilePath.ParentDirectoryPath.ToString(), e.Value))).ToList() ?? new List<string>(),
-                    UMLSettings = new ProjectDesignValidation(((NDepend.Core.ProjectImpl.Project)project).Root.Element("UMLFiles")),
+                    UMLSettings = new ProjectDesignValidation(((NDepend.Core.ProjectImpl.Project)project).Root.Element("UMLFiles"), projectFilePath.ParentDirectoryPath.ToString()),
                     CppStandard = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("CppStandard")?.Value,
                     // The external tools the project switches on: <Plugins CheckStyle="true" FindBugs="true">.
                     Options = (((NDepend.Core.ProjectImpl.Project)project).Attribute("Plugins", "CheckStyle") == "true" ? AnalysisOptimizationOptions.EnableCheckStyle : 0) | (((NDepend.Core.ProjectImpl.Project)project).Attribute("Plugins", "FindBugs") == "true" ? AnalysisOptimizationOptions.EnableFindBugs : 0),
@@ -182,7 +182,7 @@ namespace NDepend.AnalysisImpl
                 { "# Projects", application.Projects.Count() },
                 { "# Packages", application.Packages.Count(p => p.ChildTypes.Any()) },
                 { "# Fields", application.Fields.Count() },
-                { "# Source Files", application.Types.SelectMany(t => t.SourceDecls).Select(d => d.SourceFile.FilePath.ToString()).Distinct().Count() },
+                { "# Source Files", application.TypesAndMembers.SelectMany(t => t.SourceDecls).Select(d => d.SourceFile.FilePath.ToString()).Distinct().Count() },
                 { "# New Issues since Baseline", diff?.AllIssuesAdded.Count() ?? 0 },
                 { "# Issues Fixed since Baseline", diff?.AllIssuesFixed.Count() ?? 0 },
                 { "# Blocker/Critical/High Issues", issues.AllIssues.Count(i => i.Severity >= Severity.High) },
