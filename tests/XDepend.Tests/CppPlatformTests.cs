@@ -69,16 +69,18 @@ namespace XDepend.Tests
             Assert.True(run.CreateA(Type("geo.Circle")));
         }
 
-        // A project in src/ and include/, its compilation database in build/ (include path ../include)
-        // with a generated header.
+        // A project in src/ and include/, its compilation database in build/ (include path ../include
+        // and a third-party folder outside the project) with a generated header and CMake's compiler check.
         static (NodeApplication, List<string>) Analyze(Func<string, string> entry)
         {
-            string root = Directory.CreateTempSubdirectory().FullName;
-            foreach (var dir in new[] { "src", "include", "build" }) Directory.CreateDirectory(Path.Combine(root, dir));
+            string root = Directory.CreateTempSubdirectory().FullName, outside = Directory.CreateTempSubdirectory().FullName;
+            foreach (var dir in new[] { "src", "include", "build/CMakeFiles/CompilerIdCXX" }) Directory.CreateDirectory(Path.Combine(root, dir));
+            File.WriteAllText(root + "/build/CMakeFiles/CompilerIdCXX/CMakeCXXCompilerId.cpp", "int main() { return 0; }");
+            File.WriteAllText(outside + "/Outside.h", "namespace ext { class Outside {}; }");
             File.WriteAllText(root + "/include/Animal.h", "namespace zoo { class Animal { public: virtual int legs() const = 0; };\nclass Dog : public Animal { public: int legs() const override { return 4; } }; }");
             File.WriteAllText(root + "/src/main.cpp", "#include \"Animal.h\"\nint main() { zoo::Dog dog; return dog.legs(); }");
             File.WriteAllText(root + "/build/Version.h", "struct Version { int major; };");
-            File.WriteAllText(root + "/build/compile_commands.json", "[{\"directory\": \"" + root + "/build\", \"file\": \"../src/main.cpp\", \"command\": \"c++ -I ../include -c ../src/main.cpp\"}]");
+            File.WriteAllText(root + "/build/compile_commands.json", "[{\"directory\": \"" + root + "/build\", \"file\": \"../src/main.cpp\", \"command\": \"c++ -I ../include -I" + outside + " -c ../src/main.cpp\"}]");
             var input = new PlatformAnalysisInput(new[] { entry(root) }, new List<IAbsoluteDirectoryPath>(), root.ToAbsoluteDirectoryPath(), new AnalysisLogger());
             var log = new List<string>();
             input.AnalysisLogger.OnLog += (category, message) => log.Add(message);
@@ -86,7 +88,7 @@ namespace XDepend.Tests
         }
 
         [Fact]
-        public void CompilationDatabaseProjectHoldsTheHeadersOfItsFolderAndIncludePaths()
+        public void CompilationDatabaseProjectHoldsItsFilesAndTheHeadersOfItsFolderAndIncludePaths()
         {
             var (app, log) = Analyze(root => root + "/build/compile_commands.json");
 
@@ -94,7 +96,7 @@ namespace XDepend.Tests
             var dog = app.Types.Single(t => t.FullName == "zoo.Dog");
             Assert.Equal("zoo.Animal", dog.BaseClass.FullName);
             Assert.Contains(dog.Methods.Single(m => m.Name == "legs()"), app.Methods.Single(m => m.Name == "main()").MethodsCalled);
-            Assert.Contains(app.Types, t => t.FullName == "Version");
+            Assert.Equal(new[] { "Version", "main.cpp", "zoo.Animal", "zoo.Dog" }, app.Types.Select(t => t.FullName).OrderBy(n => n, StringComparer.Ordinal));
         }
 
         [Fact]
@@ -123,6 +125,8 @@ namespace XDepend.Tests
             // The standard is the project's: C++98 has no override, nullptr nor member initializers.
             Assert.Contains(log, m => m.Contains("'nullptr'"));
             var codeBase = AnalysisResultStore.Load(resultRef.AnalysisResultFilePath);
+            // Drawing.cpp defines methods only; config.h declares nothing.
+            Assert.Equal(5, NDepend.Data.Providers.MetricsProvider.LoadMetricsFromFolder(dir + "/out/TrendMetrics").Single().MetricsValues["# Source Files"]);
             Assert.Contains("geo.Shape.area()", codeBase.Methods.Single(m => m.FullName == "app.Drawing.totalArea(double)").MethodsCalled.Select(m => m.FullName));
         }
     }
