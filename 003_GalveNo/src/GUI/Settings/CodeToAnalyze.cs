@@ -276,7 +276,10 @@ namespace GalveNo.GUI.Settings
             {
                 if (sender is ComboBox combo && combo.Tag is RowInfo row)
                 {
-                    int index = SelectedProjects.IndexOf(row);
+                    // The entry is the first one whose path, resolved against the project's
+                    // folder, is the row's path.
+                    var dir = Path.GetDirectoryName(m_mainView.m_LoadedProject);
+                    int index = m_mainView.ConfigSettings.Projects.Name.FindIndex(p => string.Equals(Path.GetFullPath(Path.Combine(dir, ParseProjectEntry(p.Replace("Directory:", "")).path)), row.Name, StringComparison.OrdinalIgnoreCase));
                     if (index >= 0)
                     {
                         string? selectedConfig = combo.SelectedItem as string;
@@ -303,13 +306,15 @@ namespace GalveNo.GUI.Settings
         {
             if (sender is TextBlock tb && tb.Tag is RowInfo row)
             {
-                // Removes the entry at the same position as the clicked row, then saves and
-                // rebuilds all lists from the configuration.
+                // Removes every entry whose path, resolved against the project's folder, is the
+                // row's path (both forms AddNewProjects stores), then saves and rebuilds all lists
+                // from the configuration.
                 int index = SelectedProjects.IndexOf(row);
                 if (index >= 0)
                 {
                     SelectedProjects.Remove(row);
-                    m_mainView.ConfigSettings.Projects.Name.RemoveAt(index);
+                    var dir = Path.GetDirectoryName(m_mainView.m_LoadedProject);
+                    m_mainView.ConfigSettings.Projects.Name.RemoveAll(p => string.Equals(Path.GetFullPath(Path.Combine(dir, ParseProjectEntry(p.Replace("Directory:", "")).path)), row.Name, StringComparison.OrdinalIgnoreCase));
                     m_mainView.SaveProject();
                     RefreshData();
                 }
@@ -380,14 +385,12 @@ namespace GalveNo.GUI.Settings
         }
 
         /// <summary>
-        /// Rebuilds the exclude list from the selector window. Every existing exclude, including
-        /// folder, file and regex entries, is cleared first. Then the projects the window marked as
-        /// excluded are added, and those it marked as included are removed.
+        /// Updates the exclude list from the selector window: the projects the window marked as
+        /// excluded are added, and those it marked as included are removed. Folder, file and regex
+        /// entries, and the projects of other solutions, stay.
         /// </summary>
         private void EditVSProjects()
         {
-            m_mainView.ConfigSettings.Excludes.Exclude.Clear();
-
             if (m_VSWindow.Excludes.Count > 0)
             {
                 List<string> paths = new List<string>();
@@ -416,10 +419,9 @@ namespace GalveNo.GUI.Settings
                 List<string> paths = new List<string>();
                 foreach (string path in m_VSWindow.Includes)
                 {
-                    // Included paths are prefixed as given, without stripping the extension. A
-                    // removal only succeeds when this text matches an exclude entry
-                    // case-insensitively.
-                    paths.Add("Project:" + path);
+                    // Keyed like the excluded projects above, so "src/core.vcxproj" removes
+                    // "Project:core" (compared case-insensitively).
+                    paths.Add("Project:" + Path.GetFileNameWithoutExtension(path));
                 }
 
                 foreach (string prj in paths)
