@@ -334,12 +334,10 @@ namespace GalveNo.GUI
             else if (baseline.BuildMode == "ParticularAnalysisResult")
             {
                 ParticularAnalysisOption.IsChecked = true;
-                ParticularAnalysis.Clear();
+                ParticularAnalysis.Items.Clear();
 
                 // fill analysis
                 var app = CCApplication.GetInstance();
-                // The items added here carry a CCAnalysis as their tag, while FillAnalyses tags
-                // items with path strings. The search below only matches CCAnalysis tags.
                 app.PlatformProxy.GetAllProjectAnalysis((results) =>
                 {
                     foreach (var result in results)
@@ -347,7 +345,7 @@ namespace GalveNo.GUI
                         var comboBoxItem = new ComboBoxItem()
                         {
                             Content = Path.GetFileName(result.AnalysisPath),
-                            Tag = result
+                            Tag = result.AnalysisPath
                         };
                         ParticularAnalysis.Items.Add(comboBoxItem);
                     }
@@ -357,14 +355,11 @@ namespace GalveNo.GUI
                     {
                         var comboBoxItem = item as ComboBoxItem;
 
-                        if (comboBoxItem.Tag is CCAnalysis analysis)
+                        if (comboBoxItem.Tag as string == baseline.BuildFileToCompareWith)
                         {
-                            if (analysis.AnalysisPath == baseline.BuildFileToCompareWith)
-                            {
-                                found = true;
-                                ParticularAnalysis.SelectedItem = comboBoxItem;
-                                break;
-                            }
+                            found = true;
+                            ParticularAnalysis.SelectedItem = comboBoxItem;
+                            break;
                         }
                     }
                     // If the saved path is not among the listed analyses, the dialog switches to
