@@ -250,18 +250,15 @@ public partial class GeneralSettings : UserControl, IXDependForm
     }
 
     /// <summary>
-    /// m_ModifiedProjectName is updated only when the text differs from the saved AppName. Typing
-    /// the original name back leaves the previous edit in place, and no change check runs for it.
+    /// m_ModifiedProjectName follows every edit; OnOk saves it only when it differs from the saved
+    /// AppName.
     /// </summary>
     private async void ProjectName_TextChanged(object? sender, TextChangedEventArgs e)
     {
         ProjectNameError.Text = "";
         ClearInvalid(ProjectName);
-        if (ProjectName.Text != m_MainView.ConfigSettings.AppName)
-        {
-            m_ModifiedProjectName = ProjectName.Text;
-            CheckIfChanged();
-        }
+        m_ModifiedProjectName = ProjectName.Text;
+        CheckIfChanged();
     }
 
     private void CppStandard_SelectionChanged(object? sender, SelectionChangedEventArgs e)
@@ -269,11 +266,8 @@ public partial class GeneralSettings : UserControl, IXDependForm
         // The standard is read from the item's Content, so each ComboBoxItem's text has to match
         // the strings GetSelectedIndex compares against.
         String selectedStandard = ((CppStandard.SelectedItem as ComboBoxItem).Content as string);
-        if (selectedStandard != m_MainView.ConfigSettings.CppStandard.Standard)
-        {
-            m_ModifiedStandard = selectedStandard;
-            CheckIfChanged();
-        }
+        m_ModifiedStandard = selectedStandard;
+        CheckIfChanged();
     }
 
     /// <summary>
