@@ -48,9 +48,9 @@ public partial class CoverageSettings : UserControl
         HashSet<string> coverageFilesSet = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         foreach (string coverageFile in m_mainView.ConfigSettings.CoverageFiles.CoverageFile)
         {
-            // Relative entries resolve against m_LoadedProject, so the displayed Name is always a
-            // full path; RemoveFile_Click resolves the same way to match it.
-            string statsFilePath = Path.IsPathRooted(coverageFile) ? Path.GetFullPath(coverageFile) : Path.GetFullPath(Path.Combine(m_mainView.m_LoadedProject, coverageFile));
+            // Relative entries resolve against the project's folder, so the displayed Name is always
+            // a full path; RemoveFile_Click resolves the same way to match it.
+            string statsFilePath = Path.IsPathRooted(coverageFile) ? Path.GetFullPath(coverageFile) : Path.GetFullPath(Path.Combine(Path.GetDirectoryName(m_mainView.m_LoadedProject), coverageFile));
             // Entries naming the same file, compared ignoring case after resolution, appear once.
             if (!coverageFilesSet.Add(statsFilePath))
             {
@@ -125,7 +125,7 @@ public partial class CoverageSettings : UserControl
             for (int i = coverageFileList.Count - 1; i >= 0; i--)
             {
                 string entry = coverageFileList[i];
-                string entryPath = Path.IsPathRooted(entry) ? Path.GetFullPath(entry) : Path.GetFullPath(Path.Combine(m_mainView.m_LoadedProject, entry));
+                string entryPath = Path.IsPathRooted(entry) ? Path.GetFullPath(entry) : Path.GetFullPath(Path.Combine(Path.GetDirectoryName(m_mainView.m_LoadedProject), entry));
                 if (string.Equals(entryPath, info.Name, StringComparison.OrdinalIgnoreCase))
                     coverageFileList.RemoveAt(i);
             }

@@ -55,9 +55,9 @@ namespace GalveNo.GUI.Settings
 
             foreach (var item in m_mainView.ConfigSettings.Plugins.Plugin)
             {
-                // Relative entries are resolved against m_LoadedProject for display only. The
+                // Relative entries are resolved against the project's folder for display only. The
                 // stored entry keeps its original form.
-                string path = Path.IsPathRooted(item) ? Path.GetFullPath(item) : Path.GetFullPath(Path.Combine(m_mainView.m_LoadedProject, item));
+                string path = Path.IsPathRooted(item) ? Path.GetFullPath(item) : Path.GetFullPath(Path.Combine(Path.GetDirectoryName(m_mainView.m_LoadedProject), item));
 
                 RowInfo rowInfo = new RowInfo()
                 {
