@@ -277,8 +277,6 @@ namespace GalveNo.GUI
                     return;
                 }
 
-                // The item created here is not put in treeviewItemsByScopes, so a later SaveScope
-                // or RemoveScope on this scope will not find it in the tree.
                 TreeViewItem customScope = CreateTreeViewItem(result.Name, "BuildMatchAllFilter_16x.png");
                 Scope scopeConfig = new Scope();
                 scopeConfig.Name = result.Name;
@@ -294,6 +292,7 @@ namespace GalveNo.GUI
                 // Init(true) marks the view as opened for a newly created scope.
                 pageConfigView.Init(true);
                 customScope.Tag = pageConfigView;
+                treeviewItemsByScopes[scopeConfig] = customScope;
                 SetChildContent(pageConfigView, true);
                 SaveProject();
             }
