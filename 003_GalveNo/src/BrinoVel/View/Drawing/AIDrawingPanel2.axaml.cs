@@ -141,14 +141,14 @@ namespace BrinoVel.View.Drawing
 
         public Control AddMessage(AIMessage msg)
         {
-            // Messages without a response are not shown at all, even user messages, and the caller
-            // gets null back instead of a control.
-            if (msg.Response == null)
+            // Other messages without a response are not shown at all, and the caller gets null back
+            // instead of a control.
+            if (msg.Response == null && msg.Kind != MessageKind.Query)
                 return null;
 
-            // Only ActionProvided messages are drawn as the user's turn, showing the query text.
-            // Every other kind is drawn as an answer built from the response tokens.
-            var isUser = msg.Kind == MessageKind.ActionProvided;
+            // Query messages are drawn as the user's turn, showing the query text. Every other
+            // kind is drawn as an answer built from the response tokens.
+            var isUser = msg.Kind == MessageKind.Query;
 
             if (isUser)
             {
