@@ -307,14 +307,14 @@ public partial class MainView : UserControl, ITranslate
         // changes.
         if (firstanalysis == null)
         {
-            MessageBox.Show(this, "Comparison", "An analysis to compare with must be specified",
+            MessageBox.Show(this, "Comparison", "The baseline to compare with must be specified",
                 IxlaVel.Windows.MessageKind.Alert);
             return;
         }
 
         if (secondanalysis == null)
         {
-            MessageBox.Show(this, "Comparison", "The baseline to compare with must be specified",
+            MessageBox.Show(this, "Comparison", "An analysis to compare with must be specified",
                 IxlaVel.Windows.MessageKind.Alert);
             return;
         }
