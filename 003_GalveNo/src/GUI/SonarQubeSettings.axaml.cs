@@ -32,6 +32,8 @@ public partial class SonarQubeSettingsForm : UserControl
         //Events
         ScannerPathBox.TextChanged += ScannerPathBox_TextChanged;
         ProjectPropsBox.TextChanged += ProjectPropsBox_TextChanged;
+        ScannerArgsBox.TextChanged += ScannerPathBox_TextChanged;
+        ActiveGroupToggleSwitch.IsCheckedChanged += OnlySonarCheckBox_IsCheckedChanged;
         SonarQubeServerBox.TextChanged += SonarQubeServerBox_TextChanged;
         TokenBox.TextChanged += TokenBox_TextChanged;
         OnlySonarCheckBox.IsCheckedChanged += OnlySonarCheckBox_IsCheckedChanged;
