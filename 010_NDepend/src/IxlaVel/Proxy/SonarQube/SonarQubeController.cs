@@ -137,9 +137,10 @@ namespace IxlaVel.Proxy.SonarQube
     }
 
     /// <summary>
-    /// The rules of the SonarQube server, as the "SonarQube" query group the rules page takes
-    /// (SonarGroups): one query a rule over the issues imported from SonarQube, in the form of the
-    /// queries SarifRuleFetcher writes for a SARIF tool.
+    /// The rules of the SonarQube server, as the query group the rules page puts under its
+    /// "SonarQube" group (SonarGroups; named apart from it, as groups are looked up by name): one
+    /// query a rule over the issues imported from SonarQube, in the form of the queries
+    /// SarifRuleFetcher writes for a SARIF tool.
     /// </summary>
     public class SonarRuleFetcher
     {
@@ -162,7 +163,7 @@ namespace IxlaVel.Proxy.SonarQube
                     var json = await http.GetStringAsync("/api/rules/search?ps=500");
                     using (var doc = System.Text.Json.JsonDocument.Parse(json))
                     {
-                        var group = new XElement("Group", new XAttribute("Name", "SonarQube"), new XAttribute("Active", "True"), new XAttribute("ShownInReport", "False"));
+                        var group = new XElement("Group", new XAttribute("Name", "SonarQube Rules"), new XAttribute("Active", "True"), new XAttribute("ShownInReport", "False"));
                         foreach (var rule in doc.RootElement.GetProperty("rules").EnumerateArray())
                         {
                             var key = rule.GetProperty("key").GetString();
