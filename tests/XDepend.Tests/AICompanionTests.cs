@@ -59,6 +59,8 @@ namespace XDepend.Tests
                 await answered.Task;
 
                 var panel = new AIDrawingPanel2(null, chat);
+                var asked = (StackPanel)panel.AddMessage(chat.Messages.First(m => m.Kind == MessageKind.Query));
+                Assert.Contains(asked.Children.OfType<TextBlock>(), t => t.Text == "why is the build slow?");
                 var drawn = (StackPanel)panel.AddMessage(chat.Messages.Last());
                 var text = string.Concat(drawn.Children.OfType<TextBlock>().SelectMany(t => t.Inlines).OfType<Run>().Select(r => r.Text));
                 Assert.Contains("which of them is \"why is the build slow?\" about?", text);

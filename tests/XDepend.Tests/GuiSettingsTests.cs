@@ -1,10 +1,13 @@
 using System.IO;
 using System.Linq;
 using Avalonia.Controls;
+using Avalonia.Controls.Documents;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Interactivity;
+using Avalonia.LogicalTree;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using GalveNo.API.Helpers;
 using GalveNo.GUI;
 using GalveNo.GUI.Settings;
@@ -25,7 +28,7 @@ namespace XDepend.Tests
             m_Session = session;
         }
 
-        static void LeftClick(TreeViewItem item)
+        static void LeftClick(Control item)
         {
             var pointer = new Pointer(Pointer.GetNextFreeId(), PointerType.Mouse, true);
             var properties = new PointerPointProperties(RawInputModifiers.LeftMouseButton, PointerUpdateKind.LeftButtonPressed);
@@ -59,6 +62,114 @@ namespace XDepend.Tests
             general.ProjectName.Text = "JavaSample";
             general.CodeQueryTimeout.Text = "30";
             general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        }
+
+        /// <summary>
+        /// Code To Analyze: Remove takes out the folder of the row clicked (both forms of its
+        /// entry), and Edit with OK keeps the folder, file and regex exclusions.
+        /// </summary>
+        [AvaloniaFact]
+        public void CodeToAnalyzeRemovesTheClickedFolderAndEditKeepsTheOtherExclusions()
+        {
+            MainView view = m_Session.MainView;
+            var projects = view.ConfigSettings.Projects.Name;
+            var excludes = view.ConfigSettings.Excludes.Exclude;
+            foreach (var folder in new[] { "f1", "f2", "f3" })
+            {
+                Directory.CreateDirectory(Path.Combine(m_Session.Dir, folder));
+                projects.AddRange(new[] { "Directory:" + Path.Combine(m_Session.Dir, folder), "Directory:" + folder });
+            }
+            var kept = new[] { "Folder:" + Path.Combine(m_Session.Dir, "gen"), "RegEx:.*Test\\.java" };
+            excludes.AddRange(kept.Append("Project:f1"));
+            view.MainContentPanel.Child = new CodeToAnalyze(view);
+            GuiMatrixCityTests.Drawn(view);
+            TextBlock Link(string folder, string text) => view.MainContentPanel.GetVisualDescendants().OfType<TextBlock>()
+                .First(t => (t.Tag as RowInfo)?.Name == Path.Combine(m_Session.Dir, folder) && t.Text == text);
+
+            LeftClick(Link("f1", "Edit"));
+            GuiMatrixCityTests.Click(m_Session.Window.OwnedWindows.OfType<VSSelectorWindow>().Single().OkButton);
+            Assert.Equal(kept, excludes);
+
+            LeftClick(Link("f2", "Remove"));
+            Assert.DoesNotContain(projects, p => p.EndsWith("f2"));
+            Assert.Contains("Directory:f1", projects);
+            Assert.Contains("Directory:f3", projects);
+        }
+
+        /// <summary>
+        /// General settings: a name typed and then undone is not saved, and the baseline dialog on
+        /// a particular analysis lists each analysis once and keeps its path.
+        /// </summary>
+        [AvaloniaFact]
+        public void GeneralSettingsSaveWhatTheFormShows()
+        {
+            MainView view = m_Session.MainView;
+            var analysis = Directory.GetFiles(Path.Combine(m_Session.Dir, "IxlaVelOut"), "*.jdar").First();
+            var baseline = view.ConfigSettings.BuildComparisonSetting;
+            (baseline.ProjectMode, baseline.BuildMode, baseline.BuildFileToCompareWith) = ("CurrentProject", "ParticularAnalysisResult", analysis);
+            LeftClick(view.LorvoraTreeView.Items.OfType<TreeViewItem>().Last().Items.OfType<TreeViewItem>().ElementAt(1));
+            var general = Assert.IsType<GeneralSettings>(view.MainContentPanel.Child);
+
+            general.ProjectName.Text = "JavaSample2";
+            Dispatcher.UIThread.RunJobs();
+            general.ProjectName.Text = "JavaSample";
+            GuiMatrixCityTests.Click(general.BaselineSettings);
+            var dialog = m_Session.Window.OwnedWindows.OfType<BaselineWindow>().Single();
+            var items = dialog.ParticularAnalysis.Items.OfType<ComboBoxItem>().Select(i => i.Content).ToList();
+            Assert.Equal(items.Distinct(), items);
+            GuiMatrixCityTests.Click(dialog.Ok);
+            general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+            var saved = SettingsManager.Load(m_Session.ProjectFile);
+            Assert.Equal("JavaSample", saved.AppName);
+            Assert.Equal(analysis, saved.BuildComparisonSetting.BuildFileToCompareWith);
+        }
+
+        /// <summary>
+        /// Coverage and External Tools list a relative file of the project file under the
+        /// project's folder.
+        /// </summary>
+        [AvaloniaFact]
+        public void CoverageAndExternalToolsResolveRelativeFilesAgainstTheProjectFolder()
+        {
+            MainView view = m_Session.MainView;
+            Directory.CreateDirectory(Path.Combine(m_Session.Dir, "cov"));
+            File.WriteAllText(Path.Combine(m_Session.Dir, "cov", "cov.xml"), "<coverage />");
+            view.ConfigSettings.CoverageFiles.CoverageFile.Add("cov/cov.xml");
+            view.ConfigSettings.Plugins.Plugin.Add("cov/tool.sarif");
+
+            Assert.Equal(Path.Combine(m_Session.Dir, "cov", "cov.xml"), new CoverageSettings(view).CoverageFiles.Single().Name);
+            Assert.Equal(Path.Combine(m_Session.Dir, "cov", "tool.sarif"), new PluginsSettings(view).ExternalFiles.Single().Name);
+            view.ConfigSettings.CoverageFiles.CoverageFile.Clear();
+            view.ConfigSettings.Plugins.Plugin.Clear();
+        }
+
+        /// <summary>A scope made from the tree is renamed and removed in the tree.</summary>
+        [AvaloniaFact]
+        public void AScopeMadeFromTheTreeIsRenamedAndRemovedInTheTree()
+        {
+            var window = m_Session.Window;
+            MainView view = m_Session.MainView;
+            view.AddScope();
+            GuiMatrixCityTests.Drawn(window);
+            var box = window.GetVisualDescendants().OfType<IxlaVel.Windows.MessageBox>().Last();
+            box.FindControl<TextBox>("TxtName").Text = "Core";
+            var ok = box.GetVisualDescendants().OfType<Button>().First(b => b.Command != null);
+            ok.Command.Execute(ok.CommandParameter);
+            GuiMatrixCityTests.Drawn(window);
+            var scopeView = Assert.IsType<ScopeView>(view.MainContentPanel.Child);
+            TreeViewItem Item() => view.LorvoraTreeView.GetLogicalDescendants().OfType<TreeViewItem>().SingleOrDefault(i => i.Tag == scopeView);
+
+            scopeView.ScopeName.Text = "Core2";
+            GuiMatrixCityTests.Click(scopeView.SaveScopeButton);
+            Assert.Contains(((StackPanel)Item().Header).Children.OfType<TextBlock>().First().Inlines.OfType<Run>(), r => r.Text == "Core2");
+
+            GuiMatrixCityTests.Click(scopeView.GetLogicalDescendants().OfType<Button>().First(b => b.GetLogicalDescendants().OfType<TextBlock>().Any(t => t.Text == "Remove")));
+            box = window.GetVisualDescendants().OfType<IxlaVel.Windows.MessageBox>().Last();
+            ok = box.GetVisualDescendants().OfType<Button>().First(b => b.Command != null);
+            ok.Command.Execute(ok.CommandParameter);
+            GuiMatrixCityTests.Drawn(window);
+            Assert.Null(Item());
         }
 
         [AvaloniaFact]

@@ -9,6 +9,7 @@ using System.Xml.Linq;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
+using Avalonia.Threading;
 using GalveNo.API.CodeModel;
 using GalveNo.GUI;
 using IxlaVel.Proxy.SonarQube;
@@ -49,7 +50,7 @@ namespace XDepend.Tests
         }
 
         [AvaloniaFact]
-        public void SynchronizeAddsTheServersRulesAsTheSonarQubeGroup()
+        public void EachFieldEnablesSaveAndAFailedSynchronizeDropsTheSonarQubeGroup()
         {
             using var process = StartServer(out var address);
             try
@@ -58,11 +59,31 @@ namespace XDepend.Tests
                 var form = new SonarQubeSettingsForm(view);
                 form.SonarQubeServerBox.Text = address;
                 form.ProjectPropsBox.Text = m_Properties;
+                Dispatcher.UIThread.RunJobs();
                 form.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-                form.Synchronize.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                form.ScannerArgsBox.Text = "-X";
+                Dispatcher.UIThread.RunJobs();
+                Assert.True(form.SaveChanges.IsEnabled);
+                form.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                form.ActiveGroupToggleSwitch.IsChecked = true;
+                Assert.True(form.SaveChanges.IsEnabled);
+                form.CancelChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
 
-                GuiSession.WaitUntil(() => view.ConfigSettings.GetGroupByName("SonarQube") != null);
-                Assert.Contains("stub:StandardOutput", File.ReadAllText(m_Session.ProjectFile));
+                // Synchronized twice, then the server is gone: the failed fetch takes the whole
+                // SonarQube group out.
+                for (int i = 0; i < 3; i++)
+                {
+                    if (i == 2)
+                    {
+                        process.Kill(true);
+                        process.WaitForExit();
+                    }
+                    form.Synchronize.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                    GuiSession.WaitUntil(() => !form.SpinnerBorder.IsVisible);
+                    if (i == 0)
+                        Assert.Contains("stub:StandardOutput", File.ReadAllText(m_Session.ProjectFile));
+                }
+                Assert.DoesNotContain(view.ConfigSettings.Queries.Groups, g => g.Name == "SonarQube");
             }
             finally
             {
