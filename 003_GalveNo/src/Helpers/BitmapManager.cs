@@ -187,8 +187,6 @@ public class BitmapManager
         if (severity == Severity.Low.ToString())
             return Severity_Low;
 
-        // Severity_Blocker is never assigned in Init, so a "Blocker" severity returns null here
-        // rather than an icon.
         return Severity_High;
     }
 
@@ -285,8 +283,6 @@ public class BitmapManager
             return CppFile;
         if (kindOfElement == KindOfElement.HeaderFile)
             return HFile;
-        // KindOfElement.Severity_Blocker also maps to the Blocker field, which Init never loads,
-        // so this case returns null.
         if (kindOfElement == KindOfElement.Severity_Blocker)
             return Severity_Blocker;
         if (kindOfElement == KindOfElement.Severity_Critical)
@@ -503,6 +499,7 @@ public class BitmapManager
         NodeIcon_PropertySetter = LoadBitmap(folder + "NodeIcon_PropertyPublicSetter.PNG");
         RedArrow = LoadBitmap(folder + "icons8-arrow-24.png");
         Warning = LoadBitmap(folder + "icons8-issue-48.png");
+        Severity_Blocker = LoadBitmap(folder + "Severity_Blocker.png");
         Severity_Critical = LoadBitmap(folder + "Severity_Critical.png");
         Severity_High = LoadBitmap(folder + "Severity_High.png");
         Severity_Medium = LoadBitmap(folder + "Severity_Medium.png");

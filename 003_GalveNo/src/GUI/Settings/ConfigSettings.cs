@@ -729,10 +729,9 @@ public class ConfigSettings
             temp.Parent.Status = QueryStatus.Critical;
          }
 
-         // UpdateStatusParents gets the incoming status, not the promoted Critical, so a critical
-         // rule's grandparents are raised only to Warning; only the direct parent was set to
-         // Critical just above.
-         UpdateStatusParents(temp.Parent, status);
+         // The parents are raised to the rule's own status, so a critical rule's groups all
+         // become Critical.
+         UpdateStatusParents(temp.Parent, temp.Status);
          QueryResultChanged?.Invoke(this, new ConfigModifiedEventArgs(temp));
       }
    }
