@@ -35,18 +35,14 @@ namespace NDepend.Data.Providers
         }
         public static List<NodePackage> GetFilteredPackages(IEnumerable<IPackage> allPackages) {
             var listOfFilteredPackages = new List<NodePackage>();
-            // Sorting by name length puts every parent name ahead of its longer sub-names, so the
-            // prefix check below already sees a kept parent. With "A", "A.B" and "AB", "A" and
-            // "AB" are kept and "A.B" is dropped.
+            // Packages in the model don't nest, so every package is kept, a sub-name ("A.B")
+            // beside its parent ("A"). Sorting by name length puts every parent name ahead of its
+            // longer sub-names.
             var sortedPackages = allPackages
                 .OrderBy(n => n.Name.Length)
                 .ThenBy(n => n.Name, StringComparer.OrdinalIgnoreCase)
                 .ToList();
             foreach (var ns in sortedPackages) {
-                // The "." suffix keeps only true sub-names out. "AB" does not start with "A." and
-                // stays.
-                bool isSubOfSome = listOfFilteredPackages.Any(existing => ns.Name.StartsWith(existing.m_Name + ".", StringComparison.Ordinal));
-                if (isSubOfSome) continue;
                 if (ns is NodePackage concreteNs) {
                     listOfFilteredPackages.Add(concreteNs);
                 }
