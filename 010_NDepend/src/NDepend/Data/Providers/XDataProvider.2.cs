@@ -145,8 +145,7 @@ namespace NDepend.Data.Providers
             ComputeIndirectDependencies(
                 droppedNodeBaseProxy,
                 getUsedNodes,
-                droppedNodeDependenciesResult.UsedDistances,
-                new HashSet<NodeBaseProxy>(), new HashSet<NodeBaseProxy>());
+                droppedNodeDependenciesResult.UsedDistances);
             Func<NodeBaseProxy, IEnumerable<NodeBaseProxy>> getUsingMeNodes =
                 proxy => allnodes.TryGetValue(proxy.Id, out var node)
                     ? node.NodesWhichUseMe?.Select(GetNodeBaseProxyFromNodeBase) ?? Enumerable.Empty<NodeBaseProxy>()
@@ -155,20 +154,18 @@ namespace NDepend.Data.Providers
             ComputeIndirectDependencies(
                 droppedNodeBaseProxy,
                 getUsingMeNodes,
-                droppedNodeDependenciesResult.UsingMeDistances,
-                new HashSet<NodeBaseProxy>(), new HashSet<NodeBaseProxy>());
-            // A node at distance 1 in both directions is listed as a direct cycle. A node at
-            // distance 1 one way and 3 the other goes into neither list.
+                droppedNodeDependenciesResult.UsingMeDistances);
+            // A node at distance 1 in both directions is listed as a direct cycle, any other node
+            // reached both ways as an indirect one.
             foreach (var kv in droppedNodeDependenciesResult.UsedDistances) {
                 if (kv.Value == 1 &&
                     droppedNodeDependenciesResult.UsingMeDistances.TryGetValue(kv.Key, out var d2) && d2 == 1) {
                     droppedNodeDependenciesResult.DirectCycles.Add(kv.Key);
                 }
             }
-            // Only nodes beyond distance 1 in both directions count as indirect cycles.
             foreach (var kv in droppedNodeDependenciesResult.UsedDistances) {
-                if (kv.Value > 1 &&
-                    droppedNodeDependenciesResult.UsingMeDistances.TryGetValue(kv.Key, out var d2) && d2 > 1) {
+                if (kv.Value > 0 &&
+                    droppedNodeDependenciesResult.UsingMeDistances.TryGetValue(kv.Key, out var d2) && d2 > 0 && (kv.Value > 1 || d2 > 1)) {
                     droppedNodeDependenciesResult.IndirectCycles.Add(kv.Key);
                 }
             }

@@ -646,38 +646,21 @@ namespace NDepend.Data.Providers
         /// <summary>
         /// Precondition: distances must already hold startId, because its value is read to derive
         /// each neighbour's hop count as parent + 1. A node reached from several parents keeps the
-        /// smallest count seen. pathNodes is copied per branch, so cycle detection applies only
-        /// along the current route.
+        /// smallest count seen, and its neighbours are walked again whenever its count drops, so
+        /// a shorter route found later lowers the counts below it too.
         /// </summary>
         private void ComputeIndirectDependencies(
             NodeBaseProxy startId,
             Func<NodeBaseProxy, IEnumerable<NodeBaseProxy>> getDirectUsedFunc,
-            Dictionary<NodeBaseProxy, int> distances,
-            HashSet<NodeBaseProxy> visited,
-            HashSet<NodeBaseProxy> pathNodes)
+            Dictionary<NodeBaseProxy, int> distances)
         {
-            // visited is shared across the whole walk, so each node's neighbours are expanded only
-            // on its first visit.
-            if (visited.Contains(startId)) return;
-
-            visited.Add(startId);
-            pathNodes.Add(startId);
-
             foreach (var nextNode in getDirectUsedFunc(startId) ?? Enumerable.Empty<NodeBaseProxy>())
             {
-                var nextId = nextNode.Id;
+                int nd = distances[startId] + 1;
+                if (distances.TryGetValue(nextNode, out var d) && d <= nd) continue;
+                distances[nextNode] = nd;
 
-                if (!distances.ContainsKey(nextNode))
-                    distances[nextNode] = distances[startId] + 1;
-                else
-                {
-                    distances[nextNode] = Math.Min(distances[nextNode], distances[startId] + 1);
-                }
-
-                // cycle avoidance
-                if (pathNodes.Contains(nextNode)) continue;
-
-                ComputeIndirectDependencies(nextNode, getDirectUsedFunc, distances, visited, new HashSet<NodeBaseProxy>(pathNodes));
+                ComputeIndirectDependencies(nextNode, getDirectUsedFunc, distances);
             }
         }
 
