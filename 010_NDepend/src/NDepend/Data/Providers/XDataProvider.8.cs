@@ -199,7 +199,7 @@ namespace NDepend.Data.Providers
             action?.Invoke(GetNodeBaseProxyFromNodeBase(node));
         }
 
-        /// <summary>The path between two elements, one list of ids a path.</summary>
+        /// <summary>The nodes of all the paths between two elements, in one list.</summary>
         public void GetAllDependenciesPaths(int startNode, int endNode, Action<List<int>> action)
         {
             GetAllPaths(startNode, endNode, action);

@@ -596,8 +596,9 @@ namespace NDepend.Data.Providers
         /// <summary>
         /// Depth-first enumeration of every simple path from start to end over outgoing edges. A
         /// node is removed from visited on backtrack, so it can appear in several paths but never
-        /// twice in one. The count of paths can grow exponentially with graph size. If either id is
-        /// unknown, the callback is never invoked.
+        /// twice in one. The count of paths can grow exponentially with graph size. The callback
+        /// gets once the nodes of all the paths, each path from start up to and including end. If
+        /// either id is unknown or end can't be reached, it is never invoked.
         /// </summary>
         public void GetAllPaths(int start, int end, Action<List<int>> onPathFound)
         {
@@ -606,15 +607,13 @@ namespace NDepend.Data.Providers
 
             var visited = new HashSet<int>();
             var path = new List<int>();
+            var nodesOfPaths = new List<int>();
 
             void dfs(NodeBase current)
             {
-                // The end node is checked before it is added to path, so each reported list runs
-                // from start up to but not including end. If start equals end, a single empty list
-                // is reported.
                 if (current.m_Id == endNode.m_Id)
                 {
-                    onPathFound?.Invoke(new List<int>(path));
+                    nodesOfPaths.AddRange(path.Append(current.m_Id).Where(id => !nodesOfPaths.Contains(id)).ToList());
                     return;
                 }
 
@@ -641,6 +640,7 @@ namespace NDepend.Data.Providers
             }
 
             dfs(startNode);
+            if (nodesOfPaths.Count > 0) onPathFound?.Invoke(nodesOfPaths);
         }
 
         /// <summary>
