@@ -88,6 +88,11 @@ public partial class XDataProvider
                         m => m.FullName == methodFullName)
                     as NodeBase;
             }
+
+            case "F":
+                return JustMyCodeNew.CodeBase.Fields.FirstOrDefault(
+                        f => f.FullName == parts[2])
+                    as NodeBase;
         }
 
         return null;
