@@ -740,9 +740,8 @@ namespace NDepend.Proxy.CodeQuery
             NodeBaseProxy parent = GetParent(currentResult, nodeBaseProxy);
             while (parent != null)
             {
-                if (parent.KindOfNode == (GalveNo.API.CodeModel.KindOfElement.Type) ||
-                    parent.KindOfNode == GalveNo.API.CodeModel.KindOfElement.Interface ||
-                    parent.KindOfNode == GalveNo.API.CodeModel.KindOfElement.Struct)
+                if ((parent.KindOfNode & GalveNo.API.CodeModel.KindOfElement.Type) != 0 &&
+                    (parent.KindOfNode & GalveNo.API.CodeModel.KindOfElement.Enum) == 0)
                     return parent;
 
                 parent = GetParent(currentResult, parent);
@@ -755,7 +754,7 @@ namespace NDepend.Proxy.CodeQuery
             NodeBaseProxy parent = GetParent(currentResult, nodeBaseProxy);
             while (parent != null)
             {
-                if (parent.KindOfNode == (GalveNo.API.CodeModel.KindOfElement.Project))
+                if ((parent.KindOfNode & GalveNo.API.CodeModel.KindOfElement.Project) != 0)
                     return parent;
 
                 parent = GetParent(currentResult, parent);
@@ -1022,11 +1021,11 @@ namespace NDepend.Proxy.CodeQuery
                 }
 
                 // Top-five statistics are only computed when the match kind text is "Type" or
-                // "Method". Rows whose node is of another kind are ignored, and elements with no
-                // project or namespace ancestor are not counted.
+                // "Method". Rows are taken by the kind's bit (TypePublicClass, MethodPublicPlain
+                // ...), and elements with no project or namespace ancestor are not counted.
                 if (currentResult.ResultSummary.Kind == "Type")
                 {
-                    var methods = currentResult.Rows.Select(r => r.NodeProxy).Where(p => p.KindOfNode == KindOfElement.Type).ToList();
+                    var methods = currentResult.Rows.Select(r => r.NodeProxy).Where(p => (p.KindOfNode & KindOfElement.Type) != 0).ToList();
                     var projectGroup = methods
         .GroupBy(m => GetParentProject(currentResult, m)?.Name)
         .Where(g => g.Key != null)
@@ -1061,7 +1060,7 @@ namespace NDepend.Proxy.CodeQuery
                     }
                 } else if (currentResult.ResultSummary.Kind == "Method")
                 {
-                    var methods = currentResult.Rows.Select(r => r.NodeProxy).Where(m => m.KindOfNode== KindOfElement.Method).ToList();
+                    var methods = currentResult.Rows.Select(r => r.NodeProxy).Where(m => (m.KindOfNode & KindOfElement.Method) != 0).ToList();
                     var projectGroup = methods
         .GroupBy(m => GetParentProject(currentResult, m)?.Name)
         .Where(g => g.Key != null)
