@@ -56,15 +56,15 @@ namespace NDepend.Data.Providers
         }
 
         /// <summary>
-        /// Keeps methods with a maintainability index of at most 45, takes five, ordered from the
-        /// highest index down.
+        /// Keeps methods with a maintainability index of at most 45 and takes the five lowest,
+        /// the least maintainable first.
         /// </summary>
         protected List<NodeBaseProxy> GetHardlyMaintainableMethods(NodeComposite codeContainer)
         {
             var methodList = new List<NodeBaseProxy>();
 
             var mostMethods = codeContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(m => m.MaintainabilityIndex <= 45)
-                    .OrderByDescending(m => m.MaintainabilityIndex).Take(5);
+                    .OrderBy(m => m.MaintainabilityIndex).Take(5);
 
             if (mostMethods.Count() > 0)
             {
@@ -79,7 +79,7 @@ namespace NDepend.Data.Providers
             var methodList = new List<NodeBaseProxy>();
 
             var mostMethods = codeContainer.ChildMethods.Where(m => m.MaintainabilityIndex <= 45)
-                    .OrderByDescending(m => m.MaintainabilityIndex).Take(5);
+                    .OrderBy(m => m.MaintainabilityIndex).Take(5);
 
             if (mostMethods.Count() > 0)
             {
@@ -352,7 +352,8 @@ namespace NDepend.Data.Providers
         }
 
         /// <summary>
-        /// Types with a maintainability index below 60, ordered from the highest index down.
+        /// Types with a maintainability index below 60, the five lowest, the least maintainable
+        /// first.
         /// </summary>
         protected List<NodeBaseProxy> GetMostComplexTypes(ICodeElementParent codeContainer)
         {
@@ -360,7 +361,7 @@ namespace NDepend.Data.Providers
 
             // Get Most Complex Types
             var mostTypes = codeContainer.ChildTypes.Where(t => t.MaintainabilityIndex < 60)
-                    .OrderByDescending(t => t.MaintainabilityIndex).Take(5);
+                    .OrderBy(t => t.MaintainabilityIndex).Take(5);
 
             if (mostTypes.Count() > 0)
             {
@@ -385,7 +386,7 @@ namespace NDepend.Data.Providers
 
             // Get Most Complex Types
             var mostTypes = codeContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => t.MaintainabilityIndex < 60)
-                    .OrderByDescending(t => t.MaintainabilityIndex).Take(5);
+                    .OrderBy(t => t.MaintainabilityIndex).Take(5);
 
             if (mostTypes.Count() > 0)
             {
