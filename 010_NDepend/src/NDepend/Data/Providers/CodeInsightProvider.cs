@@ -640,12 +640,12 @@ namespace NDepend.Data.Providers
                 codeInsightData.NotCohesive = codeElementParent.ChildTypes.Where(t => t.LCOM > 0.8 && t.NbMethods > 10 && t.NbFields > 10).Count();
 
                 // The maintainability bands are half-open, [20,40), [40,60), [60,80), with the
-                // last band closed at 100. A method with index 40 is counted in M3, not M2.
+                // last band closed at 100. A type with index 40 is counted in M3, not M2.
                 codeInsightData.M1 = codeElementParent.ChildTypes.Where(t => !t.IsThirdParty && t.MaintainabilityIndex < 20).Count();
-                codeInsightData.M2 = codeElementParent.ChildMethods.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 20 && t.MaintainabilityIndex < 40).Count();
-                codeInsightData.M3 = codeElementParent.ChildMethods.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 40 && t.MaintainabilityIndex < 60).Count();
-                codeInsightData.M4 = codeElementParent.ChildMethods.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 60 && t.MaintainabilityIndex < 80).Count();
-                codeInsightData.M5 = codeElementParent.ChildMethods.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 80 && t.MaintainabilityIndex <= 100).Count();
+                codeInsightData.M2 = codeElementParent.ChildTypes.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 20 && t.MaintainabilityIndex < 40).Count();
+                codeInsightData.M3 = codeElementParent.ChildTypes.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 40 && t.MaintainabilityIndex < 60).Count();
+                codeInsightData.M4 = codeElementParent.ChildTypes.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 60 && t.MaintainabilityIndex < 80).Count();
+                codeInsightData.M5 = codeElementParent.ChildTypes.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 80 && t.MaintainabilityIndex <= 100).Count();
 
                 // The coupled-method count uses more than 25 calls. The most-coupled list uses
                 // more than 20, so a method calling 22 others can be listed without being counted.
@@ -702,10 +702,10 @@ namespace NDepend.Data.Providers
                 codeInsightData.NotCohesive = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => t.LCOM > 0.8 && t.NbMethods > 10 && t.NbFields > 10).Count();
 
                 codeInsightData.M1 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex < 20).Count();
-                codeInsightData.M2 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 20 && t.MaintainabilityIndex < 40).Count();
-                codeInsightData.M3 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 40 && t.MaintainabilityIndex < 60).Count();
-                codeInsightData.M4 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 60 && t.MaintainabilityIndex < 80).Count();
-                codeInsightData.M5 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 80 && t.MaintainabilityIndex <= 100).Count();
+                codeInsightData.M2 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 20 && t.MaintainabilityIndex < 40).Count();
+                codeInsightData.M3 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 40 && t.MaintainabilityIndex < 60).Count();
+                codeInsightData.M4 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 60 && t.MaintainabilityIndex < 80).Count();
+                codeInsightData.M5 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 80 && t.MaintainabilityIndex <= 100).Count();
 
                 codeInsightData.CoupledMethods = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(m => !m.IsThirdParty && m.NbMethodsCalled > 25).Count();
                 codeInsightData.CoupledTypes = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.NbTypesUsed > 15).Count();
