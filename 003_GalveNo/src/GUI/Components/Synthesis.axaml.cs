@@ -174,7 +174,7 @@ namespace GalveNo.GUI.Components
                 SetNodeValue(xmlDoc, "ec", StringHelper.GetFormattedNumber(codeInsightData.CoupledMethods));
 
             }
-            else if (codeEntity.KindOfNode == NodeType.Project)
+            else if ((codeEntity.KindOfNode & NodeType.Project) != 0)
             {                
                 SetNodeAttribut(xmlDoc, "cImage", "xlink:href", "#projectImage");
 
@@ -266,7 +266,7 @@ namespace GalveNo.GUI.Components
                 SetNodeValue(xmlDoc, "eclabel", "{ } " + Localization.Loc("Used:"));
                 SetNodeValue(xmlDoc, "aclabel", "{ } " + Localization.Loc("Using Me:"));
             }
-            if(codeEntity.KindOfNode == NodeType.Project)
+            if((codeEntity.KindOfNode & NodeType.Project) != 0)
             {
                 SetNodeValue(xmlDoc, "ec", StringHelper.GetFormattedNumber(codeInsightData.EfferentCoupling));
                 SetNodeValue(xmlDoc, "ac", StringHelper.GetFormattedNumber(codeInsightData.AfferentCoupling));
@@ -292,7 +292,7 @@ namespace GalveNo.GUI.Components
                     else SetNodeValue(xmlDoc, "maintainabilitydiff", GetDiffText(codeInsightData.MaintainabilityIndex, codeInsightData.OldMaintainability), "red");
                 }
             }
-            if (codeEntity.KindOfNode == NodeType.Project || codeEntity.KindOfNode == NodeType.GlobalNamespace || (codeEntity.KindOfNode & NodeType.Namespace) != 0)
+            if ((codeEntity.KindOfNode & NodeType.Project) != 0 || codeEntity.KindOfNode == NodeType.GlobalNamespace || (codeEntity.KindOfNode & NodeType.Namespace) != 0)
             {              
                 SetNodeAttribut(xmlDoc, "tdiffImage", "xlink:href", "#typeImage");
                 SetNodeAttribut(xmlDoc, "interfacediffImage", "xlink:href", "#methodImage");

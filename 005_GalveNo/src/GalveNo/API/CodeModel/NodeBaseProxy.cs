@@ -52,8 +52,8 @@ namespace GalveNo.API.CodeModel
         public static class EKindOfNode
         {
             public const KindOfElement KindOfCodeFile = KindOfElement.File;
-            public const KindOfElement KindOfCCPlugin = KindOfElement.Project | KindOfElement.Assembly;
-            public const KindOfElement KindOfCodeContainer_Module_NameSpace_Aggregate_Plugin_Synthesis = KindOfElement.Module | KindOfElement.Namespace | KindOfElement.Package;
+            public const KindOfElement KindOfCCPlugin = KindOfElement.KindOfCCPlugin;
+            public const KindOfElement KindOfCodeContainer_Module_NameSpace_Aggregate_Plugin_Synthesis = KindOfElement.Module | KindOfElement.Namespace | KindOfElement.Package | KindOfElement.Project;
             public const KindOfElement KindOfCodeMember_Class_Module_Namespace_Synthesis = KindOfElement.Class | KindOfElement.Module | KindOfElement.Namespace;
             public const KindOfElement KindOfContainer_File_Class_Interface = KindOfElement.Type;
             public const KindOfElement KindOfClass = KindOfElement.AnyClass;
