@@ -429,11 +429,10 @@ namespace NDepend.Data.Providers
             if (IsComparing)
             {
                 var baselineDate = OlderAnalysisResultRef.Date;
-                // The baseline is matched by calendar day only. If several stored analyses share
-                // that day, the first in list order wins.
+                // The baseline is matched with the same one-second tolerance.
                 olderMetrics = rawTrendMetricsData
                 .FirstOrDefault(m => DateTime.TryParse(m.AnalysisDate, out var parsed) &&
-                                     parsed.Date == baselineDate.Date);
+                                     Math.Abs((parsed - baselineDate).TotalSeconds) < 1);
             }
 
             action?.Invoke(rawTrendMetricsData, actualMetrics, olderMetrics);
