@@ -37,13 +37,14 @@ namespace NDepend.Data.Providers
             summary.Comments = (uint)application.Types.Sum(t => (long)(t.NbLinesOfComment ?? 0));
             summary.CommentPercent = summary.Loc + summary.Comments == 0 ? 0 : 100f * summary.Comments / (summary.Loc + summary.Comments);
             summary.NbProjects = application.Projects.Count();
-            summary.NbNamespaces = application.Namespaces.Count();
+            summary.NbNamespaces = application.Namespaces.Count(n => n.ChildTypes.Any());
             summary.NbTypes = application.Types.Count();
             summary.NbMethods = methods.Count;
             summary.NbFields = application.Fields.Count();
             summary.NbThirdParty = provider.CodeBase.ThirdParty.Types.Count();
             summary.MaxCC = methods.Count == 0 ? 0 : methods.Max(m => (double)(m.CyclomaticComplexity ?? 0));
             summary.AvgCC = methods.Count == 0 ? 0 : methods.Average(m => (double)(m.CyclomaticComplexity ?? 0));
+            summary.MaintainabilityIndex = provider.CodeBase.MaintainabilityIndex;
             summary.PercentageCoverage = (summary.IsCoverageDataAvailable = provider.CodeBase.CoverageDataAvailable) ? provider.CodeBase.PercentageCoverage ?? 0 : 0;
             summary.ProjectName = provider.AnalysisResultRef.Project.Properties.Name;
             summary.AnalysisDateDesc = provider.AnalysisResultRef.Date.ToString("g");
@@ -57,7 +58,7 @@ namespace NDepend.Data.Providers
                 summary.OldLoc = (uint)older.Types.Sum(t => (long)(t.NbLinesOfCode ?? 0));
                 summary.OldComments = (uint)older.Types.Sum(t => (long)(t.NbLinesOfComment ?? 0));
                 summary.OldNbProjects = older.Projects.Count();
-                summary.OldNbNamespaces = older.Namespaces.Count();
+                summary.OldNbNamespaces = older.Namespaces.Count(n => n.ChildTypes.Any());
                 summary.OldNbTypes = older.Types.Count();
                 summary.OldNbMethods = olderMethods.Count;
                 summary.OldNbFields = older.Fields.Count();
