@@ -79,7 +79,10 @@ namespace NDepend.Core.IssuesImpl
         public bool IsRuleViolated { get; }
         public NDepend.Helpers.IReadOnlyList<IIssue> Issues { get; }
 
-        /// <summary>The issues of a rule's result: one per row, on the row's code element.</summary>
+        /// <summary>
+        /// The issues of a rule's result: one per row, on the row's code element; a rule with no
+        /// Debt or AnnualInterest column gives the debt settings' defaults.
+        /// </summary>
         internal static RuleIssues FromResult(IQueryExecutionSuccessResult result, bool isCritical, DebtSettings debtSettings)
         {
             var success = (QueryExecutionSuccessResult)result;
@@ -93,8 +96,8 @@ namespace NDepend.Core.IssuesImpl
                 foreach (var record in success.RecordList)
                 {
                     var element = record[0].m_UntypedValue as ICodeElement;
-                    var debt = debtIndex > 0 && record[debtIndex].m_UntypedValue is Debt d ? d : Debt.Zero;
-                    var interest = interestIndex > 0 && record[interestIndex].m_UntypedValue is AnnualInterest a ? a : AnnualInterest.Zero;
+                    var debt = debtIndex > 0 && record[debtIndex].m_UntypedValue is Debt d ? d : debtSettings?.DebtDefault ?? Debt.Zero;
+                    var interest = interestIndex > 0 && record[interestIndex].m_UntypedValue is AnnualInterest a ? a : debtSettings?.AnnualInterestDefault ?? AnnualInterest.Zero;
                     var severity = severityIndex > 0 && record[severityIndex].m_UntypedValue is Severity s ? s : SeverityOf(interest, debtSettings, isCritical);
                     issues.Add(new CodeIssue(rule, element, debt, interest, severity, record, columns));
                 }

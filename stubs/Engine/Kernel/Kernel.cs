@@ -196,13 +196,19 @@ namespace NDepend.UI.Base.KernelInterface
 
     public sealed class SessionIssues
     {
+        internal SessionIssues(NDepend.Project.IProject project)
+        {
+            m_Project = project;
+        }
+
         public bool IssuesComputed { get; private set; }
         public IIssuesSet IssuesSet { get; private set; }
         public IIssuesSetDiff IssuesSetDiff { get; private set; }
+        readonly NDepend.Project.IProject m_Project;
         DebtSettings m_DebtSettings;
 
-        /// <summary>Made on first use: the debt types need the 007 API initialised.</summary>
-        public DebtSettings DebtSettings => m_DebtSettings ??= new DebtSettings();
+        /// <summary>The project's debt settings, read on first use: the debt types need the 007 API initialised.</summary>
+        public DebtSettings DebtSettings => m_DebtSettings ??= ((NDepend.Core.ProjectImpl.Project)m_Project).GetDebtSettings();
 
         public void OnIssuesComputed(IIssuesSet issuesSet, IIssuesSetDiff issuesSetDiff)
         {
@@ -218,10 +224,11 @@ namespace NDepend.UI.Base.KernelInterface
         KernelSession(SessionState state)
         {
             State = state;
+            Issues = new SessionIssues(state.CurrentProject);
         }
 
         public SessionState State { get; }
-        public SessionIssues Issues { get; } = new SessionIssues();
+        public SessionIssues Issues { get; }
 
         internal static KernelSession Open(IAnalysisResultRef resultRef)
         {

@@ -74,6 +74,35 @@ namespace NDepend.Core.ProjectImpl
         public event Action<IProject, ProjectSettings> SettingsChanged;
         #endregion
 
+        /// <summary>
+        /// The debt settings Settings > Debt writes (ProjectDebtSettings/DebtSettings, durations in
+        /// ticks); a value the project file does not hold keeps its default.
+        /// </summary>
+        internal NDepend.TechnicalDebt.DebtSettings GetDebtSettings()
+        {
+            var settings = new NDepend.TechnicalDebt.DebtSettings();
+            var element = Root.Element("ProjectDebtSettings")?.Element("DebtSettings");
+            string Value(string name) => element?.Element(name)?.Value;
+            double Number(string name, double value) => double.TryParse(Value(name), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v) ? v : value;
+            TimeSpan Ticks(string name, TimeSpan value) => long.TryParse(Value(name), out var v) ? new TimeSpan(v) : value;
+            settings.DebtFactor = Number("DebtFactor", settings.DebtFactor);
+            settings.AnnualInterestFactor = Number("AnnualInterestFactor", settings.AnnualInterestFactor);
+            settings.DebtDefault = Ticks("DebtDefault", settings.DebtDefault);
+            settings.AnnualInterestDefault = Ticks("AnnualInterestDefault", settings.AnnualInterestDefault);
+            settings.DebtStringFormat = Value("DebtStringFormat") ?? settings.DebtStringFormat;
+            settings.Currency = Value("Currency") ?? settings.Currency;
+            if (Enum.TryParse(Value("CurrencyLocation"), out BeforeAfter location)) settings.CurrencyLocation = location;
+            settings.EstimatedNumberOfManDayToDevelop1000LogicalLinesOfCode = Number("EstimatedNumberOfManDayToDevelop1000LogicalLinesOfCode", settings.EstimatedNumberOfManDayToDevelop1000LogicalLinesOfCode);
+            settings.MoneyPerManHour = Number("MoneyPerManHour", settings.MoneyPerManHour);
+            settings.NumberOfWorkDayPerYear = (ushort)Number("NumberOfWorkDayPerYear", settings.NumberOfWorkDayPerYear);
+            settings.NumberOfWorkHourPerDay = Number("NumberOfWorkHourPerDay", settings.NumberOfWorkHourPerDay);
+            settings.SetRatingThresholds(Number("A2B_RatingThreshold", settings.A2B_RatingThreshold), Number("B2C_RatingThreshold", settings.B2C_RatingThreshold),
+                Number("C2D_RatingThreshold", settings.C2D_RatingThreshold), Number("D2E_RatingThreshold", settings.D2E_RatingThreshold));
+            settings.SetSeverityThresholds(Ticks("Info2Minor_SeverityThreshold", settings.Info2Minor_SeverityThreshold), Ticks("Minor2Major_SeverityThreshold", settings.Minor2Major_SeverityThreshold),
+                Ticks("Major2Critical_SeverityThreshold", settings.Major2Critical_SeverityThreshold), Ticks("Critical2Blocker_SeverityThreshold", settings.Critical2Blocker_SeverityThreshold));
+            return settings;
+        }
+
         #region IProjectProperties
         public string Name
         {

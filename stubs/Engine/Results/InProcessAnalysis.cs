@@ -138,7 +138,7 @@ namespace NDepend.AnalysisImpl
             analysisResultRef = ProjectHelper.GetAvailableAnalysisResultsRefs(project).First(r => r.AnalysisResultFilePath.ToString() == resultPath.ToString());
 
             var queries = Controller.FromProject(project).RootParent.AllQueriesRecursive.ToList();
-            var debtSettings = new DebtSettings();
+            var debtSettings = ((NDepend.Core.ProjectImpl.Project)project).GetDebtSettings();
             QueriesRunResult older = null;
             NodeApplication olderCodeBase = null;
             if (baselineRef != null)
