@@ -87,7 +87,7 @@ namespace NDepend.AnalysisImpl
                 var outputDir = ProjectHelper.GetOutputDirectoryAbsolutePath(project);
                 Directory.CreateDirectory(outputDir.ToString());
                 var codeToAnalyze = project.CodeToAnalyze;
-                var input = new PlatformAnalysisInput(codeToAnalyze.ApplicationProjectsNames.Select(n => AbsoluteProjectName(n, projectFilePath.ParentDirectoryPath.ToString())).ToList(), ((NDepend.Core.ProjectImpl.Project)project).DirectoriesAbsolute.ToList(), outputDir, logger)
+                var input = new PlatformAnalysisInput(codeToAnalyze.ApplicationProjectsNames.Select(n => AbsoluteProjectName(n, projectFilePath.ParentDirectoryPath.ToString())).Distinct().ToList(), ((NDepend.Core.ProjectImpl.Project)project).DirectoriesAbsolute.ToList(), outputDir, logger)
                 {
                     Excludedes = codeToAnalyze.Excludes,
                     ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => System.IO.Path.GetFullPath(System.IO.Path.Combine(projectFilePath.ParentDirectoryPath.ToString(), e.Value))).ToList() ?? new List<string>(),
