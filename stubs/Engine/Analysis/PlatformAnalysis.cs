@@ -124,12 +124,13 @@ namespace NDepend.Core.AnalysisBase
             public void Info(string message) => m_Logger.Log("Info", message);
         }
 
+        /// <summary>Warnings go under the category "1", the warning the Logs panel shows in yellow and the log file's reader takes for LogKind.Warning.</summary>
         public sealed class WarningLog
         {
             readonly AnalysisLogger m_Logger;
             internal WarningLog(AnalysisLogger logger) { m_Logger = logger; }
-            public void lz(string message) => m_Logger.Log("Warning", message);
-            public void OutputNotFound(string path) => m_Logger.Log("Warning", "The output directory {" + path + "} is not found.");
+            public void lz(string message) => m_Logger.Log("1", message);
+            public void OutputNotFound(string path) => m_Logger.Log("1", "The output directory {" + path + "} is not found.");
         }
 
         /// <summary>
