@@ -467,23 +467,13 @@ namespace NDepend.Data.Providers
                 await pipeServer.WaitForConnectionAsync();
                 using (var reader = new StreamReader(pipeServer))
                 {
-
-                    var buffer = new byte[4096];
-                    while (true)
+                    // Whole lines are read, however the pipe's reads cut them; the end of the
+                    // stream (the writing end closed the pipe) ends the producer loop. Trim removes
+                    // surrounding spaces.
+                    string line;
+                    while ((line = await reader.ReadLineAsync()) != null)
                     {
-                        // A read of 0 bytes means the writing end closed the pipe, and that ends
-                        // the producer loop.
-                        int read = await pipeServer.ReadAsync(buffer, 0, buffer.Length);
-                        if (read == 0) break;
-
-                        string msg = Encoding.UTF8.GetString(buffer, 0, read);
-
-                        // Each chunk is split on '\n' and empty pieces are dropped. Trim removes
-                        // the '\r' left by CRLF line endings and any surrounding spaces.
-                        foreach (var line in msg.Split('\n', StringSplitOptions.RemoveEmptyEntries))
-                        {
-                            await channel.Writer.WriteAsync(line.Trim());
-                        }
+                        await channel.Writer.WriteAsync(line.Trim());
                     }
                 }
             });
