@@ -289,6 +289,9 @@ namespace NDepend.Core.CodeQueryImpl.TopLevelImpl
             var tree = compilation.SyntaxTrees.First();
             var model = compilation.GetSemanticModel(tree);
             var token = tree.GetRoot().FindToken(Math.Max(0, position - 1));
+            // Nothing is offered inside a string literal: its text is not code.
+            if (token.IsKind(SyntaxKind.StringLiteralToken) && token.Span.Contains(position - 1))
+                return new ReadOnlyWrappedList<ICompletionItem>(new ICompletionItem[0]);
             IEnumerable<ISymbol> symbols;
             bool afterDot = start > 0 && queryString[start - 1] == '.';
             if (afterDot && token.Parent is MemberAccessExpressionSyntax access)
