@@ -109,7 +109,7 @@ namespace BrinoVel.Controler
         || query.ToLower() == "graph") return "GoToPanel:DependencyGraph";
       else if (query.ToLower() == "matrix project" || query.ToLower() == "matrix projects"
         || query.ToLower() == "matrix application" || query.ToLower() == "matrix solution"
-        || query.ToLower() == "matrix") return "GoToPanel:DependencyGraph";
+        || query.ToLower() == "matrix") return "GoToPanel:DependencyMatrix";
       else
       {
         string qlinq = null;
