@@ -24,7 +24,7 @@ namespace XDepend.Tests
     // recent one and computes its issues; then the screens' requests.
     public class ProviderTests : IClassFixture<ProviderTests.Session>
     {
-        public sealed class Session : IProxyNotifications, IDisposable
+        public class Session : IProxyNotifications, IDisposable
         {
             public readonly string Dir = Directory.CreateTempSubdirectory().FullName;
             public readonly string ProjectFile;
@@ -33,15 +33,22 @@ namespace XDepend.Tests
             public SessionData SessionData;
             public DashboardData Dashboard;
 
-            public Session()
+            public Session() : this(dir => "<Name>Directory:" + Path.Combine(ConsoleTests.Root, "tests/Samples/JavaSample/src") + "</Name>", "", dir => { }) { }
+
+            /// <summary>The project's Projects (from the session's folder) and other settings; an analysis, then one more after each change.</summary>
+            protected Session(Func<string, string> projects, string settings, params Action<string>[] changes)
             {
                 ProjectFile = Path.Combine(Dir, "Sample.jdproj");
                 File.WriteAllText(ProjectFile, "<NDepend AppName=\"JavaSample\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
-                    "<Projects><Name>Directory:" + Path.Combine(ConsoleTests.Root, "tests/Samples/JavaSample/src") + "</Name></Projects><Dirs /><Excludes /><Queries>" +
-                    "<Group Name=\"Size\"><Query Active=\"True\"><![CDATA[// <Name>Types with fields</Name>\nwarnif count > 0 from t in Types where t.NbFields > 0 select t]]></Query></Group></Queries></NDepend>");
+                    "<Projects>" + projects(Dir) + "</Projects><Dirs /><Excludes /><Queries>" +
+                    "<Group Name=\"Size\"><Query Active=\"True\"><![CDATA[// <Name>Types with fields</Name>\nwarnif count > 0 from t in Types where t.NbFields > 0 select t]]></Query></Group></Queries>" + settings + "</NDepend>");
                 Assert.Equal(0, ConsoleTests.Run(ProjectFile).ExitCode);
-                Thread.Sleep(1100); // results are named after the second they are written
-                Assert.Equal(0, ConsoleTests.Run(ProjectFile).ExitCode);
+                foreach (var change in changes)
+                {
+                    change(Dir);
+                    Thread.Sleep(1100); // results are named after the second they are written
+                    Assert.Equal(0, ConsoleTests.Run(ProjectFile).ExitCode);
+                }
                 Proxy.Init(this, (license, language, programmingLanguage) => { });
                 Proxy.LoadProject(ProjectFile);
                 Assert.True(IssuesReady.Wait(TimeSpan.FromSeconds(60)), "IssuesComputed");
@@ -203,6 +210,135 @@ namespace XDepend.Tests
             Assert.Equal(summary.NbTypes, summary.OldNbTypes);
             Assert.Equal(summary.NbThirdParty, summary.OldNbThirdParty);
             Assert.Equal(0, summary.AddedTypes + summary.RemovedTypes);
+        }
+    }
+
+    // The screens' figures through the desktop proxy, on a small Java project made for them: p holds
+    // the cycle A -> B -> C -> A and A's long method, p.sub the routes S -> X -> Y -> Z and S -> Y.
+    // Code To Analyze lists its folder twice (absolute and relative, as the GUI stores it), the
+    // default debt is one hour, and it is analysed three times the same day, a type added each time.
+    public class ProviderScreensTests : IClassFixture<ProviderScreensTests.Figures>
+    {
+        public sealed class Figures : ProviderTests.Session
+        {
+            public Figures() : base(Sources, "<ProjectDebtSettings><DebtSettings><DebtDefault>36000000000</DebtDefault></DebtSettings></ProjectDebtSettings>",
+                dir => Write(dir, "p/sub/V", "", ""), dir => Write(dir, "p/sub/W", "", "")) { }
+
+            static string Sources(string dir)
+            {
+                string Body(int n) => string.Concat(Enumerable.Range(0, n).Select(i => $"s += s * {i} + x; if (s > {i}) {{ s -= {i}; }} else {{ s ^= {i}; }}\n"));
+                Write(dir, "p/A", "B b;", "public int run(int x) { int s = 0;\n" + Body(40) + "return s + b.go(); }");
+                Write(dir, "p/B", "C c;", "public int go() { int s = 0, x = 1;\n" + Body(30) + "return s + c.hop(); }");
+                Write(dir, "p/C", "A a;", "public int hop() { return a == null ? 0 : 1; }");
+                Write(dir, "p/sub/S", "X x; Y y;", "public int start() { return x.one() + y.two(); }");
+                Write(dir, "p/sub/X", "Y y;", "public int one() { return y.two(); }");
+                Write(dir, "p/sub/Y", "Z z;", "public int two() { return z.three(); }");
+                Write(dir, "p/sub/Z", "", "public int three() { return 3; } public int four() { return 4; }");
+                return "<Name>Directory:src</Name><Name>Directory:" + Path.Combine(dir, "src") + "</Name>";
+            }
+
+            static void Write(string dir, string type, string fields, string methods)
+            {
+                var file = Path.Combine(dir, "src", type + ".java");
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, "package " + Path.GetDirectoryName(type).Replace('/', '.') + ";\npublic class " + Path.GetFileName(type) + " {\n" + fields + "\n" + methods + "\n}\n");
+            }
+        }
+
+        readonly Figures m_Session;
+
+        public ProviderScreensTests(Figures session)
+        {
+            m_Session = session;
+        }
+
+        T Get<T>(Action<Action<T>> call)
+        {
+            T result = default;
+            call(r => result = r);
+            return result;
+        }
+
+        [Fact]
+        public void TheCodeTreeShowsTheSubPackageBesideItsParent()
+        {
+            var tree = Get<CodeTreeData>(m_Session.Proxy.GetCodeTreeInitialData);
+            var project = Assert.Single(tree.Parents);
+            Assert.Equal(new[] { "p", "p.sub" }, tree.Childs[project.Id].Select(p => p.Name));
+        }
+
+        /// <summary>
+        /// The dependencies of A label its longer cycle; S reaches Z in two steps (through Y) although
+        /// the walk first meets it through X; All Paths from S to Z answers once with both paths up to
+        /// Z; a saved graph with a field reopens with it.
+        /// </summary>
+        [Fact]
+        public void CallGraphCyclesLevelsPathsAndSavedGraph()
+        {
+            var a = Get<NodeDependenciesResult>(r => m_Session.Proxy.GetFullNodeDependencies(m_Session.Type("p.A").Id, r));
+            Assert.Equal(new[] { "B", "C" }, a.IndirectCycles.Select(n => n.Name).OrderBy(n => n));
+            var s = m_Session.Type("p.sub.S");
+            var used = Get<NodeDependenciesResult>(r => m_Session.Proxy.GetFullNodeDependencies(s.Id, r)).UsedDistances;
+            Assert.Equal(2, used[m_Session.Type("p.sub.Z")]);
+
+            var paths = new List<List<int>>();
+            m_Session.Proxy.GetAllDependenciesPaths(s.Id, m_Session.Type("p.sub.Z").Id, paths.Add);
+            Assert.Equal(new[] { "p.sub.S", "p.sub.X", "p.sub.Y", "p.sub.Z" }.Select(t => m_Session.Type(t).Id).OrderBy(i => i), Assert.Single(paths).OrderBy(i => i));
+
+            var field = Get<NodeBaseProxy>(r => m_Session.Proxy.GetCodeElementId("p.sub.S.x", r));
+            List<string> names = null;
+            m_Session.Proxy.GetGraphStateDataWithFullNames(new List<int> { field.Id }, new List<int>(), new List<int>(), (n, added, appended) => names = n);
+            List<int> reopened = null;
+            m_Session.Proxy.GetGraphStateData(names, new List<string>(), new List<string>(), (n, added, appended) => reopened = n);
+            Assert.Equal(new[] { field.Id }, reopened);
+        }
+
+        [Fact]
+        public void TheQuerySummaryListsTheTopProjectsNamespacesAndTypes()
+        {
+            CCQueryResult result = null;
+            var done = new ManualResetEventSlim();
+            m_Session.Proxy.ExecuteQuery("from m in Methods where m.ParentNamespace.Name == \"p.sub\" select m", "", 0, 0, 100, true, GroupingMode.Default, r => { result = r; done.Set(); });
+            Assert.True(done.Wait(TimeSpan.FromSeconds(60)));
+            var statistics = result.ResultStatistics;
+            Assert.Equal(5, statistics.TopProjects["src"]);
+            Assert.Equal(5, statistics.TopNamespaces["p.sub"]);
+            Assert.Equal(2, statistics.TopTypes["Z"]);
+        }
+
+        /// <summary>The worst methods and types come first; the project's chart counts each of its types once.</summary>
+        [Fact]
+        public void CodeInsightListsTheLeastMaintainableFirstAndChartsTypes()
+        {
+            var project = Get<CodeTreeData>(m_Session.Proxy.GetCodeTreeInitialData).Parents.Single();
+            var insight = Get<CodeInsightData>(r => m_Session.Proxy.GetCodeInsightData(project.Id, r));
+            Assert.Equal(new[] { "run(int)", "go()" }, insight.HardlyMaintainableMethods.Select(m => m.Name));
+            Assert.Equal(new[] { "A", "B" }, insight.MostComplexTypes.Select(t => t.Name));
+            Assert.Equal(insight.NbTypes, insight.M1 + insight.M2 + insight.M3 + insight.M4 + insight.M5);
+        }
+
+        /// <summary>
+        /// One project (its folder is listed twice) with two namespaces; the maintainability Code
+        /// Insight shows for the solution; the debt of its six issues at one hour each, in the
+        /// dashboard and in the trend metrics; compared with the second analysis, the baseline's
+        /// trend metrics are that analysis's, not the day's first.
+        /// </summary>
+        [Fact]
+        public void TheDashboardCountsDebtAndComparesWithTheBaseline()
+        {
+            var summary = m_Session.Dashboard.DashboardSummary;
+            Assert.Equal((1, 2), (summary.NbProjects, summary.NbNamespaces));
+            Assert.Equal(Get<CodeInsightData>(r => m_Session.Proxy.GetCodeInsightData(-1, r)).MaintainabilityIndex, summary.MaintainabilityIndex);
+            Assert.Equal("6h", m_Session.Dashboard.DashboardIssues.Debt);
+
+            var results = Directory.GetFiles(Path.Combine(m_Session.Dir, "out"), "*.jdar").OrderBy(f => f).ToList();
+            m_Session.IssuesReady.Reset();
+            m_Session.Proxy.CompareAnalyses(m_Session.ProjectFile, results[2], m_Session.ProjectFile, results[1]);
+            Assert.True(m_Session.IssuesReady.Wait(TimeSpan.FromSeconds(60)));
+            GalveNo.CodeModel.TrendMetricsData current = null, baseline = null;
+            m_Session.Proxy.GetMetricsData((all, c, b) => (current, baseline) = (c, b));
+            Assert.Equal(6, current.MetricsValues["Debt (man-hours)"]);
+            Assert.Equal(current.MetricsValues["# Types"] - 1, baseline.MetricsValues["# Types"]);
         }
     }
 }
