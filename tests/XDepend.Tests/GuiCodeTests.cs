@@ -49,10 +49,11 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => grids.All(g => g.Source != null), 30);
             Assert.Equal(new[] { "Shape", "Drawing" }, grids.Select(g => g.Source.Items.Cast<GalveNo.API.Query.CCQueryRowResult>().Single().Children.Single().NodeProxy.Name));
             Assert.Contains("public class Square extends Shape", insight.GetVisualDescendants().OfType<AvaloniaEdit.TextEditor>().Single().Text);
-            // The project node: its insight details show each section header on screen, the next one on the first page.
+            // The project node: it has its summary card and issues; its insight details show each section header on screen, the next one on the first page.
             tree.SelectedItem = tree.GetLogicalDescendants().OfType<TreeViewItem>().First(i => i.Tag is NodeBaseProxy { Name: "src" });
             var details = insight.FindControl<TextBlock>("DetailsTextBlock");
             GuiSession.WaitUntil(() => insight.FindControl<TextBlock>("NameTextBlock").Text == "src" && details.Inlines.Count > 0, 30);
+            Assert.True(insight.FindControl<Border>("SyntheseTab").IsVisible && insight.FindControl<Border>("IssuesTab").IsVisible);
             insight.ActivateInsight();
             Dispatcher.UIThread.RunJobs();
             Assert.Equal(0, insight.DebtSection.Bounds.X);

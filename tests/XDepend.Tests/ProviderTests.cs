@@ -293,8 +293,9 @@ namespace XDepend.Tests
             Assert.Equal(new[] { field.Id }, reopened);
         }
 
+        /// <summary>Code Quest: the summary lists the top projects, namespaces and types; nothing is offered to complete inside a string.</summary>
         [Fact]
-        public void TheQuerySummaryListsTheTopProjectsNamespacesAndTypes()
+        public void CodeQuestSummaryListsTheTopsAndNoCompletionInAString()
         {
             CCQueryResult result = null;
             var done = new ManualResetEventSlim();
@@ -304,6 +305,8 @@ namespace XDepend.Tests
             Assert.Equal(5, statistics.TopProjects["src"]);
             Assert.Equal(5, statistics.TopNamespaces["p.sub"]);
             Assert.Equal(2, statistics.TopTypes["Z"]);
+            var query = "from t in Types where t.FullName == \"";
+            Assert.Empty(Get<List<string>>(r => m_Session.Proxy.GenerateCompletionItems(query, query.Length, r)));
         }
 
         /// <summary>The worst methods and types come first; the project's chart counts each of its types once.</summary>
