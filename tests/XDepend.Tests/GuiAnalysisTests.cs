@@ -57,6 +57,50 @@ namespace XDepend.Tests
         }
     }
 
+    /// <summary>
+    /// The Logs panel while the GUI analyses a Maven project whose dependency (a 5000-character
+    /// name) is not found: the warning shows as its text, in yellow and whole, although its line is
+    /// longer than one read of the analysis's log pipe.
+    /// </summary>
+    public class GuiAnalysisLogTests
+    {
+        [AvaloniaFact]
+        public void AWarningShowsWholeInTheLogsPanel()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName, artifact = new string('x', 5000), project = Path.Combine(dir, "M.jdproj");
+            File.WriteAllText(Path.Combine(dir, "pom.xml"), "<project><groupId>g</groupId><artifactId>m</artifactId><version>1</version><dependencies><dependency>" +
+                "<groupId>g</groupId><artifactId>" + artifact + "</artifactId><version>1</version></dependency></dependencies></project>");
+            Directory.CreateDirectory(Path.Combine(dir, "src/main/java/m"));
+            File.WriteAllText(Path.Combine(dir, "src/main/java/m/M.java"), "package m;\npublic class M { }\n");
+            File.WriteAllText(project, "<NDepend AppName=\"M\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir><Projects><Name>pom.xml</Name></Projects><Dirs /><Excludes /><Queries /></NDepend>");
+            var window = new MainWindow();
+            try
+            {
+                Assert.Equal(0, ConsoleTests.Run(project).ExitCode);
+                window.Show();
+                var mainView = window.mainView;
+                mainView.LoadProject(project);
+                GuiSession.WaitUntil(() => mainView.IsProjectLoaded && mainView.IsAllQueriesComputed);
+                var before = mainView.DashboardData;
+                window.AnalysisMenu.Open();
+                Dispatcher.UIThread.RunJobs();
+                window.RunAnalysisItem.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+                Dispatcher.UIThread.RunJobs();
+                var logs = Assert.IsType<Logs>(mainView.MainContentPanel.Child);
+                GuiSession.WaitUntil(() => mainView.DashboardData != before && mainView.IsProjectLoaded);
+
+                var warning = Assert.Single(logs.LogsData.Inlines.OfType<Run>(), r => r.Text.StartsWith("The dependency "));
+                Assert.EndsWith("/g/" + artifact + "/1 referenced from the pom file is not found, consider adding the third party folder from settings.", warning.Text);
+                Assert.Same(Avalonia.Media.Brushes.Yellow, warning.Foreground);
+            }
+            finally
+            {
+                window.mainView.IsProjectLoaded = false;
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+
     public class GuiCppStartPageTests
     {
         /// <summary>The start page lists an analysed C/C++ project (.cdproj, results .cdar) with its analysis date.</summary>
