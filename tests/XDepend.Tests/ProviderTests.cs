@@ -260,11 +260,11 @@ namespace XDepend.Tests
         }
 
         [Fact]
-        public void TheCodeTreeShowsTheSubPackageBesideItsParent()
+        public void TheCodeTreeShowsTheSubPackageBelowItsParent()
         {
             var tree = Get<CodeTreeData>(m_Session.Proxy.GetCodeTreeInitialData);
-            var project = Assert.Single(tree.Parents);
-            Assert.Equal(new[] { "p", "p.sub" }, tree.Childs[project.Id].Select(p => p.Name));
+            var p = Assert.Single(tree.Childs[Assert.Single(tree.Parents).Id]);
+            Assert.Equal("p.sub", Assert.Single(tree.Childs[p.Id]).Name);
         }
 
         /// <summary>

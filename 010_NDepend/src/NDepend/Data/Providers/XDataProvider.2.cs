@@ -12,7 +12,9 @@ namespace NDepend.Data.Providers
     {
         private void PopulateChildPackages(ref CodeTreeData codeTreeInitialData, NodePackage nodeNamespace) {
             if (nodeNamespace == null) return;
-            var childPkgs = GetFilteredPackages(nodeNamespace.ChildPackages)
+            // Packages in the model don't nest: the children of "A" are the project's packages
+            // named below it ("A.B", "A.B.C"), of which GetFilteredPackages keeps the nearest.
+            var childPkgs = GetFilteredPackages(nodeNamespace.ParentProject.ChildPackages.Where(p => p.Name.StartsWith(nodeNamespace.Name + ".", StringComparison.Ordinal)))
                 .OrderBy(ns => ns?.Name ?? string.Empty, StringComparer.OrdinalIgnoreCase)
                 .ToList();
             // Every visited package gets a key, even an empty one, so callers can look up any
@@ -35,14 +37,18 @@ namespace NDepend.Data.Providers
         }
         public static List<NodePackage> GetFilteredPackages(IEnumerable<IPackage> allPackages) {
             var listOfFilteredPackages = new List<NodePackage>();
-            // Packages in the model don't nest, so every package is kept, a sub-name ("A.B")
-            // beside its parent ("A"). Sorting by name length puts every parent name ahead of its
-            // longer sub-names.
+            // Sorting by name length puts every parent name ahead of its longer sub-names, so the
+            // prefix check below already sees a kept parent. With "A", "A.B" and "AB", "A" and
+            // "AB" are kept; "A.B" is left for PopulateChildPackages to show below "A".
             var sortedPackages = allPackages
                 .OrderBy(n => n.Name.Length)
                 .ThenBy(n => n.Name, StringComparer.OrdinalIgnoreCase)
                 .ToList();
             foreach (var ns in sortedPackages) {
+                // The "." suffix keeps only true sub-names out. "AB" does not start with "A." and
+                // stays.
+                bool isSubOfSome = listOfFilteredPackages.Any(existing => ns.Name.StartsWith(existing.m_Name + ".", StringComparison.Ordinal));
+                if (isSubOfSome) continue;
                 if (ns is NodePackage concreteNs) {
                     listOfFilteredPackages.Add(concreteNs);
                 }
