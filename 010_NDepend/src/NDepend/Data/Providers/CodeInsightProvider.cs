@@ -56,15 +56,15 @@ namespace NDepend.Data.Providers
         }
 
         /// <summary>
-        /// Keeps methods with a maintainability index of at most 45, takes five, ordered from the
-        /// highest index down.
+        /// Keeps methods with a maintainability index of at most 45 and takes the five lowest,
+        /// the least maintainable first.
         /// </summary>
         protected List<NodeBaseProxy> GetHardlyMaintainableMethods(NodeComposite codeContainer)
         {
             var methodList = new List<NodeBaseProxy>();
 
             var mostMethods = codeContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(m => m.MaintainabilityIndex <= 45)
-                    .OrderByDescending(m => m.MaintainabilityIndex).Take(5);
+                    .OrderBy(m => m.MaintainabilityIndex).Take(5);
 
             if (mostMethods.Count() > 0)
             {
@@ -79,7 +79,7 @@ namespace NDepend.Data.Providers
             var methodList = new List<NodeBaseProxy>();
 
             var mostMethods = codeContainer.ChildMethods.Where(m => m.MaintainabilityIndex <= 45)
-                    .OrderByDescending(m => m.MaintainabilityIndex).Take(5);
+                    .OrderBy(m => m.MaintainabilityIndex).Take(5);
 
             if (mostMethods.Count() > 0)
             {
@@ -352,7 +352,8 @@ namespace NDepend.Data.Providers
         }
 
         /// <summary>
-        /// Types with a maintainability index below 60, ordered from the highest index down.
+        /// Types with a maintainability index below 60, the five lowest, the least maintainable
+        /// first.
         /// </summary>
         protected List<NodeBaseProxy> GetMostComplexTypes(ICodeElementParent codeContainer)
         {
@@ -360,7 +361,7 @@ namespace NDepend.Data.Providers
 
             // Get Most Complex Types
             var mostTypes = codeContainer.ChildTypes.Where(t => t.MaintainabilityIndex < 60)
-                    .OrderByDescending(t => t.MaintainabilityIndex).Take(5);
+                    .OrderBy(t => t.MaintainabilityIndex).Take(5);
 
             if (mostTypes.Count() > 0)
             {
@@ -385,7 +386,7 @@ namespace NDepend.Data.Providers
 
             // Get Most Complex Types
             var mostTypes = codeContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => t.MaintainabilityIndex < 60)
-                    .OrderByDescending(t => t.MaintainabilityIndex).Take(5);
+                    .OrderBy(t => t.MaintainabilityIndex).Take(5);
 
             if (mostTypes.Count() > 0)
             {
@@ -639,12 +640,12 @@ namespace NDepend.Data.Providers
                 codeInsightData.NotCohesive = codeElementParent.ChildTypes.Where(t => t.LCOM > 0.8 && t.NbMethods > 10 && t.NbFields > 10).Count();
 
                 // The maintainability bands are half-open, [20,40), [40,60), [60,80), with the
-                // last band closed at 100. A method with index 40 is counted in M3, not M2.
+                // last band closed at 100. A type with index 40 is counted in M3, not M2.
                 codeInsightData.M1 = codeElementParent.ChildTypes.Where(t => !t.IsThirdParty && t.MaintainabilityIndex < 20).Count();
-                codeInsightData.M2 = codeElementParent.ChildMethods.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 20 && t.MaintainabilityIndex < 40).Count();
-                codeInsightData.M3 = codeElementParent.ChildMethods.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 40 && t.MaintainabilityIndex < 60).Count();
-                codeInsightData.M4 = codeElementParent.ChildMethods.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 60 && t.MaintainabilityIndex < 80).Count();
-                codeInsightData.M5 = codeElementParent.ChildMethods.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 80 && t.MaintainabilityIndex <= 100).Count();
+                codeInsightData.M2 = codeElementParent.ChildTypes.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 20 && t.MaintainabilityIndex < 40).Count();
+                codeInsightData.M3 = codeElementParent.ChildTypes.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 40 && t.MaintainabilityIndex < 60).Count();
+                codeInsightData.M4 = codeElementParent.ChildTypes.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 60 && t.MaintainabilityIndex < 80).Count();
+                codeInsightData.M5 = codeElementParent.ChildTypes.Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 80 && t.MaintainabilityIndex <= 100).Count();
 
                 // The coupled-method count uses more than 25 calls. The most-coupled list uses
                 // more than 20, so a method calling 22 others can be listed without being counted.
@@ -701,10 +702,10 @@ namespace NDepend.Data.Providers
                 codeInsightData.NotCohesive = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => t.LCOM > 0.8 && t.NbMethods > 10 && t.NbFields > 10).Count();
 
                 codeInsightData.M1 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex < 20).Count();
-                codeInsightData.M2 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 20 && t.MaintainabilityIndex < 40).Count();
-                codeInsightData.M3 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 40 && t.MaintainabilityIndex < 60).Count();
-                codeInsightData.M4 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 60 && t.MaintainabilityIndex < 80).Count();
-                codeInsightData.M5 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 80 && t.MaintainabilityIndex <= 100).Count();
+                codeInsightData.M2 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 20 && t.MaintainabilityIndex < 40).Count();
+                codeInsightData.M3 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 40 && t.MaintainabilityIndex < 60).Count();
+                codeInsightData.M4 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 60 && t.MaintainabilityIndex < 80).Count();
+                codeInsightData.M5 = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.MaintainabilityIndex >= 80 && t.MaintainabilityIndex <= 100).Count();
 
                 codeInsightData.CoupledMethods = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Method).Cast<IMethod>().Where(m => !m.IsThirdParty && m.NbMethodsCalled > 25).Count();
                 codeInsightData.CoupledTypes = codeelementPackageContainer.FindAllChildrenOfKind(KindOfNode.Type).Cast<IType>().Where(t => !t.IsThirdParty && t.NbTypesUsed > 15).Count();

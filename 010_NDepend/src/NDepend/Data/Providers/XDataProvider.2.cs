@@ -12,7 +12,9 @@ namespace NDepend.Data.Providers
     {
         private void PopulateChildPackages(ref CodeTreeData codeTreeInitialData, NodePackage nodeNamespace) {
             if (nodeNamespace == null) return;
-            var childPkgs = GetFilteredPackages(nodeNamespace.ChildPackages)
+            // Packages in the model don't nest: the children of "A" are the project's packages
+            // named below it ("A.B", "A.B.C"), of which GetFilteredPackages keeps the nearest.
+            var childPkgs = GetFilteredPackages(nodeNamespace.ParentProject.ChildPackages.Where(p => p.Name.StartsWith(nodeNamespace.Name + ".", StringComparison.Ordinal)))
                 .OrderBy(ns => ns?.Name ?? string.Empty, StringComparer.OrdinalIgnoreCase)
                 .ToList();
             // Every visited package gets a key, even an empty one, so callers can look up any
@@ -37,7 +39,7 @@ namespace NDepend.Data.Providers
             var listOfFilteredPackages = new List<NodePackage>();
             // Sorting by name length puts every parent name ahead of its longer sub-names, so the
             // prefix check below already sees a kept parent. With "A", "A.B" and "AB", "A" and
-            // "AB" are kept and "A.B" is dropped.
+            // "AB" are kept; "A.B" is left for PopulateChildPackages to show below "A".
             var sortedPackages = allPackages
                 .OrderBy(n => n.Name.Length)
                 .ThenBy(n => n.Name, StringComparer.OrdinalIgnoreCase)
@@ -149,8 +151,7 @@ namespace NDepend.Data.Providers
             ComputeIndirectDependencies(
                 droppedNodeBaseProxy,
                 getUsedNodes,
-                droppedNodeDependenciesResult.UsedDistances,
-                new HashSet<NodeBaseProxy>(), new HashSet<NodeBaseProxy>());
+                droppedNodeDependenciesResult.UsedDistances);
             Func<NodeBaseProxy, IEnumerable<NodeBaseProxy>> getUsingMeNodes =
                 proxy => allnodes.TryGetValue(proxy.Id, out var node)
                     ? node.NodesWhichUseMe?.Select(GetNodeBaseProxyFromNodeBase) ?? Enumerable.Empty<NodeBaseProxy>()
@@ -159,20 +160,18 @@ namespace NDepend.Data.Providers
             ComputeIndirectDependencies(
                 droppedNodeBaseProxy,
                 getUsingMeNodes,
-                droppedNodeDependenciesResult.UsingMeDistances,
-                new HashSet<NodeBaseProxy>(), new HashSet<NodeBaseProxy>());
-            // A node at distance 1 in both directions is listed as a direct cycle. A node at
-            // distance 1 one way and 3 the other goes into neither list.
+                droppedNodeDependenciesResult.UsingMeDistances);
+            // A node at distance 1 in both directions is listed as a direct cycle, any other node
+            // reached both ways as an indirect one.
             foreach (var kv in droppedNodeDependenciesResult.UsedDistances) {
                 if (kv.Value == 1 &&
                     droppedNodeDependenciesResult.UsingMeDistances.TryGetValue(kv.Key, out var d2) && d2 == 1) {
                     droppedNodeDependenciesResult.DirectCycles.Add(kv.Key);
                 }
             }
-            // Only nodes beyond distance 1 in both directions count as indirect cycles.
             foreach (var kv in droppedNodeDependenciesResult.UsedDistances) {
-                if (kv.Value > 1 &&
-                    droppedNodeDependenciesResult.UsingMeDistances.TryGetValue(kv.Key, out var d2) && d2 > 1) {
+                if (kv.Value > 0 &&
+                    droppedNodeDependenciesResult.UsingMeDistances.TryGetValue(kv.Key, out var d2) && d2 > 0 && (kv.Value > 1 || d2 > 1)) {
                     droppedNodeDependenciesResult.IndirectCycles.Add(kv.Key);
                 }
             }

@@ -429,11 +429,10 @@ namespace NDepend.Data.Providers
             if (IsComparing)
             {
                 var baselineDate = OlderAnalysisResultRef.Date;
-                // The baseline is matched by calendar day only. If several stored analyses share
-                // that day, the first in list order wins.
+                // The baseline is matched with the same one-second tolerance.
                 olderMetrics = rawTrendMetricsData
                 .FirstOrDefault(m => DateTime.TryParse(m.AnalysisDate, out var parsed) &&
-                                     parsed.Date == baselineDate.Date);
+                                     Math.Abs((parsed - baselineDate).TotalSeconds) < 1);
             }
 
             action?.Invoke(rawTrendMetricsData, actualMetrics, olderMetrics);
@@ -596,8 +595,9 @@ namespace NDepend.Data.Providers
         /// <summary>
         /// Depth-first enumeration of every simple path from start to end over outgoing edges. A
         /// node is removed from visited on backtrack, so it can appear in several paths but never
-        /// twice in one. The count of paths can grow exponentially with graph size. If either id is
-        /// unknown, the callback is never invoked.
+        /// twice in one. The count of paths can grow exponentially with graph size. The callback
+        /// gets once the nodes of all the paths, each path from start up to and including end. If
+        /// either id is unknown or end can't be reached, it is never invoked.
         /// </summary>
         public void GetAllPaths(int start, int end, Action<List<int>> onPathFound)
         {
@@ -606,15 +606,13 @@ namespace NDepend.Data.Providers
 
             var visited = new HashSet<int>();
             var path = new List<int>();
+            var nodesOfPaths = new List<int>();
 
             void dfs(NodeBase current)
             {
-                // The end node is checked before it is added to path, so each reported list runs
-                // from start up to but not including end. If start equals end, a single empty list
-                // is reported.
                 if (current.m_Id == endNode.m_Id)
                 {
-                    onPathFound?.Invoke(new List<int>(path));
+                    nodesOfPaths.AddRange(path.Append(current.m_Id).Where(id => !nodesOfPaths.Contains(id)).ToList());
                     return;
                 }
 
@@ -641,43 +639,27 @@ namespace NDepend.Data.Providers
             }
 
             dfs(startNode);
+            if (nodesOfPaths.Count > 0) onPathFound?.Invoke(nodesOfPaths);
         }
 
         /// <summary>
         /// Precondition: distances must already hold startId, because its value is read to derive
         /// each neighbour's hop count as parent + 1. A node reached from several parents keeps the
-        /// smallest count seen. pathNodes is copied per branch, so cycle detection applies only
-        /// along the current route.
+        /// smallest count seen, and its neighbours are walked again whenever its count drops, so
+        /// a shorter route found later lowers the counts below it too.
         /// </summary>
         private void ComputeIndirectDependencies(
             NodeBaseProxy startId,
             Func<NodeBaseProxy, IEnumerable<NodeBaseProxy>> getDirectUsedFunc,
-            Dictionary<NodeBaseProxy, int> distances,
-            HashSet<NodeBaseProxy> visited,
-            HashSet<NodeBaseProxy> pathNodes)
+            Dictionary<NodeBaseProxy, int> distances)
         {
-            // visited is shared across the whole walk, so each node's neighbours are expanded only
-            // on its first visit.
-            if (visited.Contains(startId)) return;
-
-            visited.Add(startId);
-            pathNodes.Add(startId);
-
             foreach (var nextNode in getDirectUsedFunc(startId) ?? Enumerable.Empty<NodeBaseProxy>())
             {
-                var nextId = nextNode.Id;
+                int nd = distances[startId] + 1;
+                if (distances.TryGetValue(nextNode, out var d) && d <= nd) continue;
+                distances[nextNode] = nd;
 
-                if (!distances.ContainsKey(nextNode))
-                    distances[nextNode] = distances[startId] + 1;
-                else
-                {
-                    distances[nextNode] = Math.Min(distances[nextNode], distances[startId] + 1);
-                }
-
-                // cycle avoidance
-                if (pathNodes.Contains(nextNode)) continue;
-
-                ComputeIndirectDependencies(nextNode, getDirectUsedFunc, distances, visited, new HashSet<NodeBaseProxy>(pathNodes));
+                ComputeIndirectDependencies(nextNode, getDirectUsedFunc, distances);
             }
         }
 
