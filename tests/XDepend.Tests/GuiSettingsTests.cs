@@ -184,5 +184,22 @@ namespace XDepend.Tests
             Assert.DoesNotContain("squ_secret_token", File.ReadAllText(file));
             Assert.Equal("squ_secret_token", SecureStorage.Decrypt(SettingsManager.Load(file).SonarQube.Token));
         }
+
+        /// <summary>A rule with issues (the status the provider sends) raises its groups to Warning; a critical one raises every group above it to Critical.</summary>
+        [Fact]
+        public void ARuleWithIssuesRaisesItsGroupsAndACriticalOneMakesThemCritical()
+        {
+            string design = "<Group Name=\"Design\" Active=\"True\" ShownInReport=\"True\">";
+            var xml = File.ReadAllText(Path.Combine(ConsoleTests.Root, "tests/Samples/JavaSample/JavaSample.jdproj"))
+                .Replace(design, design + "<Group Name=\"Fields\" Active=\"True\" ShownInReport=\"True\">").Replace("select t]]></Query>", "select t]]></Query></Group>");
+            var settings = SettingsManager.LoadSettings(xml);
+            settings.UpdateQueryResult("Types with fields", 4, GalveNo.API.Issue.QueryStatus.ISSUES_ON_CURRENT_ANALYSIS);
+            Assert.Equal(GalveNo.API.Issue.QueryStatus.Warning, settings.AllGroups["Design"].Status);
+
+            settings.AllQueries["Types with fields"].IsCriticalRule = "True";
+            settings.UpdateQueryResult("Types with fields", 4, GalveNo.API.Issue.QueryStatus.ISSUES_ON_CURRENT_ANALYSIS);
+            Assert.Equal(GalveNo.API.Issue.QueryStatus.Critical, settings.AllGroups["Fields"].Status);
+            Assert.Equal(GalveNo.API.Issue.QueryStatus.Critical, settings.AllGroups["Design"].Status);
+        }
     }
 }
