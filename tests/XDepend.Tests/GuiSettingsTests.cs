@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Avalonia.Controls;
@@ -5,10 +6,12 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using GalveNo.API.Helpers;
 using GalveNo.GUI;
 using GalveNo.GUI.Settings;
 using Xunit;
+using static XDepend.Tests.GuiMatrixCityTests;
 
 namespace XDepend.Tests
 {
@@ -59,6 +62,69 @@ namespace XDepend.Tests
             general.ProjectName.Text = "JavaSample";
             general.CodeQueryTimeout.Text = "30";
             general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        }
+
+        /// <summary>Answers the naming or confirmation box over the window (OK).</summary>
+        static void Answer(Window window, string name = "")
+        {
+            Dispatcher.UIThread.RunJobs();
+            var box = window.GetVisualDescendants().OfType<IxlaVel.Windows.MessageBox>().Last();
+            box.FindControl<TextBox>("TxtName").Text = name;
+            var ok = box.GetVisualDescendants().OfType<Button>().First(b => b.Command != null);
+            ok.Command.Execute(ok.CommandParameter);
+            Drawn(window);
+        }
+
+        static void Remove(RulesForm form, TreeViewItem item, Button remove)
+        {
+            form.RulesTreeView.SettingTreeView.SelectedItem = item;
+            Click(remove);
+            Answer((Window)TopLevel.GetTopLevel(form));
+        }
+
+        /// <summary>
+        /// Settings ▸ Rules: a removed rule's name takes a new rule; a top-level group added there
+        /// and a group the SonarQube import adds are removed; in a rule file, a rule at its top level
+        /// is removed from the tree and the file.
+        /// </summary>
+        [AvaloniaFact]
+        public void TheRulesTreeRemovesWhatWasAddedAndFreesTheNames()
+        {
+            MainView view = m_Session.MainView;
+            var window = m_Session.Window;
+            view.ShowRulesConfig();
+            Drawn(window);
+            var form = Assert.IsType<RulesForm>(view.MainContentPanel.Child);
+            var tree = form.RulesTreeView;
+            Remove(form, tree.GetQueryTreeViewItem(view.ConfigSettings.GetQueryByName("Types with fields")), form.RemoveButton);
+            var design = view.ConfigSettings.GetGroupByName("Design");
+            tree.AddNewRule(design);
+            Answer(window, "Types with fields");
+            Assert.Contains(design.Queries, q => q.Name == "Types with fields");
+
+            tree.AddNewGroup(null);
+            Answer(window, "Mine");
+            // What the SonarQube import does with the group it fetched.
+            var sonar = view.ConfigSettings.AddNewGroup("SonarQube");
+            sonar.Groups = new List<QueryGroup>();
+            view.ConfigSettings.Queries.Groups.Add(sonar);
+            form.AddNewGroup(null, sonar);
+            foreach (var group in new[] { tree.GetGroupByName("Mine"), sonar })
+            {
+                Remove(form, tree.GetGroupTreeViewItem(group), form.RemoveGroupButton);
+                Assert.DoesNotContain(group, view.ConfigSettings.Queries.Groups);
+                Assert.DoesNotContain(tree.GetGroupTreeViewItem(group), tree.rootItem.Items);
+            }
+
+            var path = Path.Combine(m_Session.Dir, "rules.xml");
+            File.WriteAllText(path, "<Queries><Query Active=\"True\"><![CDATA[// <Name>Top rule</Name>\nwarnif count > 0 from t in Types select t]]></Query></Queries>");
+            var fileForm = new RulesForm(view, new RuleFile { Path = path });
+            _ = view.SetChildContent(fileForm);
+            Drawn(window);
+            var rule = fileForm.RulesTreeView.rootItem.Items.OfType<TreeViewItem>().Single();
+            Remove(fileForm, rule, fileForm.RemoveButton);
+            Assert.Empty(fileForm.RulesTreeView.rootItem.Items);
+            Assert.DoesNotContain("Top rule", File.ReadAllText(path));
         }
 
         [AvaloniaFact]

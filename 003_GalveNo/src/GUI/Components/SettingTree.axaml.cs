@@ -444,9 +444,7 @@ public partial class SettingTree : UserControl
             item.Items.Add(childgroupitem);
             m_GroupsByNames[childGroup.Name] = childGroup;
             TreeViewHelper.ExpandAndSelectItem(SettingTreeView, childgroupitem);
-            // The parent is recorded as passed, so a top-level group added here is stored with
-            // null rather than m_RootQueryGroup.
-            m_GroupsParents[childGroup] = group;
+            m_GroupsParents[childGroup] = group ?? m_RootQueryGroup;
             return childgroupitem;
         }
         return null;
@@ -476,8 +474,8 @@ public partial class SettingTree : UserControl
     }
 
     /// <summary>
-    /// Items added here sit directly under rootItem and get no entry in m_RulesParents, so
-    /// RemoveQuery leaves them untouched.
+    /// Items added here sit directly under rootItem and get no entry in m_RulesParents; RemoveQuery
+    /// removes them from the rule file's top-level queries and from rootItem.
     /// </summary>
     public TreeViewItem AddRuleInFile(Query query)
     {
@@ -691,11 +689,12 @@ public partial class SettingTree : UserControl
     }
 
     /// <summary>
-    /// The query is removed from its parent group's list first, then its item from the tree. The
-    /// name and item maps keep their entries.
+    /// The query is removed from its parent group's list first, then its item from the tree. Its
+    /// name is freed for a new query; the item map keeps its entry.
     /// </summary>
     public void RemoveQuery(Query query)
     {
+        m_RulesByNames.Remove(query.Name);
         if (m_RulesParents.ContainsKey(query))
         {
             var pgroup = m_RulesParents[query];
@@ -708,6 +707,8 @@ public partial class SettingTree : UserControl
                 TreeViewHelper.ExpandAndSelectItem(SettingTreeView, pgroupitem);
             }
         }
+        else if (m_rulesFilesConfig?.ChildQueries?.Remove(query) == true && m_SettingTreeViewItems.TryGetValue(query, out var item))
+            rootItem.Items.Remove(item);
     }
 
     /// <summary>
@@ -1021,13 +1022,10 @@ public partial class SettingTree : UserControl
         }
     }
     
-    /// <summary>
-    /// The group is attached under rootItem without an entry in m_GroupsParents, so RemoveGroup
-    /// ignores it.
-    /// </summary>
     public void PopulateSonarGroup(QueryGroup group)
     {
         PopulateRulesGroup(group, rootItem);
+        m_GroupsParents[group] = m_RootQueryGroup;
     }
     public void PopulateRulesGroup(QueryGroup group, TreeViewItem parentGroupItem)
     {
