@@ -36,8 +36,8 @@ public partial class IssuesSummary : UserControl
 
     public void PopulateIssues(NodeBaseProxy nodeBase, bool hasissues, bool hasNewissues, bool hasFixedIssues)
     {
-        // When false, IssuesGrid is left as it was.
-        if (hasissues) { 
+        // IssuesGrid is re-queried for every selected element.
+        { 
         String query = "from codeElement in CodeElements where codeElement.UniqueID==" + nodeBase.Id + " from issue in codeElement.AllIssues()" +
         "\r\n        select new{issue,issue.Severity}";
             IssuesGrid.FirstColumnWidth = 500;
@@ -45,8 +45,8 @@ public partial class IssuesSummary : UserControl
         IssuesGrid.UpdateWithQuery(query);
         }
 
-        // Both side grids are shown whenever either flag is set; a grid whose own flag is false is
-        // not re-queried.
+        // Both side grids are shown whenever either flag is set, and both are re-queried for the
+        // selected element.
         if (!hasNewissues && !hasFixedIssues)
         {
             newGrid.IsVisible = false;
@@ -56,7 +56,6 @@ public partial class IssuesSummary : UserControl
         {
             newGrid.IsVisible = true;
             fixedGrid.IsVisible = true;
-            if (hasNewissues)
             {
                 string Newquery = "from codeElement in CodeElements where codeElement.UniqueID==" + nodeBase.Id + " from issue in codeElement.AllIssues() where issue.WasAdded()" +
                 "\r\n        select new{issue,issue.Severity}";
@@ -64,7 +63,6 @@ public partial class IssuesSummary : UserControl
                 newdataGrid.ResetGrouping(false, false, false);
                 newdataGrid.UpdateWithQuery(Newquery);
             }
-            if (hasFixedIssues)
             {
                 // Fixed issues are gone from the current element, so they are read from its older
                 // version; the null check skips elements that have no earlier analysis.
