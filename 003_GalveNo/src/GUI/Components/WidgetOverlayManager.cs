@@ -56,12 +56,11 @@ namespace GalveNo.GUI.Components
         }
         public void NavigatePreviousIssue() 
         {
-            if (currentIssue > 0)
+            if (currentIssue > 1)
             {
-                // Decrementing before the jump means that after Next visits index 2, Previous
-                // revisits index 2.
+                // The issue shown is at currentIssue - 1, so this goes to the issue before it.
                 currentIssue--;
-                JumpToLine(m_IssuesLines[currentIssue]);
+                JumpToLine(m_IssuesLines[currentIssue - 1]);
                 
             }
         }
