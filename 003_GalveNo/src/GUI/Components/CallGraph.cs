@@ -54,13 +54,19 @@ public partial class CallGraph : UserControl
             // them in the route.
             graph.AddHandler(InputElement.PointerPressedEvent, OnNodePressed, handledEventsToo: false);
             graph.AddHandler(InputElement.PointerMovedEvent, OnNodeMouseMove, handledEventsToo: false);
-            // The key handler is attached to the top level, so it only works if the control is
-            // already in a visual tree. Otherwise GetTopLevel returns null and the handler is
-            // silently never attached.
+            // The key handler is attached to the top level now if the control is in a visual tree,
+            // and again (once) each time it enters one, so a control initialised while detached
+            // gets it too.
             TopLevel.GetTopLevel(this)?.AddHandler(
                 InputElement.KeyUpEvent,
                 OnKeyUp,
                 handledEventsToo: false);
+            AttachedToVisualTree += (_, _) =>
+            {
+                var topLevel = TopLevel.GetTopLevel(this);
+                topLevel?.RemoveHandler(InputElement.KeyUpEvent, OnKeyUp);
+                topLevel?.AddHandler(InputElement.KeyUpEvent, OnKeyUp, handledEventsToo: false);
+            };
 
             ThirdPartySwitch.IsCheckedChanged += ThirdPartySwitch_IsCheckedChanged;
             DependencySwitch.IsCheckedChanged += DependencySwitch_IsCheckedChanged;
