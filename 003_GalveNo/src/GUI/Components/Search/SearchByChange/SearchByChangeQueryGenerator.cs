@@ -62,8 +62,8 @@ static class SearchByChangeQueryGenerator
 	}
 
 	/// <summary>
-	/// Any unlisted domain, including "CodeContainer" and "CodeElementParent" set for "Element"
-	/// searches, maps to Types.
+	/// The Type level and any unlisted domain map to Types: "All" (which CodeSearch passes rather
+	/// than "Element"), and "CodeContainer" and "CodeElementParent" set for "Element" searches.
 	/// </summary>
 	static string GetCQLinqDomain(string domain)
 	{
@@ -72,6 +72,9 @@ static class SearchByChangeQueryGenerator
 			"Element" => "CodeElements",
 			"Member" => "Members",
 			"Method" => "Methods",
+			"Field" => "Fields",
+			"Namespace" => "Namespaces",
+			"Project" => "Projects",
 			_ => "Types",
 		};
 	}
