@@ -87,10 +87,7 @@ namespace GalveNo.GUI.Components
                     MethodsWithManyParamsSection2.IsVisible = true;
                     MethodsWithManyParamsCount2.Inlines.Clear();
                     MethodsWithManyParamsCount2.Inlines.Add(new Run(Localization.Loc("Refactor") + " " + insightsData.MethodsWithManyParams.Count + " " + Localization.Loc("methodswithtoomanyparameters")));
-                    // Here the key is the Count control's name, while most entries pass their
-                    // Section's name. Any lookup that GetExtraData does by name depends on which
-                    // of the two is used.
-                    MethodsWithManyParamsCount2.Inlines.AddRange(GetExtraData(MethodsWithManyParamsCount2.Name, insightsData.MethodsWithManyParams.Debt,
+                    MethodsWithManyParamsCount2.Inlines.AddRange(GetExtraData(MethodsWithManyParamsSection2.Name, insightsData.MethodsWithManyParams.Debt,
                         (Localization.Loc("Maintainability"), Localization.Loc("High")),
                         (Localization.Loc("Readability"), Localization.Loc("High")),
                         (Localization.Loc("Testability"), Localization.Loc("High")),
@@ -118,7 +115,7 @@ namespace GalveNo.GUI.Components
                     MethodsWithManyVarsSection2.IsVisible = true;
                     MethodsWithManyVarsCount2.Inlines.Clear();
                     MethodsWithManyVarsCount2.Inlines.Add(new Run(Localization.Loc("Refactor") + " " + insightsData.MethodsWithManyVars.Count + " " + Localization.Loc("methodswithtoomanyvariables")));
-                    MethodsWithManyVarsCount2.Inlines.AddRange(GetExtraData(MethodsWithManyVarsCount2.Name, insightsData.MethodsWithManyVars.Debt,
+                    MethodsWithManyVarsCount2.Inlines.AddRange(GetExtraData(MethodsWithManyVarsSection2.Name, insightsData.MethodsWithManyVars.Debt,
                         (Localization.Loc("Maintainability"), Localization.Loc("High")),
                         (Localization.Loc("Readability"), Localization.Loc("High")),
                         (Localization.Loc("Testability"), Localization.Loc("High")),
