@@ -156,12 +156,13 @@ namespace GalveNo.GUI.Components
             // Held as double so the division below is floating point and keeps fractional
             // percentages.
             double conventionVioNbOccurences = fieldVioNbOccurences + methodsVioNbOccurences + typesVioNbOccurences;
-            // The denominator adds nbTypes twice, so types weigh double against methods; e.g. 40
-            // violations over 100 types and 1,000 methods gives 40 / 1,200 * 100 ≈ 3.3 %, rated
-            // "Pretty good". Returns 0 when the sum is not positive, so an empty model rates
-            // "Consistent and clear."
-            double conventionVioPercentage = nbTypes + nbMethods + nbTypes > 0
-                ? conventionVioNbOccurences / (nbTypes + nbMethods + nbTypes) * 100
+            // The violations over types, methods and fields; e.g. 100 violations over 100 types,
+            // 1,000 methods and 2,000 fields gives 100 / 3,100 * 100 ≈ 3.2 %, rated "Pretty
+            // good". Returns 0 when the sum is not positive, so an empty model rates "Consistent
+            // and clear."
+            int nbFields = CCApplication.GetInstance().NbFields;
+            double conventionVioPercentage = nbTypes + nbMethods + nbFields > 0
+                ? conventionVioNbOccurences / (nbTypes + nbMethods + nbFields) * 100
                 : 0;
 
             if (conventionVioPercentage < 2)
