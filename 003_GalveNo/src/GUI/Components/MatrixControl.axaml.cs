@@ -558,6 +558,7 @@ namespace GalveNo.GUI.Components
         public override void Render(DrawingContext context)
         {
             base.Render(context);
+            CellDataRects.Clear();
 
             Rect defaultBack2 = new Rect(0, 0, Bounds.Width, Bounds.Height);
             context.FillRectangle(ColorsManager.MatrixBackground, defaultBack2);
@@ -576,8 +577,8 @@ namespace GalveNo.GUI.Components
                     Rect cellBounds = new Rect(x, y, CellSize, CellSize);
                     FillBackground(context, cellData.Relation, cellData.Weight, cellBounds, indexColumn, indexRow);
 
-                    // Hit testing uses only rectangles stored here during rendering; a later
-                    // render at the same position replaces the entry, and entries are not removed.
+                    // Hit testing uses only rectangles stored here during rendering; the table is
+                    // rebuilt from the cells drawn in each frame.
                     CellDataRects[cellBounds] = cellData;
 
                     if (cellData.DependencyComparisonState == ComparisonState.Added ||
