@@ -576,11 +576,11 @@ public partial class QueriesResult : UserControl
                 // after the links.
                 if (currentResult.ResultSummary.Kind == "Type")
                 {
-                    // The kinds are compared by their numeric values, so this depends on both
-                    // enums sharing the value used for Type.
+                    // The kinds are tested by the kind's bit, as the provider sends combined
+                    // kinds (TypePublicClass, MethodPublicPlain...).
                     var types = currentResult.Rows
                         .Select(r => r.NodeProxy)
-                        .Where(p => (long)p.KindOfNode == (long)KindOfElement.Type)
+                        .Where(p => (p.KindOfNode & KindOfElement.Type) != 0)
                         .ToList();
 
                     // Group by project name, count, pick top 5
@@ -643,7 +643,7 @@ public partial class QueriesResult : UserControl
                 {
                     var methods = currentResult.Rows
                         .Select(r => r.NodeProxy)
-                        .Where(m => m.KindOfNode == (KindOfElement.Method))
+                        .Where(m => (m.KindOfNode & KindOfElement.Method) != 0)
                         .ToList();
 
                     var topProjects = methods
