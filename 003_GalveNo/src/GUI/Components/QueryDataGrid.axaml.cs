@@ -64,7 +64,7 @@ public partial class QueryDataGrid : UserControl
         m_MainWindow = mainWindow;
         PopulateScopeFlyout(mainWindow.ConfigSettings.Scopes.Select(s => s.Name).ToList());
         // Subscribe to stock event
-        AddHandler(InputElement.PointerPressedEvent, TreeDataGrid_PointerPressed, RoutingStrategies.Tunnel | RoutingStrategies.Bubble);
+        AddHandler(InputElement.PointerPressedEvent, TreeDataGrid_PointerPressed, RoutingStrategies.Tunnel);
         m_MainWindow.ConfigSettings.ScopesChanged += ConfigSettings_ScopesChanged;
     }
 
@@ -80,7 +80,7 @@ public partial class QueryDataGrid : UserControl
 
         PopulateScopeFlyout(mainWindow.ConfigSettings.Scopes.Select(s => s.Name).ToList());
         // Subscribe to stock event
-        AddHandler(InputElement.PointerPressedEvent, TreeDataGrid_PointerPressed, RoutingStrategies.Tunnel | RoutingStrategies.Bubble);
+        AddHandler(InputElement.PointerPressedEvent, TreeDataGrid_PointerPressed, RoutingStrategies.Tunnel);
         if (hideMetrics)
         {
             HideMetrics();
@@ -292,7 +292,7 @@ public partial class QueryDataGrid : UserControl
     {
         InitializeComponent();
         // Subscribe to stock event
-        AddHandler(InputElement.PointerPressedEvent, TreeDataGrid_PointerPressed, RoutingStrategies.Tunnel | RoutingStrategies.Bubble);
+        AddHandler(InputElement.PointerPressedEvent, TreeDataGrid_PointerPressed, RoutingStrategies.Tunnel);
         // The parameterless constructor never calls PopulateScopeFlyout. InitMainWindow must be
         // called before the scope menu is filled or any code touches m_MainWindow.
         DataGridContainer.ColumnDefinitions[2].Width = new Avalonia.Controls.GridLength(latestGridWidth);
