@@ -81,10 +81,11 @@ namespace XDepend.Tests
             var rule = Items(summary.QueriesTreeView).Single(i => i.Tag is GalveNo.GUI.Settings.Query);
             Assert.Equal(("Types with fields", 4), (((GalveNo.GUI.Settings.Query)rule.Tag).Name, ((GalveNo.GUI.Settings.Query)rule.Tag).NbOccurences));
 
-            // Selecting the rule runs it: its summary and its four types in the grid, under their project and namespaces.
+            // Selecting the rule runs it: its summary with its top namespaces, and its four types in the grid, under their project and namespaces.
             summary.QueriesTreeView.SelectedItem = rule;
             GuiSession.WaitUntil(() => !Text(issues.ResultSummary).StartsWith("Choose"));
             Assert.StartsWith("Name: Types with fields", Text(issues.ResultSummary));
+            Assert.Contains("Top Namespaces matching the result:  sample.shapes: 3 types  sample.app: 1 types", Text(issues.ResultSummary));
             var grid = issues.dataGrid.treeDataGrid;
             grid.UpdateLayout();
             var cells = grid.GetVisualDescendants().OfType<Avalonia.Controls.Primitives.TreeDataGridRow>().SelectMany(r => r.GetVisualDescendants().OfType<TextBlock>()).Select(t => t.Text);

@@ -475,17 +475,17 @@ public partial class QueriesResult : UserControl
 
     public NodeBaseProxy GetParentProject(NodeBaseProxy nodeBaseProxy)
     {
-        return null;
+        return NDepend.Proxy.CodeQuery.QueryExecutor.GetParentProject(currentResult, nodeBaseProxy);
     }
 
     public NodeBaseProxy GetParentNamespace(NodeBaseProxy nodeBaseProxy)
     {
-        return null;
+        return NDepend.Proxy.CodeQuery.QueryExecutor.GetParentNamespace(currentResult, nodeBaseProxy);
     }
 
     public NodeBaseProxy GetParentType(NodeBaseProxy nodeBaseProxy)
     {
-        return null;
+        return NDepend.Proxy.CodeQuery.QueryExecutor.GetParentType(currentResult, nodeBaseProxy);
     }
 
     /// <summary>
@@ -494,6 +494,7 @@ public partial class QueriesResult : UserControl
     /// </summary>
     public void UpdateResultSummary(CCQueryResult currentResult)
     {
+        this.currentResult = currentResult;
         ResultSummary.Inlines.Clear();
         if (QueriesSummary.QueriesTreeView.SelectedItem is TreeViewItem clickedItem)
         {

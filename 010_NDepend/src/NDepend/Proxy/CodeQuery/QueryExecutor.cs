@@ -721,7 +721,7 @@ namespace NDepend.Proxy.CodeQuery
         /// Only ancestors gathered in UpdateDataGrid are present, so an id not in that map gives
         /// null.
         /// </summary>
-        public NodeBaseProxy GetParent(CCQueryResult currentResult, NodeBaseProxy nodeBaseProxy)
+        public static NodeBaseProxy GetParent(CCQueryResult currentResult, NodeBaseProxy nodeBaseProxy)
         {
             if (currentResult.Parents.ContainsKey(nodeBaseProxy.ParentId))
             {
@@ -735,7 +735,7 @@ namespace NDepend.Proxy.CodeQuery
         /// Climbs the Parents map until a type, interface or struct is found. It returns null when
         /// the chain ends first. Enums are not matched here, unlike the type grouping key.
         /// </summary>
-        public NodeBaseProxy GetParentType(CCQueryResult currentResult, NodeBaseProxy nodeBaseProxy)
+        public static NodeBaseProxy GetParentType(CCQueryResult currentResult, NodeBaseProxy nodeBaseProxy)
         {
             NodeBaseProxy parent = GetParent(currentResult, nodeBaseProxy);
             while (parent != null)
@@ -749,7 +749,7 @@ namespace NDepend.Proxy.CodeQuery
             return null;
         }
 
-        public NodeBaseProxy GetParentProject(CCQueryResult currentResult, NodeBaseProxy nodeBaseProxy)
+        public static NodeBaseProxy GetParentProject(CCQueryResult currentResult, NodeBaseProxy nodeBaseProxy)
         {
             NodeBaseProxy parent = GetParent(currentResult, nodeBaseProxy);
             while (parent != null)
@@ -762,7 +762,7 @@ namespace NDepend.Proxy.CodeQuery
             return null;
         }
 
-        public NodeBaseProxy GetParentNamespace(CCQueryResult currentResult, NodeBaseProxy nodeBaseProxy)
+        public static NodeBaseProxy GetParentNamespace(CCQueryResult currentResult, NodeBaseProxy nodeBaseProxy)
         {
             NodeBaseProxy parent = GetParent(currentResult, nodeBaseProxy);
             while (parent != null)
