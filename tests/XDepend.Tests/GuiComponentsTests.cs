@@ -129,14 +129,15 @@ namespace XDepend.Tests
             Assert.True(lines[1] < lines[2]);
         }
 
-        /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level.</summary>
+        /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level, and "any change" what changed, was added or removed at the type, method and field levels.</summary>
         [AvaloniaFact]
         public void CodeSearchByChangeListsTheLevelsElements()
         {
             m_Session.MainView.ShowCodeSearch();
             Drawn(m_Session.Window);
             var search = m_Session.MainView.MainContentPanel.Child.GetVisualDescendants().OfType<CodeSearch>().First();
-            foreach (var (level, change, kind, name) in new[] { ("Field", "WasAddedToggle", KindOfElement.Field, "Alpha"), ("Namespace", "ChangeCodeToggle", KindOfElement.Namespace, "sample.shapes"), ("Project", "ChangeCodeToggle", KindOfElement.Project, "src") })
+            foreach (var (level, change, kind, name) in new[] { ("Field", "WasAddedToggle", KindOfElement.Field, "Alpha"), ("Namespace", "ChangeCodeToggle", KindOfElement.Namespace, "sample.shapes"), ("Project", "ChangeCodeToggle", KindOfElement.Project, "src"),
+                ("Type", "ChangeAllToggle", KindOfElement.Type, "Square"), ("Method", "ChangeAllToggle", KindOfElement.Method, "Run()"), ("Field", "ChangeAllToggle", KindOfElement.Field, "side") })
             {
                 var levels = search.FindControl<ComboBox>("LevelCombo");
                 levels.SelectedItem = levels.Items.OfType<ComboBoxItem>().Single(i => (string)i.Tag == level);

@@ -291,9 +291,8 @@ namespace GalveNo.GUI.Components
             // the first checked entry found while enumerating the dictionary above.
             SearchByChangeKind searchByChangeKind = checkedCodeSearchOptions.First();
 
-            // Changes are always measured against the previous analysis result.
-            const MetricApplied sinceBuild = MetricApplied.PreviousAnalysisResult;
-            string query = SearchByChangeQueryGenerator.GenerateQuery(searchByChangeKind, level, sinceBuild);
+            // The result's metric columns show lines of code.
+            string query = SearchByChangeQueryGenerator.GenerateQuery(searchByChangeKind, level, MetricApplied.NbLinesOfCode);
             return query;
         }
 
