@@ -140,14 +140,16 @@ namespace XDepend.Tests
             var window = new MainWindow();
             window.Show();
             Dispatcher.UIThread.RunJobs();
-            // In the dialog's default folder (Documents/IxlaVel Projects, which it creates).
+            // In a folder typed into the path box, which the dialog creates.
             var dialog = new NewProjectWindow(window);
             var name = "Demo" + System.Guid.NewGuid().ToString("N");
-            var project = System.IO.Path.Combine(dialog.DefaultProjectPath, name + ".jdproj");
+            var dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), name);
+            var project = System.IO.Path.Combine(dir, name + ".jdproj");
             try
             {
                 _ = dialog.ShowDialog(window);
                 dialog.ProjectNameTextBox.Text = name;
+                dialog.ProjectPathTextBox.Text = dir;
                 dialog.Language.SelectedIndex = 2;
                 dialog.GetVisualDescendants().OfType<Button>().First(b => b.Content is StackPanel && !b.IsCancel).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                 Dispatcher.UIThread.RunJobs();
@@ -159,7 +161,7 @@ namespace XDepend.Tests
             finally
             {
                 window.mainView.IsProjectLoaded = false;
-                System.IO.File.Delete(project);
+                System.IO.Directory.Delete(dir, true);
             }
         }
     }

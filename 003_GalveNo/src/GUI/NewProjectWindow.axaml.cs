@@ -146,6 +146,7 @@ public partial class NewProjectWindow : Window
         // 获取配置参数
         string projectName = ProjectNameTextBox.Text!;
         
+        DefaultProjectPath = ProjectPathTextBox.Text!;
         if (!Directory.Exists(DefaultProjectPath)) Directory.CreateDirectory(DefaultProjectPath);
         // For example, the name "Demo" with Java gives DefaultProjectPath\Demo.jdproj.
         string projectPath = Path.Combine(DefaultProjectPath, projectName + ext);
