@@ -51,7 +51,7 @@ namespace NDepend.Core.CodeModelImpl
             }
             foreach (var composite in application.MeAndRecursiveNodes().OfType<NodeComposite>())
             {
-                var methods = composite.RecursiveNodes().OfType<NodeMethod>().ToList();
+                var methods = composite.RecursiveNodes().OfType<NodeMethod>().Where(m => m.IsThirdParty == composite.IsThirdParty).ToList();
                 composite.m_MaintainabilityIndex = methods.Count == 0 ? 100 : (int)Math.Round(methods.Average(m => m.m_MaintainabilityIndex));
             }
         }
