@@ -211,8 +211,17 @@ namespace NDepend.Core.IssuesImpl
                 : ratio < s.C2D_RatingThreshold ? NDepend.TechnicalDebt.DebtRating.C : ratio < s.D2E_RatingThreshold ? NDepend.TechnicalDebt.DebtRating.D : NDepend.TechnicalDebt.DebtRating.E;
         }
 
-        public Debt? CostToReachRating(ICodeElement codeElement, DebtRating ratingToReach) => null;
-        public Debt? CostToReachBetterRating(ICodeElement codeElement) => null;
+        /// <summary>The debt above the rating's upper threshold of the debt ratio: debt - threshold% of the effort to develop the element (none below it).</summary>
+        public Debt? CostToReachRating(ICodeElement codeElement, DebtRating ratingToReach)
+        {
+            var ratio = DebtRatio(codeElement);
+            if (ratio == null) return null;
+            var s = m_DebtSettings;
+            var threshold = new[] { s.A2B_RatingThreshold, s.B2C_RatingThreshold, s.C2D_RatingThreshold, s.D2E_RatingThreshold, double.MaxValue }[(int)ratingToReach];
+            return new Debt(ratio < threshold ? TimeSpan.Zero : TimeSpan.FromTicks((long)(AllDebtIn(codeElement).Value.Ticks * (1 - threshold / ratio.Value))));
+        }
+
+        public Debt? CostToReachBetterRating(ICodeElement codeElement) => DebtRating(codeElement) is NDepend.TechnicalDebt.DebtRating r && r != NDepend.TechnicalDebt.DebtRating.A ? CostToReachRating(codeElement, r - 1) : null;
 
         public double? DebtRatio(ICodeElement codeElement)
         {
