@@ -45,6 +45,8 @@ namespace NDepend.Data.Providers
             summary.MaxCC = methods.Count == 0 ? 0 : methods.Max(m => (double)(m.CyclomaticComplexity ?? 0));
             summary.AvgCC = methods.Count == 0 ? 0 : methods.Average(m => (double)(m.CyclomaticComplexity ?? 0));
             summary.MaintainabilityIndex = provider.CodeBase.MaintainabilityIndex;
+            var formatter = provider.DebtFormatter;
+            summary.Effort = formatter.ToManDay(formatter.EffortToDevelop(provider.CodeBase)) ?? 0;
             summary.PercentageCoverage = (summary.IsCoverageDataAvailable = provider.CodeBase.CoverageDataAvailable) ? provider.CodeBase.PercentageCoverage ?? 0 : 0;
             summary.ProjectName = provider.AnalysisResultRef.Project.Properties.Name;
             summary.AnalysisDateDesc = provider.AnalysisResultRef.Date.ToString("g");
@@ -63,6 +65,7 @@ namespace NDepend.Data.Providers
                 summary.OldNbMethods = olderMethods.Count;
                 summary.OldNbFields = older.Fields.Count();
                 summary.OldNbThirdParty = provider.CompareContext.OlderCodeBase.ThirdParty.Types.Count();
+                summary.OldEffort = formatter.ToManDay(formatter.EffortToDevelop(provider.CompareContext.OlderCodeBase)) ?? 0;
                 summary.OldMaxCC = olderMethods.Count == 0 ? 0 : olderMethods.Max(m => (double)(m.CyclomaticComplexity ?? 0));
                 summary.OldAvgCC = olderMethods.Count == 0 ? 0 : olderMethods.Average(m => (double)(m.CyclomaticComplexity ?? 0));
                 summary.BaseProjectName = provider.OlderAnalysisResultRef.Project.Properties.Name;
@@ -89,10 +92,11 @@ namespace NDepend.Data.Providers
             var all = issuesSet.AllIssues.ToList();
             var formatter = provider.DebtFormatter;
             var codeBase = provider.CodeBase;
+            var rating = issuesSet.DebtRating(codeBase);
             var issues = new DashboardIssues
             {
                 Debt = formatter.ToString(issuesSet.AllDebt.Value),
-                DebtRating = issuesSet.DebtRating(codeBase)?.ToString() ?? "",
+                DebtRating = rating?.ToString() ?? "",
                 Allissues = all.Count,
                 Addedallissues = added.Count,
                 Fixedallissues = fixedIssues.Count,
@@ -112,11 +116,18 @@ namespace NDepend.Data.Providers
                 Addedlowissues = added.Count(i => i.Severity == Severity.Low),
                 Fixedlowissues = fixedIssues.Count(i => i.Severity == Severity.Low),
             };
+            // The diff's text leads with its sign, from which the dashboard reads the direction.
             if (diff != null)
-                issues.DebtDiff = formatter.ToString(diff.AllDebtDiff.Value);
+            {
+                var debtDiff = diff.AllDebtDiff.Value;
+                issues.DebtDiff = (debtDiff > TimeSpan.Zero ? "+" : debtDiff < TimeSpan.Zero ? "-" : "") + formatter.ToString(debtDiff.Duration());
+            }
             var costToBetter = issuesSet.CostToReachBetterRating(codeBase);
             if (costToBetter != null)
+            {
                 issues.CostToReachBetterRating = formatter.ToString(costToBetter.Value.Value);
+                issues.DebtBetterRating = (rating.Value - 1).ToString();
+            }
             return issues;
         }
 
