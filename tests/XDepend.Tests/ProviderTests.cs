@@ -214,22 +214,23 @@ namespace XDepend.Tests
     }
 
     // The screens' figures through the desktop proxy, on a small Java project made for them: p holds
-    // the cycle A -> B -> C -> A and A's long method, p.sub the routes S -> X -> Y -> Z and S -> Y.
-    // Code To Analyze lists its folder twice (absolute and relative, as the GUI stores it), the
-    // default debt is one hour, and it is analysed three times the same day, a type added each time.
+    // the cycle A -> B -> C -> A, A's long method and C's call to Math, p.sub the routes S -> X -> Y -> Z
+    // and S -> Y. Code To Analyze lists its folder twice (absolute and relative, as the GUI stores it), the
+    // default debt is one hour, and it is analysed three times the same day, a type added each time (the
+    // last with a field).
     public class ProviderScreensTests : IClassFixture<ProviderScreensTests.Figures>
     {
         public sealed class Figures : ProviderTests.Session
         {
             public Figures() : base(Sources, "<ProjectDebtSettings><DebtSettings><DebtDefault>36000000000</DebtDefault></DebtSettings></ProjectDebtSettings>",
-                dir => Write(dir, "p/sub/V", "", ""), dir => Write(dir, "p/sub/W", "", "")) { }
+                dir => Write(dir, "p/sub/V", "", ""), dir => Write(dir, "p/sub/W", "int w;", "")) { }
 
             static string Sources(string dir)
             {
                 string Body(int n) => string.Concat(Enumerable.Range(0, n).Select(i => $"s += s * {i} + x; if (s > {i}) {{ s -= {i}; }} else {{ s ^= {i}; }}\n"));
                 Write(dir, "p/A", "B b;", "public int run(int x) { int s = 0;\n" + Body(40) + "return s + b.go(); }");
                 Write(dir, "p/B", "C c;", "public int go() { int s = 0, x = 1;\n" + Body(30) + "return s + c.hop(); }");
-                Write(dir, "p/C", "A a;", "public int hop() { return a == null ? 0 : 1; }");
+                Write(dir, "p/C", "A a;", "public int hop() { return a == null ? 0 : Math.abs(1); }");
                 Write(dir, "p/sub/S", "X x; Y y;", "public int start() { return x.one() + y.two(); }");
                 Write(dir, "p/sub/X", "Y y;", "public int one() { return y.two(); }");
                 Write(dir, "p/sub/Y", "Z z;", "public int two() { return z.three(); }");
@@ -309,7 +310,7 @@ namespace XDepend.Tests
             Assert.Empty(Get<List<string>>(r => m_Session.Proxy.GenerateCompletionItems(query, query.Length, r)));
         }
 
-        /// <summary>The worst methods and types come first; the project's chart counts each of its types once.</summary>
+        /// <summary>The worst methods and types come first; the project's chart counts each of its types once; the solution's maintainability is its only project's (Math's method is not counted).</summary>
         [Fact]
         public void CodeInsightListsTheLeastMaintainableFirstAndChartsTypes()
         {
@@ -318,13 +319,16 @@ namespace XDepend.Tests
             Assert.Equal(new[] { "run(int)", "go()" }, insight.HardlyMaintainableMethods.Select(m => m.Name));
             Assert.Equal(new[] { "A", "B" }, insight.MostComplexTypes.Select(t => t.Name));
             Assert.Equal(insight.NbTypes, insight.M1 + insight.M2 + insight.M3 + insight.M4 + insight.M5);
+            Assert.Equal(insight.MaintainabilityIndex, Get<CodeInsightData>(r => m_Session.Proxy.GetCodeInsightData(-1, r)).MaintainabilityIndex);
         }
 
         /// <summary>
         /// One project (its folder is listed twice) with two namespaces; the maintainability Code
-        /// Insight shows for the solution; the debt of its six issues at one hour each, in the
-        /// dashboard and in the trend metrics; compared with the second analysis, the baseline's
-        /// trend metrics are that analysis's, not the day's first.
+        /// Insight shows for the solution; the debt of its seven issues at one hour each, in the
+        /// dashboard and in the trend metrics; the effort to develop its 80 lines (18 man-days a 1000)
+        /// is 11.52h, so the debt ratio is E and D costs the debt above 50% of it; compared with the
+        /// second analysis, the debt diff is a rise of 1h and the baseline's trend metrics are that
+        /// analysis's, not the day's first.
         /// </summary>
         [Fact]
         public void TheDashboardCountsDebtAndComparesWithTheBaseline()
@@ -332,7 +336,8 @@ namespace XDepend.Tests
             var summary = m_Session.Dashboard.DashboardSummary;
             Assert.Equal((1, 2), (summary.NbProjects, summary.NbNamespaces));
             Assert.Equal(Get<CodeInsightData>(r => m_Session.Proxy.GetCodeInsightData(-1, r)).MaintainabilityIndex, summary.MaintainabilityIndex);
-            Assert.Equal("6h", m_Session.Dashboard.DashboardIssues.Debt);
+            Assert.Equal("7h", m_Session.Dashboard.DashboardIssues.Debt);
+            Assert.Equal((summary.Loc * 18 / 1000.0, "D", "1h 14min"), (summary.Effort, m_Session.Dashboard.DashboardIssues.DebtBetterRating, m_Session.Dashboard.DashboardIssues.CostToReachBetterRating));
 
             var results = Directory.GetFiles(Path.Combine(m_Session.Dir, "out"), "*.jdar").OrderBy(f => f).ToList();
             m_Session.IssuesReady.Reset();
@@ -340,7 +345,8 @@ namespace XDepend.Tests
             Assert.True(m_Session.IssuesReady.Wait(TimeSpan.FromSeconds(60)));
             GalveNo.CodeModel.TrendMetricsData current = null, baseline = null;
             m_Session.Proxy.GetMetricsData((all, c, b) => (current, baseline) = (c, b));
-            Assert.Equal(6, current.MetricsValues["Debt (man-hours)"]);
+            Assert.Equal("+1h", m_Session.Dashboard.DashboardIssues.DebtDiff);
+            Assert.Equal(7, current.MetricsValues["Debt (man-hours)"]);
             Assert.Equal(current.MetricsValues["# Types"] - 1, baseline.MetricsValues["# Types"]);
         }
     }
