@@ -21,6 +21,6 @@ namespace GalveNo.CodeModel
 		NoDiff = None,
 		NormalDiff = 11,
 		PassNotBetterDiff = 12,
-		FailWorseDiff = 13
+		FailWorseDiff = BadNegativeChange
 	}
 }
