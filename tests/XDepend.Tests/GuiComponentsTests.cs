@@ -19,14 +19,15 @@ using GalveNo.API.CodeModel;
 using GalveNo.API.Query;
 using GalveNo.CodeModel;
 using GalveNo.GUI.Components;
+using GalveNo.Helpers;
 using Xunit;
 using static XDepend.Tests.GuiMatrixCityTests;
 
 namespace XDepend.Tests
 {
     /// <summary>
-    /// The desktop GUI's components on the Java sample analysed twice, the second time compared
-    /// with the first: Square has lost its field (its issue is fixed) and a class Engine has come
+    /// The desktop GUI's components on the Java sample analysed twice (an hour of debt an issue),
+    /// the second time compared with the first: Square has lost its field (its issue is fixed) and a class Engine has come
     /// with fields and a method named against the naming rules added to the project, many lowercase
     /// fields, and a method with many parameters and variables.
     /// </summary>
@@ -40,7 +41,7 @@ namespace XDepend.Tests
             {
                 static string Rule(string name, string query) => "<Query Active=\"True\"><![CDATA[// <Name>" + name + "</Name>\nwarnif count > 0 " + query + "]]></Query>";
                 File.WriteAllText(Session.ProjectFile, File.ReadAllText(Session.ProjectFile)
-                    .Replace("<BaselineInUISetting ProjectMode=\"DontCompare\"", "<BaselineInUISetting ProjectMode=\"CurrentProject\"")
+                    .Replace("<BaselineInUISetting ProjectMode=\"DontCompare\"", "<BaselineInUISetting ProjectMode=\"CurrentProject\"").Replace("<DebtDefault>0<", "<DebtDefault>36000000000<")
                     .Replace("</Queries>", "<Group Name=\"Naming\">" + Rule("Fields naming issues", "from f in Application.Fields where !char.IsLower(f.SimpleName[0]) select f")
                         + Rule("Methods naming issues", "from m in Application.Methods where !m.IsConstructor && !char.IsLower(m.SimpleName[0]) select m") + "</Group></Queries>"));
                 var square = Path.Combine(Session.Dir, "src/sample/shapes/Square.java");
@@ -127,6 +128,18 @@ namespace XDepend.Tests
             Click(source.FindControl<Button>("Previous"));
             Assert.Equal(lines[1], editor.TextArea.Caret.Line);
             Assert.True(lines[1] < lines[2]);
+        }
+
+        /// <summary>The dashboard shows the debt's rise (one issue fixed, five added) signed, in the fail colour, after a red up arrow.</summary>
+        [AvaloniaFact]
+        public void TheDashboardShowsTheDebtRiseWithItsArrow()
+        {
+            m_Session.MainView.ShowDashboard();
+            Drawn(m_Session.Window);
+            var debt = Assert.IsType<Dashboard>(m_Session.MainView.MainContentPanel.Child).Debt.Inlines;
+            var rise = (Run)debt[^1];
+            Assert.Equal(("+4h", ColorsManager.FailTag), (rise.Text, rise.Foreground));
+            Assert.Same(BitmapManager.KOUp, ((Image)((InlineUIContainer)debt[^2]).Child).Source);
         }
 
         /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level.</summary>
