@@ -100,7 +100,8 @@ namespace XDepend.Tests
         /// <summary>
         /// Code insight: the issues tab shows the selected element's own current, new and fixed
         /// issues (Engine's, then Square's only fixed one, then Engine's again); the source tab steps
-        /// through Engine's issues and back.
+        /// through Engine's issues and back; the namespace's and the project's cards count the new
+        /// and fixed issues of the types in them.
         /// </summary>
         [AvaloniaFact]
         public void CodeInsightShowsTheElementsIssuesAndStepsThroughThem()
@@ -127,6 +128,14 @@ namespace XDepend.Tests
             Click(source.FindControl<Button>("Previous"));
             Assert.Equal(lines[1], editor.TextArea.Caret.Line);
             Assert.True(lines[1] < lines[2]);
+
+            var proxy = CCApplication.GetInstance().PlatformProxy;
+            foreach (var name in new[] { "sample.shapes", "src" })
+            {
+                GalveNo.API.CodeInsight.CodeInsightData card = null;
+                proxy.GetCodeElementId(name, node => proxy.GetCodeInsightData(node.Id, data => card = data));
+                Assert.Equal((5, 1), (card.NewIssues, card.FixedIssues));
+            }
         }
 
         /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level.</summary>

@@ -125,19 +125,19 @@ namespace NDepend.Data.Providers
         }
 
         /// <summary>
-        /// The issues of the element added since the baseline; 0 with no diff.
+        /// The issues of the element and of the elements inside it added since the baseline; 0 with no diff.
         /// </summary>
         public int GetNbNewIssuesForCodeElement(ICodeElement codeElement)
         {
             if (IssuesSetDiff == null) return 0;
-            return IssuesSetDiff.AllIssuesAdded.Count(i => i.CodeElement == codeElement);
+            return IssuesSetDiff.NewerIssuesSet.AllIssuesIn(codeElement).Intersect(IssuesSetDiff.AllIssuesAdded).Count();
         }
 
         public int GetNbFixedIssuesForCodeElement(ICodeElement codeElement)
         {
             if (IssuesSetDiff == null) return 0;
             var older = CompareContext?.OlderVersion(codeElement) ?? codeElement;
-            return IssuesSetDiff.AllIssuesFixed.Count(i => i.CodeElement == older);
+            return IssuesSetDiff.OlderIssuesSet.AllIssuesIn(older).Intersect(IssuesSetDiff.AllIssuesFixed).Count();
         }
 
         /// <summary>
