@@ -138,7 +138,7 @@ namespace XDepend.Tests
             }
         }
 
-        /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level.</summary>
+        /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level, with its debt.</summary>
         [AvaloniaFact]
         public void CodeSearchByChangeListsTheLevelsElements()
         {
@@ -158,6 +158,7 @@ namespace XDepend.Tests
                 var grid = search.GetVisualDescendants().OfType<TreeDataGrid>().First();
                 GuiSession.WaitUntil(() => grid.Source != null && grid.Source.Items.Cast<CCQueryRowResult>().SelectMany(Flatten).Any(r => r.NodeProxy.Name == name), 30);
                 Assert.All(grid.Source.Items.Cast<CCQueryRowResult>().SelectMany(Flatten), r => Assert.NotEqual(0, (long)(r.NodeProxy.KindOfNode & kind)));
+                Assert.All(grid.Source.Items.Cast<CCQueryRowResult>().SelectMany(Flatten), r => Assert.Contains("0min", r.StringColumns.Values));
             }
         }
 

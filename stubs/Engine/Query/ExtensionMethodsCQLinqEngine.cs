@@ -74,10 +74,10 @@ namespace NDepend.Reserved.CQLinq
         public static IEnumerable<IIssue> Issues(this ICodeElement codeElement) => IssuesSet(codeElement)?.Issues(codeElement) ?? Enumerable.Empty<IIssue>();
         public static IEnumerable<IIssue> AllIssues(this ICodeElement codeElement) => IssuesSet(codeElement)?.AllIssuesIn(codeElement) ?? Enumerable.Empty<IIssue>();
         public static uint AllIssuesCount(this ICodeElement codeElement) => IssuesSet(codeElement)?.AllIssuesCountIn(codeElement) ?? 0;
-        public static Debt? Debt(this ICodeElement codeElement) => IssuesSet(codeElement)?.Debt(codeElement);
-        public static Debt? AllDebt(this ICodeElement codeElement) => IssuesSet(codeElement)?.AllDebtIn(codeElement);
-        public static Debt? DebtDiff(this ICodeElement codeElement) => IssuesSetDiff(codeElement)?.DebtDiff(codeElement);
-        public static Debt? AllDebtDiff(this ICodeElement codeElement) => IssuesSetDiff(codeElement)?.AllDebtDiffIn(codeElement);
+        public static Debt Debt(this ICodeElement codeElement) => IssuesSet(codeElement)?.Debt(codeElement) ?? NDepend.TechnicalDebt.Debt.Zero;
+        public static Debt AllDebt(this ICodeElement codeElement) => IssuesSet(codeElement)?.AllDebtIn(codeElement) ?? NDepend.TechnicalDebt.Debt.Zero;
+        public static Debt DebtDiff(this ICodeElement codeElement) => IssuesSetDiff(codeElement)?.DebtDiff(codeElement) ?? NDepend.TechnicalDebt.Debt.Zero;
+        public static Debt AllDebtDiff(this ICodeElement codeElement) => IssuesSetDiff(codeElement)?.AllDebtDiffIn(codeElement) ?? NDepend.TechnicalDebt.Debt.Zero;
         public static DebtRating? DebtRating(this ICodeElement codeElement) => IssuesSet(codeElement)?.DebtRating(codeElement);
         public static TimeSpan? EffortToDevelop(this ICodeElement codeElement) => Context(codeElement)?.context.DebtSettings.CreateDebtFormatter().EffortToDevelop(codeElement);
 
