@@ -60,7 +60,8 @@ namespace XDepend.Tests
     /// <summary>
     /// The Logs panel while the GUI analyses a Maven project whose dependency (a 5000-character
     /// name) is not found: the warning shows as its text, in yellow and whole, although its line is
-    /// longer than one read of the analysis's log pipe.
+    /// longer than one read of the analysis's log pipe; the two-line warning of the classes of no
+    /// jar shows in yellow, both lines, in the log read again once the result is loaded.
     /// </summary>
     public class GuiAnalysisLogTests
     {
@@ -71,7 +72,7 @@ namespace XDepend.Tests
             File.WriteAllText(Path.Combine(dir, "pom.xml"), "<project><groupId>g</groupId><artifactId>m</artifactId><version>1</version><dependencies><dependency>" +
                 "<groupId>g</groupId><artifactId>" + artifact + "</artifactId><version>1</version></dependency></dependencies></project>");
             Directory.CreateDirectory(Path.Combine(dir, "src/main/java/m"));
-            File.WriteAllText(Path.Combine(dir, "src/main/java/m/M.java"), "package m;\npublic class M { }\n");
+            File.WriteAllText(Path.Combine(dir, "src/main/java/m/M.java"), "package m;\nimport org.missing.Thing;\npublic class M { Thing t; }\n");
             File.WriteAllText(project, "<NDepend AppName=\"M\" Platform=\"Java\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir><Projects><Name>pom.xml</Name></Projects><Dirs /><Excludes /><Queries /></NDepend>");
             var window = new MainWindow();
             try
@@ -92,6 +93,8 @@ namespace XDepend.Tests
                 var warning = Assert.Single(logs.LogsData.Inlines.OfType<Run>(), r => r.Text.StartsWith("The dependency "));
                 Assert.EndsWith("/g/" + artifact + "/1 referenced from the pom file is not found, consider adding the third party folder from settings.", warning.Text);
                 Assert.Same(Avalonia.Media.Brushes.Yellow, warning.Foreground);
+                GuiMatrixCityTests.Click(window.LogsMenu);
+                Assert.Equal(new[] { Avalonia.Media.Brushes.Yellow, Avalonia.Media.Brushes.Yellow }, Assert.IsType<Logs>(mainView.MainContentPanel.Child).LogsData.Inlines.OfType<Run>().Where(r => r.Text.Contains(" external ")).Select(r => r.Foreground));
             }
             finally
             {

@@ -220,7 +220,7 @@ namespace NDepend.Data.Providers
 
             var logger = new AnalysisLogger();
             var log = new List<string>();
-            logger.OnLog += (category, message) => log.Add(category + ": " + message);
+            logger.OnLog += (category, message) => log.AddRange(message.Split('\n').Select(line => category + ": " + line.TrimEnd('\r')));
             logger.OnLog += InterProcessLogger.Log;
             logger.OnProgress += InterProcessLogger.Progress;
             int exitCode = new InProcessAnalysis().Analyze(projectPath.ToAbsoluteFilePath(), logger, out var analysisResultRef);
