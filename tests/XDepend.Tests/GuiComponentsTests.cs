@@ -101,7 +101,8 @@ namespace XDepend.Tests
         /// <summary>
         /// Code insight: the issues tab shows the selected element's own current, new and fixed
         /// issues (Engine's, then Square's only fixed one, then Engine's again); the source tab steps
-        /// through Engine's issues and back.
+        /// through Engine's issues and back; the namespace's and the project's cards count the new
+        /// and fixed issues of the types in them.
         /// </summary>
         [AvaloniaFact]
         public void CodeInsightShowsTheElementsIssuesAndStepsThroughThem()
@@ -128,6 +129,14 @@ namespace XDepend.Tests
             Click(source.FindControl<Button>("Previous"));
             Assert.Equal(lines[1], editor.TextArea.Caret.Line);
             Assert.True(lines[1] < lines[2]);
+
+            var proxy = CCApplication.GetInstance().PlatformProxy;
+            foreach (var name in new[] { "sample.shapes", "src" })
+            {
+                GalveNo.API.CodeInsight.CodeInsightData card = null;
+                proxy.GetCodeElementId(name, node => proxy.GetCodeInsightData(node.Id, data => card = data));
+                Assert.Equal((5, 1), (card.NewIssues, card.FixedIssues));
+            }
         }
 
         /// <summary>The dashboard shows the debt's rise (one issue fixed, five added) signed, in the fail colour, after a red up arrow.</summary>
@@ -142,7 +151,7 @@ namespace XDepend.Tests
             Assert.Same(BitmapManager.KOUp, ((Image)((InlineUIContainer)debt[^2]).Child).Source);
         }
 
-        /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level, and "any change" what changed, was added or removed at the type, method and field levels.</summary>
+        /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level, and "any change" what changed, was added or removed at the type, method and field levels, with its debt.</summary>
         [AvaloniaFact]
         public void CodeSearchByChangeListsTheLevelsElements()
         {
@@ -163,6 +172,7 @@ namespace XDepend.Tests
                 var grid = search.GetVisualDescendants().OfType<TreeDataGrid>().First();
                 GuiSession.WaitUntil(() => grid.Source != null && grid.Source.Items.Cast<CCQueryRowResult>().SelectMany(Flatten).Any(r => r.NodeProxy.Name == name), 30);
                 Assert.All(grid.Source.Items.Cast<CCQueryRowResult>().SelectMany(Flatten), r => Assert.NotEqual(0, (long)(r.NodeProxy.KindOfNode & kind)));
+                Assert.All(grid.Source.Items.Cast<CCQueryRowResult>().SelectMany(Flatten), r => Assert.Contains(r.StringColumns.Values, v => System.Text.RegularExpressions.Regex.IsMatch(v, @"^\d+(min|h|d)\b")));
             }
         }
 
