@@ -144,7 +144,10 @@ namespace NDepend.UI.Panels.Matrix
             });
         }
 
-        /// <summary>Removes the rows (columns) with no dependency, and with both, those of neither.</summary>
+        /// <summary>
+        /// Removes the rows (columns) with no dependency, and with both, those of neither; where all
+        /// of them are empty, they stay, so the matrix keeps a row and a column to draw.
+        /// </summary>
         public void RemoveEmpty(bool rows, bool columns)
         {
             var rowNodes = m_Vertical.GetListOfChildrenHeaderConfigNode();
@@ -152,10 +155,12 @@ namespace NDepend.UI.Panels.Matrix
             var depth = m_WeightMode == MatrixWeightMode.DepthOfUse ? DepthOfUse() : null;
             Change(() =>
             {
-                if (rows)
-                    Remove(m_Vertical, rowNodes.Where(r => columnNodes.All(c => Relation(r.CodeNode, c.CodeNode, depth) < DependencyRelation.A_Uses_B)));
-                if (columns)
-                    Remove(m_Horizontal, columnNodes.Where(c => rowNodes.All(r => Relation(r.CodeNode, c.CodeNode, depth) < DependencyRelation.A_Uses_B)));
+                var emptyRows = rows ? rowNodes.Where(r => columnNodes.All(c => Relation(r.CodeNode, c.CodeNode, depth) < DependencyRelation.A_Uses_B)).ToList() : new List<HeaderConfigNode>();
+                var emptyColumns = columns ? columnNodes.Where(c => rowNodes.All(r => Relation(r.CodeNode, c.CodeNode, depth) < DependencyRelation.A_Uses_B)).ToList() : new List<HeaderConfigNode>();
+                if (emptyRows.Count < rowNodes.Count)
+                    Remove(m_Vertical, emptyRows);
+                if (emptyColumns.Count < columnNodes.Count)
+                    Remove(m_Horizontal, emptyColumns);
             });
         }
 
