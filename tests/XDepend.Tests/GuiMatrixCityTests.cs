@@ -119,6 +119,10 @@ namespace XDepend.Tests
             m_Session.MainView.ExportToMatrix(new[] { "Drawing", "Math" }.Select(n => view.m_currentMatrix.VerticalHeader.First(h => h.Name == n).Id).ToList());
             Click(Menu(view, "Remove empty rows and columns"));
             Assert.Equal(new[] { "Drawing", "Math" }, Rows(view.m_currentMatrix));
+            // Directly neither uses the other: every column is empty, and the matrix keeps them to draw.
+            Click(Menu(view, "Direct: # members"));
+            Click(Menu(view, "Remove empty columns"));
+            Assert.Equal(new[] { "Drawing", "Math" }, view.m_currentMatrix.HorizontalHeader.Select(h => h.Name));
             Click(Menu(view, "View application projects"));
             Assert.Equal(new[] { "src" }, Rows(view.m_currentMatrix));
         }
