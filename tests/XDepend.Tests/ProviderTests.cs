@@ -14,6 +14,8 @@ using GalveNo.API.Issue;
 using GalveNo.API.Matrix;
 using GalveNo.API.Providers;
 using GalveNo.API.Query;
+using GalveNo.API.Treemap;
+using SkiaSharp;
 using XDepend.Proxy;
 using Xunit;
 
@@ -176,6 +178,19 @@ namespace XDepend.Tests
             CCMetricData pointed = null;
             m_Session.Proxy.GetMovedPointIntreemap(id, 150, 100, m => pointed = m);
             Assert.NotNull(pointed);
+
+            // A shift-click asks for the dependencies of the type at its point: Circle is drawn highlighted with
+            // the types it uses and that use it, not Square; the reset link's empty command clears them.
+            var at = new Dictionary<string, (int X, int Y)>();
+            for (int x = 5; x < 300; x += 10)
+                for (int y = 5; y < 200; y += 10)
+                    m_Session.Proxy.GetMovedPointIntreemap(id, x, y, m => at.TryAdd(m.NodeBaseProxy.Name, (x, y)));
+            foreach (var command in new[] { new CityCommandsData { NodeCenterX = at["Circle"].X, NodeCenterY = at["Circle"].Y, HighLightDependencies = true }, new CityCommandsData() })
+            {
+                m_Session.Proxy.ModifyCity(id, 300, 200, new CityData(), command);
+                using (var map = SKBitmap.Decode(m_Session.Treemap))
+                    Assert.Equal(command.HighLightDependencies ? new[] { "Circle", "Drawing", "Shape" } : new string[0], at.Keys.Where(n => map.GetPixel(at[n].X, at[n].Y) == SKColors.Orange).Order());
+            }
 
             // The tour of the biggest types starts at the biggest.
             m_Session.Proxy.StartTour(id, 300, 200, new GalveNo.API.Treemap.CityData(), null, GalveNo.API.Treemap.ZenithMetric.Biggest, GalveNo.API.Treemap.ZenithScope.Top10);

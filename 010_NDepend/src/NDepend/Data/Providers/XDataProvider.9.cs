@@ -55,13 +55,17 @@ namespace NDepend.Data.Providers
         public void DoUpdateTreemapShowColor(int id, bool showColor, int width, int height, List<int> selectedNodes) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].DoUpdateShowColor(showColor, width, height, new HashSet<NodeBase>(selectedNodes.Where(allnodes.ContainsKey).Select(n => allnodes[n]))); }
         public void DoUpdateTreemapColor(int id, CityData cityData, MetricApplied metric, int width, int height, List<int> selectedNodes) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].DoUpdateColorMetricApplied(new TreemapMetricApplied(metric), width, height, new HashSet<NodeBase>(selectedNodes.Where(allnodes.ContainsKey).Select(n => allnodes[n]))); }
         /// <summary>
-        /// The code city drawn again with the elements of the commands (the selected ones and the
-        /// target) highlighted; the 3D camera of the city data (zoom, pitch, yaw) is not applied.
+        /// The code city drawn again with the elements of the commands (the selected ones, the
+        /// target and, when the dependencies are asked, the element at the point with the elements
+        /// it uses and that use it) highlighted; the 3D camera of the city data (zoom, pitch, yaw)
+        /// is not applied.
         /// </summary>
         public void ModifyCity(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata = null, Action<string> action = null)
         {
             if (!TreemapControllers.ContainsKey(id)) return;
             var selected = new HashSet<NodeBase>((cityCommandsdata?.SelectedNodes ?? new HashSet<int>()).Append(cityCommandsdata?.TargetId ?? 0).Where(allnodes.ContainsKey).Select(n => allnodes[n]));
+            if (cityCommandsdata?.HighLightDependencies == true && TreemapControllers[id].GetMovedPointIntreemap(cityCommandsdata.NodeCenterX, cityCommandsdata.NodeCenterY) is NodeBase center)
+                selected.UnionWith(center.NodesThatIUse.Concat(center.NodesWhichUseMe).Append(center));
             TreemapControllers[id].Highlight(selected, width, height);
         }
         public void StopTour(int id, int width, int height, CityData cityData, CityCommandsData cityCommandsdata) { if (TreemapControllers.ContainsKey(id)) TreemapControllers[id].StopTour(width, height); }
