@@ -130,8 +130,8 @@ namespace XDepend.Tests
         /// <summary>
         /// The code city is drawn (at the Method level of a new project, with no banner), changes level (the Namespace
         /// level draws the packages inside their root namespace), size and colour metric through its
-        /// menus, clears a shift-click's banner by its reset link, keeps a pin in the project file,
-        /// and starts a guided tour.
+        /// menus, clears a shift-click's banner by its reset link, draws at the Method level as many
+        /// methods as its Max Nodes setting, keeps a pin in the project file, and starts a guided tour.
         /// </summary>
         [AvaloniaFact]
         public void TheCodeCityChangesLevelAndMetricsPinsAndTours()
@@ -155,6 +155,22 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => banner.IsVisible);
             Press(city.FindControl<TextBlock>("ResetCityLabel"));
             GuiSession.WaitUntil(() => !banner.IsVisible);
+
+            // With Max Nodes 5 (its settings page), the Method level draws the 5 largest methods its banner tells of.
+            m_Session.MainView.ShowCodeCitySettings();
+            GuiSession.WaitUntil(() => m_Session.MainView.MainContentPanel.Child is CodeCitySettings);
+            var settings = (CodeCitySettings)m_Session.MainView.MainContentPanel.Child;
+            settings.FindControl<TextBox>("MaxNodesBox").Text = "5";
+            Click(settings.FindControl<Button>("SaveChanges"));
+            Click(window.CodeCityMenu);
+            Click(Menu(city, "Method"));
+            Assert.Equal("Only 5 most relevant nodes shown", city.HighlightMessage.Text);
+            var methods = new Dictionary<int, string>();
+            for (int x = 1; x < 40; x++)
+                for (int y = 1; y < 40; y++)
+                    CCApplication.GetInstance().PlatformProxy.GetMovedPointIntreemap(control.TreemapId, (int)control.Bounds.Width * x / 40, (int)control.Bounds.Height * y / 40, m => methods[m.NodeBaseProxy.Id] = m.NodeBaseProxy.Name);
+            Assert.Equal(5, methods.Count);
+            Assert.Contains("totalArea(double)", methods.Values);
 
             Click(Menu(city, "Type"));
             Assert.Equal("Type", city.FindControl<TextBlock>("LevelLabel").Text);

@@ -40,8 +40,10 @@ namespace NDepend.UI.Panels.Treemap
     /// <summary>
     /// One treemap of the code (the 2D code city) over the session's code base: the elements of
     /// the detail level below the root element, each a rectangle whose area is its metric
-    /// (squarified layout), grouped by their parents; the selected elements are highlighted. Each
-    /// change draws the map and sends it as a PNG (TreemapCalculated).
+    /// (squarified layout), grouped by their parents; the selected elements are highlighted. At the
+    /// Method level, only the MaxNodes largest methods by the size metric are drawn, MaxNodes of the
+    /// city data the treemap is set up (or reset) with: the project's. Each change draws the map and
+    /// sends it as a PNG (TreemapCalculated).
     /// </summary>
     public class TreemapController
     {
@@ -52,6 +54,8 @@ namespace NDepend.UI.Panels.Treemap
         HashSet<NodeBase> m_Selected = new HashSet<NodeBase>();
         TreemapMetricApplied m_ColorMetric = new TreemapMetricApplied(MetricApplied.CC);
         bool m_ShowColor;
+        CityData m_CityData;
+        HashSet<NodeBase> m_Shown;
         double m_MaxColorValue;
         readonly List<KeyValuePair<SKRect, NodeBase>> m_Rectangles = new List<KeyValuePair<SKRect, NodeBase>>();
 
@@ -64,6 +68,7 @@ namespace NDepend.UI.Panels.Treemap
         public void SetInitialSessionContextState(int width, int height, CityData cityData)
         {
             m_Root = (NodeBase)XDataProvider.GetInstance().CodeBase;
+            m_CityData = cityData;
             Draw(width, height);
         }
 
@@ -106,6 +111,7 @@ namespace NDepend.UI.Panels.Treemap
         public void ResetMetricViewWithMe(NodeBase node, int width, int height, CityData cityData)
         {
             m_Root = node;
+            m_CityData = cityData;
             Draw(width, height);
         }
 
@@ -209,14 +215,17 @@ namespace NDepend.UI.Panels.Treemap
             }
         }
 
+        /// <summary>The size of an element of the level: none for a method left out.</summary>
+        double Size(NodeBase node) => m_Shown == null || m_Shown.Contains(node) ? m_Metric.GetValue(node) : 0;
+
         /// <summary>The children of a node that hold elements of the level, with their size.</summary>
         List<KeyValuePair<NodeBase, double>> Items(NodeBase node, KindOfNode kind)
         {
             var items = new List<KeyValuePair<NodeBase, double>>();
             foreach (var child in node.Children.Where(c => !c.IsThirdParty))
             {
-                double value = child.m_KindOfNode == kind ? m_Metric.GetValue(child)
-                    : child is NodeComposite composite ? composite.FindAllChildrenOfKind(kind).Sum(m_Metric.GetValue) : 0;
+                double value = child.m_KindOfNode == kind ? Size(child)
+                    : child is NodeComposite composite ? composite.FindAllChildrenOfKind(kind).Sum(Size) : 0;
                 if (value > 0) items.Add(new KeyValuePair<NodeBase, double>(child, value));
             }
             return items.OrderByDescending(i => i.Value).ToList();
@@ -230,6 +239,8 @@ namespace NDepend.UI.Panels.Treemap
             {
                 m_Rectangles.Clear();
                 var kind = KindOf(m_DetailLevel);
+                m_Shown = kind == KindOfNode.Method && m_CityData != null && m_Root is NodeComposite all
+                    ? new HashSet<NodeBase>(all.FindAllChildrenOfKind(kind).Where(n => !n.IsThirdParty).OrderByDescending(m_Metric.GetValue).Take(m_CityData.MaxNodes)) : null;
                 m_MaxColorValue = m_ShowColor && m_Root is NodeComposite root ? root.FindAllChildrenOfKind(kind).Where(n => !n.IsThirdParty).Select(m_ColorMetric.GetValue).DefaultIfEmpty(0).Max() : 0;
                 using (var surface = SKSurface.Create(new SKImageInfo(width, height)))
                 {
