@@ -103,12 +103,15 @@ namespace IxlaVel.Platform.Cpp
         /// <summary>
         /// Parses the project's files, the sources before the headers, so a function's definition
         /// decides where it goes. A file of the compilation database gets its own options, a header
-        /// those of the database's first file. The headers of the database's folder and include paths
-        /// are read with the project's folder; of the sources, only the database's files.
+        /// those of the database's first file. A database's project is its files and the headers of
+        /// their folders and include paths, but for the build folder (the database's) inside those;
+        /// another project is its folder.
         /// </summary>
         void AnalyzeProject(CXIndex index, NodeCppProjectAnalyzed project, PlatformAnalysisInput pIn, Dictionary<string, List<string>> commands, List<string> folders)
         {
-            var files = folders.Prepend(project.DirectoryPath).Distinct().Where(Directory.Exists).SelectMany(d => Directory.EnumerateFiles(d, "*", SearchOption.AllDirectories)).Select(Path.GetFullPath).Distinct()
+            var roots = commands.Count == 0 ? new List<string> { project.DirectoryPath } : commands.Keys.Select(Path.GetDirectoryName).Concat(folders.Skip(1)).ToList();
+            var files = roots.Select(d => d.TrimEnd('/')).Distinct().Where(Directory.Exists).SelectMany(d => Directory.EnumerateFiles(d, "*", SearchOption.AllDirectories).Select(Path.GetFullPath)
+                    .Where(f => commands.Count == 0 || !f.StartsWith(folders[0] + "/") || Path.GetDirectoryName(f) == d || d.StartsWith(folders[0] + "/"))).Distinct()
                 .Where(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
                 .Where(f => !IsExcluded(pIn, null, f) && (commands.Count == 0 || commands.ContainsKey(f) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())))
                 .OrderBy(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) ? 0 : 1).ThenBy(f => f, StringComparer.Ordinal)
@@ -139,8 +142,8 @@ namespace IxlaVel.Platform.Cpp
         /// <summary>
         /// Reads a CMake compilation database (compile_commands.json): for each file, the options
         /// that tell how to preprocess it (-I, -D, -U, -std, -isystem, -iquote, -include), run in the
-        /// entry's directory (relative to the database's folder); and the folders of the project beside
-        /// its files: the database's folder and the include paths (-I).
+        /// entry's directory (relative to the database's folder); and the database's folder, then the
+        /// include paths (-I).
         /// </summary>
         static Dictionary<string, List<string>> ReadCompilationDatabase(string path, List<string> folders)
         {

@@ -70,7 +70,8 @@ namespace XDepend.Tests
         }
 
         // A project in src/ and include/, its compilation database in build/ (include path ../include
-        // and a third-party folder outside the project) with a generated header and CMake's compiler check.
+        // and a third-party folder outside the project) with a generated header and CMake's compiler check,
+        // build output that is no project code.
         static (NodeApplication, List<string>) Analyze(Func<string, string> entry)
         {
             string root = Directory.CreateTempSubdirectory().FullName, outside = Directory.CreateTempSubdirectory().FullName;
@@ -88,7 +89,7 @@ namespace XDepend.Tests
         }
 
         [Fact]
-        public void CompilationDatabaseProjectHoldsItsFilesAndTheHeadersOfItsFolderAndIncludePaths()
+        public void CompilationDatabaseProjectHoldsItsFilesAndTheHeadersOfTheirFoldersAndIncludePaths()
         {
             var (app, log) = Analyze(root => root + "/build/compile_commands.json");
 
@@ -96,7 +97,7 @@ namespace XDepend.Tests
             var dog = app.Types.Single(t => t.FullName == "zoo.Dog");
             Assert.Equal("zoo.Animal", dog.BaseClass.FullName);
             Assert.Contains(dog.Methods.Single(m => m.Name == "legs()"), app.Methods.Single(m => m.Name == "main()").MethodsCalled);
-            Assert.Equal(new[] { "Version", "main.cpp", "zoo.Animal", "zoo.Dog" }, app.Types.Select(t => t.FullName).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal(new[] { "main.cpp", "zoo.Animal", "zoo.Dog" }, app.Types.Select(t => t.FullName).OrderBy(n => n, StringComparer.Ordinal));
         }
 
         [Fact]
