@@ -1,49 +1,54 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using IxlaVel.Platform.Cpp;
-using IxlaVel.Platform.HigherLevel;
-using NDepend.AnalysisImpl;
 using NDepend.CodeModel;
-using NDepend.Core.AnalysisBase;
-using NDepend.Core.Results;
 using NDepend.Core.CodeModelImpl;
+using NDepend.Core.Results;
+using NDepend.Data.Providers;
 using NDepend.Path;
 using Xunit;
 
 namespace XDepend.Tests
 {
-    // The C/C++ platform parses the sample (two namespaces, a class hierarchy, free functions and
-    // calls, a header found only through the include paths, a method only under a define) with
-    // libclang and builds the model the engine links. The project is a folder, or a CMake
-    // compilation database that gives each file its include paths and defines.
+    // The C/C++ platform parses the projects of a .cdproj with libclang and builds the model the
+    // engine links. A project is a folder, or a CMake compilation database that gives each file its
+    // include paths and defines.
     public class CppPlatformTests
     {
-        static string Sample()
-        {
-            string root = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "XDepend.slnx")))
-                root = Path.GetDirectoryName(root.TrimEnd('/'));
-            return Path.Combine(root, "tests/Samples/CppSample");
-        }
-
+        // A C++98 project of three: the sample (two namespaces, a class hierarchy, free functions and
+        // calls, a header found only through the include paths, a method only under a define) through
+        // a database in another folder; a project in src/ and include/ whose database in build/ (include
+        // path ../include and a third-party folder outside the project) has a generated header beside it
+        // (build output, no project code) and lists one of the two sources; a folder of headers alone.
+        // The console's analysis runs in-process twice, as the server runs it: the platform InitCpp
+        // registers starts each anew.
         [Fact]
-        public void GoBuildsTheSampleModel()
+        public void CdprojIsAnalysedIntoItsProjects()
         {
-            string sample = Sample(), build = Directory.CreateTempSubdirectory().FullName;
-            File.WriteAllText(build + "/compile_commands.json", "[" + string.Join(",", new[] { "app/Drawing.cpp", "app/main.cpp", "shapes/Shape.cpp" }.Select(f =>
-                "{\"directory\": \"" + sample + "/shapes\", \"file\": \"../" + f + "\", \"command\": \"c++ -DWITH_PERIMETER -I ../include -o x.o -c ../" + f + "\"}")) + "]");
-            var log = new List<string>();
-            PlatformAnalysisInput Input() => new PlatformAnalysisInput(new[] { build + "/compile_commands.json" }, new List<IAbsoluteDirectoryPath>(), build.ToAbsoluteDirectoryPath(), new AnalysisLogger());
-            var input = Input();
-            input.AnalysisLogger.OnLog += (category, message) => log.Add(message);
-            // The registered platform runs every analysis: the second one starts anew.
-            var provider = new CppProviderImpl();
-            provider.Go(Input());
-            var app = new NodeApplication(provider.Go(input), input.IdGenerator);
+            string sample = Path.Combine(ConsoleTests.Root, "tests/Samples/CppSample"), root = Directory.CreateTempSubdirectory().FullName, outside = Directory.CreateTempSubdirectory().FullName;
+            void Write(string path, string text) { Directory.CreateDirectory(Path.GetDirectoryName(root + path)); File.WriteAllText(root + path, text); }
+            Write("/db/compile_commands.json", "[" + string.Join(",", new[] { "app/Drawing.cpp", "app/main.cpp", "shapes/Shape.cpp" }.Select(f =>
+                "{\"directory\": \"" + sample + "/shapes\", \"file\": \"../" + f + "\", \"command\": \"c++ -std=c++17 -DWITH_PERIMETER -I ../include -o x.o -c ../" + f + "\"}")) + "]");
+            File.WriteAllText(outside + "/Outside.h", "namespace ext { class Outside {}; }");
+            Write("/include/Animal.h", "namespace zoo { class Animal { public: virtual int legs() const = 0; };\nclass Dog : public Animal { public: int legs() const override { return 4; } }; }");
+            Write("/src/walk.cpp", "#include \"Animal.h\"\nint walk() { zoo::Dog dog; return dog.legs(); }");
+            Write("/src/unused.cpp", "int unused() { return 0; }");
+            Write("/build/Version.h", "struct Version { int major; };");
+            Write("/build/compile_commands.json", "[{\"directory\": \"" + root + "/build\", \"file\": \"../src/walk.cpp\", \"command\": \"c++ -std=c++17 -I ../include -I" + outside + " -c ../src/walk.cpp\"}]");
+            // C++98 has no nullptr.
+            Write("/headers/Pointer.h", "namespace hdr { class Pointer { void *get() { return nullptr; } }; }");
+            Write("/p.cdproj", "<NDepend AppName=\"p\" Platform=\"Cpp\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir><Projects><Name>db/compile_commands.json</Name>" +
+                "<Name>build/compile_commands.json</Name><Name>Directory:headers</Name></Projects><Dirs /><CppStandard>C++98</CppStandard></NDepend>");
+            int exit = -1;
+            for (int i = 0; i < 2; i++) XDataProvider.GetInstance().AnalyzeProjectFromConsole(new[] { root + "/p.cdproj" }, code => exit = code);
 
-            Assert.Empty(log);
+            Assert.Equal(0, exit);
+            Assert.Contains("'nullptr'", Assert.Single(File.ReadAllLines(root + "/out/IxlaVelAnalysisLog.txt")));
+            var app = AnalysisResultStore.Load(Directory.GetFiles(root + "/out", "*.cdar").Max().ToAbsoluteFilePath()).Application;
+            Assert.Equal(new[] { "app.Drawing", "geo.Circle", "geo.Shape", "geo.Shape.cpp", "geo.Square", "hdr.Pointer", "main.cpp", "walk.cpp", "zoo.Animal", "zoo.Dog" },
+                app.Types.Select(t => t.FullName).OrderBy(n => n, StringComparer.Ordinal));
+            // Drawing.cpp defines methods only; config.h declares nothing.
+            Assert.Equal(8, MetricsProvider.LoadMetricsFromFolder(root + "/out/TrendMetrics").Last().MetricsValues["# Source Files"]);
             IType Type(string name) => app.Types.Single(t => t.FullName == name);
             IMethod Method(string name) => app.Methods.Single(m => m.FullName == name);
             var shape = Type("geo.Shape");
@@ -52,7 +57,7 @@ namespace XDepend.Tests
             Assert.Same(shape, Type("geo.Circle").BaseClass);
             Assert.True(((NodeBase)Type("geo.Square")).IsStructure);
             Assert.Contains(Method("geo.Square.perimeter()"), Type("geo.Square").Methods);
-            Assert.Equal(new[] { "app", "geo" }, app.Packages.Select(p => p.Name).Where(n => n != "").OrderBy(n => n));
+            Assert.Equal(new[] { "app", "geo", "hdr", "zoo" }, app.Packages.Select(p => p.Name).Where(n => n != "").OrderBy(n => n));
 
             var totalArea = Method("app.Drawing.totalArea(double)");
             Assert.Equal(new uint[] { 15, 11 }, totalArea.SourceDecls.Select(d => d.Line));
@@ -67,68 +72,8 @@ namespace XDepend.Tests
             var run = Method("main.cpp.run()");
             Assert.True(run.IsPrivate && run.IsStatic);
             Assert.True(run.CreateA(Type("geo.Circle")));
-        }
-
-        // A project in src/ and include/, its compilation database in build/ (include path ../include
-        // and a third-party folder outside the project) with a generated header and CMake's compiler check,
-        // build output that is no project code.
-        static (NodeApplication, List<string>) Analyze(Func<string, string> entry)
-        {
-            string root = Directory.CreateTempSubdirectory().FullName, outside = Directory.CreateTempSubdirectory().FullName;
-            foreach (var dir in new[] { "src", "include", "build/CMakeFiles/CompilerIdCXX" }) Directory.CreateDirectory(Path.Combine(root, dir));
-            File.WriteAllText(root + "/build/CMakeFiles/CompilerIdCXX/CMakeCXXCompilerId.cpp", "int main() { return 0; }");
-            File.WriteAllText(outside + "/Outside.h", "namespace ext { class Outside {}; }");
-            File.WriteAllText(root + "/include/Animal.h", "namespace zoo { class Animal { public: virtual int legs() const = 0; };\nclass Dog : public Animal { public: int legs() const override { return 4; } }; }");
-            File.WriteAllText(root + "/src/main.cpp", "#include \"Animal.h\"\nint main() { zoo::Dog dog; return dog.legs(); }");
-            File.WriteAllText(root + "/build/Version.h", "struct Version { int major; };");
-            File.WriteAllText(root + "/build/compile_commands.json", "[{\"directory\": \"" + root + "/build\", \"file\": \"../src/main.cpp\", \"command\": \"c++ -I ../include -I" + outside + " -c ../src/main.cpp\"}]");
-            var input = new PlatformAnalysisInput(new[] { entry(root) }, new List<IAbsoluteDirectoryPath>(), root.ToAbsoluteDirectoryPath(), new AnalysisLogger());
-            var log = new List<string>();
-            input.AnalysisLogger.OnLog += (category, message) => log.Add(message);
-            return (new NodeApplication(new CppProviderImpl().Go(input), input.IdGenerator), log);
-        }
-
-        [Fact]
-        public void CompilationDatabaseProjectHoldsItsFilesAndTheHeadersOfTheirFoldersAndIncludePaths()
-        {
-            var (app, log) = Analyze(root => root + "/build/compile_commands.json");
-
-            Assert.Empty(log);
-            var dog = app.Types.Single(t => t.FullName == "zoo.Dog");
-            Assert.Equal("zoo.Animal", dog.BaseClass.FullName);
-            Assert.Contains(dog.Methods.Single(m => m.Name == "legs()"), app.Methods.Single(m => m.Name == "main()").MethodsCalled);
-            Assert.Equal(new[] { "main.cpp", "zoo.Animal", "zoo.Dog" }, app.Types.Select(t => t.FullName).OrderBy(n => n, StringComparer.Ordinal));
-        }
-
-        [Fact]
-        public void AFolderOfHeadersAloneIsCpp()
-        {
-            var (app, log) = Analyze(root => "Directory:" + root + "/include");
-
-            Assert.Empty(log);
-            Assert.Equal(new[] { "zoo.Animal", "zoo.Dog" }, app.Types.Select(t => t.FullName).OrderBy(n => n));
-        }
-
-        [Fact]
-        public void CdprojIsAnalysedByThePlatformInitCppRegisters()
-        {
-            string sample = Sample(), dir = Directory.CreateTempSubdirectory().FullName, file = Path.Combine(dir, "sample.cdproj");
-            File.WriteAllText(file, "<NDepend AppName=\"CppSample\" Platform=\"Cpp\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir>" +
-                "<Projects><Name>Directory:" + sample + "</Name></Projects><Dirs><Dir>" + sample + "/include</Dir></Dirs><CppStandard>C++98</CppStandard></NDepend>");
-            InitCpp.Go();
-
-            var logger = new AnalysisLogger();
-            var log = new List<string>();
-            logger.OnLog += (category, message) => log.Add(message);
-            int exit = new InProcessAnalysis().Analyze(file.ToAbsoluteFilePath(), logger, out var resultRef);
-
-            Assert.True(exit == InProcessAnalysis.ExitSuccess, string.Join("\n", log));
-            // The standard is the project's: C++98 has no override, nullptr nor member initializers.
-            Assert.Contains(log, m => m.Contains("'nullptr'"));
-            var codeBase = AnalysisResultStore.Load(resultRef.AnalysisResultFilePath);
-            // Drawing.cpp defines methods only; config.h declares nothing.
-            Assert.Equal(5, NDepend.Data.Providers.MetricsProvider.LoadMetricsFromFolder(dir + "/out/TrendMetrics").Single().MetricsValues["# Source Files"]);
-            Assert.Contains("geo.Shape.area()", codeBase.Methods.Single(m => m.FullName == "app.Drawing.totalArea(double)").MethodsCalled.Select(m => m.FullName));
+            Assert.Equal("zoo.Animal", Type("zoo.Dog").BaseClass.FullName);
+            Assert.Contains(Type("zoo.Dog").Methods.Single(m => m.Name == "legs()"), Method("walk.cpp.walk()").MethodsCalled);
         }
     }
 }
