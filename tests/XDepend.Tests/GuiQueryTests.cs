@@ -58,7 +58,7 @@ namespace XDepend.Tests
             Assert.Equal(new[] { "Drawing" }, Names("from t in Types where t.IsUsing(\"sample.shapes.Circle\") select t"));
             List<string> items = null;
             proxy.GenerateCompletionItems("from t in Types where t.DeriveFrom(", 35, i => items = i);
-            Assert.NotNull(items);
+            Assert.Contains("Types", items);
         }
 
         /// <summary>Search ▸ code search by name, then by each metric of each level: every query the search builds runs.</summary>
