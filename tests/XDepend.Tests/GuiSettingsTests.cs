@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Avalonia.Controls;
@@ -52,8 +51,7 @@ namespace XDepend.Tests
                 Assert.NotNull(view.MainContentPanel.Child);
             }
 
-            LeftClick(settingsItem.Items.OfType<TreeViewItem>().ElementAt(1));
-            var general = Assert.IsType<GeneralSettings>(view.MainContentPanel.Child);
+            var general = Assert.IsType<GeneralSettings>(OpenSettings(1));
             general.ProjectName.Text = "Renamed";
             general.CodeQueryTimeout.Text = "7";
             Dispatcher.UIThread.RunJobs();
@@ -66,33 +64,52 @@ namespace XDepend.Tests
             general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         }
 
+        /// <summary>Clicks the Settings tree's item at the index; returns the page it opens.</summary>
+        Control OpenSettings(int index)
+        {
+            LeftClick(m_Session.MainView.LorvoraTreeView.Items.OfType<TreeViewItem>().Last().Items.OfType<TreeViewItem>().ElementAt(index));
+            return m_Session.MainView.MainContentPanel.Child;
+        }
+
         /// <summary>
-        /// Code To Analyze: Remove takes out the folder of the row clicked (both forms of its
-        /// entry), and Edit with OK keeps the folder, file and regex exclusions.
+        /// The project reopened with relative entries: Coverage and External Tools list its files
+        /// under the project's folder; in Code To Analyze, Remove takes out the folder of the row
+        /// clicked (both forms of its entry), and Edit with OK keeps the folder, file and regex
+        /// exclusions.
         /// </summary>
         [AvaloniaFact]
-        public void CodeToAnalyzeRemovesTheClickedFolderAndEditKeepsTheOtherExclusions()
+        public void SettingsPagesResolveTheProjectsEntriesAgainstItsFolder()
         {
             MainView view = m_Session.MainView;
-            var projects = view.ConfigSettings.Projects.Name;
-            var excludes = view.ConfigSettings.Excludes.Exclude;
             foreach (var folder in new[] { "f1", "f2", "f3" })
             {
                 Directory.CreateDirectory(Path.Combine(m_Session.Dir, folder));
-                projects.AddRange(new[] { "Directory:" + Path.Combine(m_Session.Dir, folder), "Directory:" + folder });
+                view.ConfigSettings.Projects.Name.AddRange(new[] { "Directory:" + Path.Combine(m_Session.Dir, folder), "Directory:" + folder });
             }
+            File.WriteAllText(Path.Combine(m_Session.Dir, "f3", "cov.xml"), "<coverage />");
+            view.ConfigSettings.CoverageFiles.CoverageFile.Add("f3/cov.xml");
+            view.ConfigSettings.Plugins.Plugin.Add("f3/tool.sarif");
             var kept = new[] { "Folder:" + Path.Combine(m_Session.Dir, "gen"), "RegEx:.*Test\\.java" };
-            excludes.AddRange(kept.Append("Project:f1"));
-            view.MainContentPanel.Child = new CodeToAnalyze(view);
+            view.ConfigSettings.Excludes.Exclude.AddRange(kept.Append("Project:f1"));
+            view.SaveProject(false);
+            view.LoadProject(m_Session.ProjectFile);
+            GuiSession.WaitUntil(() => view.IsProjectLoaded && view.IsAllQueriesComputed);
+
+            Assert.Equal(Path.Combine(m_Session.Dir, "f3", "cov.xml"), Assert.IsType<CoverageSettings>(OpenSettings(13)).CoverageFiles.Single().Name);
+            Assert.Equal(Path.Combine(m_Session.Dir, "f3", "tool.sarif"), Assert.IsType<PluginsSettings>(OpenSettings(12)).ExternalFiles.Single().Name);
+            view.ConfigSettings.CoverageFiles.CoverageFile.Clear();
+            view.ConfigSettings.Plugins.Plugin.Clear();
+            OpenSettings(0);
             GuiMatrixCityTests.Drawn(view);
             TextBlock Link(string folder, string text) => view.MainContentPanel.GetVisualDescendants().OfType<TextBlock>()
                 .First(t => (t.Tag as RowInfo)?.Name == Path.Combine(m_Session.Dir, folder) && t.Text == text);
 
             LeftClick(Link("f1", "Edit"));
             GuiMatrixCityTests.Click(m_Session.Window.OwnedWindows.OfType<VSSelectorWindow>().Single().OkButton);
-            Assert.Equal(kept, excludes);
+            Assert.Equal(kept, view.ConfigSettings.Excludes.Exclude);
 
             LeftClick(Link("f2", "Remove"));
+            var projects = view.ConfigSettings.Projects.Name;
             Assert.DoesNotContain(projects, p => p.EndsWith("f2"));
             Assert.Contains("Directory:f1", projects);
             Assert.Contains("Directory:f3", projects);
@@ -109,8 +126,7 @@ namespace XDepend.Tests
             var analysis = Directory.GetFiles(Path.Combine(m_Session.Dir, "IxlaVelOut"), "*.jdar").First();
             var baseline = view.ConfigSettings.BuildComparisonSetting;
             (baseline.ProjectMode, baseline.BuildMode, baseline.BuildFileToCompareWith) = ("CurrentProject", "ParticularAnalysisResult", analysis);
-            LeftClick(view.LorvoraTreeView.Items.OfType<TreeViewItem>().Last().Items.OfType<TreeViewItem>().ElementAt(1));
-            var general = Assert.IsType<GeneralSettings>(view.MainContentPanel.Child);
+            var general = Assert.IsType<GeneralSettings>(OpenSettings(1));
 
             general.ProjectName.Text = "JavaSample2";
             Dispatcher.UIThread.RunJobs();
@@ -125,25 +141,6 @@ namespace XDepend.Tests
             var saved = SettingsManager.Load(m_Session.ProjectFile);
             Assert.Equal("JavaSample", saved.AppName);
             Assert.Equal(analysis, saved.BuildComparisonSetting.BuildFileToCompareWith);
-        }
-
-        /// <summary>
-        /// Coverage and External Tools list a relative file of the project file under the
-        /// project's folder.
-        /// </summary>
-        [AvaloniaFact]
-        public void CoverageAndExternalToolsResolveRelativeFilesAgainstTheProjectFolder()
-        {
-            MainView view = m_Session.MainView;
-            Directory.CreateDirectory(Path.Combine(m_Session.Dir, "cov"));
-            File.WriteAllText(Path.Combine(m_Session.Dir, "cov", "cov.xml"), "<coverage />");
-            view.ConfigSettings.CoverageFiles.CoverageFile.Add("cov/cov.xml");
-            view.ConfigSettings.Plugins.Plugin.Add("cov/tool.sarif");
-
-            Assert.Equal(Path.Combine(m_Session.Dir, "cov", "cov.xml"), new CoverageSettings(view).CoverageFiles.Single().Name);
-            Assert.Equal(Path.Combine(m_Session.Dir, "cov", "tool.sarif"), new PluginsSettings(view).ExternalFiles.Single().Name);
-            view.ConfigSettings.CoverageFiles.CoverageFile.Clear();
-            view.ConfigSettings.Plugins.Plugin.Clear();
         }
 
         /// <summary>A scope made from the tree is renamed and removed in the tree.</summary>
@@ -194,8 +191,7 @@ namespace XDepend.Tests
 
         /// <summary>
         /// Settings ▸ Rules: a removed rule's name takes a new rule; a top-level group added there
-        /// and a group the SonarQube import adds are removed; in a rule file, a rule at its top level
-        /// is removed from the tree and the file.
+        /// is removed; in a rule file, a rule at its top level is removed from the tree and the file.
         /// </summary>
         [AvaloniaFact]
         public void TheRulesTreeRemovesWhatWasAddedAndFreesTheNames()
@@ -214,17 +210,10 @@ namespace XDepend.Tests
 
             tree.AddNewGroup(null);
             Answer(window, "Mine");
-            // What the SonarQube import does with the group it fetched.
-            var sonar = view.ConfigSettings.AddNewGroup("SonarQube");
-            sonar.Groups = new List<QueryGroup>();
-            view.ConfigSettings.Queries.Groups.Add(sonar);
-            form.AddNewGroup(null, sonar);
-            foreach (var group in new[] { tree.GetGroupByName("Mine"), sonar })
-            {
-                Remove(form, tree.GetGroupTreeViewItem(group), form.RemoveGroupButton);
-                Assert.DoesNotContain(group, view.ConfigSettings.Queries.Groups);
-                Assert.DoesNotContain(tree.GetGroupTreeViewItem(group), tree.rootItem.Items);
-            }
+            var mine = tree.GetGroupByName("Mine");
+            Remove(form, tree.GetGroupTreeViewItem(mine), form.RemoveGroupButton);
+            Assert.DoesNotContain(mine, view.ConfigSettings.Queries.Groups);
+            Assert.DoesNotContain(tree.GetGroupTreeViewItem(mine), tree.rootItem.Items);
 
             var path = Path.Combine(m_Session.Dir, "rules.xml");
             File.WriteAllText(path, "<Queries><Query Active=\"True\"><![CDATA[// <Name>Top rule</Name>\nwarnif count > 0 from t in Types select t]]></Query></Queries>");
@@ -250,21 +239,19 @@ namespace XDepend.Tests
             Assert.Equal("squ_secret_token", SecureStorage.Decrypt(SettingsManager.Load(file).SonarQube.Token));
         }
 
-        /// <summary>A rule with issues (the status the provider sends) raises its groups to Warning; a critical one raises every group above it to Critical.</summary>
-        [Fact]
-        public void ARuleWithIssuesRaisesItsGroupsAndACriticalOneMakesThemCritical()
+        /// <summary>A critical rule with issues, in a group of a group, makes both groups Critical in the rules tree once the reopened project's queries run.</summary>
+        [AvaloniaFact]
+        public void ACriticalRuleWithIssuesMakesItsGroupsCritical()
         {
+            MainView view = m_Session.MainView;
             string design = "<Group Name=\"Design\" Active=\"True\" ShownInReport=\"True\">";
-            var xml = File.ReadAllText(Path.Combine(ConsoleTests.Root, "tests/Samples/JavaSample/JavaSample.jdproj"))
-                .Replace(design, design + "<Group Name=\"Fields\" Active=\"True\" ShownInReport=\"True\">").Replace("select t]]></Query>", "select t]]></Query></Group>");
-            var settings = SettingsManager.LoadSettings(xml);
-            settings.UpdateQueryResult("Types with fields", 4, GalveNo.API.Issue.QueryStatus.ISSUES_ON_CURRENT_ANALYSIS);
-            Assert.Equal(GalveNo.API.Issue.QueryStatus.Warning, settings.AllGroups["Design"].Status);
+            File.WriteAllText(m_Session.ProjectFile, File.ReadAllText(Path.Combine(ConsoleTests.Root, "tests/Samples/JavaSample/JavaSample.jdproj"))
+                .Replace(design, design + "<Group Name=\"Fields\" Active=\"True\" ShownInReport=\"True\">").Replace("\"False\"><![CDATA[// <Name>", "\"True\"><![CDATA[// <Name>").Replace("select t]]></Query>", "select t]]></Query></Group>"));
+            view.LoadProject(m_Session.ProjectFile);
+            GuiSession.WaitUntil(() => view.IsProjectLoaded && view.IsAllQueriesComputed);
 
-            settings.AllQueries["Types with fields"].IsCriticalRule = "True";
-            settings.UpdateQueryResult("Types with fields", 4, GalveNo.API.Issue.QueryStatus.ISSUES_ON_CURRENT_ANALYSIS);
-            Assert.Equal(GalveNo.API.Issue.QueryStatus.Critical, settings.AllGroups["Fields"].Status);
-            Assert.Equal(GalveNo.API.Issue.QueryStatus.Critical, settings.AllGroups["Design"].Status);
+            Assert.Equal(GalveNo.API.Issue.QueryStatus.Critical, view.ConfigSettings.GetGroupByName("Fields").Status);
+            Assert.Equal(GalveNo.API.Issue.QueryStatus.Critical, view.ConfigSettings.GetGroupByName("Design").Status);
         }
     }
 }

@@ -56,6 +56,9 @@ namespace XDepend.Tests
             try
             {
                 MainView view = m_Session.MainView;
+                view.ShowRulesConfig(); // the rules tree the imports change
+                Dispatcher.UIThread.RunJobs();
+                var rules = (GalveNo.GUI.Settings.RulesForm)view.MainContentPanel.Child;
                 var form = new SonarQubeSettingsForm(view);
                 form.SonarQubeServerBox.Text = address;
                 form.ProjectPropsBox.Text = m_Properties;
@@ -70,7 +73,7 @@ namespace XDepend.Tests
                 form.CancelChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
 
                 // Synchronized twice, then the server is gone: the failed fetch takes the whole
-                // SonarQube group out.
+                // SonarQube group out of the settings and the rules tree.
                 for (int i = 0; i < 3; i++)
                 {
                     if (i == 2)
@@ -84,6 +87,7 @@ namespace XDepend.Tests
                         Assert.Contains("stub:StandardOutput", File.ReadAllText(m_Session.ProjectFile));
                 }
                 Assert.DoesNotContain(view.ConfigSettings.Queries.Groups, g => g.Name == "SonarQube");
+                Assert.DoesNotContain(rules.RulesTreeView.rootItem.Items, i => ((TreeViewItem)i).Tag is GalveNo.GUI.Settings.QueryGroup { Name: "SonarQube" });
             }
             finally
             {
