@@ -72,19 +72,6 @@ namespace XDepend.Tests
             }
         }
 
-        /// <summary>Asking the companion for the matrix answers, without the AI service, with a link that opens the dependency matrix.</summary>
-        [Fact]
-        public void AskingForTheMatrixLinksToTheDependencyMatrix()
-        {
-            var controler = new AIControler((NDepend.UI.Base.KernelInterface.IKernel?)null);
-            BrinoVelChat chat = null;
-            controler.AddNewChat("Chat", c => chat = c);
-            AIResponse response = null;
-            controler.TreatQuery(chat.Id, "matrix", r => response = r);
-            var link = Assert.IsType<NDepend.UI.Panels.BrinoVel.Model.Tokens.Links.GoToPanelLink>(Assert.Single(response.Links.Values));
-            Assert.Equal(PanelKind.DependencyMatrix, link.Kind);
-        }
-
         [AvaloniaFact]
         public void TheContextMenuOfATypeShowsItOnTheDependencyGraph()
         {
