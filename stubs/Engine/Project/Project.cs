@@ -63,7 +63,7 @@ namespace NDepend.Core.ProjectImpl
         public IProjectCodeQueries CodeQueries => new NDepend.Core.API.ProjectCodeQueries(this);
         public IProjectReport Report => throw new NotSupportedException();
         public IProjectCoverage Coverage => throw new NotSupportedException();
-        public IProjectDesignValidation DesignValidation => new NDepend.AnalysisImpl.ProjectDesignValidation(Root.Element("UMLFiles"));
+        public IProjectDesignValidation DesignValidation => new NDepend.AnalysisImpl.ProjectDesignValidation(Root.Element("UMLFiles"), ProjectDirectory.ToString());
         public IProjectExternalTools ExternalTools => throw new NotSupportedException();
         public IProjectDisabledWarnings DisabledWarnings => throw new NotSupportedException();
         public IProjectSourceFilesRebasing SourceFilesRebasing => throw new NotSupportedException();

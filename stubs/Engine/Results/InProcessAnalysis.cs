@@ -34,7 +34,7 @@ namespace NDepend.AnalysisImpl
     {
         readonly List<IFilePath> m_Files;
 
-        internal ProjectDesignValidation(System.Xml.Linq.XElement umlFiles, string projectFolder = "")
+        internal ProjectDesignValidation(System.Xml.Linq.XElement umlFiles, string projectFolder)
         {
             m_Files = umlFiles?.Elements().Select(e => (IFilePath)System.IO.Path.GetFullPath(System.IO.Path.Combine(projectFolder, e.Value)).ToAbsoluteFilePath()).ToList() ?? new List<IFilePath>();
             UMLSectionsEnabled = Enum.TryParse((string)umlFiles?.Attribute("UMLSections"), out NDepend.Project.UMLSections s) ? s : default;
@@ -91,7 +91,7 @@ namespace NDepend.AnalysisImpl
                 {
                     Excludedes = codeToAnalyze.Excludes,
                     ExportedPlugins = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("Plugins")?.Elements("Plugin").Select(e => System.IO.Path.GetFullPath(System.IO.Path.Combine(projectFilePath.ParentDirectoryPath.ToString(), e.Value))).ToList() ?? new List<string>(),
-                    UMLSettings = new ProjectDesignValidation(((NDepend.Core.ProjectImpl.Project)project).Root.Element("UMLFiles"), projectFilePath.ParentDirectoryPath.ToString()),
+                    UMLSettings = project.DesignValidation,
                     CppStandard = ((NDepend.Core.ProjectImpl.Project)project).Root.Element("CppStandard")?.Value,
                     // The external tools the project switches on: <Plugins CheckStyle="true" FindBugs="true">.
                     Options = (((NDepend.Core.ProjectImpl.Project)project).Attribute("Plugins", "CheckStyle") == "true" ? AnalysisOptimizationOptions.EnableCheckStyle : 0) | (((NDepend.Core.ProjectImpl.Project)project).Attribute("Plugins", "FindBugs") == "true" ? AnalysisOptimizationOptions.EnableFindBugs : 0),
