@@ -85,8 +85,6 @@ namespace NDepend.Core.ProjectImpl
             string Value(string name) => element?.Element(name)?.Value;
             double Number(string name, double value) => double.TryParse(Value(name), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v) ? v : value;
             TimeSpan Ticks(string name, TimeSpan value) => long.TryParse(Value(name), out var v) ? new TimeSpan(v) : value;
-            settings.DebtFactor = Number("DebtFactor", settings.DebtFactor);
-            settings.AnnualInterestFactor = Number("AnnualInterestFactor", settings.AnnualInterestFactor);
             settings.DebtDefault = Ticks("DebtDefault", settings.DebtDefault);
             settings.AnnualInterestDefault = Ticks("AnnualInterestDefault", settings.AnnualInterestDefault);
             settings.DebtStringFormat = Value("DebtStringFormat") ?? settings.DebtStringFormat;
