@@ -707,7 +707,7 @@ public partial class SettingTree : UserControl
                 TreeViewHelper.ExpandAndSelectItem(SettingTreeView, pgroupitem);
             }
         }
-        else if (m_rulesFilesConfig?.ChildQueries?.Remove(query) == true && m_SettingTreeViewItems.TryGetValue(query, out var item))
+        else if (m_rulesFilesConfig?.ChildQueries.Remove(query) == true && m_SettingTreeViewItems.TryGetValue(query, out var item))
             rootItem.Items.Remove(item);
     }
 
