@@ -54,7 +54,7 @@ public partial class CallGraph : UserControl
             // them in the route.
             graph.AddHandler(InputElement.PointerPressedEvent, OnNodePressed, handledEventsToo: false);
             graph.AddHandler(InputElement.PointerMovedEvent, OnNodeMouseMove, handledEventsToo: false);
-            // The key handler is attached to the top level now if the control is in a visual tree,
+            // The key handler is attached to the top level here if the control is in a visual tree,
             // and again (once) each time it enters one, so a control initialised while detached
             // gets it too.
             TopLevel.GetTopLevel(this)?.AddHandler(
