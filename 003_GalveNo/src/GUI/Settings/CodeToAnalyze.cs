@@ -266,6 +266,10 @@ namespace GalveNo.GUI.Settings
             }
         }
 
+        // Whether the entry's path, resolved against the project's folder, is the row's path.
+        private bool IsRowEntry(string entry, RowInfo row) =>
+            string.Equals(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(m_mainView.m_LoadedProject), ParseProjectEntry(entry.Replace("Directory:", "")).path)), row.Name, StringComparison.OrdinalIgnoreCase);
+
         //---
 
         private void ConfigComboBox_SelectionChanged(object? sender, SelectionChangedEventArgs e)
@@ -276,10 +280,7 @@ namespace GalveNo.GUI.Settings
             {
                 if (sender is ComboBox combo && combo.Tag is RowInfo row)
                 {
-                    // The entry is the first one whose path, resolved against the project's
-                    // folder, is the row's path.
-                    var dir = Path.GetDirectoryName(m_mainView.m_LoadedProject);
-                    int index = m_mainView.ConfigSettings.Projects.Name.FindIndex(p => string.Equals(Path.GetFullPath(Path.Combine(dir, ParseProjectEntry(p.Replace("Directory:", "")).path)), row.Name, StringComparison.OrdinalIgnoreCase));
+                    int index = m_mainView.ConfigSettings.Projects.Name.FindIndex(p => IsRowEntry(p, row));
                     if (index >= 0)
                     {
                         string? selectedConfig = combo.SelectedItem as string;
@@ -313,8 +314,7 @@ namespace GalveNo.GUI.Settings
                 if (index >= 0)
                 {
                     SelectedProjects.Remove(row);
-                    var dir = Path.GetDirectoryName(m_mainView.m_LoadedProject);
-                    m_mainView.ConfigSettings.Projects.Name.RemoveAll(p => string.Equals(Path.GetFullPath(Path.Combine(dir, ParseProjectEntry(p.Replace("Directory:", "")).path)), row.Name, StringComparison.OrdinalIgnoreCase));
+                    m_mainView.ConfigSettings.Projects.Name.RemoveAll(p => IsRowEntry(p, row));
                     m_mainView.SaveProject();
                     RefreshData();
                 }
