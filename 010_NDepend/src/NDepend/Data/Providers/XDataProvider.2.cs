@@ -170,8 +170,7 @@ namespace NDepend.Data.Providers
                 }
             }
             foreach (var kv in droppedNodeDependenciesResult.UsedDistances) {
-                if (kv.Value > 0 &&
-                    droppedNodeDependenciesResult.UsingMeDistances.TryGetValue(kv.Key, out var d2) && d2 > 0 && (kv.Value > 1 || d2 > 1)) {
+                if (droppedNodeDependenciesResult.UsingMeDistances.TryGetValue(kv.Key, out var d2) && (kv.Value > 1 || d2 > 1)) {
                     droppedNodeDependenciesResult.IndirectCycles.Add(kv.Key);
                 }
             }
