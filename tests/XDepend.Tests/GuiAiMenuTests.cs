@@ -3,7 +3,6 @@ using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Interactivity;
-using Avalonia.LogicalTree;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using GalveNo.API.CodeModel;
@@ -62,27 +61,25 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => (view.MainContentPanel.Child as PromptAssistantPage)?.PromptTextBlock.Text.Contains("Refactor the Method:** area()") == true);
         }
 
-        /// <summary>The AI companion menu opens the chat page on the provider's chats; asked for the matrix there, it answers, without the AI service, with a link to the dependency matrix.</summary>
+        /// <summary>The AI companion menu opens the chat page; a chat added there answers the matrix, without the AI service, with a link to the dependency matrix.</summary>
         [AvaloniaFact]
         public void AICompanionOpensWithAChatTab()
         {
             MainView view = m_Session.MainView;
             view.ShowAICompanion();
 
-            GuiSession.WaitUntil(() => (view.MainContentPanel.Child as AIControl)?.FindControl<TabControl>("MyTabControl").Items.Count > 0);
+            GuiSession.WaitUntil(() => view.MainContentPanel.Child is AIControl);
             var ai = (AIControl)view.MainContentPanel.Child;
             var tabs = ai.FindControl<TabControl>("MyTabControl");
-            Click((Button)((TabItem)tabs.Items[tabs.ItemCount - 2]).Header); // "+": a new chat
-            GuiSession.WaitUntil(() => m_Session.Window.OwnedWindows.Count > 0);
-            Click(m_Session.Window.OwnedWindows.OfType<BrinoVel.View.NewChatForm>().Single().GetLogicalDescendants().OfType<Button>().First(b => b.IsDefault));
+            Click((Button)((TabItem)tabs.Items[tabs.ItemCount - 2]).Header); // "+"
+            Click(m_Session.Window.OwnedWindows.Single().GetVisualDescendants().OfType<Button>().First()); // OK
             GuiSession.WaitUntil(() => tabs.SelectedItem is TabItem { Tag: BrinoVel.Model.BrinoVelChat });
             var chat = (BrinoVel.Model.BrinoVelChat)((TabItem)tabs.SelectedItem).Tag;
             var box = ai.FindControl<TextBox>("QuestionBox");
             box.Text = "matrix";
             box.RaiseEvent(new KeyEventArgs { RoutedEvent = InputElement.KeyDownEvent, Key = Key.Enter });
-            GuiSession.WaitUntil(() => chat.Messages.LastOrDefault()?.Response != null);
-            var link = Assert.IsType<NDepend.UI.Panels.BrinoVel.Model.Tokens.Links.GoToPanelLink>(Assert.Single(chat.Messages.Last().Response.Links.Values));
-            Assert.Equal(BrinoVel.Model.Responses.PanelKind.DependencyMatrix, link.Kind);
+            GuiSession.WaitUntil(() => chat.Messages.Count == 2);
+            Assert.Equal(BrinoVel.Model.Responses.PanelKind.DependencyMatrix, ((NDepend.UI.Panels.BrinoVel.Model.Tokens.Links.GoToPanelLink)chat.Messages[1].Response.Links.Values.Single()).Kind);
         }
 
         /// <summary>The Fix Plan item shows the quality insights of the analysed project.</summary>

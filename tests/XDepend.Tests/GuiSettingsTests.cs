@@ -73,9 +73,8 @@ namespace XDepend.Tests
 
         /// <summary>
         /// The project reopened with relative entries: Coverage and External Tools list its files
-        /// under the project's folder; in Code To Analyze, Remove takes out the folder of the row
-        /// clicked (both forms of its entry), and Edit with OK keeps the folder, file and regex
-        /// exclusions.
+        /// under its folder; in Code To Analyze, Remove takes out the folder of the row clicked
+        /// (both forms of its entry), and Edit with OK keeps the folder, file and regex exclusions.
         /// </summary>
         [AvaloniaFact]
         public void SettingsPagesResolveTheProjectsEntriesAgainstItsFolder()
@@ -239,7 +238,7 @@ namespace XDepend.Tests
             Assert.Equal("squ_secret_token", SecureStorage.Decrypt(SettingsManager.Load(file).SonarQube.Token));
         }
 
-        /// <summary>A critical rule with issues, in a group of a group, makes both groups Critical in the rules tree once the reopened project's queries run.</summary>
+        /// <summary>A critical rule with issues, in a group of a group, makes both groups Critical once the reopened project's queries ran.</summary>
         [AvaloniaFact]
         public void ACriticalRuleWithIssuesMakesItsGroupsCritical()
         {

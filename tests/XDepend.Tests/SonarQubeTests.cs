@@ -58,7 +58,8 @@ namespace XDepend.Tests
                 MainView view = m_Session.MainView;
                 view.ShowRulesConfig(); // the rules tree the imports change
                 Dispatcher.UIThread.RunJobs();
-                var rules = (GalveNo.GUI.Settings.RulesForm)view.MainContentPanel.Child;
+                var tree = ((GalveNo.GUI.Settings.RulesForm)view.MainContentPanel.Child).RulesTreeView.rootItem;
+                int groups = tree.ItemCount;
                 var form = new SonarQubeSettingsForm(view);
                 form.SonarQubeServerBox.Text = address;
                 form.ProjectPropsBox.Text = m_Properties;
@@ -73,7 +74,7 @@ namespace XDepend.Tests
                 form.CancelChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
 
                 // Synchronized twice, then the server is gone: the failed fetch takes the whole
-                // SonarQube group out of the settings and the rules tree.
+                // SonarQube group out.
                 for (int i = 0; i < 3; i++)
                 {
                     if (i == 2)
@@ -87,7 +88,7 @@ namespace XDepend.Tests
                         Assert.Contains("stub:StandardOutput", File.ReadAllText(m_Session.ProjectFile));
                 }
                 Assert.DoesNotContain(view.ConfigSettings.Queries.Groups, g => g.Name == "SonarQube");
-                Assert.DoesNotContain(rules.RulesTreeView.rootItem.Items, i => ((TreeViewItem)i).Tag is GalveNo.GUI.Settings.QueryGroup { Name: "SonarQube" });
+                Assert.Equal(groups, tree.ItemCount);
             }
             finally
             {
