@@ -61,14 +61,25 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => (view.MainContentPanel.Child as PromptAssistantPage)?.PromptTextBlock.Text.Contains("Refactor the Method:** area()") == true);
         }
 
-        /// <summary>The AI companion menu opens the chat page on the provider's chats.</summary>
+        /// <summary>The AI companion menu opens the chat page; a chat added there answers the matrix, without the AI service, with a link to the dependency matrix.</summary>
         [AvaloniaFact]
         public void AICompanionOpensWithAChatTab()
         {
             MainView view = m_Session.MainView;
             view.ShowAICompanion();
 
-            GuiSession.WaitUntil(() => (view.MainContentPanel.Child as AIControl)?.FindControl<TabControl>("MyTabControl").Items.Count > 0);
+            GuiSession.WaitUntil(() => view.MainContentPanel.Child is AIControl);
+            var ai = (AIControl)view.MainContentPanel.Child;
+            var tabs = ai.FindControl<TabControl>("MyTabControl");
+            Click((Button)((TabItem)tabs.Items[tabs.ItemCount - 2]).Header); // "+"
+            Click(m_Session.Window.OwnedWindows.Single().GetVisualDescendants().OfType<Button>().First()); // OK
+            GuiSession.WaitUntil(() => tabs.SelectedItem is TabItem { Tag: BrinoVel.Model.BrinoVelChat });
+            var chat = (BrinoVel.Model.BrinoVelChat)((TabItem)tabs.SelectedItem).Tag;
+            var box = ai.FindControl<TextBox>("QuestionBox");
+            box.Text = "matrix";
+            box.RaiseEvent(new KeyEventArgs { RoutedEvent = InputElement.KeyDownEvent, Key = Key.Enter });
+            GuiSession.WaitUntil(() => chat.Messages.Count == 2);
+            Assert.Equal(BrinoVel.Model.Responses.PanelKind.DependencyMatrix, ((NDepend.UI.Panels.BrinoVel.Model.Tokens.Links.GoToPanelLink)chat.Messages[1].Response.Links.Values.Single()).Kind);
         }
 
         /// <summary>The Fix Plan item shows the quality insights of the analysed project.</summary>

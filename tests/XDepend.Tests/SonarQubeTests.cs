@@ -56,6 +56,10 @@ namespace XDepend.Tests
             try
             {
                 MainView view = m_Session.MainView;
+                view.ShowRulesConfig(); // the rules tree the imports change
+                Dispatcher.UIThread.RunJobs();
+                var tree = ((GalveNo.GUI.Settings.RulesForm)view.MainContentPanel.Child).RulesTreeView.rootItem;
+                int groups = tree.ItemCount;
                 var form = new SonarQubeSettingsForm(view);
                 form.SonarQubeServerBox.Text = address;
                 form.ProjectPropsBox.Text = m_Properties;
@@ -84,6 +88,7 @@ namespace XDepend.Tests
                         Assert.Contains("stub:StandardOutput", File.ReadAllText(m_Session.ProjectFile));
                 }
                 Assert.DoesNotContain(view.ConfigSettings.Queries.Groups, g => g.Name == "SonarQube");
+                Assert.Equal(groups, tree.ItemCount);
             }
             finally
             {
