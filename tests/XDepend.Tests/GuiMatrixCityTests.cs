@@ -205,8 +205,8 @@ namespace XDepend.Tests
             Assert.True(city.FindControl<Control>("TourControlsPanel").IsVisible);
         }
 
-        /// <summary>Answers the main view's naming box (an overlay of the window) with the name.</summary>
-        static void Name(Window window, string name)
+        /// <summary>Answers the naming or confirmation box over the window (OK), with the name.</summary>
+        internal static void Name(Window window, string name = "")
         {
             Dispatcher.UIThread.RunJobs();
             var box = window.GetVisualDescendants().OfType<IxlaVel.Windows.MessageBox>().Last();

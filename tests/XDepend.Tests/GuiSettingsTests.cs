@@ -170,22 +170,11 @@ namespace XDepend.Tests
             Assert.Null(Item());
         }
 
-        /// <summary>Answers the naming or confirmation box over the window (OK).</summary>
-        static void Answer(Window window, string name = "")
-        {
-            Dispatcher.UIThread.RunJobs();
-            var box = window.GetVisualDescendants().OfType<IxlaVel.Windows.MessageBox>().Last();
-            box.FindControl<TextBox>("TxtName").Text = name;
-            var ok = box.GetVisualDescendants().OfType<Button>().First(b => b.Command != null);
-            ok.Command.Execute(ok.CommandParameter);
-            Drawn(window);
-        }
-
         static void Remove(RulesForm form, TreeViewItem item, Button remove)
         {
             form.RulesTreeView.SettingTreeView.SelectedItem = item;
             Click(remove);
-            Answer((Window)TopLevel.GetTopLevel(form));
+            Name((Window)TopLevel.GetTopLevel(form));
         }
 
         /// <summary>
@@ -204,11 +193,11 @@ namespace XDepend.Tests
             Remove(form, tree.GetQueryTreeViewItem(view.ConfigSettings.GetQueryByName("Types with fields")), form.RemoveButton);
             var design = view.ConfigSettings.GetGroupByName("Design");
             tree.AddNewRule(design);
-            Answer(window, "Types with fields");
+            Name(window, "Types with fields");
             Assert.Contains(design.Queries, q => q.Name == "Types with fields");
 
             tree.AddNewGroup(null);
-            Answer(window, "Mine");
+            Name(window, "Mine");
             var mine = tree.GetGroupByName("Mine");
             Remove(form, tree.GetGroupTreeViewItem(mine), form.RemoveGroupButton);
             Assert.DoesNotContain(mine, view.ConfigSettings.Queries.Groups);
