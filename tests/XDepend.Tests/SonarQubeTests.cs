@@ -56,10 +56,7 @@ namespace XDepend.Tests
             try
             {
                 MainView view = m_Session.MainView;
-                view.ShowRulesConfig(); // the rules tree the imports change
-                Dispatcher.UIThread.RunJobs();
-                var tree = ((GalveNo.GUI.Settings.RulesForm)view.MainContentPanel.Child).RulesTreeView.rootItem;
-                int groups = tree.ItemCount;
+                object sonarGroup = null;
                 var form = new SonarQubeSettingsForm(view);
                 form.SonarQubeServerBox.Text = address;
                 form.ProjectPropsBox.Text = m_Properties;
@@ -86,9 +83,13 @@ namespace XDepend.Tests
                     GuiSession.WaitUntil(() => !form.SpinnerBorder.IsVisible);
                     if (i == 0)
                         Assert.Contains("stub:StandardOutput", File.ReadAllText(m_Session.ProjectFile));
+                    sonarGroup ??= view.ConfigSettings.GetGroupByName("SonarQube");
                 }
                 Assert.DoesNotContain(view.ConfigSettings.Queries.Groups, g => g.Name == "SonarQube");
-                Assert.Equal(groups, tree.ItemCount);
+                // The rules tree, first built by the import, lists the group once, so the failed fetch leaves none.
+                view.ShowRulesConfig();
+                Dispatcher.UIThread.RunJobs();
+                Assert.DoesNotContain(((GalveNo.GUI.Settings.RulesForm)view.MainContentPanel.Child).RulesTreeView.rootItem.Items, i => ((Control)i).Tag == sonarGroup);
             }
             finally
             {

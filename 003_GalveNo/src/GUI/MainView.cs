@@ -85,16 +85,17 @@ namespace GalveNo.GUI
                         using (XmlReader xmlReader = XmlReader.Create(reader, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null }))
                         {
                             SonarGroups sonarqRulesGroup = (SonarGroups)xmlSerializer.Deserialize(xmlReader);
-                            // The group object found or created above is re-added and gets the
-                            // deserialized subgroups. Later lookups by name therefore still find
-                            // the same instance.
+                            // The rules form is built (when first asked) before the group is added,
+                            // so it lists the group once. The group object found or created above
+                            // is re-added and gets the deserialized subgroups. Later lookups by name
+                            // therefore still find the same instance.
+                            RulesForm rulesForm = m_FormsManager.GetRulesForm();
                             ConfigSettings.Queries.Groups.Add(sonarGroup);
                             sonarGroup.Groups = sonarqRulesGroup.Groups;
                             var Processor = new QueryGroupProcessor(ConfigSettings);
                             // The processor walks the new group before it is shown in the rules
                             // form and before the project is saved.
                             Processor.Traverse(sonarGroup);
-                            RulesForm rulesForm = m_FormsManager.GetRulesForm();
                             rulesForm.AddNewGroup(null, sonarGroup);
                             SaveProject(true);
                         }
