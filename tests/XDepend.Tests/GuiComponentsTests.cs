@@ -170,9 +170,13 @@ namespace XDepend.Tests
                 toggle.IsChecked = true;
                 Click(toggle);
                 var grid = search.GetVisualDescendants().OfType<TreeDataGrid>().First();
-                GuiSession.WaitUntil(() => grid.Source != null && grid.Source.Items.Cast<CCQueryRowResult>().SelectMany(Flatten).Any(r => r.NodeProxy.Name == name), 30);
-                Assert.All(grid.Source.Items.Cast<CCQueryRowResult>().SelectMany(Flatten), r => Assert.NotEqual(0, (long)(r.NodeProxy.KindOfNode & kind)));
-                Assert.All(grid.Source.Items.Cast<CCQueryRowResult>().SelectMany(Flatten), r => Assert.Contains(r.StringColumns.Values, v => System.Text.RegularExpressions.Regex.IsMatch(v, @"^\d+(min|h|d)\b")));
+                // The rows are kept as the wait sees them, since a query started by an earlier change may still report after;
+                // the toggle is unchecked again so that the next level change starts no query by change.
+                CCQueryRowResult[] rows = null;
+                GuiSession.WaitUntil(() => (rows = grid.Source?.Items.Cast<CCQueryRowResult>().SelectMany(Flatten).ToArray())?.Any(r => r.NodeProxy.Name == name) == true, 30);
+                Assert.All(rows, r => Assert.NotEqual(0, (long)(r.NodeProxy.KindOfNode & kind)));
+                Assert.All(rows, r => Assert.Contains(r.StringColumns.Values, v => System.Text.RegularExpressions.Regex.IsMatch(v, @"^\d+(min|h|d)\b")));
+                toggle.IsChecked = false;
             }
         }
 
