@@ -28,6 +28,7 @@ namespace XDepend.Tests
             m_Session.MainView.ShowCodeQuest();
             Dispatcher.UIThread.RunJobs();
             var query = m_Session.MainView.MainContentPanel.Child.GetVisualDescendants().OfType<CodeQuery>().First();
+            GuiQueryTests.WaitForTheFirstQuery(query);
             query.SetQuery("from m in Application.Methods where m.Name == \"area()\" select m");
             query.FindControl<Button>("ExecuteButton").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
             var grid = query.GetVisualDescendants().OfType<QueryDataGrid>().First();

@@ -172,8 +172,14 @@ namespace XDepend.Tests
         {
             m_Session.MainView.ShowCodeQuest();
             Dispatcher.UIThread.RunJobs();
-            return m_Session.MainView.MainContentPanel.Child.GetVisualDescendants().OfType<CodeQuery>().First();
+            var query = m_Session.MainView.MainContentPanel.Child.GetVisualDescendants().OfType<CodeQuery>().First();
+            WaitForTheFirstQuery(query);
+            return query;
         }
+
+        /// <summary>The page runs its first tab's query as it opens: its result is in before a test runs its own (the two come back in any order).</summary>
+        internal static void WaitForTheFirstQuery(CodeQuery query) =>
+            GuiSession.WaitUntil(() => !query.GetVisualDescendants().OfType<QueryDataGrid>().First().FindControl<Border>("SpinnerBorder").IsVisible, 30);
 
         static List<CCQueryRowResult> WaitForRows(Control page)
         {

@@ -51,13 +51,20 @@ namespace NDepend.Data.Providers
         /// </summary>
         public static void Abort()
         {
+            var process = s_Process;
             try
             {
-                s_Process?.Kill(true);
+                process?.Kill(true);
             }
             catch (InvalidOperationException)
             {
                 // Already exited.
+            }
+            catch (Exception)
+            {
+                // The runtime's tree kill can fail part-way, after it has stopped the console and
+                // before it kills it: the console alone is killed then, so that the run still ends.
+                process.Kill();
             }
         }
     }
