@@ -237,7 +237,7 @@ namespace XDepend.Tests
     {
         public sealed class Figures : ProviderTests.Session
         {
-            public Figures() : base(Sources, "<ProjectDebtSettings><DebtSettings><DebtDefault>36000000000</DebtDefault></DebtSettings></ProjectDebtSettings>",
+            public Figures() : base(Sources, "<ProjectDebtSettings><DebtSettings><DebtDefault>36000000000</DebtDefault><EstimatedNumberOfManDayToDevelop1000LogicalLinesOfCode>175</EstimatedNumberOfManDayToDevelop1000LogicalLinesOfCode></DebtSettings></ProjectDebtSettings>",
                 dir => Write(dir, "p/sub/V", "", ""), dir => Write(dir, "p/sub/W", "int w;", "")) { }
 
             static string Sources(string dir)
@@ -340,8 +340,8 @@ namespace XDepend.Tests
         /// <summary>
         /// One project (its folder is listed twice) with two namespaces; the maintainability Code
         /// Insight shows for the solution; the debt of its seven issues at one hour each, in the
-        /// dashboard and in the trend metrics; the effort to develop its 80 lines (18 man-days a 1000)
-        /// is 11.52h, so the debt ratio is E and D costs the debt above 50% of it; compared with the
+        /// dashboard and in the trend metrics; the effort to develop its 80 lines (175 man-days a 1000)
+        /// is 112h, so the debt ratio is 6.25%, B, and A costs the debt above 5% of it, 7h - 5.6h; compared with the
         /// second analysis, the debt diff is a rise of 1h and the baseline's trend metrics are that
         /// analysis's, not the day's first.
         /// </summary>
@@ -352,7 +352,7 @@ namespace XDepend.Tests
             Assert.Equal((1, 2), (summary.NbProjects, summary.NbNamespaces));
             Assert.Equal(Get<CodeInsightData>(r => m_Session.Proxy.GetCodeInsightData(-1, r)).MaintainabilityIndex, summary.MaintainabilityIndex);
             Assert.Equal("7h", m_Session.Dashboard.DashboardIssues.Debt);
-            Assert.Equal((summary.Loc * 18 / 1000.0, "D", "1h 14min"), (summary.Effort, m_Session.Dashboard.DashboardIssues.DebtBetterRating, m_Session.Dashboard.DashboardIssues.CostToReachBetterRating));
+            Assert.Equal((summary.Loc * 175 / 1000.0, "A", "1h 24min"), (summary.Effort, m_Session.Dashboard.DashboardIssues.DebtBetterRating, m_Session.Dashboard.DashboardIssues.CostToReachBetterRating));
 
             var results = Directory.GetFiles(Path.Combine(m_Session.Dir, "out"), "*.jdar").OrderBy(f => f).ToList();
             m_Session.IssuesReady.Reset();

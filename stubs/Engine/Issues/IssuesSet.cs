@@ -218,7 +218,7 @@ namespace NDepend.Core.IssuesImpl
             if (ratio == null) return null;
             var s = m_DebtSettings;
             var threshold = new[] { s.A2B_RatingThreshold, s.B2C_RatingThreshold, s.C2D_RatingThreshold, s.D2E_RatingThreshold, double.MaxValue }[(int)ratingToReach];
-            return new Debt(ratio < threshold ? TimeSpan.Zero : TimeSpan.FromTicks((long)(AllDebtIn(codeElement).Value.Ticks * (1 - threshold / ratio.Value))));
+            return new Debt(ratio < threshold ? TimeSpan.Zero : TimeSpan.FromTicks((long)Math.Round(AllDebtIn(codeElement).Value.Ticks * (1 - threshold / ratio.Value))));
         }
 
         public Debt? CostToReachBetterRating(ICodeElement codeElement) => DebtRating(codeElement) is NDepend.TechnicalDebt.DebtRating r && r != NDepend.TechnicalDebt.DebtRating.A ? CostToReachRating(codeElement, r - 1) : null;
