@@ -191,7 +191,14 @@ namespace XDepend.Tests
             project.BaselineInUI.ProjectMode = NDepend.Project.BaselineProjectMode.CurrentProject;
             var older = Model();
             var newer = Model(withNegate: true);
+            // total()'s expression is edited (same lines and complexity), add() only in its layout and comment.
+            string source = Path.Combine(dir, "Shop.java");
+            foreach (var model in new[] { older, newer })
+                foreach (var (method, line) in new[] { ("total()", 1u), ("add(Money)", 4u) })
+                    ((NodeBase)model.Methods.Single(m => m.Name == method)).AddSourceFileDecl(new NDepend.Helpers.SourceCode.PositionInSourceFile(new NDepend.Helpers.SourceCode.SourceFile(source.ToAbsoluteFilePath(), Mono.Cecil.Cil.DocumentLanguage.Cpp, null), line, line + 2));
+            File.WriteAllText(source, "int total(int a) {\n  return a + 1;\n}\nint add(int a) {\n  return a; // sum\n}\n");
             InProcessAnalysis.Store(project, older, new DateTime(2026, 1, 1), out _);
+            File.WriteAllText(source, "int total(int a) {\n  return a * 2;\n}\nint add(int a) {\n  return  a;   /* the sum */\n}\n");
             InProcessAnalysis.Store(project, newer, new DateTime(2026, 1, 2), out var newerRef);
 
             var kernel = new EntryPointStandalone().InitKernel(new string[0], new StandaloneStartupContext(new InProcessAnalysis(), null));
@@ -205,7 +212,8 @@ namespace XDepend.Tests
             var types = state.CurrentAnalysisProperties.NodeApplication.Types.ToList();
             Assert.True(compare.WasAdded(state.CurrentAnalysisProperties.NodeApplication.Methods.Single(m => m.Name == "negate()")));
             Assert.True(compare.WasChanged(types.Single(t => t.Name == "Money")));
-            Assert.False(compare.WasChanged(types.Single(t => t.Name == "Order")));
+            Assert.True(compare.WasChanged(types.Single(t => t.Name == "Order")));
+            Assert.False(compare.WasChanged(state.CurrentAnalysisProperties.NodeApplication.Methods.Single(m => m.Name == "add(Money)")));
             Assert.Equal(new DateTime(2026, 1, 1), state.OlderAnalysisProperties.AnalysisResult.AnalysisResultRef.Date);
         }
 

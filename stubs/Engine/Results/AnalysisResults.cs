@@ -116,12 +116,12 @@ namespace NDepend.Core.CodeModelComparison
         ICodeElement Newer(ICodeElement e) => InOlder(e) ? Other(e) : (m_Newer.ContainsKey(Key(e)) ? e : null);
         ICodeElement Older(ICodeElement e) => InOlder(e) ? e : Other(e);
 
-        /// <summary>What the element's code is: its size and, for a method, its complexity and what it calls.</summary>
+        /// <summary>What the element's code is: its size and, for a method, its complexity, the hash of its body and what it calls.</summary>
         static string Signature(ICodeElement e)
         {
             var loc = (e as ICodeContainer)?.NbLinesOfCode ?? (e as IMethod)?.NbLinesOfCode;
             var used = e is NodeBase n ? string.Join(",", n.NodesThatIUse.Select(u => u.FullName).OrderBy(s => s)) : "";
-            return loc + "/" + (e as IMethod)?.CyclomaticComplexity + "/" + used;
+            return loc + "/" + (e as IMethod)?.CyclomaticComplexity + "/" + (e as NodeMethod)?.ILHash + "/" + used;
         }
 
         public ICodeBase NewerCodeBase { get; }

@@ -133,6 +133,8 @@ namespace NDepend.AnalysisImpl
             var extension = project.Properties.FilePath.FileExtension.Equals(".jdproj", StringComparison.OrdinalIgnoreCase) ? ".jdar" : ".cdar";
             var baselineRef = ProjectHelper.GetAvailableAnalysisResultsRefs(project).FirstOrDefault();
             var resultPath = System.IO.Path.Combine(outputDir.ToString(), project.Properties.Name + "_" + date.ToString("yyyy_MM_dd_HH_mm_ss") + extension).ToAbsoluteFilePath();
+            var sources = new Dictionary<string, string[]>();
+            foreach (var method in codeBase.Application.Methods.OfType<NodeMethod>()) method.ILHash = BodyHash(method, sources);
             AnalysisResultStore.Save(codeBase, resultPath);
             File.SetLastWriteTime(resultPath.ToString(), date);
             analysisResultRef = ProjectHelper.GetAvailableAnalysisResultsRefs(project).First(r => r.AnalysisResultFilePath.ToString() == resultPath.ToString());
@@ -169,7 +171,6 @@ namespace NDepend.AnalysisImpl
             var myMethods = justMyCode.Methods.ToList();
             var myTypes = justMyCode.Types.ToList();
             var diff = older == null ? null : new NDepend.Core.IssuesImpl.IssuesSetDiffImpl(issues, older.IssuesSet, compareContext);
-            var sources = new Dictionary<string, string[]>();
             var nestingDepths = myMethods.Select(m => (double)NestingDepth((NodeBase)m, sources)).ToList();
             double Max(IEnumerable<double> values) => values.DefaultIfEmpty().Max();
             double Average(IEnumerable<double> values) => values.DefaultIfEmpty().Average();
@@ -221,17 +222,24 @@ namespace NDepend.AnalysisImpl
             return gates.Any(g => g.Fail) ? ExitQualityGateFailed : ExitSuccess;
         }
 
+        /// <summary>The source lines of a method's declaration (none when it has no source).</summary>
+        static IEnumerable<string> BodyLines(NodeBase method, Dictionary<string, string[]> sources)
+        {
+            var decl = method.ListOfSourceFileDecl?.FirstOrDefault();
+            if (decl == null || decl.EndLine < decl.Line) return new string[0];
+            var path = decl.SourceFileImpl.FilePathString;
+            if (!sources.TryGetValue(path, out var lines)) sources[path] = lines = File.Exists(path) ? File.ReadAllLines(path) : new string[0];
+            int first = (int)Math.Max(decl.Line, 1) - 1;
+            return lines.Skip(first).Take((int)decl.EndLine - first);
+        }
+
         /// <summary>The deepest nesting of braces in the body of a method, read from its source lines (0 when it has none or no source).</summary>
         static int NestingDepth(NodeBase method, Dictionary<string, string[]> sources)
         {
-            var decl = method.ListOfSourceFileDecl?.FirstOrDefault();
-            if (decl == null || decl.EndLine < decl.Line) return 0;
-            var path = decl.SourceFileImpl.FilePathString;
-            if (!sources.TryGetValue(path, out var lines)) sources[path] = lines = File.Exists(path) ? File.ReadAllLines(path) : new string[0];
             int depth = 0, max = 0;
-            for (int i = (int)Math.Max(decl.Line, 1) - 1; i < Math.Min(lines.Length, decl.EndLine); i++)
+            foreach (var line in BodyLines(method, sources))
             {
-                foreach (char c in lines[i].Split("//")[0])
+                foreach (char c in line.Split("//")[0])
                 {
                     if (c == '{') max = Math.Max(max, ++depth);
                     else if (c == '}') depth--;
@@ -239,6 +247,37 @@ namespace NDepend.AnalysisImpl
             }
             // The body's own braces are not a nesting.
             return Math.Max(0, max - 1);
+        }
+
+        /// <summary>
+        /// A hash (FNV-1a folded to 16 bits, the same in every process) of the source of a method without
+        /// its whitespace and its // and /* */ comments (kept inside "..." and '...' literals), so that an
+        /// edit inside a line is a change of the method's code and an edit of layout or comments is not.
+        /// </summary>
+        static ushort BodyHash(NodeBase method, Dictionary<string, string[]> sources)
+        {
+            uint hash = 2166136261;
+            bool inComment = false;
+            foreach (var line in BodyLines(method, sources))
+            {
+                char quote = '\0';
+                for (int i = 0; i < line.Length; i++)
+                {
+                    char c = line[i], next = i + 1 < line.Length ? line[i + 1] : '\0';
+                    if (inComment) { if (c == '*' && next == '/') { inComment = false; i++; } continue; }
+                    if (quote == '\0')
+                    {
+                        if (c == '/' && next == '/') break;
+                        if (c == '/' && next == '*') { inComment = true; i++; continue; }
+                        if (char.IsWhiteSpace(c)) continue;
+                        if (c == '"' || c == '\'') quote = c;
+                    }
+                    else if (c == '\\' && next != '\0') hash = (hash ^ line[i++]) * 16777619;
+                    else if (c == quote) quote = '\0';
+                    hash = (hash ^ line[i]) * 16777619;
+                }
+            }
+            return (ushort)(hash ^ (hash >> 16));
         }
     }
 }
