@@ -27,8 +27,8 @@ namespace XDepend.Tests
 {
     /// <summary>
     /// The desktop GUI's components on the Java sample analysed twice (an hour of debt an issue),
-    /// the second time compared with the first: Square has lost its field (its issue is fixed) and a class Engine has come
-    /// with fields and a method named against the naming rules added to the project, many lowercase
+    /// the second time compared with the first: Square has lost its field (its issue is fixed) and its area() method, and a
+    /// class Engine has come with fields and a method named against the naming rules added to the project, many lowercase
     /// fields, and a method with many parameters and variables.
     /// </summary>
     public class GuiComponentsTests : IClassFixture<GuiComponentsTests.ChangedProject>
@@ -45,7 +45,7 @@ namespace XDepend.Tests
                     .Replace("</Queries>", "<Group Name=\"Naming\">" + Rule("Fields naming issues", "from f in Application.Fields where !char.IsLower(f.SimpleName[0]) select f")
                         + Rule("Methods naming issues", "from m in Application.Methods where !m.IsConstructor && !char.IsLower(m.SimpleName[0]) select m") + "</Group></Queries>"));
                 var square = Path.Combine(Session.Dir, "src/sample/shapes/Square.java");
-                File.WriteAllText(square, File.ReadAllText(square).Replace("private double side;", "").Replace("this.side = side;", "").Replace("side * side", "4"));
+                File.WriteAllText(square, File.ReadAllText(square).Replace("private double side;", "").Replace("this.side = side;", "").Replace("public double area()\n    {\n        return side * side;\n    }", ""));
                 File.WriteAllText(Path.Combine(Session.Dir, "src/sample/shapes/Engine.java"), "package sample.shapes;\npublic class Engine\n{\n    public int Alpha;\n    public int Beta;\n    public int Gamma;\n"
                     + string.Concat(Enumerable.Range(0, 80).Select(i => "    private int f" + i + ";\n"))
                     + "    public int compute(int a, int b, int c, int d, int e, int f, int g)\n    {\n" + string.Concat(Enumerable.Range(1, 7).Select(i => "        int v" + i + " = a;\n"))
@@ -151,7 +151,8 @@ namespace XDepend.Tests
             Assert.Same(BitmapManager.KOUp, ((Image)((InlineUIContainer)debt[^2]).Child).Source);
         }
 
-        /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level, and "any change" what changed, was added or removed at the type, method and field levels, with its debt.</summary>
+        /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level, and "any change" what changed, was added or removed at the type, method and field levels,
+        /// with its debt (a fall signed) and each under its own parents, with the Group By on or off.</summary>
         [AvaloniaFact]
         public void CodeSearchByChangeListsTheLevelsElements()
         {
@@ -159,7 +160,7 @@ namespace XDepend.Tests
             Drawn(m_Session.Window);
             var search = m_Session.MainView.MainContentPanel.Child.GetVisualDescendants().OfType<CodeSearch>().First();
             foreach (var (level, change, kind, name) in new[] { ("Field", "WasAddedToggle", KindOfElement.Field, "Alpha"), ("Namespace", "ChangeCodeToggle", KindOfElement.Namespace, "sample.shapes"), ("Project", "ChangeCodeToggle", KindOfElement.Project, "src"),
-                ("Type", "ChangeAllToggle", KindOfElement.Type, "Square"), ("Method", "ChangeAllToggle", KindOfElement.Method, "Run()"), ("Field", "ChangeAllToggle", KindOfElement.Field, "side") })
+                ("Type", "ChangeAllToggle", KindOfElement.Type, "Square"), ("Method", "ChangeAllToggle", KindOfElement.Method, "area()"), ("Field", "ChangeAllToggle", KindOfElement.Field, "side") })
             {
                 var levels = search.FindControl<ComboBox>("LevelCombo");
                 levels.SelectedItem = levels.Items.OfType<ComboBoxItem>().Single(i => (string)i.Tag == level);
@@ -176,6 +177,22 @@ namespace XDepend.Tests
                 GuiSession.WaitUntil(() => (rows = grid.Source?.Items.Cast<CCQueryRowResult>().SelectMany(Flatten).ToArray())?.Any(r => r.NodeProxy.Name == name) == true, 30);
                 Assert.All(rows, r => Assert.NotEqual(0, (long)(r.NodeProxy.KindOfNode & kind)));
                 Assert.All(rows, r => Assert.Contains(r.StringColumns.Values, v => System.Text.RegularExpressions.Regex.IsMatch(v, @"^\d+(min|h|d)\b")));
+                if (level == "Type")
+                    Assert.Contains("-1h", rows.Single(r => r.NodeProxy.Name == "Square").StringColumns.Values); // its issue fixed
+                if (level == "Method")
+                {
+                    // The removed area() is under the Square of the changed constructor, with every Group By on, then Projects and Namespaces off.
+                    string Shape(CCQueryRowResult row) => row.NodeProxy.Name + (row.IsParent ? "(" + string.Join(" ", row.Children.Select(Shape)) + ")" : "");
+                    string Rows() => string.Join(" ", grid.Source.Items.Cast<CCQueryRowResult>().Select(Shape));
+                    void Flip(string check) { var button = search.GetVisualDescendants().OfType<QueryDataGrid>().First().FindControl<ToggleButton>(check); button.IsChecked = !button.IsChecked; Click(button); }
+                    const string types = "Engine(compute(int,int,int,int,int,int,int) Run()) Square(Square(double) area())";
+                    Assert.Equal("src(sample(sample.shapes(" + types + ")))", Rows());
+                    Flip("AssemblyCheck");
+                    Flip("NamespaceCheck");
+                    Assert.Equal(types, Rows());
+                    Flip("AssemblyCheck");
+                    Flip("NamespaceCheck");
+                }
                 toggle.IsChecked = false;
             }
         }

@@ -325,9 +325,10 @@ namespace NDepend.Core
             return days;
         }
 
-        /// <summary>"3d 4h", "5h 30min" or "12min": whole man-days, then hours, then minutes.</summary>
+        /// <summary>"3d 4h", "5h 30min" or "12min": whole man-days, then hours, then minutes; a negative duration leads with "-".</summary>
         public string ToManDayString(TimeSpan duration)
         {
+            if (duration < TimeSpan.Zero) return "-" + ToManDayString(duration.Negate());
             int days = ToManDay(duration, out var rest);
             if (days > 0) return days + "d" + (rest.Hours > 0 ? " " + rest.Hours + "h" : "");
             if (rest.Hours > 0) return rest.Hours + "h" + (rest.Minutes > 0 ? " " + rest.Minutes + "min" : "");

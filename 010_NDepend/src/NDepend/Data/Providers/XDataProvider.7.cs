@@ -27,28 +27,33 @@ namespace NDepend.Data.Providers
         public NDepend.Analysis.IAnalysisResultRef OlderAnalysisResultRef { get { return m_Kernel.Session.State.OlderAnalysisProperties.AnalysisResult.AnalysisResultRef; } }
 
         /// <summary>
-        /// One proxy per node, kept in NodesProxies so its id is asked once.
+        /// One proxy per node, kept in NodesProxies so its id is asked once. A node of the older
+        /// build is numbered in its own analysis, so its m_Id may be a newer node's: it takes the
+        /// proxy of its newer version, or, removed, an id of its own (from the issues' counter)
+        /// under its parent's proxy.
         /// </summary>
         public NodeBaseProxy GetNodeBaseProxyFromNodeBase(NodeBase node)
         {
             if (node == null) return null;
             if (NodesProxies.TryGetValue(node, out var proxy)) return proxy;
+            var compareContext = CompareContext;
+            bool older = compareContext != null && node.ParentCodeBase == compareContext.OlderCodeBase && compareContext.NewerVersion(node) != node;
+            if (older && compareContext.NewerVersion(node) is NodeBase newer) return NodesProxies[node] = GetNodeBaseProxyFromNodeBase(newer);
             proxy = new NodeBaseProxy
             {
-                Id = node.m_Id,
-                ParentId = node.m_Parent != null ? node.m_Parent.m_Id : -1,
+                Id = older ? ++m_IssueCounter : node.m_Id,
+                ParentId = node.m_Parent == null ? -1 : older ? GetNodeBaseProxyFromNodeBase(node.m_Parent).Id : node.m_Parent.m_Id,
                 Name = node.m_Name,
                 KindOfNode = GetKindOfElement(node),
                 FilePath = node.FilePath,
             };
-            var compareContext = CompareContext;
             if (compareContext != null)
             {
                 proxy.IsAdded = compareContext.WasAdded(node);
                 proxy.IsChanged = compareContext.WasChanged(node);
             }
             NodesProxies[node] = proxy;
-            allnodes[node.m_Id] = node;
+            allnodes[proxy.Id] = node;
             return proxy;
         }
 
@@ -63,7 +68,7 @@ namespace NDepend.Data.Providers
             proxy = new NodeBaseProxy
             {
                 Id = id,
-                ParentId = issue.CodeElement is NodeBase node ? node.m_Id : -1,
+                ParentId = issue.CodeElement is NodeBase node ? GetNodeBaseProxyFromNodeBase(node).Id : -1,
                 Name = issue.Rule.Name,
                 KindOfNode = GetKindOfSeverity(issue.Severity),
                 FilePath = issue.SourceDecl?.SourceFile.FilePath.ToString(),

@@ -986,8 +986,9 @@ namespace NDepend.Proxy.CodeQuery
                 var dataProvider = XDataProvider.GetInstance();
                 // Builds the Parents map used by GetParent and GetGroupingKey. It holds every
                 // ancestor of each row's node, up to but not including the code base view. Each
-                // ancestor is stored once, keyed by id. Issue and rule rows add no ancestors, so
-                // they get no grouping keys and no parent statistics.
+                // ancestor is stored once, keyed by its proxy's id (an older build's element has
+                // its newer version's, or one of its own). Issue and rule rows add no ancestors,
+                // so they get no grouping keys and no parent statistics.
                 foreach (var res in currentResult.Rows)
                 {
                     if (res.NodeProxy.KindOfNode != GalveNo.API.CodeModel.KindOfElement.Issue
@@ -1009,9 +1010,10 @@ namespace NDepend.Proxy.CodeQuery
 
                             while (parent != null && !(parent is ICodeBaseView))
                             {
-                                if (!currentResult.Parents.ContainsKey(parent.m_Id))
+                                var parentProxy = XDataProvider.GetInstance().GetNodeBaseProxyFromNodeBase(parent);
+                                if (!currentResult.Parents.ContainsKey(parentProxy.Id))
                                 {
-                                    currentResult.Parents[parent.m_Id] = XDataProvider.GetInstance().GetNodeBaseProxyFromNodeBase(parent);
+                                    currentResult.Parents[parentProxy.Id] = parentProxy;
                                 }
 
                                 parent = parent.Parent as NodeBase;
