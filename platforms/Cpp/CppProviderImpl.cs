@@ -63,7 +63,8 @@ namespace IxlaVel.Platform.Cpp
                         string root = CommonDirectory(commands.Keys.Append(Path.GetFullPath(path))).TrimEnd('/') + "/";
                         folders.RemoveAll(d => !(d + "/").StartsWith(root)); // include paths outside the project's root are not its code
                         path = CommonDirectory(commands.Keys);
-                        if ((path + "/").StartsWith(folders[0] + "/")) path = folders[0]; // the database's folder holds the files
+                        if ((path + "/").StartsWith(folders[0] + "/")) // the database's folder holds the files; the build folder is then where they were compiled, unless that holds one
+                            (path, folders[0]) = (folders[0], commands.Values.Select(o => Path.GetFullPath(o[1]).TrimEnd('/')).FirstOrDefault(d => !commands.Keys.Any(k => k.StartsWith(d + "/"))));
                     }
                     else if (File.Exists(path)) path = Path.GetDirectoryName(Path.GetFullPath(path));
                     if (path == null || !Directory.Exists(path))
@@ -104,14 +105,15 @@ namespace IxlaVel.Platform.Cpp
         /// Parses the project's files, the sources before the headers, so a function's definition
         /// decides where it goes. A file of the compilation database gets its own options, a header
         /// those of the database's first file. A database's project is its files and the headers of
-        /// their folders and include paths, but for the build folder (the database's) inside those;
-        /// another project is its folder.
+        /// their folders and include paths, but for the build folder (folders[0]: the database's, or where
+        /// its files were compiled when the database is in their root; none if that holds them) inside
+        /// those; another project is its folder.
         /// </summary>
         void AnalyzeProject(CXIndex index, NodeCppProjectAnalyzed project, PlatformAnalysisInput pIn, Dictionary<string, List<string>> commands, List<string> folders)
         {
             var roots = commands.Count == 0 ? new List<string> { project.DirectoryPath } : commands.Keys.Select(Path.GetDirectoryName).Concat(folders.Skip(1)).ToList();
             var files = roots.Select(d => d.TrimEnd('/')).Distinct().Where(Directory.Exists).SelectMany(d => Directory.EnumerateFiles(d, "*", SearchOption.AllDirectories).Select(Path.GetFullPath)
-                    .Where(f => commands.Count == 0 || !f.StartsWith(folders[0] + "/") || Path.GetDirectoryName(f) == d || d.StartsWith(folders[0] + "/"))).Distinct()
+                    .Where(f => commands.Count == 0 || folders[0] == null || !f.StartsWith(folders[0] + "/") || Path.GetDirectoryName(f) == d || d.StartsWith(folders[0] + "/"))).Distinct()
                 .Where(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
                 .Where(f => !IsExcluded(pIn, null, f) && (commands.Count == 0 || commands.ContainsKey(f) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())))
                 .OrderBy(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) ? 0 : 1).ThenBy(f => f, StringComparer.Ordinal)

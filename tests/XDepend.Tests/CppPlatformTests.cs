@@ -19,7 +19,9 @@ namespace XDepend.Tests
         // calls, a header found only through the include paths, a method only under a define) through
         // a database in another folder; a project in src/ and include/ whose database in build/ (include
         // path ../include and a third-party folder outside the project) has a generated header beside it
-        // (build output, no project code) and lists one of the two sources; a folder of headers alone.
+        // (build output, no project code) and lists one of the two sources; a folder of headers alone; a
+        // database in its project's root, compiled in build/, whose util/ header no -I names (project code)
+        // and whose build/_deps/ header (build output) the database's folder does not tell apart.
         // The console's analysis runs in-process twice, as the server runs it: the platform InitCpp
         // registers starts each anew.
         [Fact]
@@ -35,20 +37,24 @@ namespace XDepend.Tests
             Write("/src/unused.cpp", "int unused() { return 0; }");
             Write("/build/Version.h", "struct Version { int major; };");
             Write("/build/compile_commands.json", "[{\"directory\": \"" + root + "/build\", \"file\": \"../src/walk.cpp\", \"command\": \"c++ -std=c++17 -I ../include -I" + outside + " -c ../src/walk.cpp\"}]");
+            Write("/knots/util/Knot.h", "namespace rope { class Knot { public: int loops() const { return 2; } }; }");
+            Write("/knots/tie.cpp", "#include \"util/Knot.h\"\nint tie() { rope::Knot knot; return knot.loops(); }");
+            Write("/knots/build/_deps/lib/Dep.h", "namespace dep { class Dep {}; }");
+            Write("/knots/compile_commands.json", "[{\"directory\": \"build\", \"file\": \"../tie.cpp\", \"command\": \"c++ -c ../tie.cpp\"}]");
             // C++98 has no nullptr.
             Write("/headers/Pointer.h", "namespace hdr { class Pointer { void *get() { return nullptr; } }; }");
             Write("/p.cdproj", "<NDepend AppName=\"p\" Platform=\"Cpp\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir><Projects><Name>db/compile_commands.json</Name>" +
-                "<Name>build/compile_commands.json</Name><Name>Directory:headers</Name></Projects><Dirs /><CppStandard>C++98</CppStandard></NDepend>");
+                "<Name>build/compile_commands.json</Name><Name>Directory:headers</Name><Name>knots/compile_commands.json</Name></Projects><Dirs /><CppStandard>C++98</CppStandard></NDepend>");
             int exit = -1;
             for (int i = 0; i < 2; i++) XDataProvider.GetInstance().AnalyzeProjectFromConsole(new[] { root + "/p.cdproj" }, code => exit = code);
 
             Assert.Equal(0, exit);
             Assert.Contains("'nullptr'", Assert.Single(File.ReadAllLines(root + "/out/IxlaVelAnalysisLog.txt")));
             var app = AnalysisResultStore.Load(Directory.GetFiles(root + "/out", "*.cdar").Max().ToAbsoluteFilePath()).Application;
-            Assert.Equal(new[] { "app.Drawing", "geo.Circle", "geo.Shape", "geo.Shape.cpp", "geo.Square", "hdr.Pointer", "main.cpp", "walk.cpp", "zoo.Animal", "zoo.Dog" },
+            Assert.Equal(new[] { "app.Drawing", "geo.Circle", "geo.Shape", "geo.Shape.cpp", "geo.Square", "hdr.Pointer", "main.cpp", "rope.Knot", "tie.cpp", "walk.cpp", "zoo.Animal", "zoo.Dog" },
                 app.Types.Select(t => t.FullName).OrderBy(n => n, StringComparer.Ordinal));
             // Drawing.cpp defines methods only; config.h declares nothing.
-            Assert.Equal(8, MetricsProvider.LoadMetricsFromFolder(root + "/out/TrendMetrics").Last().MetricsValues["# Source Files"]);
+            Assert.Equal(10, MetricsProvider.LoadMetricsFromFolder(root + "/out/TrendMetrics").Last().MetricsValues["# Source Files"]);
             IType Type(string name) => app.Types.Single(t => t.FullName == name);
             IMethod Method(string name) => app.Methods.Single(m => m.FullName == name);
             var shape = Type("geo.Shape");
@@ -57,7 +63,7 @@ namespace XDepend.Tests
             Assert.Same(shape, Type("geo.Circle").BaseClass);
             Assert.True(((NodeBase)Type("geo.Square")).IsStructure);
             Assert.Contains(Method("geo.Square.perimeter()"), Type("geo.Square").Methods);
-            Assert.Equal(new[] { "app", "geo", "hdr", "zoo" }, app.Packages.Select(p => p.Name).Where(n => n != "").OrderBy(n => n));
+            Assert.Equal(new[] { "app", "geo", "hdr", "rope", "zoo" }, app.Packages.Select(p => p.Name).Where(n => n != "").OrderBy(n => n));
 
             var totalArea = Method("app.Drawing.totalArea(double)");
             Assert.Equal(new uint[] { 15, 11 }, totalArea.SourceDecls.Select(d => d.Line));
