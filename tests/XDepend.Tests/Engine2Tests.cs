@@ -214,6 +214,8 @@ namespace XDepend.Tests
             Assert.True(compare.WasChanged(types.Single(t => t.Name == "Money")));
             Assert.True(compare.WasChanged(types.Single(t => t.Name == "Order")));
             Assert.False(compare.WasChanged(state.CurrentAnalysisProperties.NodeApplication.Methods.Single(m => m.Name == "add(Money)")));
+            // The package shop and its container shop are matched each with its own.
+            Assert.IsType<NodePackageContainer>(compare.OlderVersion(((NodeBase)types[0]).m_Parent.m_Parent));
             Assert.Equal(new DateTime(2026, 1, 1), state.OlderAnalysisProperties.AnalysisResult.AnalysisResultRef.Date);
         }
 

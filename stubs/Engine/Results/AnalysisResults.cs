@@ -101,7 +101,8 @@ namespace NDepend.Core.CodeModelComparison
             m_Newer = Index(newer);
         }
 
-        static string Key(ICodeElement e) => (e is NodeBase n ? n.m_KindOfNode.ToString() : e.GetType().Name) + ":" + e.FullName;
+        /// <summary>A package container has the kind and full name of its root package ("q" of q and q.sub): its key is marked apart.</summary>
+        static string Key(ICodeElement e) => (e is NodeBase n ? n.m_KindOfNode.ToString() : e.GetType().Name) + (e is NodePackageContainer ? "/" : ":") + e.FullName;
 
         static Dictionary<string, ICodeElement> Index(ICodeBase codeBase)
         {
