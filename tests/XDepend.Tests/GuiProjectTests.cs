@@ -133,7 +133,7 @@ namespace XDepend.Tests
 
     public class GuiNewProjectTests
     {
-        /// <summary>The New project dialog writes a Java project file from the template and opens it (no analysis yet: the code to analyze page).</summary>
+        /// <summary>The New project dialog writes a Java project file from the template and opens it (no analysis yet: the code to analyze page); a C++ one holds the standard chosen.</summary>
         [AvaloniaFact]
         public void TheNewProjectDialogCreatesAndOpensAJavaProject()
         {
@@ -157,6 +157,21 @@ namespace XDepend.Tests
                 Assert.Contains("AppName=\"" + name + "\" Platform=\"Java\"", System.IO.File.ReadAllText(project));
                 Assert.Equal(project, window.mainView.m_LoadedProject);
                 Assert.IsType<GalveNo.GUI.Settings.CodeToAnalyze>(window.mainView.MainContentPanel.Child);
+
+                // A C++ project holds the standard chosen (C++14); its General Settings open and save a changed one.
+                var cpp = new NewProjectWindow(window);
+                _ = cpp.ShowDialog(window);
+                (cpp.ProjectNameTextBox.Text, cpp.ProjectPathTextBox.Text, cpp.Standard.SelectedIndex) = (name, dir, 3);
+                cpp.GetVisualDescendants().OfType<Button>().First(b => b.Content is StackPanel && !b.IsCancel).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                Dispatcher.UIThread.RunJobs();
+                project = System.IO.Path.ChangeExtension(project, ".cdproj");
+                Assert.Contains("<CppStandard>C++14</CppStandard>", System.IO.File.ReadAllText(project));
+                window.mainView.GotoAnalysisSettings();
+                Dispatcher.UIThread.RunJobs();
+                var general = Assert.IsType<GeneralSettings>(window.mainView.MainContentPanel.Child);
+                general.CppStandard.SelectedIndex = 4;
+                general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                Assert.Equal("C++11", GalveNo.GUI.Settings.SettingsManager.Load(project).CppStandard.Standard);
             }
             finally
             {

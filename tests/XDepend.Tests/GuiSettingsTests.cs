@@ -29,7 +29,7 @@ namespace XDepend.Tests
             m_Session = session;
         }
 
-        static void LeftClick(Control item)
+        internal static void LeftClick(Control item)
         {
             var pointer = new Pointer(Pointer.GetNextFreeId(), PointerType.Mouse, true);
             var properties = new PointerPointProperties(RawInputModifiers.LeftMouseButton, PointerUpdateKind.LeftButtonPressed);
@@ -240,6 +240,33 @@ namespace XDepend.Tests
 
             Assert.Equal(GalveNo.API.Issue.QueryStatus.Critical, view.ConfigSettings.GetGroupByName("Fields").Status);
             Assert.Equal(GalveNo.API.Issue.QueryStatus.Critical, view.ConfigSettings.GetGroupByName("Design").Status);
+        }
+    }
+
+    public class GuiCppSettingsTests
+    {
+        /// <summary>The project file the console writes for a compilation database: the dashboard's baseline "define" link opens General Settings, which save a changed standard as it is.</summary>
+        [AvaloniaFact]
+        public void TheConsolesCppProjectFileOpensGeneralSettingsAndSavesAChangedStandard()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(dir, "compile_commands.json"), "[]");
+            Assert.Equal(0, ConsoleTests.Run(Path.Combine(dir, "compile_commands.json"), "/OutDir", dir).ExitCode);
+            var project = Path.Combine(dir, "project.cdproj");
+            var window = new MainWindow();
+            window.Show();
+            var view = window.mainView;
+            view.LoadProject(project);
+            GuiSession.WaitUntil(() => view.IsProjectLoaded && view.IsAllQueriesComputed);
+            view.ShowDashboard();
+            Dispatcher.UIThread.RunJobs();
+            GuiSettingsTests.LeftClick(view.MainContentPanel.GetVisualDescendants().OfType<TextBlock>().First(t => t.Text == "define"));
+            var general = Assert.IsType<GeneralSettings>(view.MainContentPanel.Child);
+            general.CppStandard.SelectedIndex = 4;
+            general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            Assert.Equal("C++11", SettingsManager.Load(project).CppStandard.Standard);
+            view.IsProjectLoaded = false;
+            Directory.Delete(dir, true);
         }
     }
 }

@@ -587,6 +587,7 @@ namespace NDepend.Data.Providers
                 yourCompileTimeConstant = yourCompileTimeConstant.Replace("$OutputDir$", GetFirstFreeNDependOutFolder());
                 yourCompileTimeConstant = yourCompileTimeConstant.Replace("$ProjectName$", projectName);
                 yourCompileTimeConstant = yourCompileTimeConstant.Replace("$Platform$", "Java");
+                yourCompileTimeConstant = yourCompileTimeConstant.Replace("$CppStandard$", standard);
                 yourCompileTimeConstant = yourCompileTimeConstant.Replace("$NDependVersion$", "2026.1.0.33");
                 File.WriteAllText(projectPath, yourCompileTimeConstant);
 
