@@ -182,23 +182,38 @@ public class JavaParser
                 xml.append("</interfaces>\n");
             }
         }
+        // javac puts the fields' initialisers into the constructors, a static field's into the
+        // static initialiser (a constant's into neither).
+        List<TreePath> inits = new ArrayList<>(), statics = new ArrayList<>();
+        for (Tree member : tree.getMembers())
+        {
+            Element el = trees.getElement(new TreePath(path, member));
+            if (member instanceof VariableTree && ((VariableTree) member).getInitializer() != null && !(el instanceof VariableElement && ((VariableElement) el).getConstantValue() != null))
+                (el != null && el.getModifiers().contains(Modifier.STATIC) ? statics : inits).add(new TreePath(new TreePath(path, member), ((VariableTree) member).getInitializer()));
+        }
         int next = line(tree) + 1;
         for (Tree member : tree.getMembers())
         {
-            // Members javac generates (the default constructor) have no end position.
-            if (trees.getSourcePositions().getEndPosition(unit, member) < 0)
+            // Members javac generates (the default constructor) have no end position: the default
+            // constructor is written where it runs initialisers.
+            if (trees.getSourcePositions().getEndPosition(unit, member) < 0 && (inits.isEmpty() || !(member instanceof MethodTree)))
                 continue;
             TreePath memberPath = new TreePath(path, member);
             if (member instanceof ClassTree)
                 writeType(xml, memberPath, next, true);
             else if (member instanceof MethodTree)
-                writeMethod(xml, memberPath, type, next);
+                writeMethod(xml, memberPath, type, next, inits);
             else if (member instanceof VariableTree)
                 writeField(xml, memberPath);
             else if (member instanceof BlockTree && ((BlockTree) member).isStatic())
-                writeStaticInit(xml, memberPath, next);
+            {
+                writeStaticInit(xml, memberPath, next, statics);
+                statics = List.of();
+            }
             next = endLine(member) + 1;
         }
+        if (!statics.isEmpty())
+            writeStaticInit(xml, statics.get(0).getParentPath(), next, statics);
         xml.append("</type>\n");
     }
 
@@ -219,7 +234,7 @@ public class JavaParser
         xml.append("</field>\n");
     }
 
-    void writeMethod(StringBuilder xml, TreePath path, TypeElement owner, int from)
+    void writeMethod(StringBuilder xml, TreePath path, TypeElement owner, int from, List<TreePath> inits)
     {
         MethodTree tree = (MethodTree) path.getLeaf();
         Element el = trees.getElement(path);
@@ -262,26 +277,30 @@ public class JavaParser
             for (TypeMirror t : method.getThrownTypes())
                 used.add("<dt type=\"" + esc(typeName(t)) + "\"/>");
         }
-        writeBody(xml, tree.getBody() == null ? null : new TreePath(path, tree.getBody()), owner, from, endLine(tree), used);
+        writeBody(xml, tree.getBody() == null ? null : new TreePath(path, tree.getBody()), owner, from, endLine(tree), used, cons ? inits : List.of());
         xml.append("</method>\n");
     }
 
-    // A static initializer is the class's static constructor.
-    void writeStaticInit(StringBuilder xml, TreePath path, int from)
+    // A static initializer is the class's static constructor; it also runs the static fields'
+    // initialisers, and is written at the first of them where there is no static block.
+    void writeStaticInit(StringBuilder xml, TreePath path, int from, List<TreePath> statics)
     {
         xml.append("<method name=\"&lt;clinit&gt;()\" vis=\"private\" sta=\"true\" cons=\"true\" return=\"void\"");
         attr(xml, "s", String.valueOf(line(path.getLeaf())));
         attr(xml, "e", String.valueOf(endLine(path.getLeaf())));
         xml.append(">\n");
-        writeBody(xml, path, (TypeElement) trees.getElement(path.getParentPath()), from, endLine(path.getLeaf()), new LinkedHashSet<>());
+        writeBody(xml, path.getLeaf() instanceof BlockTree ? path : null, (TypeElement) trees.getElement(path.getParentPath()), from, endLine(path.getLeaf()), new LinkedHashSet<>(), statics);
         xml.append("</method>\n");
     }
 
     // Metrics and dependencies of a body: lines of code are the lines statements start on, and
     // the Halstead counts go where SourceFileParser.ReadMetrics reads them (N1/N2 unique
-    // operands/operators, n1/n2 total operands/operators).
-    void writeBody(StringBuilder xml, TreePath body, TypeElement owner, int from, int to, Set<String> used)
+    // operands/operators, n1/n2 total operands/operators). The initialisers javac puts into the
+    // body give their uses only.
+    void writeBody(StringBuilder xml, TreePath body, TypeElement owner, int from, int to, Set<String> used, List<TreePath> inits)
     {
+        for (TreePath init : inits)
+            new BodyScanner(owner, used).scan(init, null);
         BodyScanner scan = new BodyScanner(owner, used);
         if (body != null)
             scan.scan(body, null);

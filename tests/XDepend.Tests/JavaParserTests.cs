@@ -59,6 +59,8 @@ namespace XDepend.Tests
             Assert.NotNull(method.SelectSingleNode("dm[@s='area()'][@p='sample.shapes.Shape']"));
             Assert.NotNull(method.SelectSingleNode("f[@s='shapes'][@p='sample.app.Drawing']"));
             Assert.NotNull(drawing.SelectSingleNode("field[@name='count'][@type='int'][@s='12']"));
+            // The field initialiser's new ArrayList<>() runs in the default constructor.
+            Assert.NotNull(drawing.SelectSingleNode("method[@name='Drawing()']/dm[@s='ArrayList()'][@p='java.util.ArrayList']"));
             Assert.NotNull(Type("/sample/shapes/Circle.java").SelectSingleNode("extends/extend[@name='sample.shapes.Shape']"));
             Directory.Delete(output, true);
         }

@@ -106,6 +106,9 @@ namespace XDepend.Tests
             Assert.Equal(12u, count.SourceDecls.Single().Line);
             Assert.Contains(Type("sample.shapes.Circle"), drawing.TypesUsed);
             Assert.True(Type("java.lang.String").IsThirdParty);
+            // Drawing's field initialiser creates an ArrayList.
+            Assert.True(drawing.TypesUsed.Single(t => t.FullName == "java.util.ArrayList").IsThirdParty);
+            Assert.Contains(Method("sample.app.Drawing.Drawing()").MethodsCalled, m => m.ParentType.FullName == "java.util.ArrayList");
         }
 
         // The findings imported on the sample's project: rule, description, tool, family, ..., file, line.
