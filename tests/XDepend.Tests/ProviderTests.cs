@@ -192,6 +192,17 @@ namespace XDepend.Tests
                     Assert.Equal(command.HighLightDependencies ? new[] { "Circle", "Drawing", "Shape" } : new string[0], at.Keys.Where(n => map.GetPixel(at[n].X, at[n].Y) == SKColors.Orange).Order());
             }
 
+            // Coloured by % comment, Circle (no comment) is green; sized by # types using me, Drawing (used by none) is left out.
+            m_Session.Proxy.DoUpdateTreemapColor(id, new CityData(), MetricApplied.PercentageComment, 300, 200, new List<int>());
+            using (var map = SKBitmap.Decode(m_Session.Treemap))
+                Assert.Equal(SKColor.FromHsl(120, 70, 60), map.GetPixel(at["Circle"].X, at["Circle"].Y));
+            m_Session.Proxy.DoUpdateTreemapSize(id, MetricApplied.TypeCa, 300, 200, new CityData(), new List<int>());
+            var sized = new HashSet<string>();
+            for (int x = 5; x < 300; x += 10)
+                for (int y = 5; y < 200; y += 10)
+                    m_Session.Proxy.GetMovedPointIntreemap(id, x, y, m => sized.Add(m.NodeBaseProxy.Name));
+            Assert.Equal(new[] { "Circle", "Shape", "Square" }, sized.Order());
+
             // The tour of the biggest types starts at the biggest.
             m_Session.Proxy.StartTour(id, 300, 200, new GalveNo.API.Treemap.CityData(), null, GalveNo.API.Treemap.ZenithMetric.Biggest, GalveNo.API.Treemap.ZenithScope.Top10);
             Assert.True(m_Session.TourStepDrawn.Wait(TimeSpan.FromSeconds(30)));

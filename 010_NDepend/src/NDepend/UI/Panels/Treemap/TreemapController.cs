@@ -21,7 +21,7 @@ namespace NDepend.UI.Panels.Treemap
 
         public MetricApplied MetricApplied { get; }
 
-        /// <summary>The size of an element: lines of code unless the metric is one of the counts below.</summary>
+        /// <summary>The element's own value of the metric (as the query language gives it): lines of code unless the metric is one of those below.</summary>
         internal double GetValue(NodeBase node)
         {
             switch (MetricApplied)
@@ -30,6 +30,19 @@ namespace NDepend.UI.Panels.Treemap
                 case MetricApplied.NbMethods: return Count(node, KindOfNode.Method);
                 case MetricApplied.NbFields: return Count(node, KindOfNode.Field);
                 case MetricApplied.NbTypes: return Count(node, KindOfNode.Type);
+                case MetricApplied.NbNamespaces: return (node as NodeComposite)?.NbPackages ?? 0;
+                case MetricApplied.NbParameters: return (node as NodeMethod)?.NbParameters ?? 0;
+                case MetricApplied.NbVariables: return (node as NodeMethod)?.NbVariables ?? 0;
+                case MetricApplied.MethodCa: return (node as NodeMethod)?.NbMethodsCallingMe ?? 0;
+                case MetricApplied.MethodCe: return (node as NodeMethod)?.NbMethodsCalled ?? 0;
+                case MetricApplied.TypeCa: return (node as NodeType)?.NbTypesUsingMe ?? 0;
+                case MetricApplied.TypeCe: return (node as NodeType)?.NbTypesUsed ?? 0;
+                case MetricApplied.NamespaceCa: return (node as NodePackage)?.NbPackagesUsingMe ?? 0;
+                case MetricApplied.NamespaceCe: return (node as NodePackage)?.NbPackagesUsed ?? 0;
+                case MetricApplied.Debt: return XDataProvider.GetInstance().IssuesSet is { } issues ? ((TimeSpan)issues.Debt(node)).TotalMinutes : 0;
+                case MetricApplied.Maintainability: return node.MaintainabilityIndex;
+                case MetricApplied.PercentageCoverage: return node.PercentageCoverage ?? 0;
+                case MetricApplied.PercentageComment: return node.PercentageComment ?? 0;
                 default: return node.NbLinesOfCode ?? 0;
             }
         }
