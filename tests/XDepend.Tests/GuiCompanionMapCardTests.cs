@@ -73,6 +73,14 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => control.CurrentNodeBase != null);
             Assert.NotEqual(0, (long)(control.CurrentNodeBase.KindOfNode & KindOfElement.Method));
 
+            // Its advice, were 3 of its lines covered (38%, as the provider writes it), says its coverage is low.
+            GalveNo.API.Query.CCMetricData metrics = null;
+            CCApplication.GetInstance().PlatformProxy.GetMetrics(control.CurrentNodeBase.Id, m => metrics = m);
+            GuiSession.WaitUntil(() => metrics != null);
+            (metrics.CoverageData["Covered"], metrics.CoverageData["CoveragePercent"]) = ("3", "38%");
+            map.PopulateRecommendationPanel(metrics);
+            Assert.Contains(map.FindControl<TextBlock>("RecommendationText").Inlines.OfType<Avalonia.Controls.Documents.Run>(), r => r.Text == "• Low Coverage (38%). ");
+
             var sizes = ((MenuFlyout)map.FindControl<Button>("SizeDropDown").Flyout).Items.OfType<MenuItem>().ToList();
             Click(sizes.First(m => (m.Header as string).Contains("Parameters")));
             Click(((MenuFlyout)map.FindControl<Button>("LevelDropDown").Flyout).Items.OfType<MenuItem>().First(m => (m.Header as string) == "Namespace"));

@@ -487,7 +487,7 @@ Issues=t.AllIssuesCount()}");
                 AppendRecommendationRun("Code quality improvements recommended.\n", "#DCDCDC");
             }
 
-            if (metrics.CoverageData.TryGetValue("CoveragePercent", out var covStr) && int.TryParse(covStr, out int cov))
+            if (metrics.CoverageData.TryGetValue("CoveragePercent", out var covStr) && GetSafeVal(metrics.CoverageData, "Covered", "") != "" && int.TryParse(covStr.TrimEnd('%'), out int cov))
             {
                 if (cov < 50)
                 {
