@@ -76,6 +76,7 @@ namespace XDepend.Tests
             var metrics = search.FindControl<ComboBox>("MetricCombo");
             var queryBox = search.FindControl<CodeEditor>("QueryBox");
             var failed = new List<string>();
+            var shown = new List<string>();
             for (int level = 0; level < levels.ItemCount; level++)
             {
                 levels.SelectedIndex = level;
@@ -88,10 +89,14 @@ namespace XDepend.Tests
                     GuiSession.WaitUntil(() => result != null, 30);
                     if (result.Errors != null)
                         failed.Add(level + "/" + ((ComboBoxItem)metrics.SelectedItem).Tag + ": " + result.Errors[0].Message + " in " + queryBox.Text);
+                    else if (level + "/" + ((ComboBoxItem)metrics.SelectedItem).Tag is "1/Coupling" or "1/Size" or "2/Size")
+                        shown.Add(level + "/" + ((ComboBoxItem)metrics.SelectedItem).Tag + ": " + string.Join(" ", result.Rows.Select(r => r.NodeProxy.Name + " " + r.NumberColumns[1])));
                 }
             }
             window.Close();
             Assert.Empty(failed);
+            // The project's and the packages' own figures: src uses one project (using more than 0), its 19 lines are its packages'.
+            Assert.Equal(new[] { "1/Coupling: src 1", "1/Size: src 19", "2/Size: sample.app 11 sample.shapes 8 __Violations 0" }, shown);
         }
 
         /// <summary>The result grid of a query pages, sorts a page by a column, groups by file and folder, and exports the result.</summary>

@@ -382,6 +382,9 @@ namespace GalveNo.Helpers{
 				// back, not AsmCa or AsmCe.
 				case MetricApplied.AsmCa                : return "NbTypesUsed";
 				case MetricApplied.AsmCe                : return "NbTypesUsingMe";
+				// The Project level of the code search counts the projects it uses or is used by.
+				case MetricApplied.NbTypesInScopeImpactingMe: return "ProjectsUsed.Count()";
+				case MetricApplied.NbTypesInScopeIMayImpact : return "ProjectsUsingMe.Count()";
 				case MetricApplied.PercentageCoverage   : return "PercentageCoverage";
 				case MetricApplied.NbLinesOfCodeCovered : return "NbLinesOfCodeCovered";
 				case MetricApplied.NbLinesOfCodeNotCovered: return "NbLinesOfCodeNotCovered";

@@ -270,7 +270,9 @@ namespace GalveNo.GUI.Components
 
             sb.AppendLine();
             sb.AppendLine($"orderby {varPrefix}.{cqlName} descending");
-            sb.AppendLine($"select new {{ {varPrefix}, {varPrefix}.{cqlName} }}");
+            // A count such as "ProjectsUsed.Count()" is named after its list ("NbProjectsUsed").
+            var column = cqlName.EndsWith(")") ? "Nb" + cqlName.Split('.')[0] + " = " : "";
+            sb.AppendLine($"select new {{ {varPrefix}, {column}{varPrefix}.{cqlName} }}");
 
             return sb.ToString();
         }

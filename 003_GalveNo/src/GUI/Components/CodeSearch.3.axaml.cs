@@ -164,8 +164,14 @@ namespace GalveNo.GUI.Components
                 case "Method":
                     abstractCondition = "m in Methods";
                     break;
-                // Levels other than Type and Method fall back to a Types range named "e". That
-                // range gets neither the global-type nor the abstract filter.
+                case "Namespace":
+                    abstractCondition = GalveNo.CodeModel.CCApplication.GetInstance().Programminglanguage == GalveNo.API.Analysis.Programminglanguage.Java ? "n in Packages" : "n in Namespaces";
+                    break;
+                case "Project":
+                    abstractCondition = "p in Projects";
+                    break;
+                // Any other level falls back to a Types range named "e". That range gets neither
+                // the global-type nor the abstract filter.
                 default:
                     abstractCondition = "e in Types";
                     break;
