@@ -151,7 +151,7 @@ namespace XDepend.Tests
             Assert.Same(BitmapManager.KOUp, ((Image)((InlineUIContainer)debt[^2]).Child).Source);
         }
 
-        /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level, and "any change" what changed, was added or removed at the type, method and field levels,
+        /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level, and "any change" what changed, was added or removed at the type, method and field levels and at all of them,
         /// with its debt (a fall signed) and each under its own parents, with the Group By on or off.</summary>
         [AvaloniaFact]
         public void CodeSearchByChangeListsTheLevelsElements()
@@ -160,7 +160,8 @@ namespace XDepend.Tests
             Drawn(m_Session.Window);
             var search = m_Session.MainView.MainContentPanel.Child.GetVisualDescendants().OfType<CodeSearch>().First();
             foreach (var (level, change, kind, name) in new[] { ("Field", "WasAddedToggle", KindOfElement.Field, "Alpha"), ("Namespace", "ChangeCodeToggle", KindOfElement.Namespace, "sample.shapes"), ("Project", "ChangeCodeToggle", KindOfElement.Project, "src"),
-                ("Type", "ChangeAllToggle", KindOfElement.Type, "Square"), ("Method", "ChangeAllToggle", KindOfElement.Method, "area()"), ("Field", "ChangeAllToggle", KindOfElement.Field, "side") })
+                ("Type", "ChangeAllToggle", KindOfElement.Type, "Square"), ("Method", "ChangeAllToggle", KindOfElement.Method, "area()"), ("Field", "ChangeAllToggle", KindOfElement.Field, "side"),
+                ("All", "ChangeAllToggle", (KindOfElement)(-1), "Alpha") })
             {
                 var levels = search.FindControl<ComboBox>("LevelCombo");
                 levels.SelectedItem = levels.Items.OfType<ComboBoxItem>().Single(i => (string)i.Tag == level);
@@ -177,6 +178,8 @@ namespace XDepend.Tests
                 GuiSession.WaitUntil(() => (rows = grid.Source?.Items.Cast<CCQueryRowResult>().SelectMany(Flatten).ToArray())?.Any(r => r.NodeProxy.Name == name) == true, 30);
                 Assert.All(rows, r => Assert.NotEqual(0, (long)(r.NodeProxy.KindOfNode & kind)));
                 Assert.All(rows, r => Assert.Contains(r.StringColumns.Values, v => System.Text.RegularExpressions.Regex.IsMatch(v, @"^\d+(min|h|d)\b")));
+                if (level == "All") // the project, package, type and field added or changed
+                    Assert.Superset(new HashSet<string> { "src", "sample.shapes", "Engine", "Alpha" }, rows.Select(r => r.NodeProxy.Name).ToHashSet());
                 if (level == "Type")
                     Assert.Contains("-1h", rows.Single(r => r.NodeProxy.Name == "Square").StringColumns.Values); // its issue fixed
                 if (level == "Method")

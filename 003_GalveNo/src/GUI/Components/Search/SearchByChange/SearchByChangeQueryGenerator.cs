@@ -62,14 +62,16 @@ static class SearchByChangeQueryGenerator
 	}
 
 	/// <summary>
-	/// The Type level and any unlisted domain map to Types: "All" (which CodeSearch passes rather
-	/// than "Element"), and "CodeContainer" and "CodeElementParent" set for "Element" searches.
+	/// The Type level and any unlisted domain map to Types; "CodeContainer" and "CodeElementParent"
+	/// are set for "Element" searches (CodeSearch's "All").
 	/// </summary>
 	static string GetCQLinqDomain(string domain)
 	{
 		return domain switch
 		{
 			"Element" => "CodeElements",
+			"CodeContainer" => "CodeContainers",
+			"CodeElementParent" => "CodeElementParents",
 			"Member" => "Members",
 			"Method" => "Methods",
 			"Field" => "Fields",
@@ -92,6 +94,7 @@ static class SearchByChangeQueryGenerator
 
 	internal static string GenerateQuery(SearchByChangeKind searchByChangeKind, string searchDomain, MetricApplied defaultMetric)
 	{
+		if (searchDomain == "All") searchDomain = "Element";
 
 		// The combined kind needs two sources concatenated, so it has its own generator.
 		if (searchByChangeKind == SearchByChangeKind.CodeWasChangeOrWasAddedOrWasRemoved)
@@ -185,7 +188,7 @@ static class SearchByChangeQueryGenerator
 			}
 			else
 			{
-				if (searchDomain != "Field" && searchDomain != "CodeElement" && !codeUsageChanges)
+				if (searchDomain != "Field" && searchDomain != "Element" && !codeUsageChanges)
 				{
 					sb = StringBuilderHelper.Build("from $ in ", fromDomain, " \r\nwhere ",
 						 actionKeyword, " \r\nselect new {\r\n   $,\r\n   $.", metricCQLKeyword, debtIssues, "\r\n}");
@@ -214,7 +217,7 @@ static class SearchByChangeQueryGenerator
 		// Code elements and fields take no metric column here.
 		switch (searchDomain)
 		{
-			case "CodeElement":
+			case "Element":
 			case "Field":
 				letDotMetric = "";
 				break;
@@ -228,7 +231,7 @@ static class SearchByChangeQueryGenerator
 
 		switch (searchDomain)
 		{
-			case "CodeElement":
+			case "Element":
 				// A general code element only has CodeWasChanged when it is a code container, so
 				// the test is guarded.
 				orDotCodeWasChanged = " || ($.IsCodeContainer ? $.AsCodeContainer.CodeWasChanged() : false)";
