@@ -375,7 +375,7 @@ Issues=t.AllIssuesCount()}");
 
                 codeAppProxy.GetMetrics(treemap.CurrentNodeBase.Id, metricsData =>
                 {
-                    ShowTreemapOverlay(metricsData, centerPos, true);
+                    DisplayTooltip(metricsData, centerPos);
                 });
 
                 HideToolbar();
