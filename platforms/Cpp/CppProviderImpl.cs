@@ -14,7 +14,8 @@ using NDepend.Helpers.SourceCode;
 namespace IxlaVel.Platform.Cpp
 {
     /// <summary>
-    /// The C/C++ platform: each project entry is a source folder (or a CMake compilation database)
+    /// The C/C++ platform: each project entry is a source folder (or a CMake compilation database, or the
+    /// files a Visual Studio project lists; a solution stands for its projects)
     /// whose .c/.cpp/.h/.hpp files are parsed with libclang (ClangSharp); the declarations become
     /// types, methods and fields, and what their code uses becomes dependencies, as the Java
     /// platform builds its projects.
@@ -42,7 +43,7 @@ namespace IxlaVel.Platform.Cpp
             // InitCpp registers one instance, which every analysis runs.
             Repository.Clear();
             var projects = new List<NodeProjectForAnalysis>();
-            var entries = pIn.ApplicationProjectsSimpleName.Where(e => !IsExcluded(pIn, e, null)).ToList();
+            var entries = pIn.ApplicationProjectsSimpleName.SelectMany(e => Regex.IsMatch(e, "\\.slnx?$", RegexOptions.IgnoreCase) && File.Exists(e) ? SolutionProjects(e) : new List<string> { e }).Where(e => !IsExcluded(pIn, e, null)).ToList();
             pIn.AnalysisLogger.LogAnalysisProgress.SetNbApplicationProjectsToAnalyze(entries.Count);
             using (var index = CXIndex.Create(false, false))
             {
@@ -53,9 +54,11 @@ namespace IxlaVel.Platform.Cpp
                 foreach (var entry in entries)
                 {
                     // "Directory:" is 10 characters. A CMake compilation database gives the files and
-                    // their compile options; another file (a solution, a build file) stands for its folder.
+                    // their compile options; a Visual Studio project the files it lists; another file (a build
+                    // file) stands for its folder.
                     var path = entry.StartsWith("Directory:") ? entry.Substring(10) : entry;
                     var commands = new Dictionary<string, List<string>>();
+                    var listed = Regex.IsMatch(path, "\\.vcx?proj$", RegexOptions.IgnoreCase) && File.Exists(path) ? ProjectFiles(path) : null;
                     var folders = new List<string>();
                     if (File.Exists(path) && path.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
                     {
@@ -75,7 +78,7 @@ namespace IxlaVel.Platform.Cpp
                     path = Path.GetFullPath(path).TrimEnd('/', '\\');
                     pIn.AnalysisLogger.LogAnalysisProgress.AnalyzeApplicationProject(path, 1);
                     var project = new NodeCppProjectAnalyzed(path, pIn.IdGenerator);
-                    AnalyzeProject(index, project, pIn, commands, folders);
+                    AnalyzeProject(index, project, pIn, commands, folders, listed);
                     projects.Add(project);
                 }
             }
@@ -107,13 +110,13 @@ namespace IxlaVel.Platform.Cpp
         /// those of the database's first file. A database's project is its files and the headers of
         /// their folders and include paths, but for the build folder (folders[0]: the database's, or where
         /// its files were compiled when the database is in their root; none if that holds them) inside
-        /// those; another project is its folder.
+        /// those; a Visual Studio project is the files it lists; another project is its folder.
         /// </summary>
-        void AnalyzeProject(CXIndex index, NodeCppProjectAnalyzed project, PlatformAnalysisInput pIn, Dictionary<string, List<string>> commands, List<string> folders)
+        void AnalyzeProject(CXIndex index, NodeCppProjectAnalyzed project, PlatformAnalysisInput pIn, Dictionary<string, List<string>> commands, List<string> folders, List<string> listed)
         {
             var roots = commands.Count == 0 ? new List<string> { project.DirectoryPath } : commands.Keys.Select(Path.GetDirectoryName).Concat(folders.Skip(1)).ToList();
-            var files = roots.Select(d => d.TrimEnd('/')).Distinct().Where(Directory.Exists).SelectMany(d => Directory.EnumerateFiles(d, "*", SearchOption.AllDirectories).Select(Path.GetFullPath)
-                    .Where(f => commands.Count == 0 || folders[0] == null || !f.StartsWith(folders[0] + "/") || Path.GetDirectoryName(f) == d || d.StartsWith(folders[0] + "/"))).Distinct()
+            var files = (listed ?? roots.Select(d => d.TrimEnd('/')).Distinct().Where(Directory.Exists).SelectMany(d => Directory.EnumerateFiles(d, "*", SearchOption.AllDirectories).Select(Path.GetFullPath)
+                    .Where(f => commands.Count == 0 || folders[0] == null || !f.StartsWith(folders[0] + "/") || Path.GetDirectoryName(f) == d || d.StartsWith(folders[0] + "/"))).Distinct())
                 .Where(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
                 .Where(f => !IsExcluded(pIn, null, f) && (commands.Count == 0 || commands.ContainsKey(f) || s_HeaderExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())))
                 .OrderBy(f => s_SourceExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()) ? 0 : 1).ThenBy(f => f, StringComparer.Ordinal)
@@ -172,6 +175,16 @@ namespace IxlaVel.Platform.Cpp
             return commands;
         }
 
+        /// <summary>The C/C++ projects (.vcxproj, .vcproj) of a solution: its Project(...) lines (.sln) or Project elements (.slnx), full from its folder.</summary>
+        internal static List<string> SolutionProjects(string solution) =>
+            Regex.Matches(File.ReadAllText(solution), "(?:^Project\\(.*?\\)\\s*=\\s*\"[^\"]*\"\\s*,\\s*|<Project\\s[^>]*?\\bPath=)\"([^\"]+\\.vcx?proj)\"", RegexOptions.Multiline | RegexOptions.IgnoreCase)
+                .Select(m => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(solution)), m.Groups[1].Value.Replace('\\', '/')))).ToList();
+
+        /// <summary>The existing files a Visual Studio project lists: ClCompile and ClInclude (.vcxproj), File (.vcproj).</summary>
+        static List<string> ProjectFiles(string project) =>
+            System.Xml.Linq.XDocument.Load(project).Descendants().Select(e => (string)(e.Name.LocalName is "ClCompile" or "ClInclude" ? e.Attribute("Include") : e.Name.LocalName == "File" ? e.Attribute("RelativePath") : null))
+                .Where(f => f != null).Select(f => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(project)), f.Replace('\\', '/')))).Where(File.Exists).Distinct().ToList();
+
         /// <summary>The deepest folder holding every file, or null for none.</summary>
         static string CommonDirectory(IEnumerable<string> files)
         {
@@ -185,7 +198,7 @@ namespace IxlaVel.Platform.Cpp
             return common;
         }
 
-        /// <summary>The exclusions: File:, Folder:, Regex: (on file paths) and Project: (on project entries).</summary>
+        /// <summary>The exclusions: File:, Folder:, Regex: (any case; on file paths) and Project: (on project entries, by path or file name without extension).</summary>
         static bool IsExcluded(PlatformAnalysisInput pIn, string project, string file)
         {
             foreach (var exclude in pIn.Excludedes)
@@ -193,10 +206,10 @@ namespace IxlaVel.Platform.Cpp
                 int colon = exclude.IndexOf(':');
                 if (colon < 0) continue;
                 string kind = exclude.Substring(0, colon), value = exclude.Substring(colon + 1);
-                if (project != null ? kind == "Project" && (project == value || project.EndsWith(value))
+                if (project != null ? kind == "Project" && (project == value || Path.GetFileNameWithoutExtension(project) == value)
                     : kind == "File" ? Path.GetFullPath(file) == Path.GetFullPath(value)
                     : kind == "Folder" ? Path.GetFullPath(file).StartsWith(Path.GetFullPath(value).TrimEnd('/', '\\') + Path.DirectorySeparatorChar)
-                    : kind == "Regex" && Regex.IsMatch(file, value))
+                    : kind.Equals("Regex", StringComparison.OrdinalIgnoreCase) && Regex.IsMatch(file, value))
                     return true;
             }
             return false;

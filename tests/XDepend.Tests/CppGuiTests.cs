@@ -16,7 +16,7 @@ namespace XDepend.Tests
 {
     // The C/C++ sample's project file (tests/Samples/CppSample/CppSample.cdproj, a copy)
     // analysed by the console, then opened in the GUI as the Load project menu opens it, over the
-    // C++ proxy: its compilation database listed in Code to analyze, its types, methods, a
+    // C++ proxy: its compilation database listed in Code to analyze (and passing its CMake check), its types, methods, a
     // dependency between its two namespaces and a metric as the GUI's proxy gives them, and the dashboard.
     public class CppGuiTests
     {
@@ -44,6 +44,11 @@ namespace XDepend.Tests
             var proxy = CCApplication.GetInstance().PlatformProxy;
             Assert.Same(CCApplication.GetInstance().CppPlatformProxy, proxy);
             Assert.Equal(Path.Combine(dir, "compile_commands.json"), Assert.Single(new CodeToAnalyze(mainView).SelectedProjects).Name);
+            // Code To Analyze's CMake check: the sample's database passes, a JSON that is not one does not.
+            File.WriteAllText(Path.Combine(dir, "x.json"), "{\"name\": \"x\"}");
+            var checks = new List<bool>();
+            foreach (var json in new[] { "compile_commands.json", "x.json" }) proxy.CheckIfValidCMake(Path.Combine(dir, json), checks.Add);
+            Assert.Equal(new[] { true, false }, checks);
 
             NodeBaseProxy drawing = null;
             List<NodeBaseProxy> used = null;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NDepend.CodeModel;
@@ -43,18 +44,31 @@ namespace XDepend.Tests
             Write("/knots/compile_commands.json", "[{\"directory\": \"build\", \"file\": \"../tie.cpp\", \"command\": \"c++ -c ../tie.cpp\"}]");
             // C++98 has no nullptr.
             Write("/headers/Pointer.h", "namespace hdr { class Pointer { void *get() { return nullptr; } }; }");
+            Write("/headers/Skipped.h", "namespace hdr { class Skipped {}; }");
+            // A solution of three projects, each listing its source and header (c excluded by name); a.cpp has an unlisted stray.cpp beside it.
+            string[] names = { "a", "b", "c" };
+            Write("/vs/s.sln", string.Concat(names.Select(n => $"Project(\"{{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}}\") = \"{n}\", \"{n}\\{n}.vcxproj\", \"{{{n}}}\"\nEndProject\n")) +
+                "Global\n\tGlobalSection(SolutionConfigurationPlatforms) = preSolution\n\t\tDebug|x64 = Debug|x64\n\t\tRelease|x64 = Release|x64\n\tEndGlobalSection\nEndGlobal\n");
+            foreach (var name in names)
+            {
+                Write($"/vs/{name}/{name}.vcxproj", $"<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><ItemGroup><ClCompile Include=\"{name}.cpp\" /><ClInclude Include=\"{name}.h\" /></ItemGroup></Project>");
+                Write($"/vs/{name}/{name}.h", $"namespace v{name} {{ class {name.ToUpper()} {{ public: int f(); }}; }}");
+                Write($"/vs/{name}/{name}.cpp", $"#include \"{name}.h\"\nint v{name}::{name.ToUpper()}::f() {{ return 1; }}");
+            }
+            Write("/vs/a/stray.cpp", "class Stray {};");
             Write("/p.cdproj", "<NDepend AppName=\"p\" Platform=\"Cpp\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir><Projects><Name>db/compile_commands.json</Name>" +
-                "<Name>build/compile_commands.json</Name><Name>Directory:headers</Name><Name>knots/compile_commands.json</Name></Projects><Dirs /><CppStandard>C++98</CppStandard></NDepend>");
+                "<Name>build/compile_commands.json</Name><Name>Directory:headers</Name><Name>knots/compile_commands.json</Name><Name>vs/s.sln</Name></Projects><Dirs />" +
+                "<Excludes><Exclude>RegEx:.*/Skipped\\.h</Exclude><Exclude>Project:c</Exclude></Excludes><CppStandard>C++98</CppStandard></NDepend>");
             int exit = -1;
             for (int i = 0; i < 2; i++) XDataProvider.GetInstance().AnalyzeProjectFromConsole(new[] { root + "/p.cdproj" }, code => exit = code);
 
             Assert.Equal(0, exit);
             Assert.Contains("'nullptr'", Assert.Single(File.ReadAllLines(root + "/out/IxlaVelAnalysisLog.txt")));
             var app = AnalysisResultStore.Load(Directory.GetFiles(root + "/out", "*.cdar").Max().ToAbsoluteFilePath()).Application;
-            Assert.Equal(new[] { "app.Drawing", "geo.Circle", "geo.Shape", "geo.Shape.cpp", "geo.Square", "hdr.Pointer", "main.cpp", "rope.Knot", "tie.cpp", "walk.cpp", "zoo.Animal", "zoo.Dog" },
+            Assert.Equal(new[] { "app.Drawing", "geo.Circle", "geo.Shape", "geo.Shape.cpp", "geo.Square", "hdr.Pointer", "main.cpp", "rope.Knot", "tie.cpp", "va.A", "vb.B", "walk.cpp", "zoo.Animal", "zoo.Dog" },
                 app.Types.Select(t => t.FullName).OrderBy(n => n, StringComparer.Ordinal));
             // Drawing.cpp defines methods only; config.h declares nothing.
-            Assert.Equal(10, MetricsProvider.LoadMetricsFromFolder(root + "/out/TrendMetrics").Last().MetricsValues["# Source Files"]);
+            Assert.Equal(14, MetricsProvider.LoadMetricsFromFolder(root + "/out/TrendMetrics").Last().MetricsValues["# Source Files"]);
             IType Type(string name) => app.Types.Single(t => t.FullName == name);
             IMethod Method(string name) => app.Methods.Single(m => m.FullName == name);
             var shape = Type("geo.Shape");
@@ -63,7 +77,13 @@ namespace XDepend.Tests
             Assert.Same(shape, Type("geo.Circle").BaseClass);
             Assert.True(((NodeBase)Type("geo.Square")).IsStructure);
             Assert.Contains(Method("geo.Square.perimeter()"), Type("geo.Square").Methods);
-            Assert.Equal(new[] { "app", "geo", "hdr", "rope", "zoo" }, app.Packages.Select(p => p.Name).Where(n => n != "").OrderBy(n => n));
+            Assert.Equal(new[] { "app", "geo", "hdr", "rope", "va", "vb", "zoo" }, app.Packages.Select(p => p.Name).Where(n => n != "").OrderBy(n => n));
+            Assert.Equal(new[] { "a", "b" }, new[] { "va.A", "vb.B" }.Select(n => Type(n).ParentProject.Name));
+            // The project selector's list: the solution's projects and configurations, the first active.
+            (List<string> files, List<string> configs, string active) selector = default;
+            XDataProvider.GetInstance().GetSolutionConfigurations(root + "/vs/s.sln", (files, configs, active) => selector = (files, configs, active));
+            Assert.Equal(names.Select(n => $"{root}/vs/{n}/{n}.vcxproj"), selector.files);
+            Assert.Equal(("Debug|x64 Release|x64", "Debug|x64"), (string.Join(" ", selector.configs), selector.active));
 
             var totalArea = Method("app.Drawing.totalArea(double)");
             Assert.Equal(new uint[] { 15, 11 }, totalArea.SourceDecls.Select(d => d.Line));

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
 using GalveNo.API.CodeModel;
 using NDepend.CodeModel;
 using NDepend.Path;
@@ -249,15 +252,29 @@ namespace NDepend.Data.Providers
             if (action == null) return;
             action(droppedCodeTreeInitialData);
         }
+        /// <summary>Whether the file is a compilation database the C/C++ platform reads: a JSON array of entries with "directory", "file", and "command" or "arguments".</summary>
         public void CheckIfValidCMake (string filepath, Action<bool> action) {
             if (action == null) return;
-            action(false);
+            bool valid;
+            try {
+                using var document = JsonDocument.Parse(File.ReadAllText(filepath));
+                valid = document.RootElement.ValueKind == JsonValueKind.Array && document.RootElement.GetArrayLength() > 0 && document.RootElement.EnumerateArray().All(e => e.ValueKind == JsonValueKind.Object
+                    && e.TryGetProperty("directory", out _) && e.TryGetProperty("file", out _) && (e.TryGetProperty("command", out _) || e.TryGetProperty("arguments", out _)));
+            } catch (Exception) { valid = false; }
+            action(valid);
         }
         public void GetSolutionConfigurations (string filepath, Action<List<string>, List<string>, string> action) {
             List<string> cpus = new List<string>();
             List<IAbsoluteFilePath> visualStudioSolutionFiles = new List<IAbsoluteFilePath>();
             string activeSolutionFile = "";
             List<string> platforms = new List<string>();
+            // The solution's C/C++ project files, and its configurations (a .sln's SolutionConfigurationPlatforms, e.g. "Debug|x64"; the first is the active one).
+            if (File.Exists(filepath) && Regex.IsMatch(filepath, "\\.slnx?$", RegexOptions.IgnoreCase)) {
+                visualStudioSolutionFiles.AddRange(IxlaVel.Platform.Cpp.CppProviderImpl.SolutionProjects(filepath).Select(p => p.ToAbsoluteFilePath()));
+                cpus.AddRange(Regex.Match(File.ReadAllText(filepath), "GlobalSection\\(SolutionConfigurationPlatforms\\)[^\\n]*\\n(.*?)EndGlobalSection", RegexOptions.Singleline).Groups[1].Value
+                    .Split('\n').Select(l => l.Split('=')[0].Trim()).Where(l => l != ""));
+                activeSolutionFile = cpus.FirstOrDefault() ?? "";
+            }
             foreach (var item in visualStudioSolutionFiles) {
                 platforms.Add(item.ToString());
             }
