@@ -12,7 +12,7 @@ namespace XDepend.Tests
     // A project file naming an Eclipse project's .project (two source folders, a class of the default
     // package), a Maven module whose source folder is under ${project.basedir}, a NetBeans project (its
     // src.dir and a jar it references) and a folder (its build files, Maven and Eclipse, make their folders
-    // projects that take their sources; the other sources make the folder's own), with a plugin report, a
+    // projects that take their sources; the other sources make the folder's own; a RegEx exclusion), with a plugin report, a
     // SARIF log and two UML files named relative to the project's folder. The console analyses it and the
     // desktop proxy loads it, then loads it again after the tool re-levels its rule.
     public class JavaProjectsTests
@@ -44,6 +44,7 @@ namespace XDepend.Tests
                 Write("/d/y/.project", "<projectDescription><name>y</name></projectDescription>");
                 Write("/d/y/src/y/Y.java", "package y; class Y {}");
                 Write("/d/z/Z.java", "package z; class Z {}");
+                Write("/d/z/Skipped.java", "package z; class Skipped {}"); // left out by the RegEx exclusion Code To Analyze writes
                 Write("/review.xml", "<jarchitect-plugin tool=\"Review\"><file name=\"" + dir + "/e/src/a/A.java\"><violation beginline=\"2\" rule=\"R1\" ruleset=\"Design\" priority=\"1\">one</violation>" +
                     "<violation beginline=\"3\" rule=\"R2\">two</violation><violation beginline=\"4\" rule=\"R3\" ruleset=\"Naming\" priority=\"3\">three</violation></file></jarchitect-plugin>");
                 File.WriteAllText(Lint, "{\"runs\":[{\"tool\":{\"driver\":{\"name\":\"Lint\",\"rules\":[{\"id\":\"L1\",\"shortDescription\":{\"text\":\"Lint\"},\"defaultConfiguration\":{\"level\":\"warning\"}}]}},\"results\":[]}]}");
@@ -53,7 +54,7 @@ namespace XDepend.Tests
                         $"<packagedElement xmi:type=\"uml:Package\" xmi:id=\"{pkg}\" name=\"{pkg}\"><packagedElement xmi:type=\"uml:Class\" xmi:id=\"{from}\" name=\"{from}\">" +
                         $"<ownedAttribute xmi:id=\"{from}.end\" name=\"f\" type=\"{to}\" association=\"{pkg}.as\"/></packagedElement><packagedElement xmi:type=\"uml:Class\" xmi:id=\"{to}\" name=\"{to}\"/>" +
                         $"<packagedElement xmi:type=\"uml:Association\" xmi:id=\"{pkg}.as\" memberEnd=\"{pkg}.src {from}.end\"><ownedEnd xmi:id=\"{pkg}.src\" type=\"{from}\"/></packagedElement></packagedElement></uml:Model>");
-                return "<Name>e/.project</Name><Name>m/pom.xml</Name><Name>n/nbproject/project.properties</Name><Name>Directory:d</Name>";
+                return "<Name>e/.project</Name><Name>m/pom.xml</Name><Name>n/nbproject/project.properties</Name><Name>Directory:d</Name></Projects><Excludes><Exclude>RegEx:.*/z/Skipped\\.java</Exclude></Excludes><Projects>";
             }
         }
 

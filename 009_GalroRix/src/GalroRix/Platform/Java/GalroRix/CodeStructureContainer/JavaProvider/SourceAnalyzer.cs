@@ -113,10 +113,10 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
                 {
                     excludedfolders.Add(c.Substring(7).ToLower());
                 }
-                else if (c.StartsWith("Regex:"))
+                else if (c.StartsWith("Regex:", StringComparison.OrdinalIgnoreCase))
                 {
-                    // Regex patterns keep their case because they are later matched with
-                    // IgnoreCase.
+                    // The prefix is read in any case ("RegEx:" as Code To Analyze writes it). Regex
+                    // patterns keep their case because they are later matched with IgnoreCase.
                     excludedregex.Add(c.Substring(6));
                 }
             }
