@@ -43,7 +43,8 @@ namespace IxlaVel.Platform.Cpp
             // InitCpp registers one instance, which every analysis runs.
             Repository.Clear();
             var projects = new List<NodeProjectForAnalysis>();
-            var entries = pIn.ApplicationProjectsSimpleName.SelectMany(e => Regex.IsMatch(e, "\\.slnx?$", RegexOptions.IgnoreCase) && File.Exists(e) ? SolutionProjects(e) : new List<string> { e }).Where(e => !IsExcluded(pIn, e, null)).ToList();
+            // Code To Analyze writes the configuration chosen for a solution after its path ("s.sln??Debug|x64").
+            var entries = pIn.ApplicationProjectsSimpleName.Select(e => e.Split("??")[0]).SelectMany(e => Regex.IsMatch(e, "\\.slnx?$", RegexOptions.IgnoreCase) && File.Exists(e) ? SolutionProjects(e) : new List<string> { e }).Where(e => !IsExcluded(pIn, e, null)).ToList();
             pIn.AnalysisLogger.LogAnalysisProgress.SetNbApplicationProjectsToAnalyze(entries.Count);
             using (var index = CXIndex.Create(false, false))
             {

@@ -57,7 +57,7 @@ namespace XDepend.Tests
             }
             Write("/vs/a/stray.cpp", "class Stray {};");
             Write("/p.cdproj", "<NDepend AppName=\"p\" Platform=\"Cpp\"><OutputDir KeepXmlFiles=\"False\">./out</OutputDir><Projects><Name>db/compile_commands.json</Name>" +
-                "<Name>build/compile_commands.json</Name><Name>Directory:headers</Name><Name>knots/compile_commands.json</Name><Name>vs/s.sln</Name></Projects><Dirs />" +
+                "<Name>build/compile_commands.json</Name><Name>Directory:headers</Name><Name>knots/compile_commands.json</Name><Name>vs/s.sln??Debug|x64</Name></Projects><Dirs />" +
                 "<Excludes><Exclude>RegEx:.*/Skipped\\.h</Exclude><Exclude>Project:c</Exclude></Excludes><CppStandard>C++98</CppStandard></NDepend>");
             int exit = -1;
             for (int i = 0; i < 2; i++) XDataProvider.GetInstance().AnalyzeProjectFromConsole(new[] { root + "/p.cdproj" }, code => exit = code);
