@@ -50,13 +50,19 @@ namespace XDepend.Tests
             var dir = Directory.CreateTempSubdirectory().FullName;
             try
             {
-                var result = Run(WriteSampleProject(dir));
+                // Settings > Reporting leaves out the quality gates (CodeRules, ApplicationMetrics: 0x201), and a group is not shown in the report.
+                var project = WriteSampleProject(dir);
+                File.WriteAllText(project, File.ReadAllText(project).Replace("<Excludes />", "<Excludes /><Report SectionsEnabled=\"513\" /><Queries><Group Name=\"G\" ShownInReport=\"False\"><Query Active=\"True\"><![CDATA[// <Name>Hidden rule</Name>\n" +
+                    "warnif count > 0 from t in Types select t]]></Query></Group></Queries>"));
+                var result = Run(project);
 
                 Assert.True(result.ExitCode == 0, result.Output);
                 var output = Path.Combine(dir, "out");
                 Assert.Single(Directory.GetFiles(output, "JavaSample_*.jdar"));
                 Assert.Single(Directory.GetFiles(Path.Combine(output, "TrendMetrics")));
-                Assert.Contains("JavaSample", File.ReadAllText(Path.Combine(output, "IxlaVelReport.html")));
+                var report = File.ReadAllText(Path.Combine(output, "IxlaVelReport.html"));
+                Assert.Contains("JavaSample", report);
+                Assert.True(report.Contains("<h2>Rules violated</h2>") && !report.Contains("Hidden rule") && !report.Contains("<h2>Quality Gates</h2>"), report);
                 Assert.Contains("Analyze project", result.Output);
             }
             finally

@@ -186,7 +186,8 @@ namespace XDepend.Tests
         {
             string dir = Directory.CreateTempSubdirectory().FullName;
             string file = Path.Combine(dir, "shop.cdproj");
-            File.WriteAllText(file, "<NDepend AppName=\"Shop\"><OutputDir>./out</OutputDir></NDepend>");
+            string queries = "<Queries><Group Name=\"All\"><Query Active=\"True\"><![CDATA[// <Name>Every method</Name>\nwarnif count > 0 from m in Methods select m]]></Query></Group></Queries>";
+            File.WriteAllText(file, "<NDepend AppName=\"Shop\"><OutputDir>./out</OutputDir>" + queries + "</NDepend>");
             ProjectHelper.TryLoadProjectFromFile(file.ToAbsoluteFilePath(), out var project, out _);
             project.BaselineInUI.ProjectMode = NDepend.Project.BaselineProjectMode.CurrentProject;
             var older = Model();
@@ -217,6 +218,18 @@ namespace XDepend.Tests
             // The package shop and its container shop are matched each with its own.
             Assert.IsType<NodePackageContainer>(compare.OlderVersion(((NodeBase)types[0]).m_Parent.m_Parent));
             Assert.Equal(new DateTime(2026, 1, 1), state.OlderAnalysisProperties.AnalysisResult.AnalysisResultRef.Date);
+            // Compared the other way round, Money only lost negate(): it and its package are changed.
+            var reversed = new NDepend.Core.CodeModelComparison.CompareContext(newer, older);
+            var money = older.Types.Single(t => t.Name == "Money");
+            Assert.True(reversed.WasChanged(money) && reversed.WasChanged(money.ParentPackage));
+            // The analysis compares as its BuildComparisonSetting says: none (DontCompare) here, another project's most recent result there.
+            Assert.Equal(0, MetricsProvider.LoadMetricsFromFolder(Path.Combine(dir, "out", "TrendMetrics")).Last().MetricsValues["# New Issues since Baseline"]);
+            string setting = "ProjectMode=\"AnotherProject\" BuildMode=\"Recent\" ProjectFileToCompareWith=\"" + file + "\"";
+            File.WriteAllText(Path.Combine(dir, "copy.cdproj"), "<NDepend AppName=\"Copy\"><OutputDir>./copy</OutputDir>" + queries + "<BuildComparisonSetting " + setting + " /><BaselineInUISetting " + setting + " /></NDepend>");
+            ProjectHelper.TryLoadProjectFromFile(Path.Combine(dir, "copy.cdproj").ToAbsoluteFilePath(), out var copy, out _);
+            InProcessAnalysis.Store(copy, Model(), new DateTime(2026, 1, 3), out var copyRef);
+            Assert.Equal(1, MetricsProvider.LoadMetricsFromFolder(Path.Combine(dir, "copy", "TrendMetrics")).Single().MetricsValues["# Issues Fixed since Baseline"]);
+            Assert.Equal(newerRef.AnalysisResultFilePath.ToString(), NDepend.Core.AnalysisImpl.BaselineStore.BaselineStoreHelpers.GetBaselineRef(copyRef)?.AnalysisResultFilePath.ToString());
         }
 
         [Fact]

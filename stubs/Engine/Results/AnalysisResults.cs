@@ -59,22 +59,34 @@ namespace NDepend.Core.Results
         }
     }
 
-    /// <summary>The HTML report of an analysis (IxlaVelReport.html in the output folder): the metrics, the quality gates and the rules with issues.</summary>
+    /// <summary>The HTML report of an analysis (IxlaVelReport.html in the output folder): the metrics, the quality gates and the rules with issues, each when its section is enabled, without the rules and gates of the groups not shown in the report.</summary>
     public static class HtmlReport
     {
-        public static void Write(IAbsoluteFilePath reportPath, string projectName, DateTime date, IList<KeyValuePair<string, double>> metrics, IIssuesSet issuesSet)
+        public static void Write(IAbsoluteFilePath reportPath, string projectName, DateTime date, IList<KeyValuePair<string, double>> metrics, IIssuesSet issuesSet, NDepend.Project.ReportSections sections, ICollection<string> hidden)
         {
             string E(object o) => WebUtility.HtmlEncode(o?.ToString() ?? "");
             var sb = new StringBuilder();
             sb.Append("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>").Append(E(projectName)).Append("</title></head><body>");
             sb.Append("<h1>").Append(E(projectName)).Append("</h1><p>Analysis of ").Append(E(date.ToString("yyyy-MM-dd HH:mm"))).Append("</p>");
-            sb.Append("<h2>Metrics</h2><table>");
-            foreach (var m in metrics) sb.Append("<tr><td>").Append(E(m.Key)).Append("</td><td>").Append(E(m.Value)).Append("</td></tr>");
-            sb.Append("</table><h2>Quality Gates</h2><table>");
-            foreach (var g in issuesSet.AllQualityGates) sb.Append("<tr><td>").Append(E(g.Name)).Append("</td><td>").Append(E(g.ValueString)).Append("</td><td>").Append(E(g.Status)).Append("</td></tr>");
-            sb.Append("</table><h2>Rules violated</h2><table>");
-            foreach (var r in issuesSet.AllRules.Where(issuesSet.IsViolated)) sb.Append("<tr><td>").Append(E(r.Name)).Append("</td><td>").Append(issuesSet.Issues(r).Count).Append(" issues</td></tr>");
-            sb.Append("</table></body></html>");
+            if (sections.HasFlag(NDepend.Project.ReportSections.ApplicationMetrics))
+            {
+                sb.Append("<h2>Metrics</h2><table>");
+                foreach (var m in metrics) sb.Append("<tr><td>").Append(E(m.Key)).Append("</td><td>").Append(E(m.Value)).Append("</td></tr>");
+                sb.Append("</table>");
+            }
+            if (sections.HasFlag(NDepend.Project.ReportSections.QualityGates))
+            {
+                sb.Append("<h2>Quality Gates</h2><table>");
+                foreach (var g in issuesSet.AllQualityGates.Where(g => !hidden.Contains(g.Name))) sb.Append("<tr><td>").Append(E(g.Name)).Append("</td><td>").Append(E(g.ValueString)).Append("</td><td>").Append(E(g.Status)).Append("</td></tr>");
+                sb.Append("</table>");
+            }
+            if (sections.HasFlag(NDepend.Project.ReportSections.CodeRules))
+            {
+                sb.Append("<h2>Rules violated</h2><table>");
+                foreach (var r in issuesSet.AllRules.Where(r => issuesSet.IsViolated(r) && !hidden.Contains(r.Name))) sb.Append("<tr><td>").Append(E(r.Name)).Append("</td><td>").Append(issuesSet.Issues(r).Count).Append(" issues</td></tr>");
+                sb.Append("</table>");
+            }
+            sb.Append("</body></html>");
             File.WriteAllText(reportPath.ToString(), sb.ToString());
         }
     }
@@ -142,7 +154,8 @@ namespace NDepend.Core.CodeModelComparison
             var newer = Newer(codeElement);
             var older = Older(codeElement);
             if (Signature(newer) != Signature(older)) return true;
-            return newer is ICodeElementParent parent && parent.RecursiveChildren.Any(c => !IsPresentInBothBuilds(c) || Signature(c) != Signature(Older(c)));
+            return newer is ICodeElementParent parent && parent.RecursiveChildren.Any(c => !IsPresentInBothBuilds(c) || Signature(c) != Signature(Older(c)))
+                || older is ICodeElementParent olderParent && olderParent.RecursiveChildren.Any(c => !IsPresentInBothBuilds(c));
         }
 
         static bool IsUsed(ICodeElement e) => e is NodeBase n && n.m_NodesWhichUseMe.Count > 0;
@@ -204,13 +217,18 @@ namespace NDepend.Core.AnalysisImpl.BaselineStore
                 .ToArray();
         }
 
-        /// <summary>The result a new result is compared with: as the project's baseline settings say (by default the most recent older one).</summary>
-        public static IAnalysisResultRef GetBaselineRef(IAnalysisResultRef current)
+        /// <summary>
+        /// The result a new result is compared with: as the project's baseline settings say (the UI's unless
+        /// given; by default the most recent older one), among the results of the other project for AnotherProject.
+        /// </summary>
+        public static IAnalysisResultRef GetBaselineRef(IAnalysisResultRef current, NDepend.Project.IProjectBaseline baseline = null)
         {
             var project = current.Project;
-            var baseline = project.BaselineInUI;
+            baseline = baseline ?? project.BaselineInUI;
             if (baseline.ProjectMode == NDepend.Project.BaselineProjectMode.DontCompare) return null;
-            var older = ProjectHelper.GetAvailableAnalysisResultsRefs(project).Where(r => r.Date < current.Date).ToList();
+            var another = baseline.ProjectMode == NDepend.Project.BaselineProjectMode.AnotherProject;
+            if (another && !ProjectHelper.TryLoadProjectFromFile(baseline.OtherProjectFilePath as IAbsoluteFilePath, out project, out _)) return null;
+            var older = ProjectHelper.GetAvailableAnalysisResultsRefs(project).Where(r => another || r.Date < current.Date).ToList();
             switch (baseline.AnalysisResultMode)
             {
                 case NDepend.Project.BaselineAnalysisResultMode.NDaysAgoAnalysisResult:

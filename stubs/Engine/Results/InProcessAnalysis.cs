@@ -124,20 +124,20 @@ namespace NDepend.AnalysisImpl
 
         /// <summary>
         /// Writes the analysis result of a linked code base, runs the project's queries on it (against
-        /// the most recent stored result as baseline), appends the trend metrics and writes the report.
+        /// the baseline its BuildComparisonSetting names), appends the trend metrics and writes the report.
         /// </summary>
         public static int Store(NDepend.Project.IProject project, NodeApplication codeBase, DateTime date, out IAnalysisResultRef analysisResultRef)
         {
             var outputDir = ProjectHelper.GetOutputDirectoryAbsolutePath(project);
             Directory.CreateDirectory(outputDir.ToString());
             var extension = project.Properties.FilePath.FileExtension.Equals(".jdproj", StringComparison.OrdinalIgnoreCase) ? ".jdar" : ".cdar";
-            var baselineRef = ProjectHelper.GetAvailableAnalysisResultsRefs(project).FirstOrDefault();
             var resultPath = System.IO.Path.Combine(outputDir.ToString(), project.Properties.Name + "_" + date.ToString("yyyy_MM_dd_HH_mm_ss") + extension).ToAbsoluteFilePath();
             var sources = new Dictionary<string, string[]>();
             foreach (var method in codeBase.Application.Methods.OfType<NodeMethod>()) method.ILHash = BodyHash(method, sources);
             AnalysisResultStore.Save(codeBase, resultPath);
             File.SetLastWriteTime(resultPath.ToString(), date);
             analysisResultRef = ProjectHelper.GetAvailableAnalysisResultsRefs(project).First(r => r.AnalysisResultFilePath.ToString() == resultPath.ToString());
+            var baselineRef = BaselineStoreHelpers.GetBaselineRef(analysisResultRef, project.BaselineDuringAnalysis);
 
             var queries = Controller.FromProject(project).RootParent.AllQueriesRecursive.ToList();
             var debtSettings = ((NDepend.Core.ProjectImpl.Project)project).GetDebtSettings();
@@ -218,7 +218,11 @@ namespace NDepend.AnalysisImpl
             }
             metrics.AddRange(newer.TrendMetrics.Where(m => metrics.All(x => x.Key != m.Key)));
             TrendMetricsStore.Append(outputDir, date, null, metrics);
-            HtmlReport.Write(outputDir.GetChildFileWithName("IxlaVelReport.html"), project.Properties.Name, date, metrics, issues);
+            // The sections Settings > Reporting enables (<Report SectionsEnabled>), and the rules and gates of the groups not shown in the report.
+            var sections = uint.TryParse(((NDepend.Core.ProjectImpl.Project)project).Attribute("Report", "SectionsEnabled"), out var enabled) ? (NDepend.Project.ReportSections)enabled : NDepend.Project.ReportSections.Default;
+            bool Hidden(NDepend.CodeQuery.IGroup g) => g != null && (!g.ShownInReport || Hidden(g.Parent as NDepend.CodeQuery.IGroup));
+            var hidden = queries.Where(q => Hidden(q.Parent)).Select(q => new NDepend.Core.CodeQueryImpl.InternalAPI.Compilation.CQLinqQueryText(q.QueryString).Name).ToList();
+            HtmlReport.Write(outputDir.GetChildFileWithName("IxlaVelReport.html"), project.Properties.Name, date, metrics, issues, sections, hidden);
             return gates.Any(g => g.Fail) ? ExitQualityGateFailed : ExitSuccess;
         }
 
