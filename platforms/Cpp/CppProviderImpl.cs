@@ -207,7 +207,7 @@ namespace IxlaVel.Platform.Cpp
                 int colon = exclude.IndexOf(':');
                 if (colon < 0) continue;
                 string kind = exclude.Substring(0, colon), value = exclude.Substring(colon + 1);
-                if (project != null ? kind == "Project" && (project == value || Path.GetFileNameWithoutExtension(project) == value)
+                if (project != null ? kind == "Project" && (project == value || project.EndsWith(value) || Path.GetFileNameWithoutExtension(project) == value)
                     : kind == "File" ? Path.GetFullPath(file) == Path.GetFullPath(value)
                     : kind == "Folder" ? Path.GetFullPath(file).StartsWith(Path.GetFullPath(value).TrimEnd('/', '\\') + Path.DirectorySeparatorChar)
                     : kind.Equals("Regex", StringComparison.OrdinalIgnoreCase) && Regex.IsMatch(file, value))
