@@ -27,7 +27,8 @@ namespace XDepend.Tests
         /// A type sent to the call graph (as the code element menu does) shows a card for it
         /// and for each type it uses or that uses it, joined by edges; adding a type with its
         /// dependencies brings its users in; a card's "Use" button shows what it uses; the
-        /// shortest path to an element picked in the dependencies grid shows only the path.
+        /// shortest path to an element picked in the dependencies grid shows only the path; the
+        /// toolbar's "Use" and "Used By" show a picked element with what it uses, or its users.
         /// </summary>
         [AvaloniaFact]
         public void SentTypeShowsCardsAndExpandAndPathAddTheirNodes()
@@ -58,6 +59,16 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => !Cards(callGraph).Contains("PrintStream"));
             Assert.Equal(new[] { "Circle", "Drawing", "Math" }, Cards(callGraph));
             Assert.Equal(2, panel.GetVisualChildren().OfType<Connection>().Count());
+
+            // The toolbar's "Use" shows Circle with what it uses, "Used By" with its users.
+            Click(Card(callGraph, "Circle").GetVisualDescendants().OfType<TextBlock>().First(t => t.Text == "Circle"));
+            var toolbar = callGraph.FindControl<StackPanel>("NodeToolbar").Children.OfType<Button>().ToList();
+            toolbar.First(b => (b.Content as string) == "Use").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            GuiSession.WaitUntil(() => Cards(callGraph).Contains("Shape"));
+            Assert.Equal(new[] { "Circle", "Math", "Override", "Shape" }, Cards(callGraph));
+            toolbar.First(b => (b.Content as string) == "Used By").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            GuiSession.WaitUntil(() => !Cards(callGraph).Contains("Shape"));
+            Assert.Equal(new[] { "Circle", "Drawing" }, Cards(callGraph));
         }
 
         static int Id(string type)

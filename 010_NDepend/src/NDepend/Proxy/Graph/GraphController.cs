@@ -20,8 +20,8 @@ namespace NDepend.Proxy.Graph
             // The asked elements bring the elements they use and/or that use them, as graphDep
             // says (a path shows only its own elements); an expanded element (addedNodes) shown
             // brings both.
-            bool uses = graphDep is not (GraphDep.UsingMe or GraphDep.Path or GraphDep.Shortest);
-            bool usingMe = graphDep is not (GraphDep.Used or GraphDep.Outgoing or GraphDep.Path or GraphDep.Shortest);
+            bool uses = graphDep is not (GraphDep.UsingMe or GraphDep.UsersFromAppOfSelectedNode or GraphDep.Path or GraphDep.Shortest);
+            bool usingMe = graphDep is not (GraphDep.Used or GraphDep.UsedByAppOfSelectedNode or GraphDep.Outgoing or GraphDep.Path or GraphDep.Shortest);
             var all = nodes.Where(n => n != null).SelectMany(n => new[] { n }.Concat(uses ? n.NodesThatIUse : Enumerable.Empty<NodeBase>()).Concat(usingMe ? n.NodesWhichUseMe : Enumerable.Empty<NodeBase>()))
                 .Concat(appendedNodes).Distinct().ToList();
             for (int i = 0; i < all.Count; i++)
