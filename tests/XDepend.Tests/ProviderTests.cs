@@ -343,7 +343,8 @@ namespace XDepend.Tests
         /// dashboard and in the trend metrics; the effort to develop its 80 lines (175 man-days a 1000)
         /// is 112h, so the debt ratio is 6.25%, B, and A costs the debt above 5% of it, 7h - 5.6h; compared with the
         /// second analysis, the debt diff is a rise of 1h and the baseline's trend metrics are that
-        /// analysis's, not the day's first.
+        /// analysis's, not the day's first; compared with an analysis with the same comment, the
+        /// baseline's comment % is the same.
         /// </summary>
         [Fact]
         public void TheDashboardCountsDebtAndComparesWithTheBaseline()
@@ -363,6 +364,21 @@ namespace XDepend.Tests
             Assert.Equal("+1h", m_Session.Dashboard.DashboardIssues.DebtDiff);
             Assert.Equal(7, current.MetricsValues["Debt (man-hours)"]);
             Assert.Equal(current.MetricsValues["# Types"] - 1, baseline.MetricsValues["# Types"]);
+
+            // Two analyses with the same comment: the baseline's comment % is its own, the same.
+            var w = Path.Combine(m_Session.Dir, "src/p/sub/W.java");
+            File.WriteAllText(w, File.ReadAllText(w).Replace("int w;", "// w\nint w;"));
+            for (int i = 0; i < 2; i++)
+            {
+                Thread.Sleep(1100); // results are named after the second they are written
+                Assert.Equal(0, ConsoleTests.Run(m_Session.ProjectFile).ExitCode);
+            }
+            results = Directory.GetFiles(Path.Combine(m_Session.Dir, "out"), "*.jdar").OrderBy(f => f).ToList();
+            m_Session.IssuesReady.Reset();
+            m_Session.Proxy.CompareAnalyses(m_Session.ProjectFile, results[4], m_Session.ProjectFile, results[3]);
+            Assert.True(m_Session.IssuesReady.Wait(TimeSpan.FromSeconds(60)));
+            summary = m_Session.Dashboard.DashboardSummary;
+            Assert.Equal((true, summary.CommentPercent), (summary.CommentPercent > 0, summary.OldCommentPercent));
         }
     }
 }

@@ -59,6 +59,7 @@ namespace NDepend.Data.Providers
                 var olderMethods = older.Methods.ToList();
                 summary.OldLoc = (uint)older.Types.Sum(t => (long)(t.NbLinesOfCode ?? 0));
                 summary.OldComments = (uint)older.Types.Sum(t => (long)(t.NbLinesOfComment ?? 0));
+                summary.OldCommentPercent = summary.OldLoc + summary.OldComments == 0 ? 0 : 100f * summary.OldComments / (summary.OldLoc + summary.OldComments);
                 summary.OldNbProjects = older.Projects.Count();
                 summary.OldNbNamespaces = older.Namespaces.Count(n => n.ChildTypes.Any());
                 summary.OldNbTypes = older.Types.Count();
