@@ -44,6 +44,10 @@ namespace XDepend.Tests
             var print = c.AddMethod("shop.orders.Invoice.print()", "print()");
             total.AddNodeThatIUse(add);
             print.AddNodeThatIUse(add);
+            var tax = a.AddMethod("shop.orders.Order.tax()", "tax()");
+            tax.SetBooleanAttribute(BooleanAttributes1.IsPublic);
+            c.SetBaseClass(a);
+            print.AddNodeThatIUse(tax);
 
             var app = Link(project, input);
 
@@ -56,6 +60,8 @@ namespace XDepend.Tests
             Assert.Equal(0u, orders.TypeCa);
             Assert.Equal(1u, orders.TypeCe);
             Assert.Contains(orders, ((NodePackage)b.ParentPackage).PackagesUsingMe);
+            // Invoice derives from Order: Order's public tax() used only from Invoice could be protected.
+            Assert.Equal((true, false), (tax.CouldBeProtected, add.CouldBeProtected));
 
             // A scope (as the settings save it) holds its elements by kind, full name and project.
             app.Scopes["Orders"] = new List<string> { "Code:N:shop.orders:P:" + project.m_Name };
