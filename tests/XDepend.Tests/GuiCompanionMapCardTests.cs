@@ -73,7 +73,10 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => control.CurrentNodeBase != null);
             Assert.NotEqual(0, (long)(control.CurrentNodeBase.KindOfNode & KindOfElement.Method));
 
-            // Its advice, were 3 of its lines covered (38%, as the provider writes it), says its coverage is low.
+            // Its summary (a double click) shows the advice panel, whose advice, were 3 of its lines
+            // covered (38%, as the provider writes it), says its coverage is low.
+            map.ShowSummary(control.CurrentNodeBase.Id);
+            GuiSession.WaitUntil(() => map.FindControl<Border>("RecommendationsBorder").IsVisible);
             GalveNo.API.Query.CCMetricData metrics = null;
             CCApplication.GetInstance().PlatformProxy.GetMetrics(control.CurrentNodeBase.Id, m => metrics = m);
             GuiSession.WaitUntil(() => metrics != null);
