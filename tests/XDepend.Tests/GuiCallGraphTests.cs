@@ -54,7 +54,7 @@ namespace XDepend.Tests
             Click(Card(callGraph, "Drawing").GetVisualDescendants().OfType<TextBlock>().First(t => t.Text == "Drawing"));
             var used = callGraph.FindControl<QueryDataGrid>("UsedListdataGrid");
             GuiSession.WaitUntil(() => used.GetVisualDescendants().OfType<TreeDataGridRow>().Any());
-            Click(used.GetVisualDescendants().OfType<TreeDataGridRow>().First(r => (((GalveNo.API.Query.CCQueryRowResult)r.DataContext).GetRootNode() as GalveNo.API.CodeModel.NodeBaseProxy)?.Name == "Math"));
+            Click(used.GetVisualDescendants().OfType<TreeDataGridRow>().First(r => ((r.DataContext as GalveNo.API.Query.CCQueryRowResult)?.GetRootNode() as GalveNo.API.CodeModel.NodeBaseProxy)?.Name == "Math"));
             callGraph.FindControl<Button>("ShowShortestPath").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
             GuiSession.WaitUntil(() => !Cards(callGraph).Contains("PrintStream"));
             Assert.Equal(new[] { "Circle", "Drawing", "Math" }, Cards(callGraph));
