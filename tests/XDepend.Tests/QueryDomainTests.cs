@@ -52,10 +52,13 @@ namespace XDepend.Tests
             var added = Run("from m in Methods where m.WasAdded() select new { m }", newer, compare);
             var changed = Run("from t in Types where !t.IsGlobal && (t.WasAdded() || t.CodeWasChanged()) select new { t }", newer, compare);
             var removed = Run("from t in codeBase.OlderVersion().Application.Types where t.WasRemoved() select new { t }", newer, compare);
+            ((NDepend.Core.CodeModelImpl.NodeBase)newer.Application.Methods.First(m => m.Name == "total()")).SetBooleanAttribute(NDepend.Core.CodeModelImpl.BooleanAttributes1.IsDeprecated);
+            var obsolete = Run("from m in Methods where m.BecameObsolete() select new { m }", newer, compare);
 
             Assert.Equal("negate()", ((IMethod)Assert.Single(added.Records)[0].m_UntypedValue).Name);
             Assert.Equal("Money", ((IType)Assert.Single(changed.Records)[0].m_UntypedValue).Name);
             Assert.Empty(removed.Records);
+            Assert.Equal("total()", ((IMethod)Assert.Single(obsolete.Records)[0].m_UntypedValue).Name);
         }
     }
 

@@ -106,6 +106,7 @@ namespace NDepend.Reserved.CQLinq
         public static bool CodeWasChanged(this ICodeContainer codeContainer) => Compare(codeContainer)?.CodeWasChanged(codeContainer) ?? false;
         public static bool CommentsWereChanged(this ICodeContainer codeContainer) => Compare(codeContainer)?.CommentsWereChanged(codeContainer) ?? false;
         public static bool VisibilityWasChanged(this IMember member) => Compare(member)?.VisibilityWasChanged(member) ?? false;
+        public static bool BecameObsolete(this IMember member) => Compare(member)?.BecameObsolete(member) ?? false;
         public static bool IsInNewerBuild(this ICodeElement codeElement) => Compare(codeElement)?.IsInNewerBuild(codeElement) ?? false;
         public static bool IsInOlderBuild(this ICodeElement codeElement) => Compare(codeElement)?.IsInOlderBuild(codeElement) ?? false;
         public static bool IsPresentInBothBuilds(this ICodeElement codeElement) => Compare(codeElement)?.IsPresentInBothBuilds(codeElement) ?? false;
