@@ -29,7 +29,7 @@ namespace XDepend.Tests
             Assert.Equal("Issues", startup.RecentProjectsList.Columns[1].Header);
         }
 
-        /// <summary>The new project and source folder windows and the cohesion page show texts, not their keys.</summary>
+        /// <summary>The new project and source folder windows and the cohesion page show texts, not their keys; the rules group page's and the AI prompt page's keys have texts.</summary>
         [AvaloniaFact]
         public void TheWindowsAndPagesShowNoKeys()
         {
@@ -37,6 +37,8 @@ namespace XDepend.Tests
             Assert.Equal("New Project", newProject.Title);
             foreach (Control page in new Control[] { newProject, new SourceFolderSelector(), new CohesionControl() })
                 Assert.DoesNotContain(page.GetLogicalDescendants().OfType<TextBlock>(), t => t.Text != null && !t.Text.Contains(' ') && Regex.IsMatch(t.Text, "[a-z][A-Z]"));
+            Assert.DoesNotContain(new[] { "Loc_CustomRulesFeature", "Loc_CustomRulesDescription", "Loc_CustomRulesPurpose", "Loc_EnsureQuality", "Loc_DetectBugs", "Loc_EnforceArchitecture",
+                "Loc_MonitorComplexity", "Loc_ImproveMaintainability", "Loc_AddRule", "Loc_AddRulesGroup", "ChooseMethod" }, k => (string)new GalveNo.GUI.Helpers.LocExtension(k).ProvideValue(null!) == k);
         }
     }
 }
