@@ -240,6 +240,9 @@ namespace XDepend.Tests
 
             Assert.True(mainView.DashboardData.DashboardSummary.IsComparing);
             Assert.Equal(mainView.DashboardData.DashboardSummary.NbTypes, mainView.DashboardData.DashboardSummary.OldNbTypes);
+            // The comment and complexity rows show their figures and "no diff" within the card.
+            dashboard = Assert.IsType<Dashboard>(mainView.MainContentPanel.Child);
+            Assert.All(new[] { dashboard.CommentPercent, dashboard.MaxComplexity }, t => Assert.True(t.Bounds.Right <= ((Control)t.Parent).Bounds.Width, t.Name));
         }
     
         /// <summary>
