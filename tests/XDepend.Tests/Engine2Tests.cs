@@ -230,6 +230,10 @@ namespace XDepend.Tests
             InProcessAnalysis.Store(copy, Model(), new DateTime(2026, 1, 3), out var copyRef);
             Assert.Equal(1, MetricsProvider.LoadMetricsFromFolder(Path.Combine(dir, "copy", "TrendMetrics")).Single().MetricsValues["# Issues Fixed since Baseline"]);
             Assert.Equal(newerRef.AnalysisResultFilePath.ToString(), NDepend.Core.AnalysisImpl.BaselineStore.BaselineStoreHelpers.GetBaselineRef(copyRef)?.AnalysisResultFilePath.ToString());
+            // Another project that is this one: a result is compared with the one before it, never with itself.
+            project.BaselineInUI.ProjectMode = NDepend.Project.BaselineProjectMode.AnotherProject;
+            project.BaselineInUI.OtherProjectFilePath = file.ToAbsoluteFilePath();
+            Assert.Equal(new DateTime(2026, 1, 1), NDepend.Core.AnalysisImpl.BaselineStore.BaselineStoreHelpers.GetBaselineRef(newerRef)?.Date);
         }
 
         [Fact]

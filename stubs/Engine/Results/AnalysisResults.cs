@@ -219,7 +219,7 @@ namespace NDepend.Core.AnalysisImpl.BaselineStore
 
         /// <summary>
         /// The result a new result is compared with: as the project's baseline settings say (the UI's unless
-        /// given; by default the most recent older one), among the results of the other project for AnotherProject.
+        /// given; by default the most recent older one), among the results of the other project but the current one for AnotherProject.
         /// </summary>
         public static IAnalysisResultRef GetBaselineRef(IAnalysisResultRef current, NDepend.Project.IProjectBaseline baseline = null)
         {
@@ -228,7 +228,7 @@ namespace NDepend.Core.AnalysisImpl.BaselineStore
             if (baseline.ProjectMode == NDepend.Project.BaselineProjectMode.DontCompare) return null;
             var another = baseline.ProjectMode == NDepend.Project.BaselineProjectMode.AnotherProject;
             if (another && !ProjectHelper.TryLoadProjectFromFile(baseline.OtherProjectFilePath as IAbsoluteFilePath, out project, out _)) return null;
-            var older = ProjectHelper.GetAvailableAnalysisResultsRefs(project).Where(r => another || r.Date < current.Date).ToList();
+            var older = ProjectHelper.GetAvailableAnalysisResultsRefs(project).Where(r => another ? r.AnalysisResultFilePath.ToString() != current.AnalysisResultFilePath.ToString() : r.Date < current.Date).ToList();
             switch (baseline.AnalysisResultMode)
             {
                 case NDepend.Project.BaselineAnalysisResultMode.NDaysAgoAnalysisResult:
