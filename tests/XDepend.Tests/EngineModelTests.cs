@@ -48,6 +48,8 @@ namespace XDepend.Tests
             tax.SetBooleanAttribute(BooleanAttributes1.IsPublic);
             c.SetBaseClass(a);
             print.AddNodeThatIUse(tax);
+            var rate = a.AddMethod("shop.orders.Order.rate()", "rate()");
+            print.AddNodeThatIUse(rate);
 
             var app = Link(project, input);
 
@@ -60,8 +62,8 @@ namespace XDepend.Tests
             Assert.Equal(0u, orders.TypeCa);
             Assert.Equal(1u, orders.TypeCe);
             Assert.Contains(orders, ((NodePackage)b.ParentPackage).PackagesUsingMe);
-            // Invoice derives from Order: Order's public tax() used only from Invoice could be protected.
-            Assert.Equal((true, false), (tax.CouldBeProtected, add.CouldBeProtected));
+            // Invoice derives from Order: Order's public tax() used only from Invoice could be protected, its package-private rate() not.
+            Assert.Equal((true, false, false), (tax.CouldBeProtected, add.CouldBeProtected, rate.CouldBeProtected));
 
             // A scope (as the settings save it) holds its elements by kind, full name and project.
             app.Scopes["Orders"] = new List<string> { "Code:N:shop.orders:P:" + project.m_Name };

@@ -279,8 +279,8 @@ namespace NDepend.Core.CodeModelImpl
         /// <summary>Could be package visible: public, and every user is in the same package.</summary>
         public bool CouldBeInternal => IsPublic && m_NodesWhichUseMe.All(u => u.GetParentOfKind(KindOfNode.Namespace) == GetParentOfKind(KindOfNode.Namespace));
         public bool CouldBeInternalProtected => false;
-        /// <summary>Could be protected: neither private nor protected, declared in a type, and every user is in that type or in a type derived from it.</summary>
-        public bool CouldBeProtected => !IsPrivate && !IsProtected && m_Parent is NodeType type && m_NodesWhichUseMe.Count > 0 && m_NodesWhichUseMe.All(u => u.OutermostType() is NodeType t && (t == type.OutermostType() || t.DeriveFrom(type)));
+        /// <summary>Could be protected: public, declared in a type, and every user is in that type or in a type derived from it.</summary>
+        public bool CouldBeProtected => IsPublic && m_Parent is NodeType type && m_NodesWhichUseMe.Count > 0 && m_NodesWhichUseMe.All(u => u.OutermostType() is NodeType t && (t == type.OutermostType() || t.DeriveFrom(type)));
 
         /// <summary>Should be public: not public but used from another package.</summary>
         public bool ShouldBePublic => !IsPublic && m_NodesWhichUseMe.Any(u => u.GetParentOfKind(KindOfNode.Namespace) != GetParentOfKind(KindOfNode.Namespace));
