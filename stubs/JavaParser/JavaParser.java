@@ -182,8 +182,8 @@ public class JavaParser
                 xml.append("</interfaces>\n");
             }
         }
-        // javac puts the fields' initialisers into the constructors, a static field's into the
-        // static initialiser (a constant's into neither).
+        // javac puts the fields' initialisers into the constructors that do not start with this(...),
+        // a static field's into the static initialiser (a constant's into neither).
         List<TreePath> inits = new ArrayList<>(), statics = new ArrayList<>();
         for (Tree member : tree.getMembers())
         {
@@ -277,7 +277,10 @@ public class JavaParser
             for (TypeMirror t : method.getThrownTypes())
                 used.add("<dt type=\"" + esc(typeName(t)) + "\"/>");
         }
-        writeBody(xml, tree.getBody() == null ? null : new TreePath(path, tree.getBody()), owner, from, endLine(tree), used, cons ? inits : List.of());
+        StatementTree first = tree.getBody() == null || tree.getBody().getStatements().isEmpty() ? null : tree.getBody().getStatements().get(0);
+        ExpressionTree call = first instanceof ExpressionStatementTree ? ((ExpressionStatementTree) first).getExpression() : null;
+        boolean self = call instanceof MethodInvocationTree && ((MethodInvocationTree) call).getMethodSelect().toString().equals("this");
+        writeBody(xml, tree.getBody() == null ? null : new TreePath(path, tree.getBody()), owner, from, endLine(tree), used, cons && !self ? inits : List.of());
         xml.append("</method>\n");
     }
 

@@ -30,6 +30,8 @@ namespace XDepend.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
             }
+            // A constructor that starts with this(...) does not run the field initialisers.
+            File.WriteAllText(src + "/sample/app/Sub.java", "package sample.app; class Sub { java.util.List<String> l = new java.util.ArrayList<>(); Sub() { this(1); } Sub(int x) { } }");
             File.WriteAllText(workspace + "/solution/.classpath", "<?xml version='1.0' encoding='UTF - 8'?>\n<classpath >\n" +
                 "<classpathentry kind=\"src\" path=\"JavaSample/src1\"/>\n<classpathentry kind = \"con\" path = \"org.eclipse.jdt.launching.JRE_CONTAINER\" />\n</classpath>");
 
@@ -61,6 +63,8 @@ namespace XDepend.Tests
             Assert.NotNull(drawing.SelectSingleNode("field[@name='count'][@type='int'][@s='12']"));
             // The field initialiser's new ArrayList<>() runs in the default constructor.
             Assert.NotNull(drawing.SelectSingleNode("method[@name='Drawing()']/dm[@s='ArrayList()'][@p='java.util.ArrayList']"));
+            var sub = Type("/sample/app/Sub.java");
+            Assert.Equal((0, 1), (sub.SelectNodes("method[@name='Sub()']/dm[@s='ArrayList()']").Count, sub.SelectNodes("method[@name='Sub(int)']/dm[@s='ArrayList()']").Count));
             Assert.NotNull(Type("/sample/shapes/Circle.java").SelectSingleNode("extends/extend[@name='sample.shapes.Shape']"));
             Directory.Delete(output, true);
         }
