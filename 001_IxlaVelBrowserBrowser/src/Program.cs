@@ -34,7 +34,7 @@ internal sealed class Program
                 {
                     // It parsed as a valid absolute URI (e.g., "http://localhost:5000")
                     // We rebuild it container safely using its HTTP/WS properties:
-                    serverWsUrl = $"ws://{parsedUri.Host}:{parsedUri.Port}/ws";
+                    serverWsUrl = $"{(parsedUri.Scheme == Uri.UriSchemeHttps || parsedUri.Scheme == "wss" ? "wss" : "ws")}://{parsedUri.Host}:{parsedUri.Port}/ws";
                 }
                 else if (rawInput.Contains(":"))
                 {
