@@ -124,24 +124,28 @@ internal static class DrawingHelpers
             context.BeginFigure(new Point(left + r, top), true);
 
             // Top-right corner
+            context.LineTo(new Point(right - r, top));
             if (corners.HasFlag(RectangleCorners.TopRight))
                 context.ArcTo(new Point(right, top + r), new Size(r, r), 0, false, SweepDirection.Clockwise);
             else
                 context.LineTo(new Point(right, top));
 
             // Bottom-right corner
+            context.LineTo(new Point(right, bottom - r));
             if (corners.HasFlag(RectangleCorners.BottomRight))
                 context.ArcTo(new Point(right - r, bottom), new Size(r, r), 0, false, SweepDirection.Clockwise);
             else
                 context.LineTo(new Point(right, bottom));
 
             // Bottom-left corner
+            context.LineTo(new Point(left + r, bottom));
             if (corners.HasFlag(RectangleCorners.BottomLeft))
                 context.ArcTo(new Point(left, bottom - r), new Size(r, r), 0, false, SweepDirection.Clockwise);
             else
                 context.LineTo(new Point(left, bottom));
 
             // Top-left corner
+            context.LineTo(new Point(left, top + r));
             if (corners.HasFlag(RectangleCorners.TopLeft))
                 context.ArcTo(new Point(left + r, top), new Size(r, r), 0, false, SweepDirection.Clockwise);
             else
