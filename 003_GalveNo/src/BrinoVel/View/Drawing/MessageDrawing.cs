@@ -27,6 +27,7 @@ namespace BrinoVel.View.Drawing
     {
         public Dictionary<ComponentToken, QueryDataGrid> m_gridDrawing = new Dictionary<ComponentToken, QueryDataGrid>();
         public Dictionary<AuditToken, AuditDrawing> m_auditDrawing = new Dictionary<AuditToken, AuditDrawing>();
+        private readonly Dictionary<QueryDataGrid, InlineUIContainer> m_gridContainers = new Dictionary<QueryDataGrid, InlineUIContainer>();
 
         private readonly AIView _mainView;
 
@@ -119,8 +120,8 @@ namespace BrinoVel.View.Drawing
                 if (componentToken != null)
                 {
                     QueryDataGrid grid;
-                    // A cached grid already has a parent after the first display, so yielding it
-                    // again puts one control in two places.
+                    // A cached grid already has a parent after the first display, so it is
+                    // detached from its previous container before it is yielded again.
                     if (!m_gridDrawing.TryGetValue(componentToken, out grid))
                     {
                         grid = new QueryDataGrid();
@@ -134,7 +135,11 @@ namespace BrinoVel.View.Drawing
 
                     yield return new LineBreak();
 
-                    yield return new InlineUIContainer { Child = grid };
+                    if (m_gridContainers.TryGetValue(grid, out var oldContainer))
+                        oldContainer.Child = null;
+                    var gridContainer = new InlineUIContainer { Child = grid };
+                    m_gridContainers[grid] = gridContainer;
+                    yield return gridContainer;
                     continue;
                 }
 
