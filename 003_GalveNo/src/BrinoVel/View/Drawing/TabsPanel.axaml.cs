@@ -199,9 +199,9 @@ internal partial class TabsPanel : UserControl
         // Scrolls the window just enough to keep the active chat visible, whether it lies before
         // or after the shown range.
         var index = m_BrinoVelChats.IndexOf(m_ActiveChat);
-        if (index < m_StartTab)
+        if (index >= 0 && index < m_StartTab)
             m_StartTab = index;
-        else if (index >= m_StartTab + nbTabs)
+        else if (index >= 0 && index >= m_StartTab + nbTabs)
             m_StartTab = index - nbTabs + 1;
 
         if (first)
