@@ -31,16 +31,16 @@ namespace GalveNo.GUI
         /// </summary>
         private static IBrush CreateBackgroundGradient()
         {
-            // RelativeUnit.Absolute makes 0.48/0.38 device-independent units, not fractions of the
-            // painted area, so the centre sits at the top-left corner whatever the window size.
-            // RadiusX 1.25 and RadiusY 0.95 give an ellipse wider than tall; with Parse and no
-            // percent sign they are absolute units too.
+            // RelativeUnit.Relative makes 0.48/0.38 fractions of the painted area, so the centre
+            // sits near the upper middle whatever the window size.
+            // RadiusX 1.25 and RadiusY 0.95 give an ellipse wider than tall; they are fractions
+            // of the painted area too.
             var brush = new RadialGradientBrush
             {
-                Center = new RelativePoint(0.48, 0.38, RelativeUnit.Absolute),
-                GradientOrigin = new RelativePoint(0.46, 0.34, RelativeUnit.Absolute),
-                RadiusX = RelativeScalar.Parse("1.25"),
-                RadiusY = RelativeScalar.Parse("0.95")
+                Center = new RelativePoint(0.48, 0.38, RelativeUnit.Relative),
+                GradientOrigin = new RelativePoint(0.46, 0.34, RelativeUnit.Relative),
+                RadiusX = new RelativeScalar(1.25, RelativeUnit.Relative),
+                RadiusY = new RelativeScalar(0.95, RelativeUnit.Relative)
             };
             // Stops must stay in rising Offset order from 0 to 1; the spacing narrows toward the
             // edge (0.82, 0.92, 1) so the green deepens faster near the rim.
