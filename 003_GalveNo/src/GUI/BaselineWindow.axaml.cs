@@ -231,7 +231,7 @@ namespace GalveNo.GUI
 
             if (NbDaysOption.IsChecked.Value)
             {
-                if (modifiedBaseline.BuildMode != "NDaysAgoAnalysisResult")
+                if (m_currentBaseline.BuildMode != "NDaysAgoAnalysisResult")
                     m_changedConfig = true;
                 modifiedBaseline.BuildMode = "NDaysAgoAnalysisResult";
                 // Stored as the text of the chosen item, for example "30".
@@ -242,25 +242,26 @@ namespace GalveNo.GUI
             }
             else if (MostRecentOption.IsChecked.Value)
             {
-                if (modifiedBaseline.BuildMode != "Recent")
+                if (m_currentBaseline.BuildMode != "Recent")
                     m_changedConfig = true;
                 modifiedBaseline.BuildMode = "Recent";
             }
             else if (ParticularAnalysisOption.IsChecked.Value)
             {
-                if (modifiedBaseline.BuildMode != "ParticularAnalysisResult")
+                if (m_currentBaseline.BuildMode != "ParticularAnalysisResult")
                     m_changedConfig = true;
                 modifiedBaseline.BuildMode = "ParticularAnalysisResult";
                 if (ResultPath.Text != "")
                     modifiedBaseline.BuildFileToCompareWith = ResultPath.Text;
-                modifiedBaseline.BuildFileToCompareWith = ((ParticularAnalysis.SelectedItem as ComboBoxItem).Tag).ToString();
+                if (ParticularAnalysis.SelectedItem is ComboBoxItem analysisItem)
+                    modifiedBaseline.BuildFileToCompareWith = analysisItem.Tag is CCAnalysis tagAnalysis ? tagAnalysis.AnalysisPath : analysisItem.Tag as string ?? modifiedBaseline.BuildFileToCompareWith;
 
                 if (modifiedBaseline.BuildFileToCompareWith != m_currentBaseline.BuildFileToCompareWith)
                     m_changedConfig = true;
             }
             else if (ParticularFileOption.IsChecked.Value)
             {
-                if (modifiedBaseline.BuildMode != "ParticularAnalysisResult")
+                if (m_currentBaseline.BuildMode != "ParticularAnalysisResult")
                     m_changedConfig = true;
                 // The file option saves the same BuildMode as the particular-analysis option. When
                 // the dialog is reopened, InitWithBaseline tells them apart by whether the saved
@@ -364,8 +365,8 @@ namespace GalveNo.GUI
                     }
                     // If the saved path is not among the listed analyses, the dialog switches to
                     // the file option and shows that path instead. This happens only when
-                    // ProjectFileToCompareWith is non-empty.
-                    if (!found && baseline.ProjectFileToCompareWith != "")
+                    // BuildFileToCompareWith is non-empty.
+                    if (!found && !string.IsNullOrEmpty(baseline.BuildFileToCompareWith))
                     {
                         ParticularFileOption.IsChecked = true;
                         ResultPath.Text = baseline.BuildFileToCompareWith;
