@@ -179,7 +179,10 @@ namespace GalveNo.GUI
         {
             // Only one handler per event name is kept; registering again replaces the previous
             // one.
-            _notificationHandlers[eventName] = handler;
+            lock (_notificationHandlers)
+            {
+                _notificationHandlers[eventName] = handler;
+            }
         }
 
         private async Task EnsureConnectedAsync(string uri = "ws://localhost:5000/ws")
@@ -267,7 +270,12 @@ namespace GalveNo.GUI
                                     incomingRequestId = reqIdProp.GetString() ?? string.Empty;
 
                                 // Route to matching handler with safe fallback
-                                if (_notificationHandlers.TryGetValue(eventName, out var handler))
+                                Action<string, string> handler;
+                                lock (_notificationHandlers)
+                                {
+                                    _notificationHandlers.TryGetValue(eventName, out handler);
+                                }
+                                if (handler != null)
                                 {
                                     // Runs on the receive loop's thread. Handlers marshal to the
                                     // UI thread themselves, so a blocking handler would stall all
@@ -1037,7 +1045,10 @@ namespace GalveNo.GUI
             // 2. Clear local pending request trackers and reset state
             // This ensures the client is ready for a completely fresh analysis start phase
             _pending.Clear();
-            _notificationHandlers.Clear();
+            lock (_notificationHandlers)
+            {
+                _notificationHandlers.Clear();
+            }
         }
 
         public void GetMetrics(int nodeBase, Action<CCMetricData> action)
