@@ -315,7 +315,7 @@ public partial class AIControl : UserControl
     {
       CCApplication.GetInstance().PlatformProxy.AddNewChat(newChatForm.ChatName ,(chat) =>
       {
-        m_chats.Add(chat);
+        m_chats?.Add(chat);
         AddStartPageTab(chat);
       });
     }
