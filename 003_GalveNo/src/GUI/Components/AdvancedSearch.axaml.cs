@@ -230,7 +230,7 @@ public partial class AdvancedSearch : UserControl
             sb.AppendLine();
         }
         
-        sb.Append("select new {i,file=i.SourceDecl!=null ?i.SourceDecl.SourceFile.FileName:\"\"}");
+        sb.Append("select new {i,file=i.SourceDecl!=null && i.SourceDecl.SourceFile!=null ?i.SourceDecl.SourceFile.FileName:\"\"}");
         
         return sb.ToString();
     }
