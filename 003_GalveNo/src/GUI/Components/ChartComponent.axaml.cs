@@ -199,22 +199,33 @@ namespace GalveNo.GUI.Components
             var series = new List<ISeries>();
             var xaxesLabels = new List<string>();
             bool xaxesFlag = false;
+            string firstMetricName = null;
             foreach (var serie in chart.Series)
             {
-                var values = new List<double>();
+                var values = new List<double?>();
+                if (!xaxesFlag)
+                    firstMetricName = serie.MetricName;
                 // The date labels come only from the first series: xaxesFlag turns true after its
                 // loop, so later series add values but no labels. Each label is the AnalysisDate
                 // of a snapshot that holds the first series' metric, in AllmetricsData order.
                 foreach (var ctv in app.AllmetricsData)
                 {
-                    // A snapshot without this metric adds no point, so this series can be shorter
-                    // than the label list. Points are placed by index, not matched to dates.
-                    if (ctv.MetricsValues.ContainsKey(serie.MetricName))
+                    // Later series add one point per labelled snapshot; a snapshot without this
+                    // metric adds a null gap, so points stay aligned with the label dates.
+                    if (!xaxesFlag)
                     {
-                        if (!xaxesFlag)
+                        if (ctv.MetricsValues.ContainsKey(serie.MetricName))
+                        {
                             xaxesLabels.Add(ctv.AnalysisDate);
-
-                        values.Add(ctv.MetricsValues[serie.MetricName]);
+                            values.Add(ctv.MetricsValues[serie.MetricName]);
+                        }
+                    }
+                    else if (ctv.MetricsValues.ContainsKey(firstMetricName))
+                    {
+                        if (ctv.MetricsValues.ContainsKey(serie.MetricName))
+                            values.Add(ctv.MetricsValues[serie.MetricName]);
+                        else
+                            values.Add(null);
                     }
                 }
                 xaxesFlag = true;
@@ -227,7 +238,7 @@ namespace GalveNo.GUI.Components
                 if (!string.IsNullOrEmpty(serie.ChartType) && serie.ChartType.Equals("Area", StringComparison.OrdinalIgnoreCase))
                 {
                     // 单历史快照时补一个端点，否则 LiveChartsCore 折线序列不会绘制路径（只有 Geometry 点）
-                    var areaValues = new List<double>(values);
+                    var areaValues = new List<double?>(values);
                     // A single value such as 42 becomes [42, 42], a two-point flat segment. Only
                     // the copy is changed, not values.
                     if (areaValues.Count == 1)
@@ -235,7 +246,7 @@ namespace GalveNo.GUI.Components
 
                     // Area series are LineSeries with a Fill, not stacked series, so several areas
                     // overlap and each is drawn from its own values.
-                    var areaSeries = new LiveChartsCore.SkiaSharpView.LineSeries<double>
+                    var areaSeries = new LiveChartsCore.SkiaSharpView.LineSeries<double?>
                     {
                         Values = areaValues,
                         Name = Localization.Loc(serie.MetricName),
@@ -252,7 +263,7 @@ namespace GalveNo.GUI.Components
                 else
                 {
                     // 默认使用普通线图
-                    var line = new LiveChartsCore.SkiaSharpView.LineSeries<double>
+                    var line = new LiveChartsCore.SkiaSharpView.LineSeries<double?>
                     {
                         Values = values,
                         Name = Localization.Loc(serie.MetricName),
