@@ -42,7 +42,7 @@ namespace GalveNo.GUI.Components
             {
                 CCApplication.GetInstance().PlatformProxy.GetExtendedNodeBase(proxy.Id, extendedNode =>
                 {
-                    action(extendedNode);
+                    Dispatcher.UIThread.Post(() => action(extendedNode));
                 });
             }
         }
@@ -95,8 +95,8 @@ namespace GalveNo.GUI.Components
                             control.ContextMenu = null;
                     };
 
-                    // Opening is posted to the UI thread because the callback from
-                    // GetExendedNodeBase may run elsewhere.
+                    // Opening is posted to the UI thread so it runs after the menu has
+                    // been attached and configured.
                     Dispatcher.UIThread.Post(() => menu.Open());
                 }
                 catch (Exception)
