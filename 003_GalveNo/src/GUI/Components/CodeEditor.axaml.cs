@@ -206,6 +206,7 @@ public partial class CodeEditor : UserControl
                 var completionOffset = GetCompletionStartOffset(QueryCodeEditor, QueryCodeEditor.CaretOffset);
                 string wordBeforeDot = GetCurrentWordBeforeDot();
 
+                completionWindow?.Close();
                 completionWindow = new CompletionWindow(QueryCodeEditor.TextArea);
                 completionWindow.StartOffset = completionOffset;
                 completionWindow.CompletionList.Foreground = new SolidColorBrush(Colors.Black, 1);
@@ -238,9 +239,11 @@ public partial class CodeEditor : UserControl
 
                 // Clearing the field stops OnTextEntering from forwarding keys to a window that is
                 // gone.
+                var shownWindow = completionWindow;
                 completionWindow.Closed += (a, b) =>
                 {
-                    completionWindow = null;
+                    if (completionWindow == shownWindow)
+                        completionWindow = null;
                 };
             }
 
@@ -349,8 +352,10 @@ public partial class CodeEditor : UserControl
             if (IsBlockStart(trimmedLine.TrimStart()))
             {
                 // When encountering the start of a new block, increase indentation
+                correctedLines.Add(new string(' ', currentIndentation) + trimmedLine.TrimStart());
                 currentIndentation += spacesPerIndent;
                 indentationStack.Push(currentIndentation);
+                continue;
             }
             else
             {
@@ -360,9 +365,8 @@ public partial class CodeEditor : UserControl
                     indentationStack.Pop();
                 }
 
-                // When the line already matches the top level, currentIndentation keeps its
-                // previous value.
-                if (indentation != indentationStack.Peek())
+                // Align currentIndentation with the top level of the stack.
+                if (currentIndentation != indentationStack.Peek())
                 {
                     currentIndentation = indentationStack.Peek();
                 }
