@@ -383,11 +383,11 @@ namespace GalveNo.GUI.Components
                         }
                         else if ((codeEntity.KindOfNode & API.CodeModel.NodeBaseProxy.EKindOfNode.KindOfContainer_File_Class_Interface) != 0)
                         {
-                            // Equivalent to "kind is a struct or a class, or the type has no lines
-                            // of code": those cases lose the cohesion, maintainability, code map
-                            // and summary tabs and fall back to the insight view.
-                            if (!(codeEntity.KindOfNode != API.CodeModel.NodeBaseProxy.EKindOfNode.KindOfStruct &&
-                            codeEntity.KindOfNode != API.CodeModel.NodeBaseProxy.EKindOfNode.KindOfClass) ||
+                            // Equivalent to "kind is neither a struct nor a class, or the type has no
+                            // lines of code": those cases lose the cohesion, maintainability, code map
+                            // and summary tabs and fall back to the insight view. Class kinds carry
+                            // visibility flags too, so the class and struct flags are tested.
+                            if ((codeEntity.KindOfNode & (API.CodeModel.KindOfElement.Class | API.CodeModel.KindOfElement.Struct)) == 0 ||
                             CodeInsightData.NbLinesOfCode == 0)
                             {
                                 CohesionTab.IsVisible = false;
