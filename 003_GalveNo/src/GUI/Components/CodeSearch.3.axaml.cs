@@ -26,7 +26,7 @@ namespace GalveNo.GUI.Components
                 result = new List<KeyValuePair<string, string>>();
                 result.Add(new KeyValuePair<string, string>("are immutable", "IsImmutable"));
                 result.Add(new KeyValuePair<string, string>("are mutable", "!IsImmutable"));
-                result.Add(new KeyValuePair<string, string>("are immutable could be marked as read-only", "IsImmutable AND !IsReadOnly"));
+                result.Add(new KeyValuePair<string, string>("are immutable could be marked as read-only", "IsImmutable AND !IsInitOnly"));
 
                 return result;
             }
@@ -134,14 +134,14 @@ namespace GalveNo.GUI.Components
             // Only the Type level excludes the global type. Field queries never get this
             // condition.
             if (level == "Type") conditions.Add("!x.IsGlobal");
-            if (!string.IsNullOrEmpty(staticness)) conditions.Add("x." + staticness);
-            if (!string.IsNullOrEmpty(mutabilityCondition)) conditions.Add("x." + mutabilityCondition);
+            if (!string.IsNullOrEmpty(staticness)) conditions.Add(staticness.StartsWith("!") ? "!x." + staticness.Substring(1) : "x." + staticness);
+            if (!string.IsNullOrEmpty(mutabilityCondition)) conditions.Add(string.Join(" && ", mutabilityCondition.Split(new[] { " AND " }, StringSplitOptions.None).Select(t => t.StartsWith("!") ? "!x." + t.Substring(1) : "x." + t)));
 
             // The where line is written only when at least one condition exists. For example, the
             // Field level with "all" and no mutability selection produces no where clause.
             if (conditions.Any()) sb.AppendLine("where " + string.Join(" && ", conditions));
 
-            sb.AppendLine($"select new {{ x, x.{mutabilityCondition} }}");
+            sb.AppendLine($"select new {{ x, x.IsImmutable }}");
             return sb.ToString();
         }
 
