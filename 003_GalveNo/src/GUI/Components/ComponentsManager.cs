@@ -314,8 +314,8 @@ namespace GalveNo.GUI.Components
         }
 
         /// <summary>
-        /// The rule name is used only on the first call. Later calls return the existing view
-        /// without selecting the given rule.
+        /// The first call builds the view on the given rule. Later calls reuse it and select the
+        /// rule by name.
         /// </summary>
         public QueriesResult GetRulesResult(string rule)
         {
@@ -324,6 +324,8 @@ namespace GalveNo.GUI.Components
                 m_RulesResult = new QueriesResult(m_MainWindow, QueryType.Rule, rule);
                 
             }
+            else
+                m_RulesResult.SelectQueryByName(rule);
             return m_RulesResult;
         }
 
