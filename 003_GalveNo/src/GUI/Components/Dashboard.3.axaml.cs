@@ -379,12 +379,16 @@ public partial class Dashboard : UserControl
         MediumIssues.Text = StringHelper.GetFormattedNumber(dashboardData.DashboardIssues.Mediumissues);
         LowIssues.Text = StringHelper.GetFormattedNumber(dashboardData.DashboardIssues.Lowissues);
         
-        // Unlike the other blocks, Debt is not cleared before these inlines are added.
+        // Like the other blocks, Debt is cleared before these inlines are added.
+        Debt.Inlines.Clear();
         Debt.Inlines.Add(new Run(Localization.Loc("Debt")+ " "));
         Debt.Inlines.Add(new Run(debt));
         
-        // Added and fixed counts are written only when comparing and only when non-zero, so fields
-        // for zero counts keep whatever text they had before.
+        // Added and fixed fields are emptied first, then written only when comparing and only
+        // when non-zero.
+        AddedAllIssues.Text = FixedAllIssues.Text = AddedCriticalIssues.Text = FixedCriticalIssues.Text = "";
+        AddedHighIssues.Text = FixedHighIssues.Text = AddedMediumIssues.Text = FixedMediumIssues.Text = "";
+        AddedLowIssues.Text = FixedLowIssues.Text = "";
         if (dashboardData.DashboardSummary.IsComparing)
         {
             string debtDiff = issues.DebtDiff;
@@ -425,6 +429,7 @@ public partial class Dashboard : UserControl
     /// </summary>
     public void InitQGData(DashboardData dashboardData)
     {
+        QGFailAdded.Text = QGFailFixed.Text = QGWarnAdded.Text = QGWarnFixed.Text = QGPassAdded.Text = QGPassFixed.Text = "";
         QGFail.Text = StringHelper.GetFormattedNumber(dashboardData.DashboardGates.FailGates.Count());
         if (dashboardData.DashboardGates.AddedfailGates != 0)
             QGFailAdded.Text ="+"+ StringHelper.GetFormattedNumber(dashboardData.DashboardGates.AddedfailGates);
@@ -449,6 +454,7 @@ public partial class Dashboard : UserControl
     /// </summary>
     public void InitRulesData(DashboardData dashboardData)
     {
+        AddedCriticalRules.Text = FixedCriticalRules.Text = AddedViolatedRules.Text = FixedViolatedRules.Text = "";
         CriticalRules.Text = StringHelper.GetFormattedNumber(dashboardData.DashboardRules.CriticalRules);
         if (dashboardData.DashboardRules.AddedcriticalRules != 0)
             AddedCriticalRules.Text ="+"+ StringHelper.GetFormattedNumber(dashboardData.DashboardRules.AddedcriticalRules);
