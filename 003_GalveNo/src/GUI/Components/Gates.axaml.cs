@@ -62,6 +62,8 @@ namespace GalveNo.GUI.Components
                 AddSummaryRow(OldSummaryGrid, 0, Localization.Loc("Baseline") + " : ", summary.BaseProjectName, Brushes.Black);
                 AddSummaryRow(OldSummaryGrid, 1, Localization.Loc("AnalysisDate") + " : ", summary.BaseAnalysisDateDesc + " " + summary.BaseSinceWhenStringFormatted, Brushes.Black);
                 AddSummaryRow(OldSummaryGrid, 2, Localization.Loc("AnalyzedBy") + " : ", " " + summary.Product + " v" + summary.Version, Brushes.DarkGray);
+                OldSummaryGrid.IsVisible = true;
+                BaselineProjectInfoLabel.IsVisible = true;
             }
             else
             {
