@@ -97,7 +97,7 @@ namespace GalveNo.GUI.Components
             CCApplication galveNoCode = CCApplication.GetInstance();
 
             Issue.Severity severity = GetSeverity(severityLabel);
-            int diff = 0;
+            int diff = nbIssues - oldNbIssues;
 
             Button clickableButton = new Button()
             {
