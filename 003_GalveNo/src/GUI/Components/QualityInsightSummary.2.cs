@@ -74,7 +74,7 @@ namespace GalveNo.GUI.Components
                 if ((action & ToolAction.CriticalIssues) != 0)
                     m_MainView!.ShowQualityGate("Critical Issues");
                 if ((action & ToolAction.HighIssues) != 0)
-                    m_MainView!.ShowQualityGate("Critical Issues");
+                    m_MainView!.ShowQualityGate("High Issues");
             }
             if ((action & ToolAction.ImplSkills) != 0)
             {
