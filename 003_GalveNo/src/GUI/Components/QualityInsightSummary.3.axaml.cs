@@ -207,7 +207,7 @@ public partial class QualityInsightSummary : UserControl
                         if (tools.HasFlag(ToolAction.CriticalIssues))
                             m_MainView.ShowQualityGate("Critical Issues");
                         if (tools.HasFlag(ToolAction.HighIssues))
-                            m_MainView.ShowQualityGate("Critical Issues");
+                            m_MainView.ShowQualityGate("High Issues");
                     }
                     if (tools.HasFlag(ToolAction.ImplSkills))
                     {
