@@ -306,8 +306,8 @@ public partial class QueriesResult : UserControl
         return LinksInlines;
     }
     /// <summary>
-    /// The fail colour is used only when the text equals "Violated" exactly. Any other text,
-    /// including "Not Violated", gets the pass colour.
+    /// The fail colour is used only when the text equals the localized "Violated" exactly. Any
+    /// other text, including "Not Violated", gets the pass colour.
     /// </summary>
     private Inline GetStatus(string status)
     {
@@ -321,7 +321,7 @@ public partial class QueriesResult : UserControl
         statusBorder.Child = statusTbx;
         statusTbx.Text = status;
 
-        if (status == "Violated")
+        if (status == Localization.Loc("Violated"))
             statusBorder.Background = ColorsManager.FailTag;
         else
             statusBorder.Background = ColorsManager.PassTag;
