@@ -248,8 +248,8 @@ namespace GalveNo.GUI.Components
         private Dictionary<string, QueryGroup> m_GroupsByNames = new Dictionary<string, QueryGroup>();
 
         /// <summary>
-        /// m_GroupsStatus holds the icons of top-level groups in the left tree. m_GroupsStatus2
-        /// holds those built by PopulateGroups in either tree. A group can sit in both, so
+        /// m_GroupsStatus holds the icons of groups in the left tree. m_GroupsStatus2
+        /// holds those of the right tree. A group can sit in both, so
         /// refreshes update both.
         /// </summary>
         private Dictionary<QueryGroup, Image> m_GroupsStatus = new Dictionary<QueryGroup, Image>();
@@ -419,7 +419,10 @@ namespace GalveNo.GUI.Components
             var (viewItem,resultImage) = CreateGroupTreeViewItem(Localization.Loc(group.Name), iconPath);
             var groupItem = viewItem;
             m_GroupsTreeviewItems[group] = groupItem;
-            m_GroupsStatus2[group] = resultImage;
+            if (addQueries)
+                m_GroupsStatus2[group] = resultImage;
+            else
+                m_GroupsStatus[group] = resultImage;
             m_GroupsByNames[group.Name] = group;
 
             groupItem.IsExpanded = true;
