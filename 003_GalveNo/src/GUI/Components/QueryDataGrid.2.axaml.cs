@@ -273,11 +273,11 @@ public partial class QueryDataGrid : UserControl
             // continue the running prefix with Separator in between. The loop stops at the first
             // segment that fails, so the result is the longest shared run of whole segments.
             // Example: "C:\a\b\x.cs" and "C:\a\c\y.cs" give "C:\a".
-            if (CommonPath.Length == 0 && Paths.All(str => str.StartsWith(PathSegment)))
+            if (CommonPath.Length == 0 && Paths.All(str => str.StartsWith(PathSegment + Separator)))
             {
                 CommonPath = PathSegment;
             }
-            else if (Paths.All(str => str.StartsWith(CommonPath + Separator + PathSegment)))
+            else if (Paths.All(str => str.StartsWith(CommonPath + Separator + PathSegment + Separator)))
             {
                 CommonPath += Separator + PathSegment;
             }
@@ -849,15 +849,16 @@ public partial class QueryDataGrid : UserControl
                 List<int> nodes = new List<int>();
                 foreach (var row in queryResult.Rows)
                 {
-                    // Assumes every row has a NodeProxy. A metric-only row would throw here.
-                    nodes.Add(row.NodeProxy.Id);
+                    // Metric-only rows have no NodeProxy and are skipped.
+                    if (row.NodeProxy != null)
+                        nodes.Add(row.NodeProxy.Id);
                 }
 
                 CCApplication.GetInstance().PlatformProxy.GetNodesPaths(nodes, paths =>
                 {
                     foreach (var row in queryResult.Rows)
                     {
-                        if (paths.ContainsKey(row.NodeProxy.Id))
+                        if (row.NodeProxy != null && paths.ContainsKey(row.NodeProxy.Id))
                         {
                             row.NodeProxy.FilePath = paths[row.NodeProxy.Id];
                         }
@@ -955,9 +956,9 @@ public partial class QueryDataGrid : UserControl
 
                             // Values of the same comparable type compare natively. Mixed or
                             // non-comparable values fall back to an ordinal comparison of their
-                            // text. Two comparable values of different types, such as a string and
-                            // a number, would throw here.
-                            if (xValue is IComparable comparableX && yValue is IComparable comparableY)
+                            // text, including comparable values of different types, such as a
+                            // string and a number.
+                            if (xValue is IComparable comparableX && yValue is IComparable comparableY && xValue.GetType() == yValue.GetType())
                                 return comparableX.CompareTo(comparableY);
 
                             return string.Compare(xValue?.ToString(), yValue?.ToString(), StringComparison.Ordinal);
