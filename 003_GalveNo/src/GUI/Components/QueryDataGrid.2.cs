@@ -365,7 +365,8 @@ namespace GalveNo.GUI.Components
 
                     Dispatcher.UIThread.Post(() =>
                     {
-                        NoElementsFound?.Invoke(this, EventArgs.Empty);
+                        if (source.Items == null || !source.Items.Any())
+                            NoElementsFound?.Invoke(this, EventArgs.Empty);
                     }, DispatcherPriority.Render);
                 }
                 else
