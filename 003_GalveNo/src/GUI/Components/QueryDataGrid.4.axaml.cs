@@ -129,12 +129,30 @@ namespace GalveNo.GUI.Components
             });
 
             // Parent rows get the fixed parent colour and lose the top rule; this direct set
-            // replaces the multi-binding above.
+            // replaces the multi-binding above until the cell is reused for a non-parent row.
             if (row.IsParent)
             {
                 border.Background = ColorsManager.QueryGridParentRowColor;
                 border.BorderThickness = new Thickness(0.0);
             }
+
+            border.DataContextChanged += (_, _) =>
+            {
+                if (border.DataContext is CCQueryRowResult r && r.IsParent)
+                {
+                    border.Background = ColorsManager.QueryGridParentRowColor;
+                    border.BorderThickness = new Thickness(0.0);
+                }
+                else
+                {
+                    border.Bind(Border.BackgroundProperty, new MultiBinding
+                    {
+                        Converter = new DebtBackgroundConverter(),
+                        Bindings = { new Binding(issueCount), new Binding("IsParent") }
+                    });
+                    border.BorderThickness = new Thickness(0.0, 1.0, 0.0, 0.0);
+                }
+            };
 
             return border;
         }
@@ -212,9 +230,16 @@ namespace GalveNo.GUI.Components
             {
                 // Both values go through double, so an int and a decimal column compare on one
                 // scale, e.g. 2 against 2.5 gives -1.
-                return Convert.ToDouble(valA).CompareTo(Convert.ToDouble(valB));
+                try
+                {
+                    return Convert.ToDouble(valA).CompareTo(Convert.ToDouble(valB));
+                }
+                catch (FormatException)
+                {
+                }
             }
-            else if (valA is IList listA && valB is IList listB)
+
+            if (valA is IList listA && valB is IList listB)
             {
                 // Lists sort by size only, so two lists of three items compare equal whatever they
                 // hold.
