@@ -219,16 +219,20 @@ public partial class QueryDataGrid : UserControl
                         {
                             if (data == null) return; // third-party elements have no metrics
                             // Make sure property grid is visible if metrics can be displayed
-                            propertyGridContainer.IsVisible = data.MetricDescriptions.Count > 0;
-                            splitter.IsVisible = data.MetricDescriptions.Count > 0;
+                            var showMetrics = MetricsCheck.IsChecked == true && data.MetricDescriptions.Count > 0;
+                            propertyGridContainer.IsVisible = showMetrics;
+                            splitter.IsVisible = showMetrics;
                             // The width is cast to int here, unlike HideMetrics, so a fractional
                             // column width loses its fraction.
-                            latestGridWidth = (int)DataGridContainer.ColumnDefinitions[2].Width.Value;
-                            // A zero width means the pane was collapsed, so it reopens at 260, the
-                            // same as latestGridWidth's starting value.
-                            if (DataGridContainer.ColumnDefinitions[2].Width.Value == 0)
+                            if (MetricsCheck.IsChecked == true)
                             {
-                                DataGridContainer.ColumnDefinitions[2].Width = new Avalonia.Controls.GridLength(260);
+                                latestGridWidth = (int)DataGridContainer.ColumnDefinitions[2].Width.Value;
+                                // A zero width means the pane was collapsed, so it reopens at 260, the
+                                // same as latestGridWidth's starting value.
+                                if (DataGridContainer.ColumnDefinitions[2].Width.Value == 0)
+                                {
+                                    DataGridContainer.ColumnDefinitions[2].Width = new Avalonia.Controls.GridLength(260);
+                                }
                             }
                             m_currentDescription = data.TypeDescription;
                             propertyGrid.UpdatePropertyGrid(data, codeElement);
