@@ -89,7 +89,7 @@ namespace GalveNo.GUI.Components
             Description.Inlines.Add(new Run(rule.Category));
             Description.Inlines.Add(new LineBreak());
             Description.Inlines.Add(new Run("Rule Severity: ") { FontWeight = FontWeight.Bold });
-
+            Description.Inlines.Add(new Run(rule.Severity.ToString()));
             Description.Inlines.Add(new LineBreak());
             Description.Inlines.Add(new Run("Rule Violations: ") { FontWeight = FontWeight.Bold });
             Description.Inlines.Add(new Run(rule.Issues.Count.ToString()));
