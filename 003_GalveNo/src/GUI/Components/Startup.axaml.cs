@@ -62,8 +62,8 @@ namespace GalveNo.GUI.Components
         }
 
         /// <summary>
-        /// Loads the project from the plugin settings when one is set, and falls back to a fixed
-        /// path otherwise. The 10 passed to LoadProject matches every other call in this class.
+        /// Loads the project from the plugin settings when one is set, and otherwise disables Open
+        /// and shows the settings label. The 10 passed to LoadProject matches every other call in this class.
         /// </summary>
         public async void SettingsLoaded()
         {
@@ -73,7 +73,8 @@ namespace GalveNo.GUI.Components
                 }
                 else
                 {
-                    m_ParentView.LoadProject(@"C:\Users\user\Documents\Projects\pocov3.cdproj",10);
+                    OpenProject.IsEnabled = false;
+                    SettingsLabel.IsVisible = true;
                 }
         }
         private void ManualActivationLink_PointerPressed(object? sender, PointerPressedEventArgs e)
@@ -394,7 +395,10 @@ namespace GalveNo.GUI.Components
                 if (m_ParentView.m_LoadedProject != "" && m_ParentView.m_LoadedProject != null)
                     m_ParentView.LoadProject(m_ParentView.m_LoadedProject,10);
                 else
-                    m_ParentView.LoadProject(@"C:\Users\user\Documents\Projects\pocov3.cdproj", 10);
+                {
+                    OpenProject.IsEnabled = false;
+                    SettingsLabel.IsVisible = true;
+                }
             }
             else
             {
