@@ -41,8 +41,9 @@ namespace GalveNo.GUI.Components
 
         public void InitIssues(List<int> issuesLines)
         {
-            // The list reference is stored without copying, and currentIssue keeps its value.
+            // The list reference is stored without copying, and currentIssue restarts at 0.
             m_IssuesLines = issuesLines;
+            currentIssue = 0;
         }
         public void NavigateNextIssue()
         {
@@ -68,7 +69,7 @@ namespace GalveNo.GUI.Components
         {
             _widgetCanvas.Children.Clear();
             var document = _editor.Document;
-            foreach (int line in lines) 
+            foreach (int line in lines.OrderByDescending(l => l)) 
             {
                var current = document.GetLineByNumber(line);
                _editor.Document.Replace(current.Offset, current.TotalLength, string.Empty);
@@ -99,7 +100,8 @@ namespace GalveNo.GUI.Components
                     // Insert empty placeholder line
                     int insertLine = currentLine + offset-1;
                     // A widget on line 1 with no earlier inserts would give line 0, which is not a
-                    // valid line. It is clamped so the placeholder goes after line 1.
+                    // valid line. Its placeholder is inserted at the document start instead.
+                    bool atStart = insertLine == 0;
                     if (insertLine == 0) 
                     {
                         insertLine = 1;
@@ -108,7 +110,7 @@ namespace GalveNo.GUI.Components
                     // Inserting after the end of the previous line creates the blank line the
                     // widget overlays. For example, with offset 1 and Tag 10, the line after line
                     // 10 becomes empty, and the old line 10 is now line 11.
-                    doc.Insert(placeholderInsertLine.EndOffset, "\n");
+                    doc.Insert(atStart ? 0 : placeholderInsertLine.EndOffset, "\n");
                     offset++;
                 }
                 else 
