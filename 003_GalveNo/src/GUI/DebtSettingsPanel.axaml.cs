@@ -217,8 +217,11 @@ public partial class DebtSettingsPanel : UserControl, IXDependForm
 		else ClearInvalid(DebtFactor);
 
 		// DefaultDebt
-		if (!int.TryParse(DefaultDebt.Text, out int defaultDebt) || defaultDebt < 0)
+		if (!double.TryParse(DefaultDebt.Text, out double defaultDebt) || defaultDebt < 0)
+		{
 			MarkInvalid(DefaultDebt, badOnes);
+			DefaultDebtError.Text = "Must be a number ≥ 0";
+		}
 		else ClearInvalid(DefaultDebt);
 
 		// DebtRatio
