@@ -47,8 +47,8 @@ public partial class EditorTools : UserControl, IXDependForm
             CmdArgs.Text = editorargs;
             CompareCmdArgs.Text = diffToolargs;
 
-            VisualStudioOption.IsChecked = false;
-            AnotherToolOption.IsChecked = true;
+            VisualStudioOption.IsChecked = VSprefered;
+            AnotherToolOption.IsChecked = !VSprefered;
 
 
             _initialExeName = editorPath;
@@ -123,6 +123,8 @@ public partial class EditorTools : UserControl, IXDependForm
 
             if (VSprefered)
                 VisualStudioOption.IsChecked = true;
+            else
+                AnotherToolOption.IsChecked = true;
         });
     }
 
