@@ -268,15 +268,18 @@ namespace GalveNo.GUI.Extensions
                 var actualX = Canvas.GetLeft(_draggingWidget);
                 var actualY = Canvas.GetTop(_draggingWidget);
 
-                // Keeps the committed top edge out of the toolbar band.
-                if(actualY < 50)
-                    Canvas.SetTop(_draggingWidget, 50);
-
                 var transform = _draggingWidget.RenderTransform as TranslateTransform;
                 if (transform != null)
                 {
                     actualX += transform.X;
                     actualY += transform.Y;
+                }
+
+                // Keeps the committed top edge out of the toolbar band.
+                if(actualY < 50)
+                {
+                    Canvas.SetTop(_draggingWidget, Canvas.GetTop(_draggingWidget) + 50 - actualY);
+                    actualY = 50;
                 }
 
                 // A widget in config mode keeps its render offset. Otherwise nothing is committed
