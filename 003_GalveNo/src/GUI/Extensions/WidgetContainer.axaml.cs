@@ -376,6 +376,12 @@ public partial class WidgetContainer : UserControl
             ErrorText.IsVisible = true;
             return;
         }
+        if (currentCodelement == null && (m_widgetConfig.Kind == WidgetKind.Graph || m_widgetConfig.Kind == WidgetKind.Summary))
+        {
+            ErrorText.Text = Localization.Loc("A code element must be chosen");
+            ErrorText.IsVisible = true;
+            return;
+        }
 
         // Clearing this flag means a later Cancel returns to the content instead of removing the
         // widget.
