@@ -442,11 +442,10 @@ public partial class MainView : UserControl, ITranslate
 
     private async void LoadProjectMenu_Click(object? sender, RoutedEventArgs e)
     {
-        // When running in the browser there is no file picker, so a fixed project path is loaded
-        // instead.
+        // When running in the browser there is no file picker, so no project is loaded from here.
         if (CCApplication.IsBrowser)
         {
-            LoadProject(@"C:\Users\jdoe\Documents\New_Projecthgkhkh.cdproj");
+            await MessageBox.Show(this, "Info", "This feature is not available in Plugin Mode, It's accessible from the standalone IxlaVel App", MessageKind.Info);
             return;
         }
 
