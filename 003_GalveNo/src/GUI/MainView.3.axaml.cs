@@ -326,12 +326,13 @@ public partial class MainView : UserControl, ITranslate
         LorvoraStatusBar.LoadProject(10);
         var platformProxy=CCApplication.GetInstance().CppPlatformProxy;
         // Projects whose path contains ".jdproj" switch the global platform proxy to the Java one.
-        // All other projects keep the C++ proxy that is already selected.
+        // All other projects set the global platform proxy to the C++ one.
         if (firstproject.Contains(".jdproj"))
         {
             platformProxy=CCApplication.GetInstance().JavaPlatformProxy;
             CCApplication.GetInstance().PlatformProxy=platformProxy;
         } 
+        CCApplication.GetInstance().PlatformProxy=platformProxy;
         platformProxy.CompareAnalyses(firstproject, firstanalysis, secondproject, secondanalysis);
         IsProjectLoaded = false;
         
