@@ -483,9 +483,10 @@ namespace GalveNo.GUI
 
         public void ShowIssuePrompt(int issueId)
         {
-            // The callback may arrive off the UI thread, yet it shows message boxes and sets
-            // controls directly, unlike the prompt callbacks which post to the dispatcher.
+            // The callback may arrive off the UI thread, so, like the prompt callbacks, it posts its
+            // message boxes and control changes to the dispatcher.
             CCApplication.GetInstance().PlatformProxy.GetIssueData(issueId, (nodeBaseProxy, line, rule) =>
+            Dispatcher.UIThread.Post(() =>
             {
                 // Type, namespace and project issues only show an alert and leave the current
                 // method, issue and prompt untouched; only the remaining kinds become the current
@@ -519,7 +520,7 @@ namespace GalveNo.GUI
                     UpdateSelectedOptionsText();
                     GenerateIssuePrompt(line);
                 }
-            });
+            }));
         }
 
         public async void ShowDocumentPrompt(CCQueryRowResult rowresult)
