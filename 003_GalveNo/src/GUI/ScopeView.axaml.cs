@@ -205,8 +205,8 @@ namespace GalveNo.GUI
                     var fullname = ControlsHelper.GetFullNameWithScope(node, extendedNode);
                     if (fullname != "")
                     {
-                        // Only elements not already in the saved scope are added to the list.
-                        if (!m_Scope.Elements.Contains(fullname))
+                        // Only elements not already in the list are added to it.
+                        if (!ScopeList.Items.OfType<StackPanel>().Any(p => p.Tag is NodeBaseProxy n && n.Id == node.Id))
                         {
                             ScopeList.Items.Add(GetNodeContainer(node, extendedNode));
                             CancelChanges.IsEnabled = true;
