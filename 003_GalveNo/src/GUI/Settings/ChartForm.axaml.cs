@@ -404,8 +404,9 @@ namespace GalveNo.GUI.Settings
             // This method saves the current chart settings to the original chart.
             this.m_originalChart.Name = ChartNameTextBox.Text;
             // The project's own Chart instance is updated in place, so the tree item's Tag and
-            // m_ChartsByNames keep pointing at the saved object. Rebuilt series carry no
-            // MetricUnit or ScaleExp.
+            // m_ChartsByNames keep pointing at the saved object. Rebuilt series keep the
+            // MetricUnit and ScaleExp of the previous series with the same metric.
+            List<Serie> previousSeries = new List<Serie>(this.m_originalChart.Series);
             this.m_originalChart.Series.Clear();
             List<StackPanel> seriesRows = GetSerieRows(SeriesStackPanel);
             foreach (var row in seriesRows)
@@ -418,6 +419,12 @@ namespace GalveNo.GUI.Settings
                 serie.MetricName = metricName;
                 serie.Color = colorName;
                 serie.ChartType = kind;
+                Serie previous = previousSeries.Find(s => s.MetricName == metricName);
+                if (previous != null)
+                {
+                    serie.MetricUnit = previous.MetricUnit;
+                    serie.ScaleExp = previous.ScaleExp;
+                }
                 this.m_originalChart.Series.Add(serie);
             }
             m_MainView.SaveProject(true);
@@ -565,7 +572,7 @@ namespace GalveNo.GUI.Settings
             ComboBox serieTypeCombobox = null;
             // The type combo only appears when ChartKind is "1" or the chart name contains
             // "TrendChart", compared case-insensitively.
-            if ((this.m_currentChart.ChartKind == "1") || this.m_currentChart.Name.Contains("TrendChart", StringComparison.OrdinalIgnoreCase))
+            if (this.m_currentChart != null && ((this.m_currentChart.ChartKind == "1") || this.m_currentChart.Name.Contains("TrendChart", StringComparison.OrdinalIgnoreCase)))
             {
                 serieTypeCombobox = new ComboBox
                 {
@@ -650,6 +657,8 @@ namespace GalveNo.GUI.Settings
         private void OnAddSeriesButtonClick(object? sender, RoutedEventArgs e)
         {
             AddSerie(null);
+            if (isInitialized)
+                UpdateChartSeries();
         }
 
         private void OnRemoveSeriesButtonClick(object? sender, RoutedEventArgs e)
@@ -664,7 +673,7 @@ namespace GalveNo.GUI.Settings
             Chart chartToSave = m_originalChart;
             // Prompts only when the name differs from the working copy's name or the series were
             // edited after loading.
-            if (name != m_currentChart.Name || isSeriesChanged) {
+            if (m_currentChart != null && (name != m_currentChart.Name || isSeriesChanged)) {
                 var ret = await MessageBox.Show(this.m_MainView, "Save", "Do you want to save the modified chart.", MessageKind.Alert);
                 if (ret.DialogResult)
                 {
