@@ -53,10 +53,13 @@ public partial class QueriesForm : UserControl, IXDependForm
 
         if (item != null)
         {
+            bool wasSelected = QueriesTreeView.SettingTreeView.SelectedItem == item;
             TreeViewHelper.ExpandAndSelectItem(QueriesTreeView.SettingTreeView, item);
             RuleSettings.IsVisible = true;
             GroupSettings.IsVisible = false;
-            UpdateRule(query, item);
+            // A changed selection loads the rule in SettingTreeView_SelectionChanged after the save prompt.
+            if (wasSelected)
+                UpdateRule(query, item);
         }
     }
 
