@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace GalveNo.GUI.Settings
@@ -36,7 +37,7 @@ namespace GalveNo.GUI.Settings
                 // Splitting on '(' and '<' as well as whitespace turns "warnif(x" or "warnif count
                 // > 0" into "warnif".
                 firstKeyword = trimmed
-                    .Split(new[] { ' ', '\t', '(', '<' }, StringSplitOptions.RemoveEmptyEntries)[0];
+                    .Split(new[] { ' ', '\t', '(', '<' }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
                 break;
             }
 
