@@ -76,10 +76,12 @@ namespace GalveNo.GUI.Settings
 
             if (item != null)
             {
+                bool alreadySelected = RulesTreeView.SettingTreeView.SelectedItem == item;
                 TreeViewHelper.ExpandAndSelectItem(this.RulesTreeView.SettingTreeView, item);
                 this.RuleSettings.IsVisible = true;
                 this.GroupSettings.IsVisible = false;
-                UpdateRule(cc, item);
+                if (alreadySelected)
+                    UpdateRule(cc, item);
             }
         }
 
@@ -237,7 +239,10 @@ namespace GalveNo.GUI.Settings
                     this.m_CurrentGroup.ShownInReport = "False";
 
                 RulesTreeView.UpdateGroupName(m_CurrentGroup);
-                m_MainWindow.SaveProject(true);
+                if (m_RuleFile != null)
+                    RulesTreeView.SaveRulesFile();
+                else
+                    m_MainWindow.SaveProject(true);
             }
             else if (m_RuleFile != null)
             {
@@ -379,7 +384,10 @@ namespace GalveNo.GUI.Settings
                 if (result.DialogResult)
                 {
                     RulesTreeView.RemoveGroup(m_CurrentGroup);
-                    m_MainWindow.SaveProject(true);
+                    if (m_RuleFile != null)
+                        RulesTreeView.SaveRulesFile();
+                    else
+                        m_MainWindow.SaveProject(true);
                 }
             }
             else if (m_RuleFile != null)
