@@ -25,6 +25,8 @@ public partial class TreemapView : UserControl
     private int _historyIndex = -1;
     private bool _isUserDraggingSlider = false;
 #endif
+    private ZenithMetric m_TourMetric = ZenithMetric.Sg;
+    private ZenithScope m_TourScope = ZenithScope.Top10;
 
     /// <summary>
     /// Builds a view over the whole code base. Is3D selects the shared city settings from the
@@ -108,8 +110,7 @@ public partial class TreemapView : UserControl
 
     /// <summary>
     /// Same setup as the constructor above, but the treemap opens on nodeId. Here AdaptToolbar runs
-    /// before CityData is assigned, and the tooltip handler is never attached, so in this view
-    /// switching the overlay neither saves nor hides it.
+    /// before CityData is assigned, and the tooltip handler is attached after the saved value is loaded.
     /// </summary>
     public TreemapView(int nodeId, bool is3D, MainView mainView)
     {
@@ -143,6 +144,7 @@ public partial class TreemapView : UserControl
         }
 
         btnToggleOverlay.IsChecked = CityData.ShowTooltip;
+        btnToggleOverlay.IsCheckedChanged += BtnToggleOverlay_IsCheckedChanged;
         UpdateMarkers();
 
         codeSearch2.NodeDoubleClicked += CodeSearch2_NodeDoubleClicked;
@@ -250,6 +252,8 @@ public partial class TreemapView : UserControl
 
                 // Lancement du tour
                 treemap.StartTour(CityData, new CityCommandsData(), metric, scope);
+                m_TourMetric = metric;
+                m_TourScope = scope;
 
                 // Mise à jour de la interface
                 string scopeLabel = (scope == ZenithScope.Top10) ? "TOP 10" : "TOP 20";
@@ -518,7 +522,7 @@ public partial class TreemapView : UserControl
 
     /// <summary>
     /// Pauses the tour, waits one second, goes to the step held in m_TourStep, then starts the tour
-    /// again. The tour always restarts with Sg/Top10, not the metric the user picked.
+    /// again. The tour restarts with the metric and scope of the running tour.
     /// </summary>
     private async void OnManualTriggerResume(object? sender, PointerReleasedEventArgs e)
     {
@@ -527,7 +531,7 @@ public partial class TreemapView : UserControl
         treemap.GotoStepTour(m_TourStep, CityData, new CityCommandsData());
         await System.Threading.Tasks.Task.Delay(100);
         _isUserDraggingSlider = false;
-        treemap.StartTour(CityData, new CityCommandsData(), ZenithMetric.Sg, ZenithScope.Top10);
+        treemap.StartTour(CityData, new CityCommandsData(), m_TourMetric, m_TourScope);
     }
 
     /// <summary>
@@ -540,6 +544,8 @@ public partial class TreemapView : UserControl
         if (!_isCollapsed)
             OnToggleTerminalClick(this, null);
         treemap.StartTour(CityData, new CityCommandsData(), zenithMetric, ZenithScope.Top10);
+        m_TourMetric = zenithMetric;
+        m_TourScope = ZenithScope.Top10;
 
         // Mise à jour de la interface
         string scopeLabel = "TOP 10";
@@ -615,7 +621,7 @@ public partial class TreemapView : UserControl
         m_TourStep++;
         treemap.GotoStepTour(m_TourStep, CityData, new CityCommandsData());
         await System.Threading.Tasks.Task.Delay(100);
-        treemap.StartTour(CityData, new CityCommandsData(), ZenithMetric.Sg, ZenithScope.Top10);
+        treemap.StartTour(CityData, new CityCommandsData(), m_TourMetric, m_TourScope);
     }
 
     /// <summary>
@@ -628,7 +634,7 @@ public partial class TreemapView : UserControl
         m_TourStep--;
         treemap.GotoStepTour(m_TourStep, CityData, new CityCommandsData());
         await System.Threading.Tasks.Task.Delay(100);
-        treemap.StartTour(CityData, new CityCommandsData(), ZenithMetric.Sg, ZenithScope.Top10);
+        treemap.StartTour(CityData, new CityCommandsData(), m_TourMetric, m_TourScope);
     }
 
     private void OnPauseClick(object? sender, RoutedEventArgs e)
@@ -636,11 +642,11 @@ public partial class TreemapView : UserControl
         _isPaused = !_isPaused;
         imgPausePlay.Source = _isPaused ? BitmapManager.Play : BitmapManager.Pause;
 
-        // Resuming restarts the tour with Count/Top10, not the metric that was running.
+        // Resuming restarts the tour with the metric and scope that were running.
         if (_isPaused)
             treemap.PauseTour();
         else
-            treemap.StartTour(CityData, new CityCommandsData(), ZenithMetric.Count, ZenithScope.Top10);
+            treemap.StartTour(CityData, new CityCommandsData(), m_TourMetric, m_TourScope);
     }
 
     /// <summary>
