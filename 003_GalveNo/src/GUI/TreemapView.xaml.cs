@@ -139,6 +139,7 @@ namespace GalveNo.GUI
          CityData.Is3D = Is3D;
          // Same flow as RefreshTreemap, but with the size metric fixed to LOC instead of
          // m_CurrentSizeDetail.
+         m_CurrentSizeDetail = MetricApplied.LOC;
          CCApplication.GetInstance().PlatformProxy.DoUpdateTreemapSize(treemap.TreemapId, MetricApplied.LOC, (int)treemap.Bounds.Width, (int)treemap.Bounds.Height, CityData, m_SelectedNodes);
       }
 
@@ -148,6 +149,7 @@ namespace GalveNo.GUI
          await Dispatcher.UIThread.InvokeAsync(() => { }, DispatcherPriority.Render);
 
          CityData.Is3D = Is3D;
+         m_CurrentSizeDetail = MetricApplied.Maintainability;
          CCApplication.GetInstance().PlatformProxy.DoUpdateTreemapSize(treemap.TreemapId, MetricApplied.Maintainability, (int)treemap.Bounds.Width, (int)treemap.Bounds.Height, CityData, m_SelectedNodes);
       }
 
@@ -157,6 +159,7 @@ namespace GalveNo.GUI
          await Dispatcher.UIThread.InvokeAsync(() => { }, DispatcherPriority.Render);
 
          CityData.Is3D = Is3D;
+         m_CurrentSizeDetail = MetricApplied.CC;
          CCApplication.GetInstance().PlatformProxy.DoUpdateTreemapSize(treemap.TreemapId, MetricApplied.CC, (int)treemap.Bounds.Width, (int)treemap.Bounds.Height, CityData, m_SelectedNodes);
       }
 
