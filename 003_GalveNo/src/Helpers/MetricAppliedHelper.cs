@@ -338,6 +338,7 @@ namespace GalveNo.Helpers{
 				case MetricApplied.NbLinesOfComment     : return "NbLinesOfComment";
 				case MetricApplied.PercentageComment    : return "PercentageComment";
 				case MetricApplied.CC                   : return "CyclomaticComplexity";
+				case MetricApplied.Maintainability      : return "MaintainabilityIndex";
 				case MetricApplied.ILCC                 : return "ILCyclomaticComplexity";
 				case MetricApplied.ILNestingDepth       : return "ILNestingDepth";
 				case MetricApplied.NbMethods            : return "NbMethods";
@@ -377,11 +378,11 @@ namespace GalveNo.Helpers{
 				case MetricApplied.DistFromMainSeq      : return "DistFromMainSeq";
 				case MetricApplied.NormDistFromMainSeq  : return "NormDistFromMainSeq";
 				case MetricApplied.RelationalCohesion   : return "RelationalCohesion";
-				// AsmCa and AsmCe return the same keywords as TypeCe and TypeCa, in this order.
-				// Parsing these keywords with GetEnumFromMetricCQLKeyword gives TypeCe and TypeCa
+				// AsmCa and AsmCe return the same keywords as TypeCa and TypeCe, in this order.
+				// Parsing these keywords with GetEnumFromMetricCQLKeyword gives TypeCa and TypeCe
 				// back, not AsmCa or AsmCe.
-				case MetricApplied.AsmCa                : return "NbTypesUsed";
-				case MetricApplied.AsmCe                : return "NbTypesUsingMe";
+				case MetricApplied.AsmCa                : return "NbTypesUsingMe";
+				case MetricApplied.AsmCe                : return "NbTypesUsed";
 				// The Project level of the code search counts the projects it uses or is used by.
 				case MetricApplied.NbTypesInScopeImpactingMe: return "ProjectsUsed.Count()";
 				case MetricApplied.NbTypesInScopeIMayImpact : return "ProjectsUsingMe.Count()";
