@@ -67,17 +67,23 @@ public static class WebHelper
         try
         {
             // The type is resolved by name at run time; when the JavaScript interop assembly is
-            // absent it is null, and nothing happens.
+            // absent it is null, and the URL is opened by the operating system instead.
             var jsHostType = Type.GetType("System.Runtime.InteropServices.JavaScript.JSHost, System.Runtime.InteropServices.JavaScript");
-            if (jsHostType != null)
+            var evalMethod = jsHostType?.GetMethod("Eval", new[] { typeof(string) });
+            if (evalMethod != null)
             {
                 // Serializing the URL as JSON produces a quoted and escaped JavaScript string
                 // literal, so quotes or backslashes in the URL cannot end the literal early.
                 var jsCode = $"globalThis.open({JsonSerializer.Serialize(url)}, '_blank');";
-                var evalMethod = jsHostType.GetMethod("Eval", new[] { typeof(string) });
-                // When no single-string Eval method is found, the call is skipped without any
-                // error being reported.
-                evalMethod?.Invoke(null, new object[] { jsCode });
+                evalMethod.Invoke(null, new object[] { jsCode });
+            }
+            else
+            {
+                // When no single-string Eval method is found, the URL is opened with the
+                // operating system's default handler.
+                var psi = new ProcessStartInfo();
+                SetProcessStartInfo(psi, url);
+                Process.Start(psi);
             }
         }
         catch (Exception ex)
