@@ -20,17 +20,17 @@ namespace IxlaVel
         public string registerPAT { get; set; }
         [Option('s', "sync", Required = false, HelpText = "Syncronize Result.")]
         public string projectToSync { get; set; }
-        [Option('p', "port", Required = false, HelpText = "IxlaVel server port.")]
+        [Option("port", Required = false, HelpText = "IxlaVel server port.")]
         public string port { get; set; }
         [Option('k', "kind", Required = false, HelpText = "Project kind.")]
         public string kind { get; set; }
         [Option('c', "coverageFolder", Required = false, HelpText = "Coverage folder.")]
         public string coverageFolder { get; set; }
-        [Option('a', "additionalFolders", Required = false, HelpText = "additional folders.")]
+        [Option("additionalFolders", Required = false, HelpText = "additional folders.")]
         public string additionalFolders { get; set; }
         [Option('e', "excludes", Required = false, HelpText = "excludes.")]
         public string excludes { get; set; }
-        [Option('p', "pluginsFolder", Required = false, HelpText = "pluginsFolder.")]
+        [Option("pluginsFolder", Required = false, HelpText = "pluginsFolder.")]
         public string pluginsFolder { get; set; }
         [Option('t', "tag", Required = false, HelpText = "Build Tag.")]
         public string tag { get; set; }
@@ -39,13 +39,13 @@ namespace IxlaVel
         /// <summary>
         /// This is a flag with no value. Passing the switch sets it to true.
         /// </summary>
-        [Option('s', "ps", Required = false, HelpText = "Print all the analysis results.")]
+        [Option("ps", Required = false, HelpText = "Print all the analysis results.")]
         public bool ps { get; set; }
         [Option('m', "summary", Required = false, HelpText = "View the summary of an analysis.")]
         public string summary { get; set; }
         [Option('v', "view", Required = false, HelpText = "View on the browser the analysis result.")]
         public string view { get; set; }
-        [Option('c', "cloudAccount", Required = false, HelpText = "Cloud Account.")]
+        [Option("cloudAccount", Required = false, HelpText = "Cloud Account.")]
         public string cloudAccount { get; set; }
         [Option('u', "uploadSource", Required = false, HelpText = "uploadSource.")]
         public bool uploadSource { get; set; }
@@ -61,6 +61,7 @@ namespace IxlaVel
             };
             // A pre-options line is printed above the option list as the usage example.
             help.AddPreOptionsLine("Usage: lorvora --input myprojectpath --identifier myprojectkey");
+            help.AddOptions(new Parser().ParseArguments<CommandOptions>(new string[0]));
             // The HelpText object becomes a string through the library's implicit string
             // conversion, so the full rendered text is returned.
             return help;
