@@ -284,10 +284,12 @@ namespace IxlaVel.VisualStudioExtension.Startup {
 
                 // Marking the exception handled stops WPF from ending the process for any non-null
                 // exception.
+                EventuallyHandleExAndShowErrorForm("OnWPFEx", e.Exception);
                 e.Handled = true;
             }
 
             static void EventuallyHandleExAndShowErrorForm(String handlerName, Exception ex) {
+                ShowErrorForm(ex, "Exception on NDependPackage." + handlerName + "()");
             }
         }
 
