@@ -85,7 +85,7 @@ public static class CoberturaExporter
     /// lines gives "0.667" with at most three decimals.
     /// </summary>
     private static string Rate(int covered, int total)
-        => total == 0 ? "0.0" : ((double)covered / total).ToString("0.###");
+        => total == 0 ? "0.0" : ((double)covered / total).ToString("0.###", System.Globalization.CultureInfo.InvariantCulture);
 
     /// <summary>
     /// Turns a path under src/main/java into a dotted Java name, so ".../src/main/java/a/b/C.java"
