@@ -57,7 +57,7 @@ public class SonarCoverageFetcher
 
     /// <summary>
     /// Pages through the project's files 500 at a time, fetching per-line coverage for each one;
-    /// any failure ends the loop and returns the files collected so far.
+    /// any failure ends the loop and is passed on to the caller.
     /// </summary>
     public async Task<List<CoverageFile>> GetProjectCoverageAsync(string propertiesPath)
     {
@@ -93,6 +93,7 @@ public class SonarCoverageFetcher
         catch (Exception)
         {
             // Fehler beim Abrufen der Coverage-Daten
+            throw;
         }
 
         return result;
