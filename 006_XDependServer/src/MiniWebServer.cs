@@ -168,7 +168,11 @@ public class MiniWebServer
                         // 1. Separate WebSocket traffic
                         if (context.Request.Path == "/ws")
                         {
-                            if (context.WebSockets.IsWebSocketRequest)
+                            if (context.WebSockets.IsWebSocketRequest && !IsAllowedWebSocketOrigin(context))
+                            {
+                                context.Response.StatusCode = StatusCodes.Status403Forbidden;
+                            }
+                            else if (context.WebSockets.IsWebSocketRequest)
                             {
                                 using var webSocket = await context.WebSockets.AcceptWebSocketAsync();
                                 notifications.InitWebSocket(webSocket);
@@ -1391,6 +1395,10 @@ public class MiniWebServer
                 {
                     Console.WriteLine("[Server] Invalid JSON string: " + je.Message);
                 }
+                catch (Exception he) when (he is not WebSocketException)
+                {
+                    Console.WriteLine("[Server] Command processing failure: " + he.Message);
+                }
             }
         }
         catch (WebSocketException wse) when (wse.WebSocketErrorCode == WebSocketError.ConnectionClosedPrematurely || wse.InnerException is System.IO.IOException)
@@ -1485,6 +1493,15 @@ public class MiniWebServer
         });
 
         await Task.CompletedTask;
+    }
+
+    // Accepts non-browser clients (no Origin), pages served from this machine (localhost or 127.0.0.1, any port) and VS Code webviews
+    private static bool IsAllowedWebSocketOrigin(HttpContext context)
+    {
+        string origin = context.Request.Headers["Origin"].ToString();
+        return string.IsNullOrEmpty(origin)
+            || (Uri.TryCreate(origin, UriKind.Absolute, out var originUri) && originUri.IsLoopback)
+            || origin.StartsWith("vscode-webview://", StringComparison.OrdinalIgnoreCase);
     }
 
     // Expose a clean hook block inside your connection disconnect parameters
