@@ -182,9 +182,9 @@ namespace NDepend.CodeQuery
                 case RecordCellType.Type: return s_Type;
                 case RecordCellType.Package: return s_Package;
                 case RecordCellType.Project: return s_Project;
-                // Returns the field type for this kind, not s_ImportedIssue. GetEnumValFromType
-                // mirrors this by mapping the imported-issue type back to Field.
-                case RecordCellType.ImportedIssue: return s_Field; 
+                // Returns the imported-issue type for this kind. GetEnumValFromType
+                // mirrors this by mapping the imported-issue type back to ImportedIssue.
+                case RecordCellType.ImportedIssue: return s_ImportedIssue; 
 
                 case RecordCellType.Methods: return s_Methods;
                 case RecordCellType.Fields: return s_Fields;
@@ -283,8 +283,8 @@ namespace NDepend.CodeQuery
             if (type == s_Package) return RecordCellType.Package;
             if (type == s_Project) return RecordCellType.Project; 
             // Checked after s_Field, so a type equal to both would resolve through the earlier
-            // line. Either way the result is Field.
-            if (type == s_ImportedIssue) return RecordCellType.Field; 
+            // line. Otherwise the result is ImportedIssue.
+            if (type == s_ImportedIssue) return RecordCellType.ImportedIssue; 
 
             if (type == s_CodeElement) return RecordCellType.CodeElement;
             if (type == s_CodeElementParent) return RecordCellType.CodeElementParent;
