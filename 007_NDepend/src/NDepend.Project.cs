@@ -127,7 +127,7 @@ namespace NDepend
 			RuleFilesRef_Paths = 0x10_0000_0000,
 			ProjectRules_AreActive = 0x20_0000_0000,
 			ExternalTools = 0x40_0000_0000,
-			ZipSourceFiles = 0x400_0000_0000,
+			ZipSourceFiles = 0x200_0000_0000,
 			DebtSettings = 0x80_0000_0000,
 			DebtSettingsStorage = 0x100_0000_0000,
 			GraphFilesRef_Paths = 0x1000_0000_0000,
