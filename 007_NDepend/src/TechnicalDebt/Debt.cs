@@ -529,12 +529,12 @@ namespace NDepend.TechnicalDebt {
         /// </summary>
         public static Debt operator + (Debt debt, TimeSpan timeSpan) {
             APIInitializer.EnsureAPIInitialized();
-            return new Debt(debt.m_Ticks + timeSpan.Ticks);
+            return new Debt(checked(debt.m_Ticks + timeSpan.Ticks));
         }
         
         public static Debt operator + (TimeSpan timeSpan, Debt debt) {
             APIInitializer.EnsureAPIInitialized();
-            return new Debt(timeSpan.Ticks + debt.m_Ticks);
+            return new Debt(checked(timeSpan.Ticks + debt.m_Ticks));
         }
 
         /// <summary>
