@@ -154,7 +154,7 @@ namespace IxlaVel.Console
                     {
                         System.Console.WriteLine("The configuration file is missing, please specify a valid ixlavel config project(.cdproj)");
                     }
-                    return 0;
+                    return -1;
 
                 }
             }
