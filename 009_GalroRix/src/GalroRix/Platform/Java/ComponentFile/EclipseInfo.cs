@@ -152,6 +152,7 @@ namespace GalroRix.Platform.Java.ComponentFile
                             try
                             {
                                 string dep = node.Attributes["path"].Value;
+                                if (!Path.IsPathRooted(dep)) dep = Path.Combine(Path.GetDirectoryName(fullPath), dep);
                                 FileInfo info = new FileInfo(dep);
                                 if (info.Exists && !libs.Contains(info.DirectoryName)) libs.Add(info.DirectoryName);
                             }
