@@ -93,7 +93,7 @@ namespace GalroRix.Platform.Java.ComponentFile
 
 
             //check default source location
-            string dep = (filePath.ParentDirectoryPath).ToString() + @"//src";
+            string dep = Path.GetFullPath((filePath.ParentDirectoryPath).ToString() + @"//src");
             if (Directory.Exists(dep))
             {
                 libs.Add(dep);
@@ -200,7 +200,7 @@ namespace GalroRix.Platform.Java.ComponentFile
 
         /// <summary>
         /// Replaces every $NAME$ with its value from the variables table, and unknown names with
-        /// the empty string. A lone $ with no closing partner makes Substring throw. A value that
+        /// the empty string. A lone $ with no closing partner is left as it is. A value that
         /// itself contains $ is expanded again on the next pass. The fullname parameter is not
         /// used.
         /// </summary>
@@ -211,6 +211,7 @@ namespace GalroRix.Platform.Java.ComponentFile
             {
                 int pos = res.IndexOf("$");
                 int posEnd = res.IndexOf("$", pos + 1);
+                if (posEnd < 0) break;
                 string variable = res.Substring(pos + 1, posEnd - pos - 1);
                 if (variables.ContainsKey(variable))
                 {
