@@ -22,7 +22,9 @@ namespace GalroRix.Platform.Java.ComponentFile
             get
             {
                 // _jarInfo is set only for jar and descriptor kinds; for IntelliJ, NetBeans,
-                // source and workspace files it is null, so this throws.
+                // source and workspace files it is null, so the display name is used.
+                if (_jarInfo == null)
+                    return displayName;
                 return _jarInfo.SpecificationTitle + " " + _jarInfo.SpecificationVersion;
             }
         }
