@@ -50,6 +50,7 @@ class JavaIssueFileParserFactory : IIssueFileParserFactory
             if (XMLEncodingCheck.CheckIfCPD(fo))
             {
                 var reader = new XmlTextReader(new StringReader(XMLEncodingCheck.GetTextFromCpd(fo)));
+                reader.XmlResolver = new DummyResolver();
                 return new CpdIssueFileParser(reader, file);
             }
         }
