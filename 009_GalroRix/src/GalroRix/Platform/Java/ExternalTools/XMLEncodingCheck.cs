@@ -28,6 +28,7 @@ namespace GalroRix.Platform.Java.ExternalTools
                     {
                         if (line.Contains("<pmd-cpd"))
                         {
+                            reader.Close();
                             return true;
                         }
 
