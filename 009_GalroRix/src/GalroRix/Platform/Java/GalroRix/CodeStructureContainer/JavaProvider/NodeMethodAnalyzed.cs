@@ -83,9 +83,9 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
                     // The span ends at firstLine + ncss, for example a method at line 40 with 12
                     // statements spans lines 40 to 52.
                     AddSourceFileDecl(new NDepend.Helpers.SourceCode.PositionInSourceFile(i, (uint)metrics.firstLine, (uint)(metrics.firstLine + metrics.ncss)));
-                    // The ushort cast wraps a negative count, so ncss 0 gives 65535 instead of -1;
+                    // A count below zero is held at 0 before the ushort cast, so ncss 0 gives 0;
                     // the following check then only resets values that come out negative.
-                    SetNbLinesOfCode((uint)(ushort)(metrics.ncss - 1));
+                    SetNbLinesOfCode((uint)(ushort)Math.Max(metrics.ncss - 1, 0));
                      if (NbLinesOfCode < 0) SetNbLinesOfCode(0);
                     SetNbLinesOfComment((uint)(ushort)(metrics.multiLn+metrics.singleLn+metrics.javadocsLn));
                     SetCC((ushort)metrics.ccn);
@@ -199,7 +199,7 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
              // and non-static; the declaring type is flagged too.
              if (!IsStatic && IsProtected && m_Name == "finalize()") { SetBooleanAttribute(BooleanAttributes1.Method_IsFinalizer); m_Parent.SetBooleanAttribute(BooleanAttributes1.Type_HasFinalizer); }
 
-             if (IsStatic && m_Name.Equals("main") && NbParameters == 1) SetBooleanAttribute(BooleanAttributes1.Method_statMain);
+             if (IsStatic && m_Name.StartsWith("main(") && NbParameters == 1) SetBooleanAttribute(BooleanAttributes1.Method_statMain);
          }
         private void handleSourceFile()
         {
