@@ -173,10 +173,16 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
         Dictionary<NodeType, int> interfacesdict = new Dictionary<NodeType, int>();
         private void InheritedInterfacesAndDepthOfInheritance()
         {
-            // Walks up through m_Parent, not the base class, gathering interfaces declared on this
-            // type and its enclosing types.
-            for (NodeTypeAnalyzed refNodeType = this; refNodeType != null; refNodeType = refNodeType.m_Parent as NodeTypeAnalyzed)
+            // Walks up through the base class chain, gathering interfaces declared on this
+            // type and its superclasses; a base class met twice ends the walk.
+            HashSet<NodeTypeAnalyzed> seen = new HashSet<NodeTypeAnalyzed>();
+            for (NodeTypeAnalyzed refNodeType = this; refNodeType != null && seen.Add(refNodeType); refNodeType = refNodeType.BaseClass as NodeTypeAnalyzed)
             {
+                if (refNodeType != this)
+                {
+                    ImplementInterfaces(refNodeType.GetArrayOfInterfaceThatIImplement());
+                    continue;
+                }
                 if (refNodeType.GetArrayOfInterfaceThatIImplement() != null)
                 {
                     foreach (NodeType nt in refNodeType.GetArrayOfInterfaceThatIImplement())
@@ -230,8 +236,8 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
                   if ((nm as NodeMethodAnalyzed).m_Name.Substring(0, (nm as NodeMethodAnalyzed).m_Name.IndexOf("(")) == s) nb.Add((nm as NodeMethodAnalyzed));
               }
               if (nb.Count == 1) return nb[0];
-              // Counts commas, so "m()" and "m(A)" both give 1.
-              int nbparmameter = shortName.Split(',').Length;
+              // Counts commas; an empty parameter list gives 0.
+              int nbparmameter = shortName.Substring(shortName.IndexOf("(") + 1).StartsWith(")") ? 0 : shortName.Split(',').Length;
               List<NodeMethodAnalyzed> check0 = new List<NodeMethodAnalyzed>();
               foreach (NodeMethodAnalyzed nm in nb)
               {
