@@ -592,8 +592,8 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
             }
 
             pr_info.ArgumentList.Add("-cp");
-            // The classpath uses ';' as its separator.
-            pr_info.ArgumentList.Add(javadir + "//lorvora-java-parser-0.4-SNAPSHOT.jar;" + javadir + "\\*");
+            // The classpath uses the platform path separator.
+            pr_info.ArgumentList.Add(javadir + "//lorvora-java-parser-0.4-SNAPSHOT.jar" + Path.PathSeparator + javadir + "/*");
             pr_info.ArgumentList.Add("com.github.javaparser.lorvora.JarchitectParser");
             pr_info.ArgumentList.Add(filename);
             
@@ -726,7 +726,7 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
             }
 
             pr_info.ArgumentList.Add("-cp");
-            pr_info.ArgumentList.Add(m_productdir + "\\Plugins\\pmd-bin-6.10.0\\lib\\*");
+            pr_info.ArgumentList.Add(m_productdir + "/Plugins/pmd-bin-6.10.0/lib/*");
             pr_info.ArgumentList.Add("net.sourceforge.pmd.PMD");
             pr_info.ArgumentList.Add("-d");
             pr_info.ArgumentList.Add(source);
