@@ -204,6 +204,10 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
                 { }
                 finally
                 {
+                    if (reader != null)
+                        reader.Close();
+                    if (input != null)
+                        input.Close();
                 }
             }
             return null;
