@@ -7,8 +7,8 @@ using System.Threading;
 public class ProcessRunner
 {
     /// <summary>
-    /// Wraps one run of an external tool. Only one of stdout or stderr is drained during Execute,
-    /// chosen by isoutput; the other is redirected but never read.
+    /// Wraps one run of an external tool. Only one of stdout or stderr is captured during Execute,
+    /// chosen by isoutput; the other, if redirected, is read and discarded.
     /// </summary>
     public ProcessRunner(string fileName, bool isoutput)
     {
@@ -135,9 +135,24 @@ public class ProcessRunner
                     thread = BeginRedirect(StreamToString, "StandardError");
                 }
 
-                // If the tool has not exited after 60000 ms, reading ExitCode throws because the
-                // process is still running.
-                process.WaitForExit(60000); // Let 1 minute for the tool to do its job
+                if (m_isoutput && m_startInfo.RedirectStandardError)
+                    process.BeginErrorReadLine();
+                else if (!m_isoutput && m_startInfo.RedirectStandardOutput)
+                    process.BeginOutputReadLine();
+
+                if (m_startInfo.RedirectStandardInput)
+                {
+                    m_inputWriter = process.StandardInput;
+                    m_inputWriter.Write(m_standardInput);
+                    m_inputWriter.Close();
+                }
+
+                // If the tool has not exited after 60000 ms, it is killed before ExitCode is read.
+                if (!process.WaitForExit(60000)) // Let 1 minute for the tool to do its job
+                {
+                    try { process.Kill(); } catch (InvalidOperationException) { }
+                    process.WaitForExit();
+                }
 
                 return process.ExitCode;
             }
