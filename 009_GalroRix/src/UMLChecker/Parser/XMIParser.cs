@@ -153,7 +153,7 @@ namespace UMLChecker.Parser
 
             property.Name = root.Attributes["name"].Value;
             property.Id = root.Attributes["xmi:id"].Value;
-            property.IdType = root.Attributes["type"].Value;
+            property.IdType = root.Attributes["type"]?.Value;
 
             return property;
         }
