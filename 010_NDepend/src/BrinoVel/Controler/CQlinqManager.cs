@@ -77,7 +77,7 @@ namespace BrinoVel.Controler
     }
 
     /// <summary>
-    /// Only the built-in cache is loaded here. The user cache starts empty each run.
+    /// Loads the built-in cache and the user cache from their files when they exist.
     /// </summary>
     public void InitCaches(string ixlaVelCacheFile, string userCacheFile)
     {
@@ -86,6 +86,11 @@ namespace BrinoVel.Controler
         m_BrinoVelCache =
           Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(ixlaVelCacheFile));
 
+      }
+      if (File.Exists(userCacheFile))
+      {
+        m_UserCache =
+          Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(userCacheFile));
       }
     }
 
