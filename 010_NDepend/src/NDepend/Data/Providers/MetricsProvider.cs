@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using GalveNo.CodeModel;
 using System.Xml.Linq;
@@ -84,8 +85,10 @@ namespace NDepend.Data.Providers
                 for (int i = 0; i < index.Count && i < nums.Length; i++)
                 {
                     // An unparseable value, including the single empty piece from a missing V, is
-                    // stored as NaN so that the metric key is still present.
-                    if (double.TryParse(nums[i], out double val))
+                    // stored as NaN so that the metric key is still present. Dot decimals are read
+                    // first; values written in the current culture (TrendMetricsStore) still read.
+                    if (double.TryParse(nums[i], NumberStyles.Float, CultureInfo.InvariantCulture, out double val)
+                        || double.TryParse(nums[i], out val))
                         data.MetricsValues[index[i]] = val;
                     else
                         data.MetricsValues[index[i]] = double.NaN;
