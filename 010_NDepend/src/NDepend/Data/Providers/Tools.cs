@@ -110,6 +110,11 @@ namespace NDepend.Data.Providers
                     var filePath = System.IO.Path.GetFullPath(System.IO.Path.Combine(outputpath, entry.FullName));
                     if (!filePath.StartsWith(baseDirectory, StringComparison.Ordinal))
                         throw new IOException($"Zip entry '{entry.FullName}' resolves outside of the output folder.");
+                    if (string.IsNullOrEmpty(entry.Name))
+                    {
+                        Directory.CreateDirectory(filePath);
+                        continue;
+                    }
                     try
                     {
 
@@ -123,6 +128,7 @@ namespace NDepend.Data.Providers
                     {
 
                     }
+                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filePath));
                     entry.ExtractToFile(filePath);
                 }
             }
