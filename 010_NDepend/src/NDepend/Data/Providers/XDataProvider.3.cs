@@ -73,11 +73,11 @@ namespace NDepend.Data.Providers
                 // "issues" counts every severity, while only critical, high, medium and low get
                 // their own buckets, so the buckets can sum to less than the total. Each line
                 // re-enumerates AllIssuesIn.
-                tempData.IssuesData["issues"] = IssuesSet.AllIssuesIn(result).Count().ToString();
-                tempData.IssuesData["critical"] = IssuesSet.AllIssuesIn(result).Where(i => i.Severity == Severity.Critical).Count().ToString();
-                tempData.IssuesData["high"] = IssuesSet.AllIssuesIn(result).Where(i => i.Severity == Severity.High).Count().ToString();
-                tempData.IssuesData["medium"] = IssuesSet.AllIssuesIn(result).Where(i => i.Severity == Severity.Medium).Count().ToString();
-                tempData.IssuesData["low"] = IssuesSet.AllIssuesIn(result).Where(i => i.Severity == Severity.Low).Count().ToString();
+                tempData.IssuesData["issues"] = (IssuesSet == null) ? "0" : IssuesSet.AllIssuesIn(result).Count().ToString();
+                tempData.IssuesData["critical"] = (IssuesSet == null) ? "0" : IssuesSet.AllIssuesIn(result).Where(i => i.Severity == Severity.Critical).Count().ToString();
+                tempData.IssuesData["high"] = (IssuesSet == null) ? "0" : IssuesSet.AllIssuesIn(result).Where(i => i.Severity == Severity.High).Count().ToString();
+                tempData.IssuesData["medium"] = (IssuesSet == null) ? "0" : IssuesSet.AllIssuesIn(result).Where(i => i.Severity == Severity.Medium).Count().ToString();
+                tempData.IssuesData["low"] = (IssuesSet == null) ? "0" : IssuesSet.AllIssuesIn(result).Where(i => i.Severity == Severity.Low).Count().ToString();
 
                 // The project, package, type and method blocks each write shared keys such as
                 // NbMethods and Maintainability. Whichever cast succeeds supplies those values.
