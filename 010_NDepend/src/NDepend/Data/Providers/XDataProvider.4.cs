@@ -161,11 +161,11 @@ public partial class XDataProvider
         sb.AppendLine($"- {Localization.Loc("Improve the naming of local variables for better clarity.")}");
 
         // Compléments conditionnels
-        int linesOfCode = (int)node.NbLinesOfCode.Value;
+        int linesOfCode = (int)node.NbLinesOfCode.GetValueOrDefault();
 
         // The limits are complexity above 15, LOC above 50, and more than 10 parameters or
         // variables. A value exactly at a limit adds nothing.
-        if (node.CyclomaticComplexity.Value > 15)
+        if (node.CyclomaticComplexity.GetValueOrDefault() > 15)
             sb.AppendLine($"- {Localization.Loc("Reduce complexity (Cyclomatic Complexity is high). Simplify logic or extract smaller helper methods.")}");
 
         if (linesOfCode > 50)
@@ -209,9 +209,9 @@ public partial class XDataProvider
         // === METHODS & ROLES ON METHODS ===
         string body = TryGetMethodBody(node);
 
-        int linesOfCode = (int)node.NbLinesOfCode.Value;
-        int cyclomaticComplexity = node.CyclomaticComplexity.Value;
-        int methodsCalled = (int)node.NbMethodsCalled.Value;
+        int linesOfCode = (int)node.NbLinesOfCode.GetValueOrDefault();
+        int cyclomaticComplexity = node.CyclomaticComplexity.GetValueOrDefault();
+        int methodsCalled = (int)node.NbMethodsCalled.GetValueOrDefault();
         int methodsCallingMe = (int)node.NbMethodsCallingMe;
 
         int maintainabilityIndex = ((ICodeContainer)node).MaintainabilityIndex;
