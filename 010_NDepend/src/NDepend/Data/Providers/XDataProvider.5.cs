@@ -777,6 +777,11 @@ namespace NDepend.Data.Providers
                                             System.DateTime.Now);
             m_currentProjectFile = projectFile;
             var project = GetProject(projectRef);
+            if (project == null)
+            {
+                m_ProxyNotifications.ProjectError("Project file can't be loaded.");
+                return;
+            }
             MostRecentProjectsHelper.AddMostRecentProject(project.GetProjectRef(System.DateTime.Now));
 
             var list = new LoadingActionCollection();
