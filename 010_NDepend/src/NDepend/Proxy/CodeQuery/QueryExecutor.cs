@@ -237,6 +237,7 @@ namespace NDepend.Proxy.CodeQuery
                 var result = new CCQueryResult();
                 result.Errors = errorsV2;
                 result.QueryStatus = QueryStatus.SyntaxError;
+                m_isExport = false;
                 m_currentAction?.Invoke(result);
                 // A query that does not compile has nothing to run, so any runner work still
                 // pending is cancelled.
@@ -280,6 +281,7 @@ namespace NDepend.Proxy.CodeQuery
             var result = new CCQueryResult();
             result.QueryStatus = QueryStatus.SyntaxError;
             result.Errors = errorsV2;
+            m_isExport = false;
             m_currentAction?.Invoke(result);
             // Any runner work still pending is cancelled once the error has been reported.
             m_QueryEditContext.QueryRunnerAsync.CancelWorkAsync();
@@ -1140,6 +1142,7 @@ namespace NDepend.Proxy.CodeQuery
             // built. The caller's action is not invoked on this path.
             if (m_isExport)
             {
+                m_isExport = false;
                 IList<Statistic> statistics = QueryExecutionResultHelper.ComputeListOfStatistics(queryExecutionSuccessResult);
                 var queryResultContext = new QueryResultContext(m_Kernel, statistics, EventSender.QueryResultExpanded, queryExecutionSuccessResult.DoWeShowSeverityIconWithInterest(), queryExecutionSuccessResult.RelyOn);
 
