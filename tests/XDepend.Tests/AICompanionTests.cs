@@ -92,6 +92,15 @@ namespace XDepend.Tests
             Assert.Equal(new[] { 42 }, recorder.GraphNodes);
         }
 
+        [AvaloniaFact]
+        public void TheChatTabsAreDrawnBeforeAChatIsCurrent()
+        {
+            var tabs = new TabsPanel();
+            new Window { Content = tabs, Width = 800, Height = 100 }.Show();
+            tabs.UpdateChats(new List<BrinoVelChat> { new BrinoVelChat("Chat") });
+            GuiMatrixCityTests.Drawn(tabs);
+        }
+
         // Answers GetExtendedNodeBase and records the nodes the graph is asked for; every other
         // member of the platform does nothing.
         public class RecordingPlatformProxy : DispatchProxy
