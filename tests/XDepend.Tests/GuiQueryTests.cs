@@ -93,6 +93,22 @@ namespace XDepend.Tests
                         shown.Add(level + "/" + ((ComboBoxItem)metrics.SelectedItem).Tag + ": " + string.Join(" ", result.Rows.Select(r => r.NodeProxy.Name + " " + r.NumberColumns[1])));
                 }
             }
+            // The field mutability query for each field kind and each mutability choice.
+            levels.SelectedIndex = 5;
+            metrics.SelectedItem = metrics.Items.OfType<ComboBoxItem>().First(i => (string)i.Tag == "Mutability");
+            var fieldKinds = search.FindControl<ComboBox>("MutabilityFieldCombo");
+            var mutability = search.FindControl<ComboBox>("MutabilityCombo");
+            for (int kind = 0; kind < fieldKinds.ItemCount; kind++)
+                for (int choice = 0; choice < mutability.ItemCount; choice++)
+                {
+                    (fieldKinds.SelectedIndex, mutability.SelectedIndex) = (kind, choice);
+                    Dispatcher.UIThread.RunJobs();
+                    CCQueryResult result = null;
+                    GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy.ExecuteQuery(queryBox.Text, "Solution", 1, -1, 100, true, GroupingMode.Default, r => result = r);
+                    GuiSession.WaitUntil(() => result != null, 30);
+                    if (result.Errors != null)
+                        failed.Add("Mutability " + kind + "/" + choice + ": " + result.Errors[0].Message + " in " + queryBox.Text);
+                }
             window.Close();
             Assert.Empty(failed);
             // The project's and the packages' own figures: src uses one project (using more than 0), its 19 lines are its packages'.
