@@ -135,6 +135,7 @@ namespace XDepend.Tests
             var items = dialog.ParticularAnalysis.Items.OfType<ComboBoxItem>().Select(i => i.Content).ToList();
             Assert.Equal(items.Distinct(), items);
             GuiMatrixCityTests.Click(dialog.Ok);
+            Assert.False(dialog.ChangedConfig);
             general.SaveChanges.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
 
             var saved = SettingsManager.Load(m_Session.ProjectFile);
