@@ -680,6 +680,7 @@ namespace GalveNo.GUI.Settings
                     // On confirmation the rows are written into the project's chart, and the
                     // settings are saved through CCApplication instead of SaveProject.
                     chartToSave.Name = name;
+                    List<Serie> previousSeries = new List<Serie>(chartToSave.Series);
                     chartToSave.Series.Clear();
                     foreach (var row in serieRows)
                     {
@@ -691,6 +692,12 @@ namespace GalveNo.GUI.Settings
                         serie.MetricName = metricName;
                         serie.Color = colorName;
                         serie.ChartType = kind;
+                        Serie previous = previousSeries.Find(s => s.MetricName == metricName);
+                        if (previous != null)
+                        {
+                            serie.MetricUnit = previous.MetricUnit;
+                            serie.ScaleExp = previous.ScaleExp;
+                        }
                         chartToSave.Series.Add(serie);
                     }
                     CCApplication CCApp = CCApplication.GetInstance();
