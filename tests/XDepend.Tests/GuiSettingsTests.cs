@@ -143,6 +143,32 @@ namespace XDepend.Tests
             Assert.Equal(analysis, saved.BuildComparisonSetting.BuildFileToCompareWith);
         }
 
+        /// <summary>A stored default debt of one and a half hours passes the debt settings' check.</summary>
+        [AvaloniaFact]
+        public void DebtSettingsAcceptAFractionalDefaultDebt()
+        {
+            var debt = m_Session.MainView.ConfigSettings.ProjectDebtSettings.DebtSettings;
+            string stored = debt.DebtDefault;
+            debt.DebtDefault = System.TimeSpan.FromHours(1.5).Ticks.ToString();
+            try
+            {
+                Assert.Empty(new DebtSettingsPanel(m_Session.MainView).ValidateDebtSettingsForm());
+            }
+            finally
+            {
+                debt.DebtDefault = stored;
+            }
+        }
+
+        /// <summary>A query whose first line only opens brackets is read as a query.</summary>
+        [Fact]
+        public void AQueryOpeningWithABracketLineIsAnalyzed()
+        {
+            var query = new Query { QueryString = "// <Name>Wrapped</Name>\n(\nfrom t in Types select t)" };
+            QueryAnalyzer.Analyze(query);
+            Assert.Equal(QueryType.Query, query.QueryType);
+        }
+
         /// <summary>A scope made from the tree is renamed and removed in the tree.</summary>
         [AvaloniaFact]
         public void AScopeMadeFromTheTreeIsRenamedAndRemovedInTheTree()
