@@ -63,5 +63,15 @@ namespace XDepend.Tests
                     GuiSession.WaitUntil(() => ((QueryDataGrid)content).treeDataGrid.Source?.Items.Any() == true, 30);
             }
         }
+
+        /// <summary>A Call Graph widget saved with no code element picked shows its error.</summary>
+        [AvaloniaFact]
+        public void AGraphWidgetSavedWithNoElementShowsItsError()
+        {
+            var widget = Show(new WidgetConfig { Kind = WidgetKind.Graph, Width = 600, Height = 500, HeaderColor = "#72A0C1" }, true);
+            widget.TitleTextBox.Text = "Widget";
+            Save(widget);
+            Assert.True(widget.ErrorText.IsVisible);
+        }
     }
 }
