@@ -24,7 +24,7 @@ namespace XDepend.Tests
         {
             var view = m_Session.MainView;
             var chart = view.ConfigSettings.TrendMetrics.Charts[0];
-            chart.Series.Add(new Serie { MetricName = "Not recorded", Color = "#FF00BFFF", ChartType = "Line" });
+            chart.Series.Add(new Serie { MetricName = "Not recorded", Color = "#FF00BFFF", ChartType = "Line", MetricUnit = "ms", ScaleExp = "3" });
             var metrics = chart.Series.Select(s => s.MetricName).ToList();
             var form = new ChartForm(view);
 
@@ -34,6 +34,7 @@ namespace XDepend.Tests
             var saved = SettingsManager.Load(m_Session.ProjectFile).TrendMetrics.Charts[0];
             Assert.Equal("Size", saved.Name);
             Assert.Equal(metrics, saved.Series.Select(s => s.MetricName));
+            Assert.Equal(("ms", "3"), (saved.Series.Last().MetricUnit, saved.Series.Last().ScaleExp));
         }
     }
 }
