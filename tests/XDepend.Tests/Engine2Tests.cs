@@ -87,6 +87,8 @@ namespace XDepend.Tests
             Assert.Equal(RecordCellType.Method, row[0].m_RecordCellType);
             Assert.Equal(12u, (uint?)row[1].m_UntypedValue);
             Assert.Equal(RecordCellType.Method, result.KindOfMatch);
+            // Imported issues are cells of their own kind, not fields.
+            Assert.Equal(RecordCellType.ImportedIssue, Run("from issue in ImportedIssues select new { issue, issue.ToolName }", Model()).KindOfMatch);
         }
 
         [Fact]
