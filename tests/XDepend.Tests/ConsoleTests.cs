@@ -147,5 +147,16 @@ namespace XDepend.Tests
             Assert.Equal(255, result.ExitCode); // -1 as a process exit code
             Assert.StartsWith("The output folder must be specified using the /OutDir switch", result.Output);
         }
+
+        [Fact]
+        public void AJsonInputWithAMissingConfigFails()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            var result = Run(Path.Combine(dir, "compile_commands.json"), "/OutDir", dir, "/config", Path.Combine(dir, "none.cdproj"));
+            Directory.Delete(dir, true);
+
+            Assert.Equal(255, result.ExitCode);
+            Assert.StartsWith("The configuration file is missing", result.Output);
+        }
     }
 }
