@@ -121,5 +121,23 @@ namespace XDepend.Tests
                 process.Kill();
             }
         }
+
+        [Fact]
+        public void CoverageRatesAreWrittenWithAPointInAnyCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var path = Path.Combine(m_Session.Dir, "rates.xml");
+                var lines = new[] { 1, 1, 0 }.Select((hits, i) => new LineCoverage { LineNumber = i + 1, Hits = hits, Executable = true }).ToList();
+                CoberturaExporter.Export(new List<CoverageFile> { new CoverageFile { FilePath = "A.java", Lines = lines } }, path);
+                Assert.Equal("0.667", (string)XDocument.Load(path).Root.Attribute("line-rate"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
     }
 }
