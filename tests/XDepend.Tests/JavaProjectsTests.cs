@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text.RegularExpressions;
+using GalroRix.Platform.Java.ComponentFile;
 using NDepend.Core.Results;
 using NDepend.Path;
 using Xunit;
@@ -79,6 +81,19 @@ namespace XDepend.Tests
             Assert.All(unusedFields, i => Assert.Null(i.RelatedMethod));
             Assert.Equal(new[] { "R1 Design 1", "R2  0", "R3 Naming 3" }, codeBase.ImportedIssues.Where(i => i.ToolName == "Review").Select(i => i.Type + " " + i.IssueFamilly + " " + i.Priority).OrderBy(n => n));
             Assert.DoesNotContain(codeBase.ImportedIssues, i => i.Type == "MissingAssociationsInUML");
+        }
+
+        // A .classpath lib entry is relative to the project's folder; an IntelliJ path with a lone '$' stays as it is.
+        [Fact]
+        public void ProjectFilesTakeRelativeLibsAndLoneDollars()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            Directory.CreateDirectory(dir + "/lib");
+            File.WriteAllText(dir + "/lib/x.jar", "");
+            File.WriteAllText(dir + "/.classpath", "<classpath><classpathentry kind=\"lib\" path=\"lib/x.jar\"/></classpath>");
+            Assert.Contains(dir + "/lib", EclipseInfo.GetProjectDescription(dir + "/.project", new Dictionary<string, string>()).Libs);
+            Assert.Equal("/a$b/src", IntellijInfo.Evaluate("/a$b/src", ""));
+            Directory.Delete(dir, true);
         }
     }
 }
