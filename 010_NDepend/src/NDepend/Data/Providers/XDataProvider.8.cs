@@ -219,7 +219,7 @@ namespace NDepend.Data.Providers
         public void LoadSpecificAnalysis(string analysisPath)
         {
             var project = m_Kernel.GetCurrentProject() ?? GetProject(new NDepend.Core.ProjectImpl.ProjectRef("", m_currentProjectFile.ToAbsoluteFilePath(), DateTime.Now));
-            var analysisResultRef = project.GetAvailableAnalysisResultsRefs().FirstOrDefault(r => SamePath(r.AnalysisResultFilePath.ToString(), analysisPath));
+            var analysisResultRef = project?.GetAvailableAnalysisResultsRefs().FirstOrDefault(r => SamePath(r.AnalysisResultFilePath.ToString(), analysisPath));
             if (analysisResultRef == null)
             {
                 m_ProxyNotifications.ProjectError("The analysis result {" + analysisPath + "} is not one of the project's.");
