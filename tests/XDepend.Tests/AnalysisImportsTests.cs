@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using NDepend.Data.Providers;
@@ -46,6 +47,26 @@ namespace XDepend.Tests
             Assert.Equal(200.0 / 3, trend["Percentage Code Coverage"], 3);
             Assert.True(trend["Debt (Metric)"] > 0);
             Assert.Equal(3, trend["Max Cyclomatic Complexity for Methods"]);
+        }
+
+        /// <summary>Under a comma-decimal culture, a dot-decimal trend value and one written in that culture both read as written.</summary>
+        [Fact]
+        public void TrendMetricsReadUnderACommaDecimalCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Metrics.xml");
+            File.WriteAllText(file, "<TrendMetrics><MetricIndex><Metric Name=\"A\" /><Metric Name=\"B\" /></MetricIndex><Rows><R D=\"2024-01-01 10:00:00\" L=\"\" V=\"1.5|2,5\" /></Rows></TrendMetrics>");
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var values = MetricsProvider.LoadMetrics(file).Single().MetricsValues;
+                Assert.Equal((1.5, 2.5), (values["A"], values["B"]));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                File.Delete(file);
+            }
         }
     }
 }
