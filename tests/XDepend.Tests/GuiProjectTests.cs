@@ -179,6 +179,28 @@ namespace XDepend.Tests
                 System.IO.Directory.Delete(dir, true);
             }
         }
+
+        /// <summary>A project file that is no NDepend project is not opened: a message says so.</summary>
+        [AvaloniaFact]
+        public void AProjectFileThatCantBeLoadedGivesAMessage()
+        {
+            var window = new MainWindow();
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+            var project = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "Other.jdproj");
+            System.IO.File.WriteAllText(project, "<Project />");
+            try
+            {
+                window.mainView.LoadProject(project);
+                Dispatcher.UIThread.RunJobs();
+                var box = window.GetVisualDescendants().OfType<IxlaVel.Windows.MessageBox>().Single();
+                Assert.Equal("Project file can't be loaded.", ((IxlaVel.Windows.MessageBoxViewModel)box.DataContext).Message);
+            }
+            finally
+            {
+                System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(project), true);
+            }
+        }
     }
 
     public class GuiAnalysisTests : IClassFixture<GuiSession>
