@@ -139,7 +139,7 @@ namespace XDepend.Tests
             }
         }
 
-        /// <summary>The dashboard shows the debt's rise (one issue fixed, five added) signed, in the fail colour, after a red up arrow.</summary>
+        /// <summary>The dashboard shows the debt's rise (one issue fixed, five added) signed, in the fail colour, after a red up arrow, once however often it is filled.</summary>
         [AvaloniaFact]
         public void TheDashboardShowsTheDebtRiseWithItsArrow()
         {
@@ -149,6 +149,10 @@ namespace XDepend.Tests
             var rise = (Run)debt[^1];
             Assert.Equal(("+4h", ColorsManager.FailTag), (rise.Text, rise.Foreground));
             Assert.Same(BitmapManager.KOUp, ((Image)((InlineUIContainer)debt[^2]).Child).Source);
+            // Shown again (a new analysis), the debt line is replaced, not added to.
+            int count = debt.Count;
+            Assert.IsType<Dashboard>(m_Session.MainView.MainContentPanel.Child).InitIssuesData(m_Session.MainView.DashboardData);
+            Assert.Equal(count, debt.Count);
         }
 
         /// <summary>Code search by change at the field, namespace and project levels lists what changed at that level, and "any change" what changed, was added or removed at the type, method and field levels and at all of them,
