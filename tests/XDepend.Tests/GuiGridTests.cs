@@ -47,5 +47,38 @@ namespace XDepend.Tests
             Assert.Equal("Circle(area()) Shape(area()) Square(area())", Rows("NamespaceCheck"));
             Assert.Equal(m_Session.Dir + "/src/sample/shapes(Circle.java(area()) Shape.java(area()) Square.java(area()))", Rows("FolderCheck"));
         }
+
+        /// <summary>A column that some rows have no number in (the abstract method's share of comments) sorts, those rows first.</summary>
+        [AvaloniaFact]
+        public void AColumnWithoutANumberInSomeRowsSorts()
+        {
+            m_Session.MainView.ShowCodeQuest();
+            Dispatcher.UIThread.RunJobs();
+            var query = m_Session.MainView.MainContentPanel.Child.GetVisualDescendants().OfType<CodeQuery>().First();
+            GuiQueryTests.WaitForTheFirstQuery(query);
+            query.SetQuery("from m in Application.Methods where m.Name == \"area()\" select new { m, m.PercentageComment }");
+            var grid = query.GetVisualDescendants().OfType<QueryDataGrid>().First();
+            var before = grid.treeDataGrid.Source;
+            query.FindControl<Button>("ExecuteButton").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            GuiSession.WaitUntil(() => grid.treeDataGrid.Source != before && grid.treeDataGrid.Source?.Items.Any() == true, 30);
+            foreach (var toggle in new[] { "FileCheck", "FolderCheck" }) // no grouping: the rows are siblings
+            {
+                grid.FindControl<ToggleButton>(toggle).IsChecked = false;
+                grid.FindControl<ToggleButton>(toggle).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            }
+            Dispatcher.UIThread.RunJobs();
+            var source = grid.treeDataGrid.Source;
+            source.SortBy(source.Columns[1], System.ComponentModel.ListSortDirection.Ascending);
+            var rows = source.Rows.Select(r => ((CCQueryRowResult)r.Model).GetLabel(1, null));
+            Assert.Equal(new[] { "", "0", "0" }, rows);
+        }
+
+        /// <summary>The common folder of files in sibling folders, one named as the start of the other, is their parent.</summary>
+        [Fact]
+        public void TheCommonFolderOfSiblingFoldersIsTheirParent()
+        {
+            var rows = new[] { "/p/app/RoundedSquare.java", "/p/application/B.java" }.Select(f => new CCQueryRowResult { NodeProxy = new GalveNo.API.CodeModel.NodeBaseProxy { FilePath = f } }).ToList();
+            Assert.Equal("/p", QueryDataGrid.FindCommonPath("\\", rows));
+        }
     }
 }
