@@ -313,9 +313,9 @@ public partial class QueryDataGrid : UserControl
                 if (child is VirtualFolderElement folderElement && folderElement.IsRelative == false)
                     return null;
 
-                if (child is VirtualFolderElement dftmp)
+                if (child is VirtualFolderElement childFolder)
                 {
-                    var file = dftmp.FilePath;
+                    var file = childFolder.FilePath;
 
                     VirtualFolderElement parentFolder;
                     if (virtualFolders.ContainsKey(commonRoot))
@@ -326,7 +326,7 @@ public partial class QueryDataGrid : UserControl
                         parentFolder.Parent = null;
                         virtualFolders[commonRoot] = parentFolder;
                     }
-                    dftmp.Parent = parentFolder;
+                    childFolder.Parent = parentFolder;
                     return parentFolder;
                 }
 
@@ -370,13 +370,13 @@ public partial class QueryDataGrid : UserControl
 
                 // VirtualFileElement instances are cached by path, so all nodes in one file share
                 // the same parent object. The cache is cleared on every rebuild of the grid.
-                if (!virtualFiles.TryGetValue(filePath, out var vfTmp1))
+                if (!virtualFiles.TryGetValue(filePath, out var fileElement))
                 {
-                    vfTmp1 = new VirtualFileElement(filePath);
-                    virtualFiles[filePath] = vfTmp1;
+                    fileElement = new VirtualFileElement(filePath);
+                    virtualFiles[filePath] = fileElement;
                 }
 
-                return vfTmp1;
+                return fileElement;
             }
             // Used only when folder grouping is off or no common root was found. The node goes
             // directly under a per-file VirtualFileElement.
@@ -396,9 +396,9 @@ public partial class QueryDataGrid : UserControl
 
             // Parents are looked up in the result being shown, which becomes currentResult only
             // once its grid is built.
-            var dftmp2 = GetParentFromResult(queryResult,node.ParentId);
+            var ancestor = GetParentFromResult(queryResult,node.ParentId);
 
-            while (dftmp2 != null)
+            while (ancestor != null)
             {
                 // Walks up the parent chain and returns the first ancestor that is kept as a
                 // grouping level. Namespaces and modules are kept only when namespace grouping is
@@ -406,19 +406,19 @@ public partial class QueryDataGrid : UserControl
                 // project grouping is on. Solutions are always skipped and issue kinds are always
                 // kept. Kinds are tested by their bits, as the provider sends combined kinds
                 // (TypePublicClass, ProjectAssembly); an ancestor of no such kind is skipped.
-                if (!(((dftmp2.KindOfNode & NodeKind.Namespace) == 0 || m_IsNamespaceChecked == false)
-                    && ((dftmp2.KindOfNode & NodeKind.Module) == 0 || m_IsNamespaceChecked == false)
-                    && ((dftmp2.KindOfNode & NodeKind.Type) == 0 || m_IsTypeChecked == false)
-                    && ((dftmp2.KindOfNode & NodeKind.Project) == 0 || m_IsProjectChecked == false)
-                    && (dftmp2.KindOfNode & NodeKind.Solution) == 0)
-                    || (dftmp2.KindOfNode & NodeKind.IssueKinds) != 0)
+                if (!(((ancestor.KindOfNode & NodeKind.Namespace) == 0 || m_IsNamespaceChecked == false)
+                    && ((ancestor.KindOfNode & NodeKind.Module) == 0 || m_IsNamespaceChecked == false)
+                    && ((ancestor.KindOfNode & NodeKind.Type) == 0 || m_IsTypeChecked == false)
+                    && ((ancestor.KindOfNode & NodeKind.Project) == 0 || m_IsProjectChecked == false)
+                    && (ancestor.KindOfNode & NodeKind.Solution) == 0)
+                    || (ancestor.KindOfNode & NodeKind.IssueKinds) != 0)
                 {
 
-                    return dftmp2;
+                    return ancestor;
                 }
 
-                dftmp2 = GetParentFromResult(queryResult, dftmp2.ParentId);
-                if (dftmp2 == null) return null;
+                ancestor = GetParentFromResult(queryResult, ancestor.ParentId);
+                if (ancestor == null) return null;
             }
         }
         return null;
