@@ -324,16 +324,16 @@ public class ColumnHeaderPanel : UserControl
             if (column.IsExpanded)
             {
 
-               Rect tmp5 = new Rect(x + CellSize / 4, y, CellSize / 2, CellSize / 2);
-               ctx.DrawImage(BitmapManager.Minus, tmp5);
-               m_MinusForNodes.Add(new KeyValuePair<Rect, int>(tmp5, column.Id));
+               Rect boxRect = new Rect(x + CellSize / 4, y, CellSize / 2, CellSize / 2);
+               ctx.DrawImage(BitmapManager.Minus, boxRect);
+               m_MinusForNodes.Add(new KeyValuePair<Rect, int>(boxRect, column.Id));
             }
             else
             {
 
-               Rect tmp5 = new Rect(x + CellSize / 4, y, CellSize / 2, CellSize / 2);
-               ctx.DrawImage(BitmapManager.Plus, tmp5);
-               m_PlusForNodes.Add(new KeyValuePair<Rect, int>(tmp5, column.Id));
+               Rect boxRect = new Rect(x + CellSize / 4, y, CellSize / 2, CellSize / 2);
+               ctx.DrawImage(BitmapManager.Plus, boxRect);
+               m_PlusForNodes.Add(new KeyValuePair<Rect, int>(boxRect, column.Id));
             }
             plusMinusExists = true;
          }

@@ -286,16 +286,16 @@ public partial class RowHeaderPanel : UserControl
                     // CellSize is an int, so CellSize / 4 and CellSize / 2 use integer division.
                     // With CellSize 20 the box is at (x+5, y+5), size 10×10. With 21 the values
                     // become 5 and 10.
-                    var pp = new Rect((double)(x + CellSize / 4), (double)(yy + CellSize / 4), (double)(CellSize / 2), (double)(CellSize / 2));
-                    ctx.DrawImage(BitmapManager.Minus, pp);
-                    m_MinusForNodes.Add(new KeyValuePair<Rect, int>(pp,
+                    var boxRect = new Rect((double)(x + CellSize / 4), (double)(yy + CellSize / 4), (double)(CellSize / 2), (double)(CellSize / 2));
+                    ctx.DrawImage(BitmapManager.Minus, boxRect);
+                    m_MinusForNodes.Add(new KeyValuePair<Rect, int>(boxRect,
                      item.Id));
                 }
                 else
                 {
-                    var pp = new Rect((double)(x + CellSize / 4), (double)(yy + CellSize / 4), (double)(CellSize / 2), (double)(CellSize / 2));
-                    ctx.DrawImage(BitmapManager.Plus, pp);
-                    m_PlusForNodes.Add(new KeyValuePair<Rect, int>(pp,
+                    var boxRect = new Rect((double)(x + CellSize / 4), (double)(yy + CellSize / 4), (double)(CellSize / 2), (double)(CellSize / 2));
+                    ctx.DrawImage(BitmapManager.Plus, boxRect);
+                    m_PlusForNodes.Add(new KeyValuePair<Rect, int>(boxRect,
                     item.Id));
                 }
 
