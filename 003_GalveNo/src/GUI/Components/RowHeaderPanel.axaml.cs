@@ -286,14 +286,14 @@ public partial class RowHeaderPanel : UserControl
                     // CellSize is an int, so CellSize / 4 and CellSize / 2 use integer division.
                     // With CellSize 20 the box is at (x+5, y+5), size 10×10. With 21 the values
                     // become 5 and 10.
-                    var boxRect = new Rect((double)(x + CellSize / 4), (double)(yy + CellSize / 4), (double)(CellSize / 2), (double)(CellSize / 2));
+                    var boxRect = new Rect(x + CellSize / 4, yy + CellSize / 4, CellSize / 2, CellSize / 2);
                     ctx.DrawImage(BitmapManager.Minus, boxRect);
                     m_MinusForNodes.Add(new KeyValuePair<Rect, int>(boxRect,
                      item.Id));
                 }
                 else
                 {
-                    var boxRect = new Rect((double)(x + CellSize / 4), (double)(yy + CellSize / 4), (double)(CellSize / 2), (double)(CellSize / 2));
+                    var boxRect = new Rect(x + CellSize / 4, yy + CellSize / 4, CellSize / 2, CellSize / 2);
                     ctx.DrawImage(BitmapManager.Plus, boxRect);
                     m_PlusForNodes.Add(new KeyValuePair<Rect, int>(boxRect,
                     item.Id));
@@ -418,13 +418,13 @@ public partial class RowHeaderPanel : UserControl
                 {
                     // Expander box for a parent row. With CellSize 20 it covers y+5 to y+15, and
                     // the tree lines below are shortened to stop at its edges.
-                    var r = new Rect((double)(x), (double)(y + CellSize / 4), (double)(CellSize / 2), (double)(CellSize / 2));
+                    var r = new Rect(x, y + CellSize / 4, CellSize / 2, CellSize / 2);
                     ctx.DrawImage(BitmapManager.Minus, r);
                     m_MinusForNodes.Add(new KeyValuePair<Rect, int>(r, item.Id));
                 }
                 else
                 {
-                    var r = new Rect((double)(x), (double)(y + CellSize / 4), (double)(CellSize / 2), (double)(CellSize / 2));
+                    var r = new Rect(x, y + CellSize / 4, CellSize / 2, CellSize / 2);
                     ctx.DrawImage(BitmapManager.Plus, r);
                     m_PlusForNodes.Add(new KeyValuePair<Rect, int>(r, item.Id));
                 }
