@@ -32,17 +32,17 @@ namespace GalroRix.Platform.Java.ComponentFile
       {
         xmlDocument.Load(fullPath);
         XmlNamespaceManager nsmgr = new XmlNamespaceManager(xmlDocument.NameTable);
-        bool flag = false;
+        bool hasDefaultNamespace = false;
         // A default xmlns on the root forces every XPath to use a prefix. "ab" is bound to it
         // here, and the flag picks the prefixed query form.
         if (xmlDocument.DocumentElement.Attributes["xmlns"] != null)
         {
           string attribute = xmlDocument.DocumentElement.Attributes["xmlns"].Value.ToString();
           nsmgr.AddNamespace("ab", attribute);
-          flag = true;
+          hasDefaultNamespace = true;
         }
         XmlNode xmlNode = (XmlNode) null;
-        xmlNode = !flag ? xmlDocument.DocumentElement.SelectSingleNode("artifactId") : xmlDocument.DocumentElement.SelectSingleNode("ab:artifactId", nsmgr);
+        xmlNode = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectSingleNode("artifactId") : xmlDocument.DocumentElement.SelectSingleNode("ab:artifactId", nsmgr);
         mavenProjectName = xmlNode != null ? xmlNode.InnerText : (string) null;
       }
       catch (Exception ex)
@@ -100,11 +100,11 @@ namespace GalroRix.Platform.Java.ComponentFile
       ref List<string> libs,
       Dictionary<string, string> parentvariables)
     {
-      Dictionary<string, string> dictionary1 = new Dictionary<string, string>();
+      Dictionary<string, string> variables = new Dictionary<string, string>();
       foreach (string key in parentvariables.Keys)
-        dictionary1[key] = parentvariables[key];
-      bool flag1 = false;
-      bool flag2 = false;
+        variables[key] = parentvariables[key];
+      bool hasDefaultNamespace = false;
+      bool hasModules = false;
       MavenInfo.projectbasedir = fullPath;
       if (File.Exists(fullPath))
       {
@@ -115,39 +115,39 @@ namespace GalroRix.Platform.Java.ComponentFile
         {
           string attribute = xmlDocument.DocumentElement.Attributes["xmlns"].Value.ToString();
           nsmgr.AddNamespace("ab", attribute);
-          flag1 = true;
+          hasDefaultNamespace = true;
         }
-        XmlNodeList xmlNodeList = !flag1 ? xmlDocument.DocumentElement.SelectNodes("properties") : xmlDocument.DocumentElement.SelectNodes("//ab:properties", nsmgr);
+        XmlNodeList xmlNodeList = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectNodes("properties") : xmlDocument.DocumentElement.SelectNodes("//ab:properties", nsmgr);
         // These are set before the properties are read, so a properties element with the same name
         // overrides them.
-        dictionary1["project.basedir"] = dictionary1["basedir"] = Path.GetDirectoryName(fullPath);
+        variables["project.basedir"] = variables["basedir"] = Path.GetDirectoryName(fullPath);
         foreach (XmlNode xmlNode in xmlNodeList)
         {
           if (xmlNode != null)
           {
             foreach (XmlNode childNode in xmlNode.ChildNodes)
-              dictionary1[childNode.LocalName] = childNode.InnerText;
+              variables[childNode.LocalName] = childNode.InnerText;
           }
         }
-        XmlNode xmlNode2 = !flag1 ? xmlDocument.DocumentElement.SelectSingleNode("//modules") : xmlDocument.DocumentElement.SelectSingleNode("//ab:modules", nsmgr);
+        XmlNode modulesNode = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectSingleNode("//modules") : xmlDocument.DocumentElement.SelectSingleNode("//ab:modules", nsmgr);
         // Stored so that GetProjectDescription can later resolve ${...} placeholders for this file
         // with inherited values.
-        MavenInfo.variablesperfile[fullPath] = dictionary1;
-        if (xmlNode2 != null)
+        MavenInfo.variablesperfile[fullPath] = variables;
+        if (modulesNode != null)
         {
-          foreach (XmlNode childNode in xmlNode2.ChildNodes)
+          foreach (XmlNode childNode in modulesNode.ChildNodes)
           {
-            string path2 = childNode.InnerText;
-                        string str = new FileInfo(fullPath).DirectoryName + "/" + path2 + "/pom.xml";
-            flag2 = true;
+            string moduleName = childNode.InnerText;
+                        string modulePom = new FileInfo(fullPath).DirectoryName + "/" + moduleName + "/pom.xml";
+            hasModules = true;
             // Only leaf modules, meaning those with no modules of their own, are added to libs.
             // Aggregator poms are walked but not listed.
-            if (File.Exists(str) && !MavenInfo.GetMavenProjects(str, ref libs, dictionary1))
-              libs.Add(str);
+            if (File.Exists(modulePom) && !MavenInfo.GetMavenProjects(modulePom, ref libs, variables))
+              libs.Add(modulePom);
           }
         }
       }
-      return flag2;
+      return hasModules;
     }
 
     /// <summary>
@@ -159,23 +159,23 @@ namespace GalroRix.Platform.Java.ComponentFile
       Dictionary<string, string> variables,
       string fullname)
     {
-      string str1 = value;
-      while (str1.Contains("${"))
+      string result = value;
+      while (result.Contains("${"))
       {
-        int num1 = str1.IndexOf("${");
-        // If there is no closing brace, num2 is -1 and Substring throws. A variable that refers to
+        int openIndex = result.IndexOf("${");
+        // If there is no closing brace, closeIndex is -1 and Substring throws. A variable that refers to
         // itself recurses with no end.
-        int num2 = str1.IndexOf("}", num1 + 1);
-        string key = str1.Substring(num1 + 2, num2 - num1 - 2);
+        int closeIndex = result.IndexOf("}", openIndex + 1);
+        string key = result.Substring(openIndex + 2, closeIndex - openIndex - 2);
         if (variables.ContainsKey(key))
         {
-          string str2 = MavenInfo.Evaluate(variables[key], variables, fullname);
-          str1 = str1.Replace("${" + key + "}", str2);
+          string expanded = MavenInfo.Evaluate(variables[key], variables, fullname);
+          result = result.Replace("${" + key + "}", expanded);
         }
         else
-          str1 = str1.Replace("${" + key + "}", "");
+          result = result.Replace("${" + key + "}", "");
       }
-      return str1;
+      return result;
     }
 
     /// <summary>
@@ -191,9 +191,9 @@ namespace GalroRix.Platform.Java.ComponentFile
       // persist for later calls.
       if (MavenInfo.variablesperfile.ContainsKey(fullPath))
         variables = MavenInfo.variablesperfile[fullPath];
-      bool flag = false;
-      List<string> stringList1 = new List<string>();
-      List<string> stringList2 = new List<string>();
+      bool hasDefaultNamespace = false;
+      List<string> libs = new List<string>();
+      List<string> sources = new List<string>();
       MavenInfo.projectbasedir = fullPath;
       if (File.Exists(fullPath))
       {
@@ -204,9 +204,9 @@ namespace GalroRix.Platform.Java.ComponentFile
         {
           string attribute = xmlDocument.DocumentElement.Attributes["xmlns"].Value.ToString();
           nsmgr.AddNamespace("ab", attribute);
-          flag = true;
+          hasDefaultNamespace = true;
         }
-        XmlNodeList xmlNodeList = !flag ? xmlDocument.DocumentElement.SelectNodes("properties") : xmlDocument.DocumentElement.SelectNodes("//ab:properties", nsmgr);
+        XmlNodeList xmlNodeList = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectNodes("properties") : xmlDocument.DocumentElement.SelectNodes("//ab:properties", nsmgr);
         variables["project.basedir"] = variables["basedir"] = Path.GetDirectoryName(fullPath);
         foreach (XmlNode xmlNode in xmlNodeList)
         {
@@ -216,28 +216,28 @@ namespace GalroRix.Platform.Java.ComponentFile
               variables[childNode.LocalName] = childNode.InnerText;
           }
         }
-        XmlNode xmlNode2 = !flag ? xmlDocument.DocumentElement.SelectSingleNode("/project/parent") : xmlDocument.DocumentElement.SelectSingleNode("/ab:project/ab:parent", nsmgr);
-        if (xmlNode2 != null)
+        XmlNode parentNode = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectSingleNode("/project/parent") : xmlDocument.DocumentElement.SelectSingleNode("/ab:project/ab:parent", nsmgr);
+        if (parentNode != null)
         {
-          foreach (XmlNode childNode in xmlNode2.ChildNodes)
+          foreach (XmlNode childNode in parentNode.ChildNodes)
             variables["project.parent." + childNode.LocalName] = childNode.InnerText;
         }
-        XmlNode xmlNode4 = !flag ? xmlDocument.DocumentElement.SelectSingleNode("//build/outputDirectory") : xmlDocument.DocumentElement.SelectSingleNode("//ab:build/ab:outputDirectory", nsmgr);
+        XmlNode outputNode = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectSingleNode("//build/outputDirectory") : xmlDocument.DocumentElement.SelectSingleNode("//ab:build/ab:outputDirectory", nsmgr);
         // When no outputDirectory is given, "target//classes" is used. It is relative and is not
         // resolved against the pom folder.
-        value = xmlNode4 == null ? "target//classes" : xmlNode4.InnerText;
+        value = outputNode == null ? "target//classes" : outputNode.InnerText;
         value = MavenInfo.Evaluate(value, variables, fullPath);
-        XmlNode xmlNode6 = !flag ? xmlDocument.DocumentElement.SelectSingleNode("//build/sourceDirectory") : xmlDocument.DocumentElement.SelectSingleNode("//ab:build/ab:sourceDirectory", nsmgr);
-        if (xmlNode6 != null)
+        XmlNode sourceDirectoryNode = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectSingleNode("//build/sourceDirectory") : xmlDocument.DocumentElement.SelectSingleNode("//ab:build/ab:sourceDirectory", nsmgr);
+        if (sourceDirectoryNode != null)
         {
-          string str = MavenInfo.Evaluate(xmlNode6.InnerText, variables, fullPath);
+          string sourceDirectory = MavenInfo.Evaluate(sourceDirectoryNode.InnerText, variables, fullPath);
           try
           {
-            DirectoryInfo directoryInfo1 = new DirectoryInfo(str);
-            if (directoryInfo1.Exists && !stringList2.Contains(directoryInfo1.FullName))
+            DirectoryInfo directoryInfo1 = new DirectoryInfo(sourceDirectory);
+            if (directoryInfo1.Exists && !sources.Contains(directoryInfo1.FullName))
             {
-              stringList2.Add(directoryInfo1.FullName);
-              stringList1.Add(directoryInfo1.FullName);
+              sources.Add(directoryInfo1.FullName);
+              libs.Add(directoryInfo1.FullName);
             }
           }
           catch (Exception ex)
@@ -253,19 +253,19 @@ namespace GalroRix.Platform.Java.ComponentFile
             DirectoryInfo directoryInfo2 = new DirectoryInfo(fileInfo.DirectoryName + "//src//main//java");
             if (directoryInfo2.Exists)
             {
-              if (!stringList2.Contains(directoryInfo2.FullName))
+              if (!sources.Contains(directoryInfo2.FullName))
               {
-                stringList2.Add(directoryInfo2.FullName);
-                stringList1.Add(directoryInfo2.FullName);
+                sources.Add(directoryInfo2.FullName);
+                libs.Add(directoryInfo2.FullName);
               }
             }
             else
             {
               DirectoryInfo directoryInfo3 = new DirectoryInfo(fileInfo.DirectoryName + "//src");
-              if (directoryInfo3.Exists && !stringList2.Contains(directoryInfo3.FullName))
+              if (directoryInfo3.Exists && !sources.Contains(directoryInfo3.FullName))
               {
-                stringList2.Add(directoryInfo3.FullName);
-                stringList1.Add(directoryInfo3.FullName);
+                sources.Add(directoryInfo3.FullName);
+                libs.Add(directoryInfo3.FullName);
               }
             }
           }
@@ -273,57 +273,57 @@ namespace GalroRix.Platform.Java.ComponentFile
           {
           }
         }
-        XmlNodeList xmlNodeList2 = !flag ? xmlDocument.DocumentElement.SelectNodes("//dependency") : xmlDocument.DocumentElement.SelectNodes("//ab:dependency", nsmgr);
-        if (xmlNodeList2 != null)
+        XmlNodeList dependencyNodes = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectNodes("//dependency") : xmlDocument.DocumentElement.SelectNodes("//ab:dependency", nsmgr);
+        if (dependencyNodes != null)
         {
-          foreach (XmlNode xmlNode7 in xmlNodeList2)
+          foreach (XmlNode dependencyNode in dependencyNodes)
           {
-            XmlNode xmlNode9 = !flag ? xmlNode7.SelectSingleNode("groupId") : xmlNode7.SelectSingleNode("ab:groupId", nsmgr);
-            XmlNode xmlNode11 = !flag ? xmlNode7.SelectSingleNode("artifactId") : xmlNode7.SelectSingleNode("ab:artifactId", nsmgr);
-            XmlNode xmlNode13 = !flag ? xmlNode7.SelectSingleNode("version") : xmlNode7.SelectSingleNode("ab:version", nsmgr);
-            if (xmlNode9 != null && xmlNode11 != null)
+            XmlNode groupIdNode = !hasDefaultNamespace ? dependencyNode.SelectSingleNode("groupId") : dependencyNode.SelectSingleNode("ab:groupId", nsmgr);
+            XmlNode artifactIdNode = !hasDefaultNamespace ? dependencyNode.SelectSingleNode("artifactId") : dependencyNode.SelectSingleNode("ab:artifactId", nsmgr);
+            XmlNode versionNode = !hasDefaultNamespace ? dependencyNode.SelectSingleNode("version") : dependencyNode.SelectSingleNode("ab:version", nsmgr);
+            if (groupIdNode != null && artifactIdNode != null)
             {
               // Repository lookup is repeated for every dependency. The order matches
               // IsRepositoryFound.
-              string str1 = Environment.GetEnvironmentVariable("M2_REPO");
-              if (str1 == null || str1 != null && str1.Length == 0)
-                str1 = Environment.GetEnvironmentVariable("MAVEN_REPO");
-              if (str1 == null || str1 != null && str1.Length == 0)
+              string repository = Environment.GetEnvironmentVariable("M2_REPO");
+              if (repository == null || repository != null && repository.Length == 0)
+                repository = Environment.GetEnvironmentVariable("MAVEN_REPO");
+              if (repository == null || repository != null && repository.Length == 0)
               {
                 string directoryName = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)).FullName;
                 DirectoryInfo[] directories = PathHelpers.ToAbsoluteDirectoryPath(directoryName).DirectoryInfo.GetDirectories(".m2", SearchOption.TopDirectoryOnly);
                 if (directories != null && directories.Length != 0)
-                  str1 = !Directory.Exists(directories[0].FullName + "//repository") ? directories[0].FullName : directories[0].FullName + "//repository";
-                if (str1 == null)
+                  repository = !Directory.Exists(directories[0].FullName + "//repository") ? directories[0].FullName : directories[0].FullName + "//repository";
+                if (repository == null)
                 {
                   string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
                   DirectoryInfo[] profileDirectories = PathHelpers.ToAbsoluteDirectoryPath(folderPath).DirectoryInfo.GetDirectories(".m2", SearchOption.TopDirectoryOnly);
                   if (profileDirectories != null && profileDirectories.Length != 0)
-                    str1 = !Directory.Exists(profileDirectories[0].FullName + "//repository") ? profileDirectories[0].FullName : profileDirectories[0].FullName + "//repository";
+                    repository = !Directory.Exists(profileDirectories[0].FullName + "//repository") ? profileDirectories[0].FullName : profileDirectories[0].FullName + "//repository";
                 }
               }
-              string str2 = MavenInfo.Evaluate(xmlNode9.InnerText, variables, fullPath);
-              string str3 = MavenInfo.Evaluate(xmlNode11.InnerText, variables, fullPath);
+              string groupId = MavenInfo.Evaluate(groupIdNode.InnerText, variables, fullPath);
+              string artifactId = MavenInfo.Evaluate(artifactIdNode.InnerText, variables, fullPath);
               // The groupId dots become folders, so g.h with artifact a maps to <repo>/g/h/a.
-              string path3 = str1 + "/" + str2.Replace(".", "/") + "/" + str3;
-              if (xmlNode13 != null)
+              string artifactPath = repository + "/" + groupId.Replace(".", "/") + "/" + artifactId;
+              if (versionNode != null)
               {
-                string str4 = MavenInfo.Evaluate(xmlNode13.InnerText, variables, fullPath);
-                path3 = path3 + "/" + str4;
+                string version = MavenInfo.Evaluate(versionNode.InnerText, variables, fullPath);
+                artifactPath = artifactPath + "/" + version;
               }
               else
               {
                 // Without a version, the first subfolder of the artifact folder is used. Its order
                 // depends on the file system.
-                path3 = MavenInfo.Evaluate(path3, variables, fullPath);
+                artifactPath = MavenInfo.Evaluate(artifactPath, variables, fullPath);
                 try
                 {
-                  if (Directory.Exists(path3))
+                  if (Directory.Exists(artifactPath))
                   {
-                    DirectoryInfo directoryInfo = new DirectoryInfo(path3);
+                    DirectoryInfo directoryInfo = new DirectoryInfo(artifactPath);
                     DirectoryInfo[] array;
                     if (directoryInfo.Exists && (array = directoryInfo.GetDirectories()) != null && array.Length != 0)
-                      path3 = array[0].FullName;
+                      artifactPath = array[0].FullName;
                   }
                 }
                 catch (Exception ex)
@@ -332,14 +332,14 @@ namespace GalroRix.Platform.Java.ComponentFile
               }
               try
               {
-                if (Directory.Exists(path3))
+                if (Directory.Exists(artifactPath))
                 {
-                  DirectoryInfo directoryInfo = new DirectoryInfo(path3);
-                  if (directoryInfo.Exists && !stringList1.Contains(directoryInfo.FullName))
-                    stringList1.Add(directoryInfo.FullName);
+                  DirectoryInfo directoryInfo = new DirectoryInfo(artifactPath);
+                  if (directoryInfo.Exists && !libs.Contains(directoryInfo.FullName))
+                    libs.Add(directoryInfo.FullName);
                 }
                 else
-                  global::GalroRix.CodeStructureContainer.JavaProvider.JavaProviderImpl.s_pIn.AnalysisLogger.LogWarning.lz("The dependency " + path3 + " referenced from the pom file is not found, consider adding the third party folder from settings.");
+                  global::GalroRix.CodeStructureContainer.JavaProvider.JavaProviderImpl.s_pIn.AnalysisLogger.LogWarning.lz("The dependency " + artifactPath + " referenced from the pom file is not found, consider adding the third party folder from settings.");
               }
               catch (Exception ex)
               {
@@ -349,8 +349,8 @@ namespace GalroRix.Platform.Java.ComponentFile
         }
       }
       projectDescription.Output = value;
-      projectDescription.Libs = stringList1;
-      projectDescription.Sources = stringList2;
+      projectDescription.Libs = libs;
+      projectDescription.Sources = sources;
       return projectDescription;
     }
 
