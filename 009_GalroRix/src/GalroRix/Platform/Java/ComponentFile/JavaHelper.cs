@@ -20,19 +20,19 @@ namespace GalroRix.Platform.Java.ComponentFile
     {
       try
       {
-        string[] strArray = version.Split('_');
-        string[] source = strArray[0].Split('.');
-        int num1 = int.Parse("0" + source[0]);
-        int num2 = 0;
-        int num3 = 0;
-        int num4 = 0;
-        if (source.Length > 1)
-          num2 = int.Parse(source[1]);
-        if (source.Length > 2)
-          num3 = int.Parse(source[2]);
-        if (strArray.Length > 1)
-          num4 = int.Parse(strArray[1]);
-        return new Version(num1, num2, num3, num4);
+        string[] underscoreParts = version.Split('_');
+        string[] dottedParts = underscoreParts[0].Split('.');
+        int major = int.Parse("0" + dottedParts[0]);
+        int minor = 0;
+        int build = 0;
+        int update = 0;
+        if (dottedParts.Length > 1)
+          minor = int.Parse(dottedParts[1]);
+        if (dottedParts.Length > 2)
+          build = int.Parse(dottedParts[2]);
+        if (underscoreParts.Length > 1)
+          update = int.Parse(underscoreParts[1]);
+        return new Version(major, minor, build, update);
       }
       catch (FormatException ex)
       {
@@ -66,25 +66,25 @@ namespace GalroRix.Platform.Java.ComponentFile
     /// </summary>
     private static List<JavaHelper.JreInfo> FindJre()
     {
-      string str = Path.Combine(Environment.GetEnvironmentVariable("ProgramFiles"), "Java");
-      List<JavaHelper.JreInfo> source = new List<JavaHelper.JreInfo>();
-      if (Directory.Exists(str))
+      string javaFolder = Path.Combine(Environment.GetEnvironmentVariable("ProgramFiles"), "Java");
+      List<JavaHelper.JreInfo> jres = new List<JavaHelper.JreInfo>();
+      if (Directory.Exists(javaFolder))
       {
-        DirectoryInfo path = new DirectoryInfo(str);
-        foreach (FileSystemInfo directory in path.GetDirectories("jre*"))
+        DirectoryInfo javaDirectory = new DirectoryInfo(javaFolder);
+        foreach (FileSystemInfo directory in javaDirectory.GetDirectories("jre*"))
         {
-          JavaHelper.JreInfo? nullable = JavaHelper.JreInfo.BuildJreInfo(Path.Combine(directory.FullName, "lib\\"));
-          if (nullable.HasValue)
-            source.Add(nullable.Value);
+          JavaHelper.JreInfo? jreInfo = JavaHelper.JreInfo.BuildJreInfo(Path.Combine(directory.FullName, "lib\\"));
+          if (jreInfo.HasValue)
+            jres.Add(jreInfo.Value);
         }
-        foreach (FileSystemInfo directory in path.GetDirectories("jdk*"))
+        foreach (FileSystemInfo directory in javaDirectory.GetDirectories("jdk*"))
         {
-          JavaHelper.JreInfo? nullable = JavaHelper.JreInfo.BuildJreInfo(Path.Combine(directory.FullName, "jre\\lib\\"));
-          if (nullable.HasValue)
-            source.Add(nullable.Value);
+          JavaHelper.JreInfo? jreInfo = JavaHelper.JreInfo.BuildJreInfo(Path.Combine(directory.FullName, "jre\\lib\\"));
+          if (jreInfo.HasValue)
+            jres.Add(jreInfo.Value);
         }
       }
-      return source;
+      return jres;
     }
 
     /// <summary>
@@ -127,10 +127,10 @@ namespace GalroRix.Platform.Java.ComponentFile
       /// </summary>
       public static JavaHelper.JreInfo? BuildJreInfo(string path)
       {
-        string path1 = Path.Combine(path, "rt.jar");
-        if (!File.Exists(path1))
+        string rtJar = Path.Combine(path, "rt.jar");
+        if (!File.Exists(rtJar))
           return new JavaHelper.JreInfo?();
-        JavaProjectInfo javaProjectInfo = JarInfo.GetJarInfo(path1, false);
+        JavaProjectInfo javaProjectInfo = JarInfo.GetJarInfo(rtJar, false);
         JavaHelper.JreInfo jreInfo;
         jreInfo.FullPath = path;
         jreInfo.StringVersion = javaProjectInfo.StringVersion;
