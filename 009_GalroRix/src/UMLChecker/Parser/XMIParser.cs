@@ -6,7 +6,7 @@ namespace UMLChecker.Parser
 {
     internal class XMIParser
     {
-        private Dictionary<string, string> m_associoationsBunding = new Dictionary<string, string>();
+        private Dictionary<string, string> m_associationEndTypes = new Dictionary<string, string>();
         private XMIModel m_Model = new XMIModel();
         internal XMIModel Model { get => m_Model; set => m_Model = value; }
 
@@ -120,7 +120,7 @@ namespace UMLChecker.Parser
                 {
                     string id = l.Attributes["xmi:id"].Value;
                     string idType = l.Attributes["type"].Value;
-                    m_associoationsBunding[id] = idType;
+                    m_associationEndTypes[id] = idType;
                 }
                 else
                 {
@@ -169,7 +169,7 @@ namespace UMLChecker.Parser
             {
                 string id = l.Attributes["xmi:id"].Value;
                 string idType = l.Attributes["type"].Value;
-                m_associoationsBunding[id] = idType;
+                m_associationEndTypes[id] = idType;
             }
 
             var associationsNodes = root.SelectNodes("//packagedElement[@xmi:type='uml:Association']", nsmgr);
@@ -181,10 +181,10 @@ namespace UMLChecker.Parser
                 var ids = memberEnd.Split(' ');
                 // Only two-ended associations whose ends are both known are kept; others are
                 // dropped silently. The first id is taken as the source.
-                if (ids.Count() == 2 && m_associoationsBunding.ContainsKey(ids[0]) && m_associoationsBunding.ContainsKey(ids[1]))
+                if (ids.Count() == 2 && m_associationEndTypes.ContainsKey(ids[0]) && m_associationEndTypes.ContainsKey(ids[1]))
                 {
-                    association.SourceId = m_associoationsBunding[ids[0]];
-                    association.DestId = m_associoationsBunding[ids[1]];
+                    association.SourceId = m_associationEndTypes[ids[0]];
+                    association.DestId = m_associationEndTypes[ids[1]];
                     associations.Add(association);
                 }
             }
