@@ -1939,27 +1939,27 @@ public class JavaProviderImpl : IPlatformAnalysis
         }
     }
 
-    void isGetter(String obj1, NodeMethodAnalyzed memberVisited)
+    void isGetter(String fieldName, NodeMethodAnalyzed memberVisited)
     {
         // For field "name" a getter is "getname" in lower case or "isname"; a field already
         // starting with "is" is matched as is.
-        String s0 = obj1.StartsWith("is") ? obj1 : "is" + obj1;
-        String s1 = "get" + obj1;
+        String isForm = fieldName.StartsWith("is") ? fieldName : "is" + fieldName;
+        String getForm = "get" + fieldName;
         String memberName = memberVisited.m_Name;
         // Only the get form is lower-cased, so the match with getName depends on how m_Name is
         // cased; a getter also needs zero parameters.
-        if ((s1.ToLower() == memberName || s0 == memberName) && memberVisited.NbParameters == 0)
+        if ((getForm.ToLower() == memberName || isForm == memberName) && memberVisited.NbParameters == 0)
             memberVisited.SetBooleanAttribute(BooleanAttributes1.IsGetter);
     }
 
-    void isSetter(String obj1, NodeMethodAnalyzed memberVisited)
+    void isSetter(String fieldName, NodeMethodAnalyzed memberVisited)
     {
-        String s0 = "set" + obj1;
+        String setForm = "set" + fieldName;
 
         String memberName = memberVisited.m_Name;
         // A setter must match "set" plus the field name in lower case and take exactly one
         // parameter.
-        if (s0.ToLower() == memberName && memberVisited.NbParameters == 1)
+        if (setForm.ToLower() == memberName && memberVisited.NbParameters == 1)
             memberVisited.SetBooleanAttribute(BooleanAttributes1.IsSetter);
     }
 
@@ -2058,19 +2058,19 @@ public class JavaProviderImpl : IPlatformAnalysis
 
                 for (int j = 0; j < t.list.Count; j++)
                 {
-                    NodeBase nm1 = t.list[j];
-                    if (nm1 != null && nm1 is NodeMethodAnalyzed && !nm1.IsInFrameworkProject)
+                    NodeBase member = t.list[j];
+                    if (member != null && member is NodeMethodAnalyzed && !member.IsInFrameworkProject)
                     {
-                        NodeMethodAnalyzed nm = (NodeMethodAnalyzed)nm1;
+                        NodeMethodAnalyzed nm = (NodeMethodAnalyzed)member;
                         if (nm.m_Parent != null && nm.m_Parent is NodeTypeAnalyzed)
                         {
-                            if (((NodeMethodAnalyzed)nm1).unresolvedreturn != null)
+                            if (((NodeMethodAnalyzed)member).unresolvedreturn != null)
                             {
-                                nm.ReturnType = (NodeType)Repository.ResolveType(((NodeMethodAnalyzed)nm1).unresolvedreturn, false, false, "");
+                                nm.ReturnType = (NodeType)Repository.ResolveType(((NodeMethodAnalyzed)member).unresolvedreturn, false, false, "");
                                 if (nm.ReturnType != null)
                                     nm.m_Parent.AddNodeThatIUse(nm.ReturnType);
                             }
-                            foreach (String annotation in ((NodeMethodAnalyzed)nm1).unresolvedannotations)
+                            foreach (String annotation in ((NodeMethodAnalyzed)member).unresolvedannotations)
                             {
                                 NodeTypeAnalyzed aname = Repository.ResolveType(annotation, false, false, "");
                                 if (aname.FullName.Equals("java.lang.Deprecated"))
@@ -2083,12 +2083,12 @@ public class JavaProviderImpl : IPlatformAnalysis
                             }
 
 
-                            foreach (String annotation in ((NodeMethodAnalyzed)nm1).unresolvedclasses)
+                            foreach (String annotation in ((NodeMethodAnalyzed)member).unresolvedclasses)
                             {
                                 NodeBase aname = Repository.ResolveType(annotation, false, false, "");
                                 if (aname != null) nm.m_Parent.AddNodeThatIUse(aname);
                             }
-                            foreach (DependencyInfo types in ((NodeMethodAnalyzed)nm1).unresolvedtypes)
+                            foreach (DependencyInfo types in ((NodeMethodAnalyzed)member).unresolvedtypes)
                             {
                                 if (types.m_field == true)
                                 {
@@ -2096,7 +2096,7 @@ public class JavaProviderImpl : IPlatformAnalysis
                                     // name and descriptor; the last argument true asks for a field
                                     // node.
                                     NodeFieldAnalyzed memberVisited = (NodeFieldAnalyzed)InstructionBuilder.GetDependency(types.m_opcode, types.m_owner, types.m_name, types.m_desc, 0, true);
-                                    if (nm1 != null)
+                                    if (member != null)
                                     {
                                         nm.AddNodeThatIUse(memberVisited);
                                         if (memberVisited.m_Parent != null)
@@ -2133,9 +2133,9 @@ public class JavaProviderImpl : IPlatformAnalysis
                             }
                         }
                     }
-                    if (nm1 != null && nm1 is NodeFieldAnalyzed && nm1.m_Parent != null && nm1.m_Parent is NodeTypeAnalyzed)
+                    if (member != null && member is NodeFieldAnalyzed && member.m_Parent != null && member.m_Parent is NodeTypeAnalyzed)
                     {
-                        NodeFieldAnalyzed memberVisited = (NodeFieldAnalyzed)nm1;
+                        NodeFieldAnalyzed memberVisited = (NodeFieldAnalyzed)member;
                         if (memberVisited.IsOfType != null)
                             t.AddNodeThatIUse(memberVisited.IsOfType);
                         if (memberVisited.annotaions != null)
@@ -2161,14 +2161,14 @@ public class JavaProviderImpl : IPlatformAnalysis
 
         }
     }
-    private List<String> getFrameworkLibrariesURLs(List<string> obj0, List<String> strArray)
+    private List<String> getFrameworkLibrariesURLs(List<string> projectJars, List<String> directories)
     {
         List<string> arrayList = new List<string>();
-        // The counter i holds the count once at loop start, so directories added to strArray
+        // The counter i holds the count once at loop start, so entries added to directories
         // during the loop are not visited.
-        for (int i = strArray.Count, j = 0; j < i; j++)
+        for (int i = directories.Count, j = 0; j < i; j++)
         {
-            String str = strArray[j];
+            String str = directories[j];
             DirectoryInfo fi = new DirectoryInfo(str);
             if (fi.Exists)
             {
@@ -2178,7 +2178,7 @@ public class JavaProviderImpl : IPlatformAnalysis
                     FileInfo url = infos[l];
                     // Jars that are themselves analysed projects are left out so their classes are
                     // not resolved as framework classes.
-                    if (url.Extension == ".jar" && !obj0.Contains(url.FullName))
+                    if (url.Extension == ".jar" && !projectJars.Contains(url.FullName))
                         arrayList.Add(url.FullName);
                 }
             }
@@ -2467,13 +2467,13 @@ public class JavaProviderImpl : IPlatformAnalysis
         }
     }
 
-    private bool ResolveSourceFile(NodeTypeAnalyzed obj0)
+    private bool ResolveSourceFile(NodeTypeAnalyzed type)
     {
-        String[] ss = obj0.FullName.Split('.');
+        String[] ss = type.FullName.Split('.');
 
         // A type a.b.C is looked for as "a\b\C.java" under each known directory, as in
         // "dir\a\b\C.java".
-        String filePath = obj0.FullName.Replace('.', '\\') + ".java";
+        String filePath = type.FullName.Replace('.', '\\') + ".java";
 
         bool fileFound = false;
 
@@ -2522,25 +2522,25 @@ public class JavaProviderImpl : IPlatformAnalysis
                     if (fin.Exists)
                     {
                         allfiles.Add(file);
-                        if (obj0.GetAssemblyParent() != null)
+                        if (type.GetAssemblyParent() != null)
                         {
-                            filesByProject[formatFile(file)] = obj0.GetAssemblyParent();
-                            if (!dirsByProject.ContainsKey(obj0.GetAssemblyParent()) || dirsByProject[obj0.GetAssemblyParent()] == null)
-                                dirsByProject[obj0.GetAssemblyParent()] = new HashSet<string>();
-                            if (!dirsByProject[obj0.GetAssemblyParent()].Contains(pp))
-                                dirsByProject[obj0.GetAssemblyParent()].Add(pp);
+                            filesByProject[formatFile(file)] = type.GetAssemblyParent();
+                            if (!dirsByProject.ContainsKey(type.GetAssemblyParent()) || dirsByProject[type.GetAssemblyParent()] == null)
+                                dirsByProject[type.GetAssemblyParent()] = new HashSet<string>();
+                            if (!dirsByProject[type.GetAssemblyParent()].Contains(pp))
+                                dirsByProject[type.GetAssemblyParent()].Add(pp);
                              
                         }
 
                         // The first source root found for a project is kept as its src attribute
                         // in the Sonar export.
-                        if (!sources.ContainsKey(obj0.GetAssemblyParent()))
+                        if (!sources.ContainsKey(type.GetAssemblyParent()))
                         {
-                            NodeAssemblyAnalyzed assembly = obj0.GetAssemblyParent();
+                            NodeAssemblyAnalyzed assembly = type.GetAssemblyParent();
                             sources[assembly] = pp;
 
                         }
-                        obj0.handleSourceFile(file, obj0.GetAssemblyParent());
+                        type.handleSourceFile(file, type.GetAssemblyParent());
 
                         break;
                     }
@@ -2835,22 +2835,22 @@ public class JavaProviderImpl : IPlatformAnalysis
     /*
      * replace nb by its correct member type 
      */
-    private void replaceInheritedWithOriginal(NodeBase obj0)
+    private void replaceInheritedWithOriginal(NodeBase member)
     {
-        NodeBase memberActual = obj0;
+        NodeBase memberActual = member;
 
         bool found = false;
         String s = "";
-        if (obj0 is NodeFieldAnalyzed)
-            s = obj0.m_Name;
-        else if (obj0 is NodeMethodAnalyzed)
-            s = ((NodeMethodAnalyzed)obj0).GetRepoId();
+        if (member is NodeFieldAnalyzed)
+            s = member.m_Name;
+        else if (member is NodeMethodAnalyzed)
+            s = ((NodeMethodAnalyzed)member).GetRepoId();
         bool artificial = false;
         // Constructors are skipped because they are not inherited; fields are matched by name and
         // methods by repository id.
         if (!(memberActual is NodeMethodAnalyzed) || !((NodeMethodAnalyzed)memberActual).IsConstructor)
         {
-            NodeTypeAnalyzed type1 = (NodeTypeAnalyzed)obj0.m_Parent;
+            NodeTypeAnalyzed type1 = (NodeTypeAnalyzed)member.m_Parent;
             NodeTypeAnalyzed type = type1;
 
             // The walk starts at the member's own type and climbs base classes until a
@@ -2859,7 +2859,7 @@ public class JavaProviderImpl : IPlatformAnalysis
             {
                 if (type != null && type.visited)
                 {
-                    if (obj0 is NodeMethodAnalyzed)
+                    if (member is NodeMethodAnalyzed)
                     {
                         memberActual = type.getMethodMemberBySignaturePattern(s, s, false);
                         if (memberActual != null)
@@ -2871,33 +2871,33 @@ public class JavaProviderImpl : IPlatformAnalysis
                         if (memberActual != null)
                             artificial = ((NodeFieldAnalyzed)memberActual).isArtificial();
                     }
-                    if (memberActual != null && !artificial && memberActual != obj0)
+                    if (memberActual != null && !artificial && memberActual != member)
                     {
                         // Users are copied first because the loop below removes them from
                         // m_NodesWhichUseMe.
                         List<NodeBase> list = new List<NodeBase>();
-                        if (obj0.m_NodesWhichUseMe != null)
+                        if (member.m_NodesWhichUseMe != null)
                         {
 
-                            foreach (NodeBase nb1 in obj0.m_NodesWhichUseMe)
+                            foreach (NodeBase user in member.m_NodesWhichUseMe)
                             {
-                                list.Add(nb1);
+                                list.Add(user);
                             }
-                            foreach (NodeBase nb1 in list)
+                            foreach (NodeBase user in list)
                             {
 
                                 // Each user is moved from the placeholder member to the real
                                 // declaration, and the user's parent also gains a dependency on
                                 // the declaring type.
-                                if (!nb1.m_NodesThatIUse.Contains(memberActual))
+                                if (!user.m_NodesThatIUse.Contains(memberActual))
                                 {
-                                    nb1.AddNodeThatIUse(memberActual);
+                                    user.AddNodeThatIUse(memberActual);
                                     if (memberActual.m_Parent != null)
-                                        nb1.m_Parent.AddNodeThatIUse(memberActual.m_Parent);
+                                        user.m_Parent.AddNodeThatIUse(memberActual.m_Parent);
                                 }
-                                nb1.m_NodesThatIUse.Remove(obj0);
+                                user.m_NodesThatIUse.Remove(member);
 
-                                obj0.m_NodesWhichUseMe.Remove(nb1);
+                                member.m_NodesWhichUseMe.Remove(user);
                             }
 
                         }
