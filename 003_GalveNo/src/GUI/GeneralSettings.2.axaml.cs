@@ -83,10 +83,10 @@ namespace GalveNo.GUI
             // skip them without validation.
             if (CCApplication.GetInstance().Programminglanguage == Programminglanguage.Cpp)
             { 
-                if (int.TryParse(ParserTimeOut.Text, out int value3))
+                if (int.TryParse(ParserTimeOut.Text, out int timeOut))
                 {
                     // Zero means the default timeout of 60.
-                    if (value3 == 0) value3 = 60;
+                    if (timeOut == 0) timeOut = 60;
                 }
                 else
                 {
@@ -94,11 +94,11 @@ namespace GalveNo.GUI
                     ParserTimeoutError.IsVisible = true;
                     return;
                 }
-                if (int.TryParse(NbCores.Text, out int value4))
+                if (int.TryParse(NbCores.Text, out int nbCores))
                 {
                     // Out-of-range core counts fall back to one less than the machine's cores,
                     // e.g. 8 cores gives 7.
-                    if (value4 <= 0 || value4 > Environment.ProcessorCount) value4 = Environment.ProcessorCount - 1;
+                    if (nbCores <= 0 || nbCores > Environment.ProcessorCount) nbCores = Environment.ProcessorCount - 1;
                 }
                 else
                 {
@@ -106,10 +106,10 @@ namespace GalveNo.GUI
                     NbCoresError.IsVisible = true;
                     return;
                 }
-                if (int.TryParse(MaxErrors.Text, out int value5))
+                if (int.TryParse(MaxErrors.Text, out int maxErrors))
                 {
                     // Zero or negative means the default limit of 1000.
-                    if (value5 <= 0) value5 = 1000;
+                    if (maxErrors <= 0) maxErrors = 1000;
                 }
                 else
                 {
@@ -128,9 +128,9 @@ namespace GalveNo.GUI
                 m_MainView.ConfigSettings.Plugins.Vera = EnableVera.IsChecked.Value ? "true" : "false";
                 m_MainView.ConfigSettings.Plugins.CLangArgs = TidyArgs.Text;
 
-                m_MainView.ConfigSettings.ProjectParserSettings.ParserTimeOut = value3.ToString();
-                m_MainView.ConfigSettings.ProjectParserSettings.ParserNbCores = value4.ToString();
-                m_MainView.ConfigSettings.ProjectParserSettings.ParserNbErrors = value5.ToString();
+                m_MainView.ConfigSettings.ProjectParserSettings.ParserTimeOut = timeOut.ToString();
+                m_MainView.ConfigSettings.ProjectParserSettings.ParserNbCores = nbCores.ToString();
+                m_MainView.ConfigSettings.ProjectParserSettings.ParserNbErrors = maxErrors.ToString();
                 m_MainView.ConfigSettings.ProjectParserSettings.QmakeFilePath = QtPath.Text;
             }
             // The modified baselines are null unless the user changed them in this panel.
