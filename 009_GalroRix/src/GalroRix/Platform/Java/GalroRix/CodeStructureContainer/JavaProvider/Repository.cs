@@ -100,15 +100,15 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
                 return null;
         }
 
-        public static NodeAssemblyAnalyzed ResolveLib(String obj0)
+        public static NodeAssemblyAnalyzed ResolveLib(String libPath)
         {
-            if (libs.ContainsKey(obj0))
-                return libs[obj0];
+            if (libs.ContainsKey(libPath))
+                return libs[libPath];
             else
             {
-                NodeAssemblyAnalyzed lib = new NodeAssemblyAnalyzed(obj0);
-                // Keyed by ProjectFilePath rather than obj0. If the two differ, later lookups by
-                // obj0 miss and create another instance.
+                NodeAssemblyAnalyzed lib = new NodeAssemblyAnalyzed(libPath);
+                // Keyed by ProjectFilePath rather than libPath. If the two differ, later lookups by
+                // libPath miss and create another instance.
                 SaveLib(lib.ProjectFilePath.ToString(), lib);
                 return lib;
             }
