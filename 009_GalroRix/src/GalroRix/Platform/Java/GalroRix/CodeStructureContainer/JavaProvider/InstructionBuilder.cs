@@ -17,11 +17,11 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
 		/// 178 and 180 are read opcodes and 179 and 181 are write opcodes. Any other value defaults
 		/// to READ.
 		/// </summary>
-		private static FieldAccess.FieldAccessType extractFromOpCode(int obj0)
+		private static FieldAccess.FieldAccessType extractFromOpCode(int opcode)
 		{
-			if (obj0 == 180 || obj0 == 178)
+			if (opcode == 180 || opcode == 178)
 				return FieldAccess.FieldAccessType.READ;
-			if (obj0 == 181 || obj0 == 179)
+			if (opcode == 181 || opcode == 179)
 				return FieldAccess.FieldAccessType.WRITE;
 			return FieldAccess.FieldAccessType.READ;
 		}
