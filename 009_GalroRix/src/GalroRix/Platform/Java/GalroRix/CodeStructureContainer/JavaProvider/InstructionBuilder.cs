@@ -21,7 +21,7 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
 		{
 			if (opcode == 180 || opcode == 178)
 				return FieldAccess.FieldAccessType.READ;
-			if (opcode == 181 || opcode == 179)
+			if (opcode == Opcodes.PUTFIELD || opcode == Opcodes.PUTSTATIC)
 				return FieldAccess.FieldAccessType.WRITE;
 			return FieldAccess.FieldAccessType.READ;
 		}
