@@ -210,14 +210,14 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
             TransformListOfUserUsedToArray();
         }
 
-        private void updateBcHash(int obj0, string obj1)
+        private void updateBcHash(int opcode, string obj1)
         {
-            if (obj0 != 0)
+            if (opcode != 0)
             {
                 instructionOffsetForHash++;
                 // The hash only changes for a non-zero opcode; the running counter makes the order
                 // of instructions affect the result, and the result is truncated to 16 bits.
-                ILHash = (ushort)(instructionOffsetForHash * obj0 * obj1.GetHashCode());
+                ILHash = (ushort)(instructionOffsetForHash * opcode * obj1.GetHashCode());
             }
         }
         private void setFirstLine()
