@@ -103,7 +103,7 @@ public partial class QueryDataGrid : UserControl
           {
             if (left.DataContext is CCQueryRowResult dataContext)
             {
-              IBrush parentToBackgroundConverter = new QueryDataGrid.IsParentToBackgroundConverter().Convert((object) dataContext.IsParent, typeof (IBrush), (object) null, CultureInfo.InvariantCulture) as IBrush;
+              IBrush parentToBackgroundConverter = new QueryDataGrid.IsParentToBackgroundConverter().Convert(dataContext.IsParent, typeof (IBrush), null, CultureInfo.InvariantCulture) as IBrush;
               left.Background = parentToBackgroundConverter;
             }
           };
@@ -160,7 +160,7 @@ public partial class QueryDataGrid : UserControl
                     row.StringColumns[index] = "";
                 // The row is registered before recursing, so the lookup at the top reuses it
                 // rather than building a duplicate.
-                this.allNodes[(object) parentEntity] = row;
+                this.allNodes[parentEntity] = row;
                 NodeBaseProxy parent = this.outer.dyi.GetParent(this.outer.dyi.currentResult, parentEntity, this.commonFolder);
                 if (parent != null)
                     this.GetOrCreateParentRow(parent);
@@ -286,7 +286,7 @@ public partial class QueryDataGrid : UserControl
             Converter = (IMultiValueConverter) new PercentToColorConverter(),
             Bindings = (IList<IBinding>) new List<IBinding>()
             {
-              (IBinding) new Binding(string.Format("NumberColumns[{0}]", (object) this.column.index)),
+              (IBinding) new Binding(string.Format("NumberColumns[{0}]", this.column.index)),
               (IBinding) new Binding("IsParent")
             }
           });
@@ -315,8 +315,8 @@ public partial class QueryDataGrid : UserControl
             // duration even when it does not look like one.
             if (columnValue1 is string a1 && columnValue2 is string b1 && (Regex.IsMatch(a1, "\\d+h") || Regex.IsMatch(a1, "\\d+min")))
                 return this.owner.outer.dyi.ParseTimeStringToMinutes(a1).CompareTo(this.owner.outer.dyi.ParseTimeStringToMinutes(b1));
-            string str = columnValue1 != null ? columnValue1.ToString() : (string) null;
-            string strB = columnValue2 != null ? columnValue2.ToString() : (string) null;
+            string str = columnValue1 != null ? columnValue1.ToString() : null;
+            string strB = columnValue2 != null ? columnValue2.ToString() : null;
             // Fallback is case-insensitive ordinal text. A null value sorts before any string.
             return string.Compare(str, strB, StringComparison.OrdinalIgnoreCase);
         }
@@ -391,7 +391,7 @@ public partial class QueryDataGrid : UserControl
           {
             if (left.DataContext is CCQueryRowResult dataContext)
             {
-              IBrush parentToBackgroundConverter = new QueryDataGrid.IsParentToBackgroundConverter().Convert((object) dataContext.IsParent, typeof (IBrush), (object) null, CultureInfo.InvariantCulture) as IBrush;
+              IBrush parentToBackgroundConverter = new QueryDataGrid.IsParentToBackgroundConverter().Convert(dataContext.IsParent, typeof (IBrush), null, CultureInfo.InvariantCulture) as IBrush;
               left.Background = parentToBackgroundConverter;
             }
           };
