@@ -41,14 +41,13 @@ namespace GalroRix.Platform.Java.ComponentFile
           nsmgr.AddNamespace("ab", attribute);
           hasDefaultNamespace = true;
         }
-        XmlNode xmlNode = (XmlNode) null;
-        xmlNode = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectSingleNode("artifactId") : xmlDocument.DocumentElement.SelectSingleNode("ab:artifactId", nsmgr);
-        mavenProjectName = xmlNode != null ? xmlNode.InnerText : (string) null;
+        XmlNode xmlNode = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectSingleNode("artifactId") : xmlDocument.DocumentElement.SelectSingleNode("ab:artifactId", nsmgr);
+        mavenProjectName = xmlNode != null ? xmlNode.InnerText : null;
       }
       catch (Exception ex)
       {
         Console.WriteLine(ex.Message);
-        mavenProjectName = (string) null;
+        mavenProjectName = null;
       }
       return mavenProjectName;
     }
@@ -360,13 +359,13 @@ namespace GalroRix.Platform.Java.ComponentFile
     /// </summary>
     public static JavaProjectInfo GetMavenInfo(string fullPath, bool analyse)
     {
-      JavaProjectInfo javaProjectInfo = (JavaProjectInfo) JavaProjectInfo._JarInfos[(object) fullPath];
+      JavaProjectInfo javaProjectInfo = (JavaProjectInfo) JavaProjectInfo._JarInfos[fullPath];
       if (javaProjectInfo == null)
       {
         javaProjectInfo = new JavaProjectInfo();
         javaProjectInfo._FullPath = fullPath;
         javaProjectInfo.displayName = MavenInfo.GetMavenProjectName(fullPath);
-        JavaProjectInfo._JarInfos.Add((object) fullPath, (object) javaProjectInfo);
+        JavaProjectInfo._JarInfos.Add(fullPath, javaProjectInfo);
       }
       return javaProjectInfo;
     }
