@@ -315,8 +315,6 @@ public partial class QueryDataGrid : UserControl
 
                 if (child is VirtualFolderElement childFolder)
                 {
-                    var file = childFolder.FilePath;
-
                     VirtualFolderElement parentFolder;
                     if (virtualFolders.ContainsKey(commonRoot))
                         parentFolder = virtualFolders[commonRoot];
