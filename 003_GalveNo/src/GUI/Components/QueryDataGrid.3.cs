@@ -26,7 +26,7 @@ namespace GalveNo.GUI.Components;
 public partial class QueryDataGrid : UserControl
 {
     private sealed partial class rx {
-        public QueryDataGrid dyi;
+        public QueryDataGrid grid;
         public bool isDark;
         public CCQueryResult queryResult;
 
@@ -36,10 +36,10 @@ public partial class QueryDataGrid : UserControl
         /// </summary>
         internal void RefreshGrid ()
         {
-            this.dyi.treeDataGrid.UpdateLayout ();
-            this.dyi.treeDataGrid.InvalidateMeasure ();
-            this.dyi.treeDataGrid.InvalidateArrange ();
-            ((Visual) this.dyi.treeDataGrid).InvalidateVisual ();
+            this.grid.treeDataGrid.UpdateLayout ();
+            this.grid.treeDataGrid.InvalidateMeasure ();
+            this.grid.treeDataGrid.InvalidateArrange ();
+            ((Visual) this.grid.treeDataGrid).InvalidateVisual ();
         }
 
         internal Control BuildCodeInsightCell(CCQueryRowResult row, INameScope a)
@@ -79,8 +79,8 @@ public partial class QueryDataGrid : UserControl
           // The click handler is added on attach and removed on detach, so a cell that is detached
           // and attached again still has exactly one subscription. Removal works with a new
           // delegate because delegates compare equal by target and method.
-          text.AttachedToVisualTree += (_, __) => text.PointerPressed += new EventHandler<PointerPressedEventArgs> (this.dyi.OnCodeInsightClick);
-          text.DetachedFromVisualTree += (_, __) => text.PointerPressed -= new EventHandler<PointerPressedEventArgs> (this.dyi.OnCodeInsightClick);
+          text.AttachedToVisualTree += (_, __) => text.PointerPressed += new EventHandler<PointerPressedEventArgs> (this.grid.OnCodeInsightClick);
+          text.DetachedFromVisualTree += (_, __) => text.PointerPressed -= new EventHandler<PointerPressedEventArgs> (this.grid.OnCodeInsightClick);
           stackPanel1.Children.Add (image);
           stackPanel1.Children.Add (text);
           Border left = new Border ();
@@ -115,10 +115,10 @@ public partial class QueryDataGrid : UserControl
         /// </summary>
         internal void RefreshGridAgain()
         {
-            this.dyi.treeDataGrid.UpdateLayout();
-            this.dyi.treeDataGrid.InvalidateMeasure();
-            this.dyi.treeDataGrid.InvalidateArrange();
-            ((Visual) this.dyi.treeDataGrid).InvalidateVisual();
+            this.grid.treeDataGrid.UpdateLayout();
+            this.grid.treeDataGrid.InvalidateMeasure();
+            this.grid.treeDataGrid.InvalidateArrange();
+            ((Visual) this.grid.treeDataGrid).InvalidateVisual();
         }
     }
 
@@ -161,7 +161,7 @@ public partial class QueryDataGrid : UserControl
                 // The row is registered before recursing, so the lookup at the top reuses it
                 // rather than building a duplicate.
                 this.allNodes[parentEntity] = row;
-                NodeBaseProxy parent = this.outer.dyi.GetParent(this.outer.dyi.currentResult, parentEntity, this.commonFolder);
+                NodeBaseProxy parent = this.outer.grid.GetParent(this.outer.grid.currentResult, parentEntity, this.commonFolder);
                 if (parent != null)
                     this.GetOrCreateParentRow(parent);
             }
@@ -172,9 +172,9 @@ public partial class QueryDataGrid : UserControl
         /// A row has a parent exactly when GetParent finds one for its root node within
         /// commonFolder.
         /// </summary>
-        internal bool HasParent(CCQueryRowResult row) => this.outer.dyi.GetParent(this.outer.dyi.currentResult, row.GetRootNode(), this.commonFolder) != null;
+        internal bool HasParent(CCQueryRowResult row) => this.outer.grid.GetParent(this.outer.grid.currentResult, row.GetRootNode(), this.commonFolder) != null;
 
-        internal NodeBaseProxy GetParentNode(CCQueryRowResult row) => this.outer.dyi.GetParent(this.outer.dyi.currentResult, row.GetRootNode(), this.commonFolder);
+        internal NodeBaseProxy GetParentNode(CCQueryRowResult row) => this.outer.grid.GetParent(this.outer.grid.currentResult, row.GetRootNode(), this.commonFolder);
 
         internal List<CCQueryRowResult> GetChildRows(CCQueryRowResult parent)
         {
@@ -188,7 +188,7 @@ public partial class QueryDataGrid : UserControl
         /// <summary>
         /// Root rows are the opposite of HasParent: GetParent returns null for them.
         /// </summary>
-        internal bool IsRootRow(CCQueryRowResult row) => this.outer.dyi.GetParent(this.outer.dyi.currentResult, row.GetRootNode(), this.commonFolder) == null;
+        internal bool IsRootRow(CCQueryRowResult row) => this.outer.grid.GetParent(this.outer.grid.currentResult, row.GetRootNode(), this.commonFolder) == null;
 
         internal Control BuildFirstColumnCell(CCQueryRowResult row, INameScope a)
         {
@@ -209,13 +209,13 @@ public partial class QueryDataGrid : UserControl
           };
           content.Children.Add(new Image()
           {
-            Source = this.outer.dyi.GetIconForRow(row, this.columns),
+            Source = this.outer.grid.GetIconForRow(row, this.columns),
             Width = 16.0,
             Height = 16.0,
             Margin = new Thickness(3.0, 0.0, 5.0, 0.0),
             VerticalAlignment = VerticalAlignment.Center
           });
-          content.Children.Add((Control) this.outer.dyi.CreateElementTextBlock(row));
+          content.Children.Add((Control) this.outer.grid.CreateElementTextBlock(row));
           left.Child = content;
           return left;
         }
@@ -232,8 +232,8 @@ public partial class QueryDataGrid : UserControl
             ++this.layoutPasses;
             if (this.layoutPasses < 2)
                 return;
-            ((Layoutable) this.outer.dyi.treeDataGrid).LayoutUpdated -= this.handler;
-            this.outer.dyi.HideSpinner();
+            ((Layoutable) this.outer.grid.treeDataGrid).LayoutUpdated -= this.handler;
+            this.outer.grid.HideSpinner();
         }
     }
 
@@ -304,8 +304,8 @@ public partial class QueryDataGrid : UserControl
         /// </summary>
         internal int CompareRows(CCQueryRowResult a, CCQueryRowResult b)
         {
-            object columnValue1 = this.owner.outer.dyi.GetColumnValue(a, this.column.index);
-            object columnValue2 = this.owner.outer.dyi.GetColumnValue(b, this.column.index);
+            object columnValue1 = this.owner.outer.grid.GetColumnValue(a, this.column.index);
+            object columnValue2 = this.owner.outer.grid.GetColumnValue(b, this.column.index);
             if (columnValue1 is IConvertible && columnValue2 is IConvertible && !string.IsNullOrEmpty(columnValue1.ToString()) && !string.IsNullOrEmpty(columnValue2.ToString())
                 && IsNumber(columnValue1) && IsNumber(columnValue2))
                 return Convert.ToDouble(columnValue1).CompareTo(Convert.ToDouble(columnValue2));
@@ -314,7 +314,7 @@ public partial class QueryDataGrid : UserControl
             // Only a's text is tested against the hour or minute pattern, so b is parsed as a
             // duration even when it does not look like one.
             if (columnValue1 is string a1 && columnValue2 is string b1 && (Regex.IsMatch(a1, "\\d+h") || Regex.IsMatch(a1, "\\d+min")))
-                return this.owner.outer.dyi.ParseTimeStringToMinutes(a1).CompareTo(this.owner.outer.dyi.ParseTimeStringToMinutes(b1));
+                return this.owner.outer.grid.ParseTimeStringToMinutes(a1).CompareTo(this.owner.outer.grid.ParseTimeStringToMinutes(b1));
             string str = columnValue1 != null ? columnValue1.ToString() : null;
             string strB = columnValue2 != null ? columnValue2.ToString() : null;
             // Fallback is case-insensitive ordinal text. A null value sorts before any string.
@@ -364,13 +364,13 @@ public partial class QueryDataGrid : UserControl
           // shares OnPromptClick.
           if (this.column.name == "AIDocumentPrompt")
           {
-            text.AttachedToVisualTree += (_, __) => text.PointerPressed += new EventHandler<PointerPressedEventArgs> (this.owner.outer.dyi.OnDocumentPromptClick);
-            text.DetachedFromVisualTree += (_, __) => text.PointerPressed -= new EventHandler<PointerPressedEventArgs> (this.owner.outer.dyi.OnDocumentPromptClick);
+            text.AttachedToVisualTree += (_, __) => text.PointerPressed += new EventHandler<PointerPressedEventArgs> (this.owner.outer.grid.OnDocumentPromptClick);
+            text.DetachedFromVisualTree += (_, __) => text.PointerPressed -= new EventHandler<PointerPressedEventArgs> (this.owner.outer.grid.OnDocumentPromptClick);
           }
           else
           {
-            text.AttachedToVisualTree += (_, __) => text.PointerPressed += new EventHandler<PointerPressedEventArgs> (this.owner.outer.dyi.OnPromptClick);
-            text.DetachedFromVisualTree += (_, __) => text.PointerPressed -= new EventHandler<PointerPressedEventArgs> (this.owner.outer.dyi.OnPromptClick);
+            text.AttachedToVisualTree += (_, __) => text.PointerPressed += new EventHandler<PointerPressedEventArgs> (this.owner.outer.grid.OnPromptClick);
+            text.DetachedFromVisualTree += (_, __) => text.PointerPressed -= new EventHandler<PointerPressedEventArgs> (this.owner.outer.grid.OnPromptClick);
           }
           stackPanel1.Children.Add (image);
           stackPanel1.Children.Add (text);
