@@ -25,7 +25,7 @@ namespace GalveNo.GUI.Components;
 
 public partial class QueryDataGrid : UserControl
 {
-    private sealed partial class rx {
+    private sealed partial class GridScope {
         public QueryDataGrid grid;
         public bool isDark;
         public CCQueryResult queryResult;
@@ -122,7 +122,7 @@ public partial class QueryDataGrid : UserControl
         }
     }
 
-    private sealed class ry
+    private sealed class RowsScope
     {
         public Dictionary<object, CCQueryRowResult> allNodes;
         public string commonFolder;
@@ -131,11 +131,11 @@ public partial class QueryDataGrid : UserControl
         public List<string> columns;
         public int layoutPasses;
         public EventHandler handler;
-        public QueryDataGrid.rx outer;
+        public QueryDataGrid.GridScope outer;
         public Func<CCQueryRowResult, INameScope, Control> firstCellTemplate;
         public Func<CCQueryRowResult, IEnumerable<CCQueryRowResult>> childrenSelector;
 
-        public ry()
+        public RowsScope()
         {
         }
 
@@ -238,20 +238,20 @@ public partial class QueryDataGrid : UserControl
     }
 
     /// <summary>
-    /// A column's name and index, as the cell builders of rz read them.
+    /// A column's name and index, as the cell builders of ColumnScope read them.
     /// </summary>
-    private sealed class ab<TName, TIndex>
+    private sealed class NameAndIndex<TName, TIndex>
     {
         public TName name;
         public TIndex index;
     }
 
-    private sealed partial class rz
+    private sealed partial class ColumnScope
     {
-        public ab<string, int> column;
-        public QueryDataGrid.ry owner;
+        public NameAndIndex<string, int> column;
+        public QueryDataGrid.RowsScope owner;
 
-        public rz()
+        public ColumnScope()
         {
         }
 
