@@ -4,7 +4,7 @@ using Avalonia;
 namespace GalveNo.GUI
 {
     /// <summary>
-    /// The desktop start: App (App.3) opens MainWindow, which hosts MainView.
+    /// The desktop start: App (App.Startup) opens MainWindow, which hosts MainView.
     /// </summary>
     internal static class Program
     {

@@ -11,7 +11,7 @@ namespace BrinoVel.Controler;
 /// <summary>
 /// Handles the events of one AIView. Every handler is subscribed in the constructor, so each
 /// instance stays tied to the view it was built with. The data provider builds it over the kernel
-/// instead (AIControler.2.cs), with no view.
+/// instead (AIControler.Chats.cs), with no view.
 /// </summary>
 internal partial class AIControler
 {

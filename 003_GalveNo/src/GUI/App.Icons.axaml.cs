@@ -12,7 +12,7 @@ namespace GalveNo.GUI;
 public partial class App : Application
 {
 	/// <summary>
-	/// Adds the shared icon dictionary beside the resources of App.axaml (Initialize in App.3 calls
+	/// Adds the shared icon dictionary beside the resources of App.axaml (Initialize in App.Startup calls
 	/// it after loading the markup). Every icon is decoded here, at
 	/// startup, so a missing asset stops the application from starting.
 	/// </summary>

@@ -531,7 +531,7 @@ public partial class CallGraph : UserControl
         ElementBitmap.Source = BitmapManager.Graph;
         m_CurrentElementInDependenciesGrid = 0;
     }
-#if false // a second PopulateDependencies(GraphNode); the one in CallGraph.6.axaml.cs is built
+#if false // a second PopulateDependencies(GraphNode); the one in CallGraph.DependenciesPanning.axaml.cs is built
     private void PopulateDependencies(GraphNode codeNode)
     {
         int codenodeid = codeNode.ID;

@@ -33,7 +33,7 @@ namespace GalveNo.GUI
             await ((IXDependForm)this).CheckDataSaved();
         }
         
-#if false // alternative version of OnOk (GeneralSettings.3.axaml.cs); it reads what nothing declares: Brushes.RedError, the settings' Save, ConfigSettings.IncrementRowsPerPage, IDataVersion, MainView's LoadOrReload, StartUp, DataVersion(s) and RefreshUIComparison
+#if false // alternative version of OnOk (GeneralSettings.RefreshOk.axaml.cs); it reads what nothing declares: Brushes.RedError, the settings' Save, ConfigSettings.IncrementRowsPerPage, IDataVersion, MainView's LoadOrReload, StartUp, DataVersion(s) and RefreshUIComparison
         private async void Save_Click(object sender, RoutedEventArgs e)
         {
             // The name is checked and saved before the change check, so a valid name is always

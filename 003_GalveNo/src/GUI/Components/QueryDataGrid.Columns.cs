@@ -35,7 +35,7 @@ namespace GalveNo.GUI.Components
             public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => throw new NotSupportedException();
         }
 
-#if false // built in QueryDataGrid.2.axaml.cs
+#if false // built in QueryDataGrid.Results.axaml.cs
         private void AttachSortHandler(StackPanel headerPanel, int columnIndex, Func<CCQueryRowResult, CCQueryRowResult, int> compareFunc)
         {
             headerPanel.PointerPressed += (_, __) =>
@@ -107,7 +107,7 @@ namespace GalveNo.GUI.Components
         }
 #endif
 
-#if false // an earlier version of UpdateTreeDataGrid (QueryDataGrid.2.axaml.cs), which the callers use; nothing calls this one
+#if false // an earlier version of UpdateTreeDataGrid (QueryDataGrid.Results.axaml.cs), which the callers use; nothing calls this one
         /// <summary>
         /// This rebuilds the grid from a query result: it clears it for an empty result, otherwise
         /// it builds a hierarchical source with typed columns, expands everything and selects the

@@ -15,7 +15,7 @@ namespace GalveNo.GUI;
 
 public partial class App : Application
 {
-#if false // one Initialize (App.3) calls AddDarkThemeResources; App.3 opens the main window
+#if false // one Initialize (App.Startup) calls AddDarkThemeResources; App.Startup opens the main window
     public override void Initialize()
     {
         // Load the XAML first so that any Dark theme dictionary it declares already exists and the

@@ -18,7 +18,7 @@ namespace GalveNo.GUI
         /// </summary>
         static private List<Window> _WindowsList;
 
-#if false // App.6's LoadAsset (full avares:// address) is the one built
+#if false // App.Icons's LoadAsset (full avares:// address) is the one built
         private static Bitmap LoadAsset(string fileName)
         {
             return new Bitmap(AssetLoader.Open(new Uri("avares://XDepend.GUI/Assets/" + fileName)));

@@ -99,8 +99,8 @@ namespace GalveNo.GUI
         };
 
         /// <summary>
-        /// Loads App.axaml and then adds the shared dark images, the dark theme entries (App.2) and
-        /// the icons (App.6).
+        /// Loads App.axaml and then adds the shared dark images, the dark theme entries (App.DarkTheme) and
+        /// the icons (App.Icons).
         /// </summary>
         public override void Initialize()
         {

@@ -93,7 +93,7 @@ public partial class CodeToAnalyze : UserControl
         return panel;
     }
 
-#if false // same as SetLocalizedText in CodeToAnalyze.2.axaml.cs, which is built
+#if false // same as SetLocalizedText in CodeToAnalyze.BuildLayout.axaml.cs, which is built
     private static void SetLocalizedText(TextBlock textBlock, string key)
     {
         // A binding result is bound so the text can follow it. Any other result is set once.
