@@ -1,4 +1,4 @@
-// Stand-in for engine namespaces that part 009 imports with `using` but takes no type from
+// Stand-in for engine namespaces that GalroRix imports with `using` but takes no type from
 // (NDepend.DotNet.NDependServices, NDepend.Helpers.Interval): declared so the imports resolve.
 namespace NDepend.DotNet.NDependServices { }
 namespace NDepend.Helpers.Interval { }

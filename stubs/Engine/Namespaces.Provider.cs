@@ -1,4 +1,4 @@
-// Stand-in for namespaces that the data provider (part 010) imports with `using` and takes no type
+// Stand-in for namespaces that the data provider (NDepend.DataProvider) imports with `using` and takes no type
 // from (engine, UI and resource namespaces of the product): declared so the imports resolve.
 namespace BrinoVel.Controler.Models { }
 namespace BrinoVel.Providers { }

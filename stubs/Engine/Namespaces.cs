@@ -1,9 +1,9 @@
 // Stand-in for engine namespaces that the parts import with `using` but take no type from
 // (NDepend.Library, NDepend.CQLinq(.Helpers), NDepend.Windows, NDepend.Util, NDepend.Reflection,
-// NDepend.Context, NDepend.CodeToCQLinq in 007; GalroRix.Core(.RawDataEntity(.Types)),
+// NDepend.Context, NDepend.CodeToCQLinq in NDepend.API; GalroRix.Core(.RawDataEntity(.Types)),
 // GalroRix.Analysis.Rasterizer, NDepend.Core.CodeElementsImpl, NDepend.Core.CodeModelComparison and
-// NodeLib.NodeLibSupport in 009, and GalveNo.CodeQuery(.CQLMetaModel), GalveNo.CodeStructureContainer
-// (.NativeProvider) and GalveNo.UIServices in the empty 009 classes CQLConstraint and
+// NodeLib.NodeLibSupport in GalroRix, and GalveNo.CodeQuery(.CQLMetaModel), GalveNo.CodeStructureContainer
+// (.NativeProvider) and GalveNo.UIServices in the empty GalroRix classes CQLConstraint and
 // CodeStructureFiller): declared so the imports resolve.
 namespace NDepend.Library { }
 namespace NDepend.CQLinq.Helpers { }

@@ -1,4 +1,4 @@
-// Stand-in for the external Java source parser that JavaSourceAnalyzer (part 009) starts as
+// Stand-in for the external Java source parser that JavaSourceAnalyzer (GalroRix) starts as
 // "SourceAnalyzer/JavaParser -data <workspace> -clean -output <dir>". It reads the src and lib
 // entries of the workspace projects' .classpath files, parses and attributes every .java file with
 // the JDK's compiler tree API, and writes <dir>/index.xml plus one XML file per top-level type in

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    // The browser client's proxy against the server (part 006) started as the README starts it:
+    // The browser client's proxy against the server (XDependServer) started as the README starts it:
     // the Java sample analysed and loaded over the WebSocket, then the screens' commands sent as
     // the client sends them come back in the form the client reads.
     public class BrowserClientTests

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    // Project files (<NDepend>, as the settings screens write them) load into the 007 IProject and
+    // Project files (<NDepend>, as the settings screens write them) load into the NDepend.API IProject and
     // save back with the changes, keeping the elements the project model does not read.
     public class EngineProjectTests
     {

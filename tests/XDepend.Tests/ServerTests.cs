@@ -14,7 +14,7 @@ using Xunit;
 
 namespace XDepend.Tests
 {
-    // The server (part 006) started as the README starts it, on a free port: /hello and /config
+    // The server (XDependServer) started as the README starts it, on a free port: /hello and /config
     // answer, and over /ws the Java sample is analysed (the console, through NDependRunner),
     // loaded, and queried, as the browser client does it.
     public class ServerTests

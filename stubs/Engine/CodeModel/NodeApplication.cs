@@ -1,5 +1,5 @@
 // Stand-in for the engine's code model (NDepend.Core.CodeModelImpl.NodeApplication): the root node,
-// the 007 ICodeBase. Built from a platform's analysis output: the projects, their packages and
+// the NDepend.API ICodeBase. Built from a platform's analysis output: the projects, their packages and
 // types are linked under it and the derived metrics are computed from the model.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for the engine's code model (NDepend.Core.CodeModelImpl.NodeBase): the node every code
-// element is made of. The platforms fill its fields; the nodes are also the 007 API objects
+// element is made of. The platforms fill its fields; the nodes are also the NDepend.API objects
 // (ICodeElement and its family), so the same object is cast both ways by the callers.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Stand-in for the engine's code model (NDepend.Core.CodeModelImpl): methods (007 IMethod) and
-// fields (007 IField), with the metrics the platforms set on them.
+// Stand-in for the engine's code model (NDepend.Core.CodeModelImpl): methods (NDepend.API IMethod) and
+// fields (NDepend.API IField), with the metrics the platforms set on them.
 using System;
 using System.Collections.Generic;
 using System.Linq;

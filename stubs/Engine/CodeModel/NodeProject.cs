@@ -1,5 +1,5 @@
 // Stand-in for the engine's code model (NDepend.Core.CodeModelImpl): the application (the whole
-// analysed code base, 007 ICodeBase), the projects (007 IProject) and the packages (007 IPackage).
+// analysed code base, NDepend.API ICodeBase), the projects (NDepend.API IProject) and the packages (NDepend.API IPackage).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the engine's code model (NDepend.Core.CodeModelImpl.NodeType): a type (007 IType)
+// Stand-in for the engine's code model (NDepend.Core.CodeModelImpl.NodeType): a type (NDepend.API IType)
 // with its base class, interfaces, annotations and the metrics the platforms and the linking set.
 using System;
 using System.Collections.Generic;

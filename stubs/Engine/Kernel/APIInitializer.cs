@@ -1,6 +1,6 @@
-// Stand-in for the engine's side of the 007 API bootstrap (NDepend.Core.APIInitializerImplCore and
+// Stand-in for the engine's side of the NDepend.API bootstrap (NDepend.Core.APIInitializerImplCore and
 // NDepend.AnalysisImpl.APIInitializerImplAnalysis): the implementations NDependServicesProvider hands
-// to the 007 extension method classes (queries, debt formatting, code model projections and
+// to the NDepend.API extension method classes (queries, debt formatting, code model projections and
 // usages, naming patterns, default JustMyCode and issues).
 using System;
 using System.Collections.Generic;
@@ -221,7 +221,7 @@ namespace NDepend.Core
                 new Metric<IMethod>(Depths(methods.Cast<ICodeElement>(), methods.Where(m => types.Any(m.CreateA)).Cast<ICodeElement>(), n => n.NodesThatIUse.Prepend(n).OfType<NodeMethod>()).ToDictionary(kv => (IMethod)kv.Key, kv => kv.Value));
         }
 
-        /// <summary>The 007 query API over the CQLinq compiler and runner.</summary>
+        /// <summary>The NDepend.API query API over the CQLinq compiler and runner.</summary>
         sealed class Query : ExtensionMethodsQuery.IExtensionMethodsQuery
         {
             static NDepend.Helpers.IReadOnlyList<T> List<T>(IEnumerable<T> seq) => new ReadOnlyWrappedList<T>(seq.ToList());

@@ -207,7 +207,7 @@ namespace NDepend.UI.Base.KernelInterface
         readonly NDepend.Project.IProject m_Project;
         DebtSettings m_DebtSettings;
 
-        /// <summary>The project's debt settings, read on first use: the debt types need the 007 API initialised.</summary>
+        /// <summary>The project's debt settings, read on first use: the debt types need the NDepend.API initialised.</summary>
         public DebtSettings DebtSettings => m_DebtSettings ??= ((NDepend.Core.ProjectImpl.Project)m_Project).GetDebtSettings();
 
         public void OnIssuesComputed(IIssuesSet issuesSet, IIssuesSetDiff issuesSetDiff)

@@ -1,5 +1,5 @@
 // Stand-in for the engine's path library (NDepend.Path): PathHelpers and the absolute file and
-// directory path classes behind the 007 IAbsoluteFilePath / IAbsoluteDirectoryPath interfaces.
+// directory path classes behind the NDepend.API IAbsoluteFilePath / IAbsoluteDirectoryPath interfaces.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,5 @@
 // Stand-in for the engine's platform services (NDepend.Platform, .Option): what a
-// platform (here Java, part 009) implements for the host: its links, resources, query words
+// platform (here Java, GalroRix) implements for the host: its links, resources, query words
 // and options. The host reads none of their members yet.
 namespace NDepend.Platform
 {

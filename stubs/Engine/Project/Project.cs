@@ -1,4 +1,4 @@
-// Stand-in for the engine's project implementation (NDepend.Core.ProjectImpl.Project): the 007
+// Stand-in for the engine's project implementation (NDepend.Core.ProjectImpl.Project): the NDepend.API
 // IProject over the project file's XML. Each setting reads and writes its element or attribute, so
 // the elements this class does not know (queries, boards, city...) are saved back unchanged.
 using System;
@@ -376,7 +376,7 @@ namespace NDepend.Core.ProjectImpl
         internal static string Words(string name) => string.Concat(name.Select((c, i) => i > 0 && char.IsUpper(c) ? " " + char.ToLowerInvariant(c) : i == 0 ? char.ToLowerInvariant(c).ToString() : c.ToString()));
     }
 
-    /// <summary>Loads and saves the project files for the 007 API.</summary>
+    /// <summary>Loads and saves the project files for the NDepend.API.</summary>
     sealed class ProjectManager : IProjectManager
     {
         public IProject LoadProject(IAbsoluteFilePath projectFilePath)

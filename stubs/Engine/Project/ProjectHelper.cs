@@ -1,6 +1,6 @@
 // Stand-in for the engine's project implementation (NDepend.Core.ProjectImpl): project files
 // (root element <NDepend>, the shape GalveNo.GUI.Settings.ConfigSettings reads and writes) loaded
-// into the 007 NDepend.Project.IProject and saved back, project references and the analysis
+// into the NDepend.API NDepend.Project.IProject and saved back, project references and the analysis
 // results found in a project's output directory.
 using System;
 using System.Collections.Generic;
@@ -104,7 +104,7 @@ namespace NDepend.Core.ProjectImpl
         }
     }
 
-    /// <summary>Where the 007 project extension methods find their implementation.</summary>
+    /// <summary>Where the NDepend.API project extension methods find their implementation.</summary>
     sealed class ExtensionMethodsProjectImpl : ExtensionMethodsProject.IExtensionMethodsProject, ExtensionMethodsProjectAnalysis.IExtensionMethodsProjectAnalysis
     {
         public IAbsoluteDirectoryPath GetOutputDirectoryAbsolutePath(IProject project) => ProjectHelper.GetOutputDirectoryAbsolutePath(project);

@@ -1,4 +1,4 @@
-// Stand-in for the engine pieces only the data provider (part 010) calls: the quality gate line of
+// Stand-in for the engine pieces only the data provider (NDepend.DataProvider) calls: the quality gate line of
 // the analysis log (NDepend.Core.AnalysisImpl.AnalysisLogging.LogStringFormatter) and the reading of
 // a manual activation response (NDepend.Product.Server.ServerAccess), which, like the rest of the
 // activation stand-in, accepts nothing.

@@ -1,7 +1,7 @@
 // Stand-in for the engine's CQLinq compiler (NDepend.Core.CodeQueryImpl.InternalAPI.Compilation):
 // reads a query's header (// <Name>, <QualityGate>, <TrendMetric>, <Description>), its warnif /
 // failif conditions and its top-level let / select clauses, turns the rest into a C# script over the
-// 007 API and compiles it with Roslyn scripting. Errors keep their position in the query text.
+// NDepend.API and compiles it with Roslyn scripting. Errors keep their position in the query text.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -372,7 +372,7 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
         public int SubStringLength { get; }
     }
 
-    /// <summary>A compiled query: success or error, as the 007 interfaces see it.</summary>
+    /// <summary>A compiled query: success or error, as the NDepend.API interfaces see it.</summary>
     public sealed class QueryCompiled : IQueryCompiledSuccess, IQueryCompiledError
     {
         readonly List<IQueryCompilationError> m_Errors;

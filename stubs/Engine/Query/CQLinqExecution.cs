@@ -1,6 +1,6 @@
 // Stand-in for the engine's CQLinq runner (NDepend.Core.CodeQueryImpl.InternalAPI.ExecutionResult):
 // runs a compiled query over the code model with the domain names CQLinq offers (codeBase,
-// Application, JustMyCode, Types, Methods, Issues, ...) and turns what it returns into the 007
+// Application, JustMyCode, Types, Methods, Issues, ...) and turns what it returns into the NDepend.API
 // RecordBase rows, a scalar value, a rule's issues or a quality gate's status.
 using System;
 using System.Collections;
@@ -114,7 +114,7 @@ namespace NDepend.Core.CodeQueryImpl.InternalAPI.Compilation
             typeof(IQualityGate), typeof(IMember), typeof(ICodeContainer), typeof(ICodeElementParent), typeof(ICodeElement),
         };
 
-        /// <summary>The type a record cell is declared with: the 007 interface of a code element or sequence, or the value's own type.</summary>
+        /// <summary>The type a record cell is declared with: the NDepend.API interface of a code element or sequence, or the value's own type.</summary>
         internal static Type CellType(Type type)
         {
             if (RecordCellTypeHelper.GetEnumValFromType(type) != RecordCellType.Unknow) return type;

@@ -1,4 +1,4 @@
-// Stand-in for the engine's query tree (NDepend.Core.API.Controller and the 007 IGroup / IQuery it
+// Stand-in for the engine's query tree (NDepend.Core.API.Controller and the NDepend.API IGroup / IQuery it
 // makes): the groups and queries of a project's Queries element, as the queries explorer edits them.
 using System;
 using System.Collections.Generic;

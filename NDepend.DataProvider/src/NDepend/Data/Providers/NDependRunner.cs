@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 namespace NDepend.Data.Providers
 {
     /// <summary>
-    /// Starts the console analyser (IxlaVel.Console, part 008) on a project, as RunNDependConsole
+    /// Starts the console analyser (IxlaVel.Console) on a project, as RunNDependConsole
     /// shows: the project path, then /AnalysisLogServerProcessId and the pipe the console writes
     /// its progress and logs to. The console is looked for beside the running program.
     /// </summary>

@@ -180,7 +180,7 @@ namespace NDepend.CodeQuery
 		ImportedIssues = 70,
 		MaintainabilityIndex = 71,
 		NullableMaintainabilityIndex = 72,
-		// The names the data provider (010) uses for the kinds above, by what it casts each cell to.
+		// The names the data provider (NDepend.DataProvider) uses for the kinds above, by what it casts each cell to.
 		GetKindOfMethod = Method,
 		isKindOfField = Field,
 		GetKindOfType = Type,
