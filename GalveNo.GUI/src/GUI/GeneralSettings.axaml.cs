@@ -472,10 +472,6 @@ public partial class GeneralSettings : UserControl, IXDependForm
         else
         {
             String result = Localization.Loc("Historic analysis results are stored") + " " + LogRecurrenceHelper.EnumToString(m_MainView.ConfigSettings.HistoricAnalysisResult.PersistRecurrenceEnum).ToLower() + ", ";
-            // The stored UseCustomDir is overwritten with "False" before it is read, so the else
-            // branch below cannot run and the text always reports the default folder; this call
-            // also changes the shared settings object.
-            m_MainView.ConfigSettings.HistoricAnalysisResult.UseCustomDir = "False";
             String dir;
             if (m_MainView.ConfigSettings.HistoricAnalysisResult.UseCustomDir == "False")
             {
