@@ -180,6 +180,8 @@ namespace XDepend.Tests
             var colours = ((MenuFlyout)city.FindControl<Button>("ColorDropDown").Flyout).Items.OfType<MenuItem>().ToList();
             Click(colours.First());
             Assert.Equal(colours.First().Header, city.FindControl<TextBlock>("ColorLabel").Text);
+            city.PopulateRecommendationPanel(new GalveNo.API.Query.CCMetricData());
+            Assert.Contains(city.FindControl<TextBlock>("RecommendationText").Inlines.OfType<Avalonia.Controls.Documents.Run>(), r => r.Text == "LOC: -- | ");
 
             // A pin on the element last clicked in the city, with its note, saved in the project.
             CCApplication.GetInstance().PlatformProxy.GetCodeElementId("Code:T:sample.shapes.Circle", node => control.CurrentNodeBase = node);

@@ -496,13 +496,12 @@ Issues=t.AllIssuesCount()}");
                 }
             }
 
-            // The summary reads LOC, issues and rating with the indexer, so these three keys must
-            // be present whenever the panel is filled.
+            // A missing LOC, issues or rating shows as "--" in the summary.
             RecommendationText.Inlines.Add(new LineBreak());
             AppendRecommendationRun("METRICS SUMMARY:\n", "#88FFFFFF", true); 
-            AppendRecommendationRun("LOC: " + metrics.ImplementationData["LOC"] + " | ", "#3EB4FF");
-            AppendRecommendationRun("Issues: " + metrics.IssuesData["issues"] + " | ", "#3EB4FF");
-            AppendRecommendationRun("Rating: " + metrics.IssuesData["rating"], "#3EB4FF");
+            AppendRecommendationRun("LOC: " + GetSafeVal(metrics.ImplementationData, "LOC") + " | ", "#3EB4FF");
+            AppendRecommendationRun("Issues: " + GetSafeVal(metrics.IssuesData, "issues") + " | ", "#3EB4FF");
+            AppendRecommendationRun("Rating: " + GetSafeVal(metrics.IssuesData, "rating"), "#3EB4FF");
         }
 
         /// <summary>
