@@ -106,6 +106,10 @@ namespace XDepend.Tests
             LeftClick(Link("f1", "Edit"));
             GuiMatrixCityTests.Click(m_Session.Window.OwnedWindows.OfType<VSSelectorWindow>().Single().OkButton);
             Assert.Equal(kept, view.ConfigSettings.Excludes.Exclude);
+            var written = File.GetLastWriteTimeUtc(m_Session.ProjectFile);
+            GuiMatrixCityTests.Click(view.MainContentPanel.GetLogicalDescendants().OfType<Button>().First(b => b.Name == "VSButton"));
+            GuiMatrixCityTests.Click(m_Session.Window.OwnedWindows.OfType<VSSelectorWindow>().Single().CancelButton);
+            Assert.Equal(written, File.GetLastWriteTimeUtc(m_Session.ProjectFile));
 
             LeftClick(Link("f2", "Remove"));
             var projects = view.ConfigSettings.Projects.Name;

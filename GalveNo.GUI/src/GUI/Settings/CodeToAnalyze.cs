@@ -595,7 +595,7 @@ namespace GalveNo.GUI.Settings
         {
             m_VSWindow = new VSSelectorWindow();
             await m_VSWindow.ShowDialog(TopLevel.GetTopLevel(m_mainView) as Window);
-            EditVSProjects();
+            if (m_VSWindow.DialogResult) EditVSProjects();
         }
 
         private async void ChooseQt_Click(object? sender, RoutedEventArgs e)
