@@ -61,6 +61,25 @@ namespace XDepend.Tests
             GuiSession.WaitUntil(() => (view.MainContentPanel.Child as PromptAssistantPage)?.PromptTextBlock.Text.Contains("Refactor the Method:** area()") == true);
         }
 
+        /// <summary>
+        /// Opening a method's issue by its id (the issue's context menu) builds the Resolve Issue
+        /// prompt naming the issue's rule (the sample's rule finds types only, so the issue is
+        /// built here).
+        /// </summary>
+        [AvaloniaFact]
+        public void IssuePromptByIdNamesTheIssuesRule()
+        {
+            MainView view = m_Session.MainView;
+            var provider = NDepend.Data.Providers.XDataProvider.GetInstance();
+            var area = provider.CodeBase.Application.Methods.First(m => m.FullName == "sample.shapes.Circle.area()");
+            var issue = new NDepend.Core.IssuesImpl.CodeIssue(new NDepend.Core.IssuesImpl.Rule("Area rule", null, null, false), area, default, default, NDepend.TechnicalDebt.Severity.High, null, null);
+
+            view.ShowIssuePrompt(provider.GetNodeBaseProxyFromIssue(issue).Id);
+
+            GuiSession.WaitUntil(() => (view.MainContentPanel.Child as PromptAssistantPage)?.PromptTextBlock.Text?.Contains("Resolve the issue :") == true);
+            Assert.Contains("Resolve the issue :Area rule in line", ((PromptAssistantPage)view.MainContentPanel.Child).PromptTextBlock.Text);
+        }
+
         /// <summary>The AI companion menu opens the chat page; a chat added there answers the matrix, without the AI service, with a link to the dependency matrix.</summary>
         [AvaloniaFact]
         public void AICompanionOpensWithAChatTab()

@@ -506,10 +506,10 @@ namespace GalveNo.GUI
                 else
                 {
                     // A row is built by hand so the issue looks like one picked in the issues
-                    // grid: NumberColumns[1] holds the line, the same key
-                    // IssuesGrid_RowDoubleClicked and GeneratePrompt read.
+                    // grid: NodeProxy is the issue, named by its rule, and NumberColumns[1] holds
+                    // the line, the same key IssuesGrid_RowDoubleClicked and GeneratePrompt read.
                     currentIssue = new CCQueryRowResult();
-                    currentIssue.NodeProxy = nodeBaseProxy;
+                    currentIssue.NodeProxy = new NodeBaseProxy { Id = issueId, Name = rule };
                     currentIssue.NumberColumns = new Dictionary<int, double>();
                     currentIssue.NumberColumns[1] = line;
                     currentNode  = nodeBaseProxy;
