@@ -83,7 +83,7 @@ namespace XDepend.Tests
             Assert.DoesNotContain(codeBase.ImportedIssues, i => i.Type == "MissingAssociationsInUML");
         }
 
-        // A .classpath lib entry is relative to the project's folder; an IntelliJ path with a lone '$' stays as it is.
+        // A .classpath lib entry and a pom's sourceDirectory are relative to the project's folder; an IntelliJ path with a lone '$' stays as it is.
         [Fact]
         public void ProjectFilesTakeRelativeLibsAndLoneDollars()
         {
@@ -92,6 +92,9 @@ namespace XDepend.Tests
             File.WriteAllText(dir + "/lib/x.jar", "");
             File.WriteAllText(dir + "/.classpath", "<classpath><classpathentry kind=\"lib\" path=\"lib/x.jar\"/></classpath>");
             Assert.Contains(dir + "/lib", EclipseInfo.GetProjectDescription(dir + "/.project", new Dictionary<string, string>()).Libs);
+            Directory.CreateDirectory(dir + "/src/java");
+            File.WriteAllText(dir + "/pom.xml", "<project><build><sourceDirectory>src/java</sourceDirectory></build></project>");
+            Assert.Equal(new[] { dir + "/src/java" }, MavenInfo.GetProjectDescription(dir + "/pom.xml").Sources);
             Assert.Equal("/a$b/src", IntellijInfo.Evaluate("/a$b/src", ""));
             Directory.Delete(dir, true);
         }

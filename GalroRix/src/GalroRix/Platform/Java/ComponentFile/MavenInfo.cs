@@ -232,7 +232,7 @@ namespace GalroRix.Platform.Java.ComponentFile
           string sourceDirectory = MavenInfo.Evaluate(sourceDirectoryNode.InnerText, variables, fullPath);
           try
           {
-            DirectoryInfo directoryInfo1 = new DirectoryInfo(sourceDirectory);
+            DirectoryInfo directoryInfo1 = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(fullPath), sourceDirectory));
             if (directoryInfo1.Exists && !sources.Contains(directoryInfo1.FullName))
             {
               sources.Add(directoryInfo1.FullName);
