@@ -194,7 +194,8 @@ namespace GalroRix.Platform.Java.ComponentFile
               }
           finally
           {
-
+            myStream?.Close();
+            reader?.Close();
           }
         }
       }
