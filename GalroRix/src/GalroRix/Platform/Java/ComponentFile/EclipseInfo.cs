@@ -62,7 +62,7 @@ namespace GalroRix.Platform.Java.ComponentFile
                     if (info2.Exists && !subDir.FullName.Contains(".external.folders"))
                     {
 
-                        StreamReader reader = new StreamReader(info2.FullName);
+                        using StreamReader reader = new StreamReader(info2.FullName);
                         string content = reader.ReadToEnd();
                         // The .location file is binary; the path is taken from the marker up to
                         // the next NUL byte. A marker at position 0 is ignored because of the
@@ -87,7 +87,7 @@ namespace GalroRix.Platform.Java.ComponentFile
             if (info3.Exists)
             {
 
-                StreamReader reader = new StreamReader(info3.FullName);
+                using StreamReader reader = new StreamReader(info3.FullName);
                 string content = "";
                 while (reader.Peek() >= 0)
                 {
