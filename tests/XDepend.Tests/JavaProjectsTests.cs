@@ -83,7 +83,8 @@ namespace XDepend.Tests
             Assert.DoesNotContain(codeBase.ImportedIssues, i => i.Type == "MissingAssociationsInUML");
         }
 
-        // A .classpath lib entry and a pom's sourceDirectory are relative to the project's folder; an IntelliJ path with a lone '$' stays as it is.
+        // A .classpath lib entry and a pom's sourceDirectory are relative to the project's folder; the Maven repository is looked
+        // for without a config folder; an IntelliJ path with a lone '$' stays as it is.
         [Fact]
         public void ProjectFilesTakeRelativeLibsAndLoneDollars()
         {
@@ -95,6 +96,10 @@ namespace XDepend.Tests
             Directory.CreateDirectory(dir + "/src/java");
             File.WriteAllText(dir + "/pom.xml", "<project><build><sourceDirectory>src/java</sourceDirectory></build></project>");
             Assert.Equal(new[] { dir + "/src/java" }, MavenInfo.GetProjectDescription(dir + "/pom.xml").Sources);
+            string oldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir + "/none"); // a user without a config folder
+            try { MavenInfo.IsRepositoryFound(); }
+            finally { Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig); }
             Assert.Equal("/a$b/src", IntellijInfo.Evaluate("/a$b/src", ""));
             Directory.Delete(dir, true);
         }

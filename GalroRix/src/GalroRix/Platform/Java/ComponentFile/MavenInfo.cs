@@ -64,7 +64,7 @@ namespace GalroRix.Platform.Java.ComponentFile
         environmentVariable = Environment.GetEnvironmentVariable("MAVEN_REPO");
       if (environmentVariable == null || environmentVariable != null && environmentVariable.Length == 0)
       {
-        string directoryName = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)).FullName;
+        string directoryName = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify)).FullName;
         DirectoryInfo[] directories = PathHelpers.ToAbsoluteDirectoryPath(directoryName).DirectoryInfo.GetDirectories(".m2", SearchOption.TopDirectoryOnly);
         if (directories != null && directories.Length != 0)
           environmentVariable = !Directory.Exists(directories[0].FullName + "//repository") ? directories[0].FullName : directories[0].FullName + "//repository";
@@ -289,7 +289,7 @@ namespace GalroRix.Platform.Java.ComponentFile
                 repository = Environment.GetEnvironmentVariable("MAVEN_REPO");
               if (repository == null || repository != null && repository.Length == 0)
               {
-                string directoryName = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)).FullName;
+                string directoryName = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify)).FullName;
                 DirectoryInfo[] directories = PathHelpers.ToAbsoluteDirectoryPath(directoryName).DirectoryInfo.GetDirectories(".m2", SearchOption.TopDirectoryOnly);
                 if (directories != null && directories.Length != 0)
                   repository = !Directory.Exists(directories[0].FullName + "//repository") ? directories[0].FullName : directories[0].FullName + "//repository";
