@@ -110,6 +110,9 @@ namespace XDepend.Tests
             GuiMatrixCityTests.Click(view.MainContentPanel.GetLogicalDescendants().OfType<Button>().First(b => b.Name == "VSButton"));
             GuiMatrixCityTests.Click(m_Session.Window.OwnedWindows.OfType<VSSelectorWindow>().Single().CancelButton);
             Assert.Equal(written, File.GetLastWriteTimeUtc(m_Session.ProjectFile));
+            GuiMatrixCityTests.Click(view.MainContentPanel.GetLogicalDescendants().OfType<Button>().First(b => b.Name == "VSButton"));
+            m_Session.Window.OwnedWindows.OfType<VSSelectorWindow>().Single().Close();
+            Assert.Equal(written, File.GetLastWriteTimeUtc(m_Session.ProjectFile));
 
             LeftClick(Link("f2", "Remove"));
             var projects = view.ConfigSettings.Projects.Name;

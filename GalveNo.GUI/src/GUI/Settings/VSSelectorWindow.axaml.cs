@@ -13,9 +13,9 @@ namespace GalveNo.GUI.Settings
         public List<string> Excludes = new List<string>();
         public List<string> IDEFiles = new List<string>();
         /// <summary>
-        /// Starts true, so only the Cancel button sets it to false before the window closes.
+        /// Starts false, so only the OK button sets it to true before the window closes.
         /// </summary>
-        public bool DialogResult = true;
+        public bool DialogResult = false;
 
         public VSSelectorWindow()
         {
