@@ -51,7 +51,8 @@ namespace GalveNo.GUI.Components
         }
 
         /// <summary>
-        /// Draws five columns, one per maintainability-index band, counting methods in each. M1..M5
+        /// Draws five columns, one per maintainability-index band, counting the types of a container
+        /// or the methods of a type in each. M1..M5
         /// must follow the same order as the axis labels.
         /// </summary>
         void DrawTypeMaintainabilityGraph(GalveNo.API.CodeInsight.CodeInsightData codeInsightData)
