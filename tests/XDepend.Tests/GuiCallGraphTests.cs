@@ -43,6 +43,19 @@ namespace XDepend.Tests
             var card = Card(callGraph, "Circle");
             Assert.Contains(card.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == ((GraphNode)card.Tag).LOC && t.IsEffectivelyVisible);
 
+            // Third party turned off stays off after a click on a card: the metrics switch's reload leaves Math out.
+            var thirdParty = callGraph.FindControl<ToggleButton>("ThirdPartySwitch");
+            var metrics = callGraph.FindControl<ToggleButton>("MetricsSwitch");
+            thirdParty.IsChecked = false;
+            GuiSession.WaitUntil(() => !Cards(callGraph).Contains("Math"));
+            Click(Card(callGraph, "Circle").GetVisualDescendants().OfType<TextBlock>().First(t => t.Text == "Circle"));
+            metrics.IsChecked = false;
+            GuiSession.WaitUntil(() => !((GraphNode)Card(callGraph, "Circle").Tag).IsMetricsVisible);
+            Assert.DoesNotContain("Math", Cards(callGraph));
+            metrics.IsChecked = true;
+            thirdParty.IsChecked = true;
+            GuiSession.WaitUntil(() => Cards(callGraph).Contains("Math") && ((GraphNode)Card(callGraph, "Circle").Tag).IsMetricsVisible);
+
             mainView.AddToGraph(Id("sample.shapes.Shape"), true);
             GuiSession.WaitUntil(() => Cards(callGraph).Contains("Square"));
 

@@ -38,9 +38,6 @@ public partial class CallGraph : UserControl
         }
         LevelButton.Content = $"Level {1}";
         m_CurrentElementInDependenciesGrid = codeNode.ID;
-        // Both flags are forced true on every call, so the request always includes metrics and
-        // third-party elements.
-        IsMetricsVisible = isThirdPartyVisible = true;
         
         CCApplication.GetInstance().PlatformProxy.GetFullNodeDependencies(codeNode.ID,
             Dependencies =>
