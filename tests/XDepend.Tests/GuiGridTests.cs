@@ -73,6 +73,26 @@ namespace XDepend.Tests
             Assert.Equal(new[] { "", "0", "0" }, rows);
         }
 
+        /// <summary>The matrix's column header draws from its visible start (and the column before it) frame after frame: the start is kept.</summary>
+        [AvaloniaFact]
+        public void TheMatrixColumnHeaderKeepsItsVisibleStart()
+        {
+            var window = m_Session.Window;
+            GuiMatrixCityTests.Click(window.DSMMenu);
+            GuiSession.WaitUntil(() => m_Session.MainView.MainContentPanel.Child is MatrixView);
+            var view = (MatrixView)m_Session.MainView.MainContentPanel.Child;
+            GalveNo.CodeModel.CCApplication.GetInstance().PlatformProxy.OpenVerticalNode(view.m_currentMatrix.VerticalHeader[0].Id);
+            GuiMatrixCityTests.Drawn(view);
+            var header = view.FindControl<ColumnHeaderPanel>("ColumnHeader");
+            (header.visibleColumnStart, header.visibleColumnEnd) = (2, 3);
+            for (int frame = 0; frame < 3; frame++)
+            {
+                header.InvalidateVisual();
+                GuiMatrixCityTests.Drawn(view);
+            }
+            Assert.Equal(2, header.visibleColumnStart);
+        }
+
         /// <summary>The common folder of files in sibling folders, one named as the start of the other, is their parent.</summary>
         [Fact]
         public void TheCommonFolderOfSiblingFoldersIsTheirParent()

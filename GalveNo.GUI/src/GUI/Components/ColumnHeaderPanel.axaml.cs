@@ -279,10 +279,11 @@ public class ColumnHeaderPanel : UserControl
       columnsElements.Clear();
       columnsIndex.Clear();
       base.Render(ctx);
-      // Also draws the column just before the visible start. The public field itself is
-      // decremented on every render.
-      if (visibleColumnStart > 0) visibleColumnStart--;
-      for (int i = visibleColumnStart; i < visibleColumnEnd && i < Columns.Count; i++)
+      // Also draws the column just before the visible start; the public field itself is left
+      // as it is.
+      int firstColumn = visibleColumnStart;
+      if (firstColumn > 0) firstColumn--;
+      for (int i = firstColumn; i < visibleColumnEnd && i < Columns.Count; i++)
       {
          // Draw current item
          MatrixHeaderItem column = Columns[i];
