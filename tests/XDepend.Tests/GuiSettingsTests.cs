@@ -206,7 +206,8 @@ namespace XDepend.Tests
 
         /// <summary>
         /// Settings ▸ Rules: a removed rule's name takes a new rule; a top-level group added there
-        /// is removed; in a rule file, a rule at its top level is removed from the tree and the file.
+        /// is removed; in a rule file, a rule at its top level is removed from the tree and the file,
+        /// and a group added in a group is written to the file.
         /// </summary>
         [AvaloniaFact]
         public void TheRulesTreeRemovesWhatWasAddedAndFreesTheNames()
@@ -239,6 +240,14 @@ namespace XDepend.Tests
             Remove(fileForm, rule, fileForm.RemoveButton);
             Assert.Empty(fileForm.RulesTreeView.rootItem.Items);
             Assert.DoesNotContain("Top rule", File.ReadAllText(path));
+
+            var fileTree = fileForm.RulesTreeView;
+            fileTree.AddNewGroup(null);
+            Name(window, "File group");
+            var fileGroup = fileTree.GetGroupByName("File group");
+            fileTree.AddNewGroup(fileGroup);
+            Name(window, "Nested group");
+            Assert.Contains("Nested group", File.ReadAllText(path));
         }
 
         [AvaloniaFact]

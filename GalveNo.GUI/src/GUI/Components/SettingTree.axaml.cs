@@ -186,8 +186,8 @@ public partial class SettingTree : UserControl
 
     /// <summary>
     /// When group is null the new group is top level. It goes into the rule file when one is
-    /// loaded, and the file is saved; otherwise it goes into the project settings. The project is
-    /// saved in both cases.
+    /// loaded; otherwise it goes into the project settings. A loaded rule file is saved whether the
+    /// group went to its top level or into one of its groups, and the project is saved in all cases.
     /// </summary>
     public async void AddNewGroup(QueryGroup group, RuleFile rulesFile = null)
     {
@@ -214,7 +214,10 @@ public partial class SettingTree : UserControl
             var newGroupItem = AddGroup(group, newGroup);
            
             if (group != null)
+            {
                 group.Groups.Add(newGroup);
+                SaveRulesFile();
+            }
             else
             {
                 if (m_rulesFilesConfig == null)
