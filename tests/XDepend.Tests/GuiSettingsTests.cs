@@ -207,7 +207,8 @@ namespace XDepend.Tests
         /// <summary>
         /// Settings ▸ Rules: a removed rule's name takes a new rule; a top-level group added there
         /// is removed; in a rule file, a rule at its top level is removed from the tree and the file,
-        /// and a group added in a group is written to the file.
+        /// a group added in a group is written to the file, and a copied rule whose name is taken is
+        /// not pasted.
         /// </summary>
         [AvaloniaFact]
         public void TheRulesTreeRemovesWhatWasAddedAndFreesTheNames()
@@ -231,6 +232,8 @@ namespace XDepend.Tests
             Assert.DoesNotContain(mine, view.ConfigSettings.Queries.Groups);
             Assert.DoesNotContain(tree.GetGroupTreeViewItem(mine), tree.rootItem.Items);
 
+            Click((MenuItem)tree.GetQueryTreeViewItem(tree.GetRuleByName("Types with fields")).ContextMenu.Items[0]);
+
             var path = Path.Combine(m_Session.Dir, "rules.xml");
             File.WriteAllText(path, "<Queries><Query Active=\"True\"><![CDATA[// <Name>Top rule</Name>\nwarnif count > 0 from t in Types select t]]></Query></Queries>");
             var fileForm = new RulesForm(view, new RuleFile { Path = path });
@@ -248,6 +251,10 @@ namespace XDepend.Tests
             fileTree.AddNewGroup(fileGroup);
             Name(window, "Nested group");
             Assert.Contains("Nested group", File.ReadAllText(path));
+
+            Click(fileTree.GetGroupTreeViewItem(fileGroup).ContextMenu.Items.OfType<MenuItem>().Last());
+            Assert.Empty(fileGroup.Queries);
+            Name(window);
         }
 
         [AvaloniaFact]

@@ -897,9 +897,9 @@ public partial class SettingTree : UserControl
     {
         QueryAnalyzer.Analyze(query);
 
-        // Check conflict
-        var existingGroup = m_MainWindow.ConfigSettings.GetGroupByName(query.Name);
-        if (existingGroup != null)
+        // Check conflict, against the queries of this tree and those registered in the settings
+        var existingQuery = GetRuleByName(query.Name) ?? m_MainWindow.ConfigSettings.GetQueryByName(query.Name);
+        if (existingQuery != null)
         {
             MessageBox.Show(this, "Paste Query",
                     $"Can't paste because a query with the same name already exists",
