@@ -207,8 +207,8 @@ namespace XDepend.Tests
         /// <summary>
         /// Settings ▸ Rules: a removed rule's name takes a new rule; a top-level group added there
         /// is removed; in a rule file, a rule at its top level is removed from the tree and the file,
-        /// a group added in a group is written to the file, and a copied rule whose name is taken is
-        /// not pasted.
+        /// a group added in a group is written to the file, a copied rule whose name is taken is not
+        /// pasted, and a top-level group is removed from the tree and the file.
         /// </summary>
         [AvaloniaFact]
         public void TheRulesTreeRemovesWhatWasAddedAndFreesTheNames()
@@ -255,6 +255,10 @@ namespace XDepend.Tests
             Click(fileTree.GetGroupTreeViewItem(fileGroup).ContextMenu.Items.OfType<MenuItem>().Last());
             Assert.Empty(fileGroup.Queries);
             Name(window);
+
+            Remove(fileForm, fileTree.GetGroupTreeViewItem(fileGroup), fileForm.RemoveGroupButton);
+            Assert.Empty(fileTree.rootItem.Items);
+            Assert.DoesNotContain("File group", File.ReadAllText(path));
         }
 
         [AvaloniaFact]

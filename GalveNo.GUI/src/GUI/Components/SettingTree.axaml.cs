@@ -50,7 +50,8 @@ public partial class SettingTree : UserControl
     private Queries m_rulesFilesConfig;
     /// <summary>
     /// This is a sentinel parent for top-level groups in m_GroupsParents. RemoveGroup compares
-    /// against it to remove from the settings' top-level list instead of from a parent group.
+    /// against it to remove from the rule file's or settings' top-level list instead of from a
+    /// parent group.
     /// </summary>
     private QueryGroup m_RootQueryGroup = new QueryGroup();
     /// <summary>
@@ -715,8 +716,9 @@ public partial class SettingTree : UserControl
     }
 
     /// <summary>
-    /// Top-level groups, marked with m_RootQueryGroup, are removed from the settings' top-level
-    /// list and from rootItem. Nested groups are removed from their parent.
+    /// Top-level groups, marked with m_RootQueryGroup, are removed from the top-level list of the
+    /// loaded rule file, or else of the settings, and from rootItem. Nested groups are removed from
+    /// their parent.
     /// </summary>
     public void RemoveGroup(QueryGroup childGroup)
     {
@@ -725,7 +727,10 @@ public partial class SettingTree : UserControl
             var pgroup = m_GroupsParents[childGroup];
             if (pgroup == m_RootQueryGroup)
             {
-                m_ConfigSettings.Queries.Groups.Remove(childGroup);
+                if (m_rulesFilesConfig != null)
+                    m_rulesFilesConfig.Groups.Remove(childGroup);
+                else
+                    m_ConfigSettings.Queries.Groups.Remove(childGroup);
                 if (m_GroupsTreeviewItems.ContainsKey(childGroup))
                 {
                     rootItem.Items.Remove(m_GroupsTreeviewItems[childGroup]);
