@@ -207,8 +207,8 @@ namespace XDepend.Tests
         /// <summary>
         /// Settings ▸ Rules: a removed rule's name takes a new rule; a top-level group added there
         /// is removed; in a rule file, a rule at its top level is removed from the tree and the file,
-        /// a group added in a group is written to the file, a copied rule whose name is taken is not
-        /// pasted, and a top-level group is removed from the tree and the file.
+        /// a group added in a group or a rule pasted in it is written to the file, a copied rule whose
+        /// name is taken is not pasted, and a top-level group is removed from the tree and the file.
         /// </summary>
         [AvaloniaFact]
         public void TheRulesTreeRemovesWhatWasAddedAndFreesTheNames()
@@ -252,9 +252,13 @@ namespace XDepend.Tests
             Name(window, "Nested group");
             Assert.Contains("Nested group", File.ReadAllText(path));
 
-            Click(fileTree.GetGroupTreeViewItem(fileGroup).ContextMenu.Items.OfType<MenuItem>().Last());
+            var paste = fileTree.GetGroupTreeViewItem(fileGroup).ContextMenu.Items.OfType<MenuItem>().Last();
+            Click(paste);
             Assert.Empty(fileGroup.Queries);
             Name(window);
+            _ = TopLevel.GetTopLevel(fileForm).Clipboard.SetTextAsync("<Query><![CDATA[// <Name>Pasted rule</Name>\nwarnif count > 0 from t in Types select t]]></Query>");
+            Click(paste);
+            Assert.Contains("Pasted rule", File.ReadAllText(path));
 
             Remove(fileForm, fileTree.GetGroupTreeViewItem(fileGroup), fileForm.RemoveGroupButton);
             Assert.Empty(fileTree.rootItem.Items);

@@ -891,6 +891,7 @@ public partial class SettingTree : UserControl
         // Update UI
         PopulateGroup(queries, groupItem);
 
+        SaveRulesFile();
         m_MainWindow.SaveProject(true);
     }
 
@@ -928,6 +929,7 @@ public partial class SettingTree : UserControl
         // Update UI
         AddNewQuery(query, childGroup, groupItem);
 
+        SaveRulesFile();
         m_MainWindow.SaveProject(true);
     }
 
