@@ -207,8 +207,9 @@ namespace XDepend.Tests
         /// <summary>
         /// Settings ▸ Rules: a removed rule's name takes a new rule; a top-level group added there
         /// is removed; in a rule file, a rule at its top level is removed from the tree and the file,
-        /// a group added in a group or a rule pasted in it is written to the file, a copied rule whose
-        /// name is taken is not pasted, and a top-level group is removed from the tree and the file.
+        /// a group added in a group or a rule pasted in it is written to the file, a copied rule or
+        /// group whose name is taken is not pasted, and a top-level group is removed from the tree
+        /// and the file.
         /// </summary>
         [AvaloniaFact]
         public void TheRulesTreeRemovesWhatWasAddedAndFreesTheNames()
@@ -255,6 +256,10 @@ namespace XDepend.Tests
             var paste = fileTree.GetGroupTreeViewItem(fileGroup).ContextMenu.Items.OfType<MenuItem>().Last();
             Click(paste);
             Assert.Empty(fileGroup.Queries);
+            Name(window);
+            Click(fileTree.GetGroupTreeViewItem(fileTree.GetGroupByName("Nested group")).ContextMenu.Items.OfType<MenuItem>().ElementAt(2));
+            Click(paste);
+            Assert.Single(fileGroup.Groups);
             Name(window);
             _ = TopLevel.GetTopLevel(fileForm).Clipboard.SetTextAsync("<Query><![CDATA[// <Name>Pasted rule</Name>\nwarnif count > 0 from t in Types select t]]></Query>");
             Click(paste);

@@ -869,8 +869,8 @@ public partial class SettingTree : UserControl
     /// </summary>
     private void HandleGroupPaste(QueryGroup queries, QueryGroup childGroup, TreeViewItem groupItem)
     {
-        // Check conflict
-        var existingGroup = m_MainWindow.ConfigSettings.GetGroupByName(queries.Name);
+        // Check conflict, against the groups of this tree and those registered in the settings
+        var existingGroup = GetGroupByName(queries.Name) ?? m_MainWindow.ConfigSettings.GetGroupByName(queries.Name);
         if (existingGroup != null)
         {
           // The alert is not awaited, so the method returns at once and nothing is added.
