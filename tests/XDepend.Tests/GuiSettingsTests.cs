@@ -213,7 +213,10 @@ namespace XDepend.Tests
 
         /// <summary>
         /// Settings ▸ Rules: a removed rule's name takes a new rule; a top-level group added there
-        /// is removed; in a rule file, a rule at its top level is removed from the tree and the file.
+        /// is removed; in a rule file, a rule at its top level is removed from the tree and the file,
+        /// a group added in a group or a rule pasted in it is written to the file, a copied rule or
+        /// group whose name is taken is not pasted, and a top-level group is removed from the tree
+        /// and the file.
         /// </summary>
         [AvaloniaFact]
         public void TheRulesTreeRemovesWhatWasAddedAndFreesTheNames()
@@ -237,6 +240,8 @@ namespace XDepend.Tests
             Assert.DoesNotContain(mine, view.ConfigSettings.Queries.Groups);
             Assert.DoesNotContain(tree.GetGroupTreeViewItem(mine), tree.rootItem.Items);
 
+            Click((MenuItem)tree.GetQueryTreeViewItem(tree.GetRuleByName("Types with fields")).ContextMenu.Items[0]);
+
             var path = Path.Combine(m_Session.Dir, "rules.xml");
             File.WriteAllText(path, "<Queries><Query Active=\"True\"><![CDATA[// <Name>Top rule</Name>\nwarnif count > 0 from t in Types select t]]></Query></Queries>");
             var fileForm = new RulesForm(view, new RuleFile { Path = path });
@@ -246,6 +251,30 @@ namespace XDepend.Tests
             Remove(fileForm, rule, fileForm.RemoveButton);
             Assert.Empty(fileForm.RulesTreeView.rootItem.Items);
             Assert.DoesNotContain("Top rule", File.ReadAllText(path));
+
+            var fileTree = fileForm.RulesTreeView;
+            fileTree.AddNewGroup(null);
+            Name(window, "File group");
+            var fileGroup = fileTree.GetGroupByName("File group");
+            fileTree.AddNewGroup(fileGroup);
+            Name(window, "Nested group");
+            Assert.Contains("Nested group", File.ReadAllText(path));
+
+            var paste = fileTree.GetGroupTreeViewItem(fileGroup).ContextMenu.Items.OfType<MenuItem>().Last();
+            Click(paste);
+            Assert.Empty(fileGroup.Queries);
+            Name(window);
+            Click(fileTree.GetGroupTreeViewItem(fileTree.GetGroupByName("Nested group")).ContextMenu.Items.OfType<MenuItem>().ElementAt(2));
+            Click(paste);
+            Assert.Single(fileGroup.Groups);
+            Name(window);
+            _ = TopLevel.GetTopLevel(fileForm).Clipboard.SetTextAsync("<Query><![CDATA[// <Name>Pasted rule</Name>\nwarnif count > 0 from t in Types select t]]></Query>");
+            Click(paste);
+            Assert.Contains("Pasted rule", File.ReadAllText(path));
+
+            Remove(fileForm, fileTree.GetGroupTreeViewItem(fileGroup), fileForm.RemoveGroupButton);
+            Assert.Empty(fileTree.rootItem.Items);
+            Assert.DoesNotContain("File group", File.ReadAllText(path));
         }
 
         [AvaloniaFact]

@@ -50,7 +50,8 @@ public partial class SettingTree : UserControl
     private Queries m_rulesFilesConfig;
     /// <summary>
     /// This is a sentinel parent for top-level groups in m_GroupsParents. RemoveGroup compares
-    /// against it to remove from the settings' top-level list instead of from a parent group.
+    /// against it to remove from the rule file's or settings' top-level list instead of from a
+    /// parent group.
     /// </summary>
     private QueryGroup m_RootQueryGroup = new QueryGroup();
     /// <summary>
@@ -186,8 +187,8 @@ public partial class SettingTree : UserControl
 
     /// <summary>
     /// When group is null the new group is top level. It goes into the rule file when one is
-    /// loaded, and the file is saved; otherwise it goes into the project settings. The project is
-    /// saved in both cases.
+    /// loaded; otherwise it goes into the project settings. A loaded rule file is saved whether the
+    /// group went to its top level or into one of its groups, and the project is saved in all cases.
     /// </summary>
     public async void AddNewGroup(QueryGroup group, RuleFile rulesFile = null)
     {
@@ -214,7 +215,10 @@ public partial class SettingTree : UserControl
             var newGroupItem = AddGroup(group, newGroup);
            
             if (group != null)
+            {
                 group.Groups.Add(newGroup);
+                SaveRulesFile();
+            }
             else
             {
                 if (m_rulesFilesConfig == null)
@@ -712,8 +716,9 @@ public partial class SettingTree : UserControl
     }
 
     /// <summary>
-    /// Top-level groups, marked with m_RootQueryGroup, are removed from the settings' top-level
-    /// list and from rootItem. Nested groups are removed from their parent.
+    /// Top-level groups, marked with m_RootQueryGroup, are removed from the top-level list of the
+    /// loaded rule file, or else of the settings, and from rootItem. Nested groups are removed from
+    /// their parent.
     /// </summary>
     public void RemoveGroup(QueryGroup childGroup)
     {
@@ -722,7 +727,10 @@ public partial class SettingTree : UserControl
             var pgroup = m_GroupsParents[childGroup];
             if (pgroup == m_RootQueryGroup)
             {
-                m_ConfigSettings.Queries.Groups.Remove(childGroup);
+                if (m_rulesFilesConfig != null)
+                    m_rulesFilesConfig.Groups.Remove(childGroup);
+                else
+                    m_ConfigSettings.Queries.Groups.Remove(childGroup);
                 if (m_GroupsTreeviewItems.ContainsKey(childGroup))
                 {
                     rootItem.Items.Remove(m_GroupsTreeviewItems[childGroup]);
@@ -861,8 +869,8 @@ public partial class SettingTree : UserControl
     /// </summary>
     private void HandleGroupPaste(QueryGroup queries, QueryGroup childGroup, TreeViewItem groupItem)
     {
-        // Check conflict
-        var existingGroup = m_MainWindow.ConfigSettings.GetGroupByName(queries.Name);
+        // Check conflict, against the groups of this tree and those registered in the settings
+        var existingGroup = GetGroupByName(queries.Name) ?? m_MainWindow.ConfigSettings.GetGroupByName(queries.Name);
         if (existingGroup != null)
         {
           // The alert is not awaited, so the method returns at once and nothing is added.
@@ -883,6 +891,7 @@ public partial class SettingTree : UserControl
         // Update UI
         PopulateGroup(queries, groupItem);
 
+        SaveRulesFile();
         m_MainWindow.SaveProject(true);
     }
 
@@ -894,9 +903,9 @@ public partial class SettingTree : UserControl
     {
         QueryAnalyzer.Analyze(query);
 
-        // Check conflict
-        var existingGroup = m_MainWindow.ConfigSettings.GetGroupByName(query.Name);
-        if (existingGroup != null)
+        // Check conflict, against the queries of this tree and those registered in the settings
+        var existingQuery = GetRuleByName(query.Name) ?? m_MainWindow.ConfigSettings.GetQueryByName(query.Name);
+        if (existingQuery != null)
         {
             MessageBox.Show(this, "Paste Query",
                     $"Can't paste because a query with the same name already exists",
@@ -920,6 +929,7 @@ public partial class SettingTree : UserControl
         // Update UI
         AddNewQuery(query, childGroup, groupItem);
 
+        SaveRulesFile();
         m_MainWindow.SaveProject(true);
     }
 
