@@ -241,6 +241,9 @@ namespace XDepend.Tests
             Assert.DoesNotContain(tree.GetGroupTreeViewItem(mine), tree.rootItem.Items);
 
             Click((MenuItem)tree.GetQueryTreeViewItem(tree.GetRuleByName("Types with fields")).ContextMenu.Items[0]);
+            Click(tree.GetGroupTreeViewItem(design).ContextMenu.Items.OfType<MenuItem>().Last());
+            Assert.Single(design.Queries, q => q.Name == "Types with fields");
+            Name(window);
 
             var path = Path.Combine(m_Session.Dir, "rules.xml");
             File.WriteAllText(path, "<Queries><Query Active=\"True\"><![CDATA[// <Name>Top rule</Name>\nwarnif count > 0 from t in Types select t]]></Query></Queries>");
@@ -261,9 +264,6 @@ namespace XDepend.Tests
             Assert.Contains("Nested group", File.ReadAllText(path));
 
             var paste = fileTree.GetGroupTreeViewItem(fileGroup).ContextMenu.Items.OfType<MenuItem>().Last();
-            Click(paste);
-            Assert.Empty(fileGroup.Queries);
-            Name(window);
             Click(fileTree.GetGroupTreeViewItem(fileTree.GetGroupByName("Nested group")).ContextMenu.Items.OfType<MenuItem>().ElementAt(2));
             Click(paste);
             Assert.Single(fileGroup.Groups);

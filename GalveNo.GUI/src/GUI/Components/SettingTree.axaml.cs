@@ -903,8 +903,8 @@ public partial class SettingTree : UserControl
     {
         QueryAnalyzer.Analyze(query);
 
-        // Check conflict, against the queries of this tree and those registered in the settings
-        var existingQuery = GetRuleByName(query.Name) ?? m_MainWindow.ConfigSettings.GetQueryByName(query.Name);
+        // Check conflict, against the queries of this tree as AddNewRule does
+        var existingQuery = GetRuleByName(query.Name);
         if (existingQuery != null)
         {
             MessageBox.Show(this, "Paste Query",
