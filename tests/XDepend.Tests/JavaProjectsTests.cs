@@ -84,7 +84,9 @@ namespace XDepend.Tests
         }
 
         // A .classpath lib entry and a pom's sourceDirectory are relative to the project's folder; the Maven repository is looked
-        // for without a config folder; an IntelliJ path with a lone '$' stays as it is.
+        // for without a config folder; an IntelliJ path with a lone '$' stays as it is. A namespaced pom's properties are its own
+        // top-level ones, not a profile's, for it and its modules; a Maven property that refers to itself expands to nothing
+        // there, and an unclosed "${" stays as it is.
         [Fact]
         public void ProjectFilesTakeRelativeLibsAndLoneDollars()
         {
@@ -96,6 +98,16 @@ namespace XDepend.Tests
             Directory.CreateDirectory(dir + "/src/java");
             File.WriteAllText(dir + "/pom.xml", "<project><build><sourceDirectory>src/java</sourceDirectory></build></project>");
             Assert.Equal(new[] { dir + "/src/java" }, MavenInfo.GetProjectDescription(dir + "/pom.xml").Sources);
+            Directory.CreateDirectory(dir + "/m/src/java");
+            string ns = "<project xmlns=\"http://maven.apache.org/POM/4.0.0\">";
+            File.WriteAllText(dir + "/pom.xml", ns + "<properties><s>src/java</s></properties><profiles><profile><properties><s>none</s></properties></profile></profiles>"
+                + "<modules><module>m</module></modules><build><sourceDirectory>${s}</sourceDirectory></build></project>");
+            File.WriteAllText(dir + "/m/pom.xml", ns + "<build><sourceDirectory>${s}</sourceDirectory></build></project>");
+            List<string> modules = new List<string>();
+            MavenInfo.GetAllMavenProjects(dir + "/pom.xml", ref modules);
+            Assert.Equal(new[] { dir + "/src/java" }, MavenInfo.GetProjectDescription(dir + "/pom.xml").Sources);
+            Assert.Equal(new[] { dir + "/m/src/java" }, MavenInfo.GetProjectDescription(dir + "/m/pom.xml").Sources);
+            Assert.Equal("y/x${b", MavenInfo.Evaluate("${a}/x${b", new Dictionary<string, string> { ["a"] = "${a}y" }, ""));
             string oldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir + "/none"); // a user without a config folder
             try { MavenInfo.IsRepositoryFound(); }

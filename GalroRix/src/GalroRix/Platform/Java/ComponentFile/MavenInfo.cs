@@ -116,7 +116,7 @@ namespace GalroRix.Platform.Java.ComponentFile
           nsmgr.AddNamespace("ab", attribute);
           hasDefaultNamespace = true;
         }
-        XmlNodeList xmlNodeList = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectNodes("properties") : xmlDocument.DocumentElement.SelectNodes("//ab:properties", nsmgr);
+        XmlNodeList xmlNodeList = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectNodes("properties") : xmlDocument.DocumentElement.SelectNodes("ab:properties", nsmgr);
         // These are set before the properties are read, so a properties element with the same name
         // overrides them.
         variables["project.basedir"] = variables["basedir"] = Path.GetDirectoryName(fullPath);
@@ -150,8 +150,9 @@ namespace GalroRix.Platform.Java.ComponentFile
     }
 
     /// <summary>
-    /// Replaces ${key} placeholders, expanding each value recursively. Unknown keys are removed.
-    /// For example, "${a}/x" with a="${b}" and b="y" gives "y/x".
+    /// Replaces ${key} placeholders, expanding each value recursively. Unknown keys are removed, and
+    /// so is a key met again inside its own expansion. An unclosed "${" and what follows it are left
+    /// as they are. For example, "${a}/x" with a="${b}" and b="y" gives "y/x".
     /// </summary>
     public static string Evaluate(
       string value,
@@ -162,13 +163,17 @@ namespace GalroRix.Platform.Java.ComponentFile
       while (result.Contains("${"))
       {
         int openIndex = result.IndexOf("${");
-        // If there is no closing brace, closeIndex is -1 and Substring throws. A variable that refers to
-        // itself recurses with no end.
         int closeIndex = result.IndexOf("}", openIndex + 1);
+        if (closeIndex < 0) break;
         string key = result.Substring(openIndex + 2, closeIndex - openIndex - 2);
         if (variables.ContainsKey(key))
         {
-          string expanded = MavenInfo.Evaluate(variables[key], variables, fullname);
+          // The key is taken out while its value is expanded, so a value that refers to itself,
+          // directly or through other keys, sees it as unknown instead of recursing with no end.
+          string raw = variables[key];
+          variables.Remove(key);
+          string expanded = MavenInfo.Evaluate(raw, variables, fullname);
+          variables[key] = raw;
           result = result.Replace("${" + key + "}", expanded);
         }
         else
@@ -205,7 +210,7 @@ namespace GalroRix.Platform.Java.ComponentFile
           nsmgr.AddNamespace("ab", attribute);
           hasDefaultNamespace = true;
         }
-        XmlNodeList xmlNodeList = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectNodes("properties") : xmlDocument.DocumentElement.SelectNodes("//ab:properties", nsmgr);
+        XmlNodeList xmlNodeList = !hasDefaultNamespace ? xmlDocument.DocumentElement.SelectNodes("properties") : xmlDocument.DocumentElement.SelectNodes("ab:properties", nsmgr);
         variables["project.basedir"] = variables["basedir"] = Path.GetDirectoryName(fullPath);
         foreach (XmlNode xmlNode in xmlNodeList)
         {
