@@ -304,6 +304,30 @@ namespace XDepend.Tests
             Assert.Equal(GalveNo.API.Issue.QueryStatus.Critical, view.ConfigSettings.GetGroupByName("Fields").Status);
             Assert.Equal(GalveNo.API.Issue.QueryStatus.Critical, view.ConfigSettings.GetGroupByName("Design").Status);
         }
+
+        /// <summary>
+        /// With no Window over the main view (as under the browser's single view) the two baseline
+        /// buttons of General Settings do nothing, where they made a dialog and threw.
+        /// </summary>
+        [AvaloniaFact]
+        public void GeneralSettingsBaselineButtonsUnderASingleViewDoNothing()
+        {
+            MainView view = m_Session.MainView;
+            var general = new GeneralSettings(view);
+            var dock = (Panel)view.Parent;
+            int index = dock.Children.IndexOf(view);
+            dock.Children.Remove(view);
+            try
+            {
+                GuiMatrixCityTests.Click(general.BaselineSettings);
+                GuiMatrixCityTests.Click(general.UIBaselineSettings);
+            }
+            finally
+            {
+                dock.Children.Insert(index, view);
+            }
+            Assert.Empty(m_Session.Window.OwnedWindows.OfType<BaselineWindow>());
+        }
     }
 
     public class GuiCppSettingsTests

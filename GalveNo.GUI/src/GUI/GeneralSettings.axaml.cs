@@ -349,14 +349,15 @@ public partial class GeneralSettings : UserControl, IXDependForm
 
     /// <summary>
     /// The dialog starts from the saved analysis baseline, not from any pending edit in
-    /// m_ModifiedBaseline. If the top level is not a Window, the owner is null.
+    /// m_ModifiedBaseline. If the top level is not a Window (the browser's single view), no
+    /// dialog can be made or owned, so the click does nothing.
     /// </summary>
     private async void BaselineSettings_Click(object? sender, RoutedEventArgs e)
     {
-        BaselineWindow? window = new BaselineWindow();
-
         TopLevel? topLevel = TopLevel.GetTopLevel(m_MainView);
         var owner = topLevel as Avalonia.Controls.Window;
+        if (owner == null) return;
+        BaselineWindow? window = new BaselineWindow();
         window.InitWithBaseline(m_MainView.ConfigSettings.BuildComparisonSetting);
         await window.ShowDialog(owner);
         // The result is read only after the modal dialog closes, and it is kept only when the
@@ -375,10 +376,10 @@ public partial class GeneralSettings : UserControl, IXDependForm
     /// </summary>
     private async void UIBaselineSettings_Click(object? sender, RoutedEventArgs e)
     {
-        BaselineWindow? window = new BaselineWindow();
-
         TopLevel? topLevel = TopLevel.GetTopLevel(m_MainView);
         var owner = topLevel as Avalonia.Controls.Window;
+        if (owner == null) return;
+        BaselineWindow? window = new BaselineWindow();
         window.InitWithBaseline(m_MainView.ConfigSettings.BaselineInUISetting);
         await window.ShowDialog(owner);
         BuildComparisonSetting? baseLineConfig = window.GetModifiedBaseline();
