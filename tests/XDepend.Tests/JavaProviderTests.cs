@@ -155,6 +155,15 @@ namespace XDepend.Tests
             Directory.Delete(dir, true);
         }
 
+        // A NetBeans value names a variable as ${key}$; a "${" with no closing "}$" is kept as it is.
+        [Fact]
+        public void NetBeansValuesKeepAnUnclosedReference()
+        {
+            var variables = new Dictionary<string, string> { ["lib"] = "/opt/lib" };
+            Assert.Equal("/opt/lib/a.jar", GalroRix.Platform.Java.ComponentFile.NetBeansInfo.Evaluate("${lib}$/a.jar", variables));
+            Assert.Equal("${lib/a.jar", GalroRix.Platform.Java.ComponentFile.NetBeansInfo.Evaluate("${lib/a.jar", variables));
+        }
+
         [Fact]
         public void GoChecksTheDesignAgainstTheUMLModel()
         {

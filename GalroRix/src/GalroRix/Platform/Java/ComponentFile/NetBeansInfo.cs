@@ -26,7 +26,7 @@ namespace GalroRix.Platform.Java.ComponentFile
               StreamReader reader = null;
         try          
         {
-          myStream = new FileStream(filename,FileMode.Open);
+          myStream = new FileStream(filename,FileMode.Open,FileAccess.Read);
           reader = new StreamReader(myStream);
           string line = String.Empty;
           while (!reader.EndOfStream)
@@ -68,7 +68,7 @@ namespace GalroRix.Platform.Java.ComponentFile
               StreamReader reader = null;
         try
         {
-          myStream = new FileStream(propertiesfile,FileMode.Open);
+          myStream = new FileStream(propertiesfile,FileMode.Open,FileAccess.Read);
           reader = new StreamReader(myStream);
           string line = String.Empty;
           while (!reader.EndOfStream)
@@ -171,7 +171,7 @@ namespace GalroRix.Platform.Java.ComponentFile
           StreamReader reader = null;
           try
           {
-            myStream = new FileStream(file.FullName,FileMode.Open);
+            myStream = new FileStream(file.FullName,FileMode.Open,FileAccess.Read);
             reader = new StreamReader(myStream);
             string line = String.Empty;
             while (!reader.EndOfStream)
@@ -202,7 +202,7 @@ namespace GalroRix.Platform.Java.ComponentFile
     }
     /// <summary>
     /// The syntax here is ${key}$, unlike Maven's ${key}. It is not recursive, and unknown keys are
-    /// removed.
+    /// removed. A "${" with no closing "}$" is left as it is.
     /// </summary>
     public static string Evaluate(string value,Dictionary<string,string> variables)
     {
@@ -211,6 +211,7 @@ namespace GalroRix.Platform.Java.ComponentFile
       {
         int start = lastvalue.IndexOf("${");
         int end = lastvalue.IndexOf("}$", start+1);
+        if (end < 0) break;
         string key = lastvalue.Substring (start+2,end-start-2);
         if (variables.ContainsKey(key))
          {
