@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
+using GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider;
 using Xunit;
 
 namespace XDepend.Tests
@@ -32,8 +35,12 @@ namespace XDepend.Tests
             }
             // A constructor that starts with this(...) does not run the field initialisers.
             File.WriteAllText(src + "/sample/app/Sub.java", "package sample.app; class Sub { java.util.List<String> l = new java.util.ArrayList<>(); Sub() { this(1); } Sub(int x) { } }");
-            File.WriteAllText(workspace + "/solution/.classpath", "<?xml version='1.0' encoding='UTF - 8'?>\n<classpath >\n" +
-                "<classpathentry kind=\"src\" path=\"JavaSample/src1\"/>\n<classpathentry kind = \"con\" path = \"org.eclipse.jdt.launching.JRE_CONTAINER\" />\n</classpath>");
+            // The .classpath from JavaSourceAnalyzer's template, written in UTF-8 as it writes it: a strict XML reader loads it.
+            string classpath = (string)typeof(JavaSourceAnalyzer).GetMethod("GetClassPathTemplate", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(new JavaSourceAnalyzer(new NDepend.Helpers.ReadOnlyWrappedList<string>(new List<string>())), null);
+            File.WriteAllText(workspace + "/solution/.classpath", classpath.Replace("$sources", "<classpathentry kind=\"src\" path=\"JavaSample/src1\"/>")
+                .Replace("$libs", "<classpathentry kind = \"con\" path = \"org.eclipse.jdt.launching.JRE_CONTAINER\" />"));
+            new XmlDocument().Load(workspace + "/solution/.classpath");
 
             var start = new ProcessStartInfo(AppContext.BaseDirectory + "SourceAnalyzer/JavaParser") { WorkingDirectory = AppContext.BaseDirectory + "SourceAnalyzer" };
             foreach (string arg in new[] { "-data", workspace, "-clean", "-output", output })

@@ -208,7 +208,7 @@ namespace GalroRix.Platform.Java.GalroRix.CodeStructureContainer.JavaProvider
         /// </summary>
         private string GetClassPathTemplate()
         {
-            return @"<?xml version='1.0' encoding='UTF - 8'?>
+            return @"<?xml version='1.0' encoding='UTF-8'?>
                      <classpath >
                        $sources
                        $libs
