@@ -214,9 +214,9 @@ namespace XDepend.Tests
         /// <summary>
         /// Settings ▸ Rules: a removed rule's name takes a new rule; a top-level group added there
         /// is removed; in a rule file, a rule at its top level is removed from the tree and the file,
-        /// a group added in a group or a rule pasted in it is written to the file, a copied rule or
-        /// group whose name is taken is not pasted, and a top-level group is removed from the tree
-        /// and the file.
+        /// a group added in a group or a group or rule pasted in it is written to the file, a copied
+        /// rule or group whose name is taken is not pasted, a top-level group is removed from the
+        /// tree and the file, and a rule file that can't be read is reported and not written over.
         /// </summary>
         [AvaloniaFact]
         public void TheRulesTreeRemovesWhatWasAddedAndFreesTheNames()
@@ -268,6 +268,9 @@ namespace XDepend.Tests
             Click(paste);
             Assert.Single(fileGroup.Groups);
             Name(window);
+            _ = TopLevel.GetTopLevel(fileForm).Clipboard.SetTextAsync("<QueryGroup Name=\"Pasted group\" Active=\"True\" />");
+            Click(paste);
+            Assert.Contains("Pasted group", File.ReadAllText(path));
             _ = TopLevel.GetTopLevel(fileForm).Clipboard.SetTextAsync("<Query><![CDATA[// <Name>Pasted rule</Name>\nwarnif count > 0 from t in Types select t]]></Query>");
             Click(paste);
             Assert.Contains("Pasted rule", File.ReadAllText(path));
@@ -275,6 +278,15 @@ namespace XDepend.Tests
             Remove(fileForm, fileTree.GetGroupTreeViewItem(fileGroup), fileForm.RemoveGroupButton);
             Assert.Empty(fileTree.rootItem.Items);
             Assert.DoesNotContain("File group", File.ReadAllText(path));
+
+            File.WriteAllText(path, "<Queries><Group Name=\"Kept\">");
+            var brokenForm = new RulesForm(view, new RuleFile { Path = path });
+            Name(window);
+            _ = view.SetChildContent(brokenForm);
+            Drawn(window);
+            brokenForm.RulesTreeView.AddNewGroup(null);
+            Name(window, "Other group");
+            Assert.Equal("<Queries><Group Name=\"Kept\">", File.ReadAllText(path));
         }
 
         [AvaloniaFact]

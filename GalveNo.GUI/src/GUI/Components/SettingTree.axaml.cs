@@ -518,7 +518,7 @@ public partial class SettingTree : UserControl
     }
 
     /// <summary>
-    /// Never returns null. A missing file or any read or parse error yields an empty Queries.
+    /// A missing file yields an empty Queries; any read or parse error yields null.
     /// </summary>
     public static Queries LoadRuleFile(string xmlPath, ConfigSettings configSettings)
     {
@@ -550,7 +550,7 @@ public partial class SettingTree : UserControl
         }
         catch (Exception)
         {
-            return new Queries();
+            return null;
         }
     }
 
@@ -572,6 +572,13 @@ public partial class SettingTree : UserControl
         m_rulesFilesConfig = LoadRuleFile(m_currentFilePath, mainView.ConfigSettings);
         if(m_rulesFilesConfig !=null)
             PopulateRules();
+        else
+        {
+            // The tree is not bound to a file it could not read, so a later save cannot write over it.
+            MessageBox.Show(mainView, "Rule File", $"Can't load the rule file {m_currentFilePath}", MessageKind.Alert);
+            m_currentFilePath = null;
+            m_rulesFilesConfig = new Queries();
+        }
 
         TreeViewHelper.ExpandAndSelectItem(SettingTreeView, m_firstRule);
 
