@@ -181,6 +181,8 @@ namespace XDepend.Tests
             form.CodeQuery.SetQuery(metric.QueryString + "\n// edited");
             form.RuleSettings.GetLogicalDescendants().OfType<Button>().First(b => b.GetLogicalDescendants().OfType<TextBlock>().Any(t => t.Text == "Save")).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
             Assert.Contains("// edited", System.IO.File.ReadAllText(m_Session.ProjectFile));
+            // Save test-runs the edited query: its result comes back before the next test sets up its UI thread.
+            GuiSession.WaitUntil(() => !form.CodeQuery.FindControl<QueryDataGrid>("dataGrid").FindControl<Border>("SpinnerBorder").IsVisible, 30);
         }
 
         static IEnumerable<CCQueryRowResult> Leaves(TreeDataGrid tree) =>
